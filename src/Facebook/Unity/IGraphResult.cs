@@ -1,0 +1,23 @@
+namespace Facebook.Unity
+{
+    using System.Collections.Generic;
+    using UnityEngine;
+
+    /// <summary>
+    /// Graph request result.
+    /// </summary>
+    public interface IGraphResult : IResult
+    {
+        /// <summary>
+        /// Gets the result list.
+        /// </summary>
+        /// <value>The result list.</value>
+        IList<object> ResultList { get; }
+
+        /// <summary>
+        /// Gets the texture for user picture requests.
+        /// </summary>
+        /// <value>The texture.</value>
+        Texture2D Texture { get; }
+    }
+}

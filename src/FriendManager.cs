@@ -1,0 +1,111 @@
+using UnityEngine;
+using System;
+using System.Collections.Generic;
+using Protocol;
+using Sfs2X.Entities.Data;
+using Sfs2X.Entities;
+
+/// <summary>
+/// Caches the friend list after the first server fetch; later requests are answered from the cache
+/// until Reset or SetFriendListData replaces it.
+/// </summary>
+public class FriendManager : NonCreateSingleton<FriendManager>
+{
+    /// <summary>
+    /// Only one pending callback is kept; a second request before the response arrives overwrites
+    /// the first, which is then never called.
+    /// </summary>
+    System.Action<List<DFriendInfo>> action = null;
+    List<DFriendInfo> myFriendInfoList = null;
+
+    public void Reset()
+    {
+        if (null != myFriendInfoList)
+            myFriendInfoList.Clear();
+
+        // Setting the list to null makes the next GetMyFriendInfoList go to the server again.
+        myFriendInfoList = null;
+    }
+
+    public void GetMyFriendInfoList(System.Action<List<DFriendInfo>> action)
+    {
+        this.action = action;
+
+        if (null == myFriendInfoList)
+        {
+            // The empty list is created before sending, so a repeat call while the request is in
+            // flight takes the cached branch and gets an empty copy.
+            myFriendInfoList = new List<DFriendInfo>();
+
+            FRIEND_LIST.Send(onResponseFriendList);
+        }
+        else
+        {
+            sendMyFriendListData();
+        }
+    }
+
+    void sendMyFriendListData()
+    {
+        if (null != action)
+        {
+            // Passes a copy so callers cannot change the cache; the callback is cleared so each
+            // request is answered at most once.
+            action(new List<DFriendInfo>(myFriendInfoList));
+			action = null;
+        }
+    }
+
+    public bool IsMyFriend(string nickName)
+    {
+        // Throws if called before any fetch or after Reset, since the list is null then.
+        return myFriendInfoList.Exists(a => { return a.name == nickName; });
+    }
+
+    public bool IsMyFriend(int uid, int cid)
+    {
+        // Matches on cid only; uid is not used.
+        return myFriendInfoList.Exists(a => { return a.fcid.Equals(cid); });
+    }
+
+    public void SetFriendListData(List<DFriendInfo> friendList)
+    {
+        if (null == friendList)
+            return;
+
+        // Reset clears the old list first, then a copy of the given list becomes the cache.
+        Reset();
+
+        myFriendInfoList = new List<DFriendInfo>(friendList);
+    }
+
+
+    void onResponseFriendList(bool isSuccess, SFSObject sfsObject, ResultCode rCode)
+    {
+        if (isSuccess)
+        {
+            // A missing key "1" counts as an empty friend list, and the callback still fires.
+            if (sfsObject.ContainsKey("1"))
+            {
+                ISFSArray sfsArray = sfsObject.GetSFSArray("1");
+                for (int i = 0; i < sfsArray.Count; ++i )
+                {
+                    DFriendInfo fInfo = new DFriendInfo();
+                    SFSObjectUtil.setSFSObjectToObjectData(sfsArray.GetSFSObject(i), fInfo);
+
+                    myFriendInfoList.Add(fInfo);
+                }
+            }
+
+            sendMyFriendListData();
+        }
+        else
+        {
+            // On failure the list stays empty but non-null, so later calls return an empty cache
+            // without retrying.
+            GlobalMessageBox.Show(rCode.Message);
+        }
+    }
+
+
+}
