@@ -1,13 +1,10 @@
 using UnityEngine;
 using System.Collections;
-using Global;
-using Window.ScrollBar;
-using Constants.Localize;
+using static Constants.Localize;
 using System.Collections.Generic;
 using ItemData;
 using Window;
-using NPCDialogData;
-using P31RestKit;
+using static NPCDialogData;
 
 /// <summary>
 /// Screen manager for the armor shop; it wires the shop windows to the scene's panels and drives

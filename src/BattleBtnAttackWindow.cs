@@ -5,7 +5,7 @@
 using UnityEngine;
 
 
-public partial class Window
+namespace Window
 {
 	/// <summary>
 	/// Battle attack-button overlay: X/Y attack key sprites, X glow, and the auto-play and view

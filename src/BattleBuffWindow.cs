@@ -3,7 +3,7 @@ using System.Collections;
 using System;
 
 
-public partial class Window
+namespace Window
 {
 	/// <summary>
 	/// Buff strip for food, skill, debuff, world boss gold and exp, VIP, pet and the action-type

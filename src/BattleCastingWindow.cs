@@ -11,7 +11,7 @@ using System.Collections;
 using System.Collections.Generic;
 
 
-public partial class Window
+namespace Window
 {
 	/// <summary>
 	/// Casting bar: its sprite x-scale tweens from almost zero up to the prefab's width over the

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public partial class Window
+namespace Window
 {
 	public class BattleComboTextWindow : WindowObject
 	{

@@ -4,7 +4,7 @@
 
 using UnityEngine;
 
-public partial class Window
+namespace Window
 {
 	/// <summary>
 	/// Combo command slots. Slots 1 to 3 show attack keys, 4 and 5 are plain on/off.

@@ -1,8 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using UIInfo;
-using Tuple = Obvalio.Tuple;
+using Tuple = System.Tuple;
 
 /// <summary>
 /// Static entry point that attaches itself to "Main Camera" on first use; that object must exist.
@@ -73,7 +72,7 @@ public class CameraEffect : MonoBehaviour {
 		StartCoroutine("delayCameraShakeAni", Tuple.Create(time, power, delay));
 	}
 
-	IEnumerator delayCameraShakeAni(Obvalio.Tuple<float, float, float> val) {
+	IEnumerator delayCameraShakeAni(System.Tuple<float, float, float> val) {
 		if(playerFollowCamera == null) {
 			yield break;
 		}
@@ -124,7 +123,7 @@ public class CameraEffect : MonoBehaviour {
 		StartCoroutine("delayCameraZoomInOutAni", Tuple.Create(time, power, delay));
 	}
 	
-	IEnumerator delayCameraZoomInOutAni(Obvalio.Tuple<float, float, float> val) {
+	IEnumerator delayCameraZoomInOutAni(System.Tuple<float, float, float> val) {
 		// A zoom already running makes the new request end at once.
 		if(playerFollowCamera == null || isCameraZoomInOut) {
 			yield break;
@@ -178,7 +177,7 @@ public class CameraEffect : MonoBehaviour {
 		StartCoroutine("slowEffect", Tuple.Create(time, timeScale));
 	}
 	
-	IEnumerator slowEffect(Obvalio.Tuple<float, float> val) {
+	IEnumerator slowEffect(System.Tuple<float, float> val) {
 		// Unscaled time is used, so the slowdown lasts real seconds even though timeScale is
 		// lowered.
 		float tempTime = Time.unscaledTime + val.Item1;

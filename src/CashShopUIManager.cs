@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
-using Constants.Localize;
-using Constants.ItemEnum;
+using static Constants.Localize;
+using static Constants.ItemEnum;
 using Window;
 using System.Collections.Generic;
 

@@ -3,11 +3,10 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Text;
-using Constants.ItemEnum;
-using Constants.ChainComboEnum;
-using Constants.InvenEnum;
-using Constants.PetEnum;
-using PublicModule.GameStatus;
+using static Constants.ItemEnum;
+using static Constants.ChainComboEnum;
+using static Constants.InvenEnum;
+using static Constants.PetEnum;
 using JobSystem;
 
 /// <summary>

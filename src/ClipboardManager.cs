@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
 using System.Reflection;
-using Constants.Localize;
+using static Constants.Localize;
 using UnityEngine;
 
 public class ClipboardManager

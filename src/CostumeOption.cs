@@ -1,6 +1,5 @@
-using Constants.ItemEnum;
-using Constants.Localize;
-using Obvalio;
+using static Constants.ItemEnum;
+using static Constants.Localize;
 using System;
 using System.Collections.Generic;
 

@@ -3,7 +3,7 @@ using System.Collections;
 
 using System.Collections.Generic;
 using ItemData;
-using Constants;
+using static Constants;
 
 using Window;
 

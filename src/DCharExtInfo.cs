@@ -1,7 +1,6 @@
 using Sfs2X.Entities.Data;
 
-using DataManager;
-using Constants;
+using static Constants;
 
 public class DCharExtInfo
 {

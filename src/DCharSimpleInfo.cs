@@ -1,8 +1,7 @@
 using Sfs2X.Entities.Data;
 
 
-using DataManager;
-using Constants;
+using static Constants;
 
 public class DCharSimpleInfo
 {

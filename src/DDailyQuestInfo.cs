@@ -1,4 +1,3 @@
-using DataManager;
 using Sfs2X.Entities.Data;
 
 using UnityEngine;

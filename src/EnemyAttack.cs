@@ -1,10 +1,8 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using DarkTonic.MasterAudio;
 using SaveDataNamespace;
 using UnityEngine;
-using UnityEngine.Analytics;
 
 /// <summary>
 /// Per-enemy attack driver. StartInit must run before AttackStart or Damage, because those read ai,

@@ -1,9 +1,7 @@
 using System;
-using BaseTable;
 using Sfs2X.Entities.Data;
 using UnityEngine;
-using Constants;
-using Protocol;
+using static Constants;
 
 /// <summary>
 /// 버튼이 가운데 하나만 있는 타입을 제외한 친_동 정보 타입 바

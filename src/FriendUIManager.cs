@@ -1,13 +1,12 @@
-using Constants.ItemEnum;
-using Protocol;
-using NPCDialogData;
+using static Constants.ItemEnum;
+using static NPCDialogData;
 using Sfs2X.Entities.Data;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-using Constants;
+using static Constants;
 using ItemData;
 using Window;
 public sealed class FriendUIManager : UIManagerBase<FriendUIManager>

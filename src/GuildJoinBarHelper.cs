@@ -1,6 +1,6 @@
 using UnityEngine;
-using Constants;
-using Constants.GuildEnum;
+using static Constants;
+using static Constants.GuildEnum;
 using Sfs2X.Entities.Data;
 
 /// <summary>

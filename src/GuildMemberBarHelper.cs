@@ -1,7 +1,7 @@
 using UnityEngine;
-using Constants;
+using static Constants;
 using System;
-using Constants.GuildEnum;
+using static Constants.GuildEnum;
 using Sfs2X.Entities.Data;
 
 /// <summary>

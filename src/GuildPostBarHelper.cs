@@ -1,6 +1,6 @@
 using UnityEngine;
 using System;
-using Constants;
+using static Constants;
 
 /// <summary>
 /// One guild board post row with an optional delete button.

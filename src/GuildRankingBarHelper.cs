@@ -1,5 +1,5 @@
 using UnityEngine;
-using Constants;
+using static Constants;
 
 /// <summary>
 /// One guild ranking row with a button that opens the guild's info popup.

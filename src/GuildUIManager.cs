@@ -1,16 +1,14 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using Constants;
-using P31RestKit;
+using static Constants;
 using Sfs2X;
 using Sfs2X.Entities;
 using Sfs2X.Entities.Data;
 using Sfs2X.Util;
 using Sfs2X.Requests;
-using Constants.Localize;
+using static Constants.Localize;
 using Window;
-using PD.Window;
 
 // 길드 UI 매니져
 public class GuildUIManager : UIManagerBase<GuildUIManager>

@@ -1,12 +1,10 @@
-using Constants;
+using static Constants;
 using Debug = UnityEngine.Debug;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using ItemData;
-using UserInfoData;
 using Window;
-using P31RestKit;
 
 #pragma warning disable 108, 114
 /// <summary>

@@ -1,4 +1,3 @@
-using IgaworksUnityAOS;
 using Sfs2X.Entities.Data;
 using Sfs2X.Util;
 using System;
@@ -809,7 +808,7 @@ public class ItemDataManager : MonoBehaviour
 	/// </summary>
 	/// <param name="option"> 파싱할 문자열입니다.</param>
 	/// <returns>Dictionary<E_COSTUME_OPTION_GRADE, List<Tuple<E_COSTUME_STATUS_TYPE, float>>></returns>
-	public static Dictionary<Constants.ItemEnum.E_COSTUME_OPTION_GRADE, List<Obvalio.Tuple<Constants.ItemEnum.E_COSTUME_STATUS_TYPE, float>>> CostumeStatusParse(string option = "1:1,2:5/1:3,3:7")
+	public static Dictionary<Constants.ItemEnum.E_COSTUME_OPTION_GRADE, List<System.Tuple<Constants.ItemEnum.E_COSTUME_STATUS_TYPE, float>>> CostumeStatusParse(string option = "1:1,2:5/1:3,3:7")
 	{
 		if (string.IsNullOrEmpty(option))
 		{
@@ -819,7 +818,7 @@ public class ItemDataManager : MonoBehaviour
 		char[] buff8 = { '/' };
 		char[] buff7 = { ',', ':' };
 
-		Dictionary<Constants.ItemEnum.E_COSTUME_OPTION_GRADE, List<Obvalio.Tuple<Constants.ItemEnum.E_COSTUME_STATUS_TYPE, float>>> result = new Dictionary<Constants.ItemEnum.E_COSTUME_OPTION_GRADE, List<Obvalio.Tuple<Constants.ItemEnum.E_COSTUME_STATUS_TYPE, float>>>();
+		Dictionary<Constants.ItemEnum.E_COSTUME_OPTION_GRADE, List<System.Tuple<Constants.ItemEnum.E_COSTUME_STATUS_TYPE, float>>> result = new Dictionary<Constants.ItemEnum.E_COSTUME_OPTION_GRADE, List<System.Tuple<Constants.ItemEnum.E_COSTUME_STATUS_TYPE, float>>>();
 
 		// "1:1,2:5/1:3,3:7"
 		//   ["1:1,2:5" , "1:3,3:7"]
@@ -849,12 +848,12 @@ public class ItemDataManager : MonoBehaviour
 				{
 					if (!result.ContainsKey(dataKey))
 					{
-						result.Add(dataKey, new List<Obvalio.Tuple<Constants.ItemEnum.E_COSTUME_STATUS_TYPE, float>>());
+						result.Add(dataKey, new List<System.Tuple<Constants.ItemEnum.E_COSTUME_STATUS_TYPE, float>>());
 					}
 
 					// Values are stored in hundredths: "2:5" gives type 2 with 0.05. A token that
 					// is not a number throws FormatException.
-					Obvalio.Tuple<Constants.ItemEnum.E_COSTUME_STATUS_TYPE, float> pair = new Obvalio.Tuple<Constants.ItemEnum.E_COSTUME_STATUS_TYPE, float>(key, (int.Parse(buff2[k]) * 0.01f));
+					System.Tuple<Constants.ItemEnum.E_COSTUME_STATUS_TYPE, float> pair = new System.Tuple<Constants.ItemEnum.E_COSTUME_STATUS_TYPE, float>(key, (int.Parse(buff2[k]) * 0.01f));
 
 					result[dataKey].Add(pair);
 				}
@@ -887,9 +886,9 @@ public class ItemDataManager : MonoBehaviour
 
 				if (option != null)
 				{
-					foreach (KeyValuePair<Constants.ItemEnum.E_COSTUME_OPTION_GRADE, List<Obvalio.Tuple<Constants.ItemEnum.E_COSTUME_STATUS_TYPE, float>>> kv in option.OptionDic)
+					foreach (KeyValuePair<Constants.ItemEnum.E_COSTUME_OPTION_GRADE, List<System.Tuple<Constants.ItemEnum.E_COSTUME_STATUS_TYPE, float>>> kv in option.OptionDic)
 					{
-						foreach (Obvalio.Tuple<Constants.ItemEnum.E_COSTUME_STATUS_TYPE, float> item2 in kv.Value)
+						foreach (System.Tuple<Constants.ItemEnum.E_COSTUME_STATUS_TYPE, float> item2 in kv.Value)
 						{
 							if (result.ContainsKey(item2.Item1))
 							{
@@ -919,7 +918,7 @@ public class ItemDataManager : MonoBehaviour
 
 		// Unlike the list overload, a null or empty options string leaves outDic null rather than
 		// empty.
-		Dictionary<Constants.ItemEnum.E_COSTUME_OPTION_GRADE, List<Obvalio.Tuple<Constants.ItemEnum.E_COSTUME_STATUS_TYPE, float>>> buff = CostumeStatusParse(options);
+		Dictionary<Constants.ItemEnum.E_COSTUME_OPTION_GRADE, List<System.Tuple<Constants.ItemEnum.E_COSTUME_STATUS_TYPE, float>>> buff = CostumeStatusParse(options);
 
 		if (buff == null)
 		{
@@ -929,9 +928,9 @@ public class ItemDataManager : MonoBehaviour
 
 		// All grades are added together: "1:1,2:5/1:3,3:7" gives type 1 = 0.04, type 2 = 0.05,
 		// type 3 = 0.07.
-		foreach (KeyValuePair<Constants.ItemEnum.E_COSTUME_OPTION_GRADE, List<Obvalio.Tuple<Constants.ItemEnum.E_COSTUME_STATUS_TYPE, float>>> item in buff)
+		foreach (KeyValuePair<Constants.ItemEnum.E_COSTUME_OPTION_GRADE, List<System.Tuple<Constants.ItemEnum.E_COSTUME_STATUS_TYPE, float>>> item in buff)
 		{
-			foreach (Obvalio.Tuple<Constants.ItemEnum.E_COSTUME_STATUS_TYPE, float> item2 in item.Value)
+			foreach (System.Tuple<Constants.ItemEnum.E_COSTUME_STATUS_TYPE, float> item2 in item.Value)
 			{
 				if (result.ContainsKey(item2.Item1))
 				{

@@ -1,11 +1,11 @@
 using System;
 using UnityEngine;
 using System.Collections;
-using Constants;
+using static Constants;
 using Sfs2X.Entities.Data;
 
 using SaveDataNamespace;
-using Constants.LeagueEnum;
+using static Constants.LeagueEnum;
 using System.Collections.Generic;
 
 /// <summary>

@@ -1,4 +1,4 @@
-using Protocol;
+using static Protocol;
 using Sfs2X.Entities.Data;
 using System;
 using System.Collections.Generic;
@@ -6,8 +6,8 @@ using UnityEngine;
 using Vectrosity;
 using Window;
 
-using Constants;
-using Constants.Util;
+using static Constants;
+using static Constants.Util;
 
 /// <summary>
 /// Singleton screen for the league menu. The static flags IsVisible and IsHide outlive the object

@@ -1,9 +1,7 @@
 using UnityEngine;
 
-using Constants;
-using Network;
+using static Constants;
 using ItemData;
-using UserInfoData;
 
 #pragma warning disable 108, 114
 /// <summary>

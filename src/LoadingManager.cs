@@ -1,9 +1,9 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Constants.AssetBundle;
-using Constants.Localize;
-using Constants.Sound;
+using static Constants.AssetBundle;
+using static Constants.Localize;
+using static Constants.Sound;
 using UnityEngine;
 
 /// <summary>
@@ -774,7 +774,7 @@ public class LoadingManager : MonoBehaviour
         // Started by name because only a coroutine started by string can be stopped with
         // StopCoroutine("DownloadAsset") in onDownloadEnd. That overload takes a single argument,
         // so the four values travel as one tuple.
-        StartCoroutine("DownloadAsset", Obvalio.Tuple.Create<string, bool, int, int>(bundleName, is3GCheck, index, count));
+        StartCoroutine("DownloadAsset", System.Tuple.Create<string, bool, int, int>(bundleName, is3GCheck, index, count));
     }
 
     private void onDownloadEnd()
@@ -785,7 +785,7 @@ public class LoadingManager : MonoBehaviour
         StopCoroutine("DownloadAsset");
     }
 
-    private IEnumerator DownloadAsset(Obvalio.Tuple<string, bool, int, int> bundleTuple)
+    private IEnumerator DownloadAsset(System.Tuple<string, bool, int, int> bundleTuple)
     {
         string bundleName = bundleTuple.Item1;
         bool is3GCheck = bundleTuple.Item2;

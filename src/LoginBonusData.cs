@@ -1,4 +1,4 @@
-using Constants.QuestEnum;
+using static Constants.QuestEnum;
 
 /// <summary>
 /// One daily login reward. For Gold, Cash, Exp and point gifts, ItemCode holds the shown quantity,

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using PathologicalGames;
 using Sfs2X;
 using Sfs2X.Entities.Data;
 using Sfs2X.Core;
@@ -8,8 +7,8 @@ using Sfs2X.Requests;
 using Stage;
 using System;
 
-using Constants;
-using Constants.Localize;
+using static Constants;
+using static Constants.Localize;
 using System.Linq;
 
 public static class MissionHelper

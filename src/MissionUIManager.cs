@@ -1,11 +1,10 @@
 using UnityEngine;
 using System;
 using Window;
-using DataTable;
-using Constants;
-using Constants.Localize;
+using static Constants;
+using static Constants.Localize;
 using Sfs2X.Entities.Data;
-using Protocol;
+using static Protocol;
 using DungeonDataNamespace;
 
 public sealed class MissionUIManager : UIManagerBase<MissionUIManager>

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using Sfs2X.Util;
 using Sfs2X.Entities;
 using Sfs2X.Entities.Data;
-using CodeStage.AntiCheat.ObscuredTypes;
 using Multi.Object;
 
 public partial class MultiDungeonManager : NonCreateSingleton<MultiDungeonManager>

@@ -7,7 +7,6 @@ using Sfs2X.Entities.Data;
 using Sfs2X.Util;
 using Multi.Object;
 using System;
-using ChannelChat.Scripts.Object;
 
 public partial class MultiDungeonManager : NonCreateSingleton<MultiDungeonManager>
 {

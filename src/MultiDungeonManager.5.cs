@@ -1410,14 +1410,6 @@ public partial class MultiDungeonManager : NonCreateSingleton<MultiDungeonManage
     #endregion
 
 
-    /// <summary>
-    /// 플레이어 던전 캐릭터 상태
-    /// </summary>
-    public enum DungeonState
-    {
-        None = 0,
-        Dungeoning = 1
-    }
 
 
 

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using AssemblyCSharp;
 using UnityEngine;
 
-using Protocol = ProtocolDefinePacket;
 using Sfs2X.Entities.Data;
 using Sfs2X.Util;
 using Sfs2X.Entities;

@@ -8,10 +8,9 @@ using Sfs2X.Entities.Data;
 using Sfs2X.Entities;
 using System.Collections.Generic;
 using Stage;
-using UnityEngine.EventSystems;
-using Constants;
-using Constants.ItemEnum;
-using Constants.StatusEnum;
+using static Constants;
+using static Constants.ItemEnum;
+using static Constants.StatusEnum;
 
 
 /// <summary>
@@ -292,8 +291,6 @@ public partial class MultiDungeonManager : NonCreateSingleton<MultiDungeonManage
 	public delegate void MonsterFirstTargetChangeEvent(int cid);
 	public delegate void MultiEventDungeonChangePet(int index);
 	public delegate void NetworkDungeonActiveEvent(bool active);
-	public delegate void OutDungeonRoomEvent(int cid);
-	public delegate void OutDungeonUserEvent(MultiCharacter multiChar, DungeonType dgType);
 	public delegate void TagMatchChangeCharacter(bool isMine, bool isSub);
 	public delegate void TagMatchChangePet(bool isMyTeam, int index, bool isCoolTime);
 	public delegate void TagMatchFail();
@@ -304,9 +301,7 @@ public partial class MultiDungeonManager : NonCreateSingleton<MultiDungeonManage
 	public delegate void TagMatchRankInfo(PvPTagRankData rank);
 	public delegate void TagMatchReadyFinished(bool isSuccess);
 	public delegate void _onSpawnMonster(SpawnMonsterWaveData monsterWaveData);
-	public delegate void dungeonPlayComplete(int dungeonPoint, int difficultyPoint, int additionalPoint);
 	public delegate void dungeonRoomOutEvent(DungeonType dgType);
-	public delegate void dungeonStageRoundChangeEvent(int round);
 	public delegate void onDGStateChange(DungeonState dgState, DungeonType dgType);
 	
 	

@@ -178,7 +178,6 @@ public partial class MultiDungeonManager : NonCreateSingleton<MultiDungeonManage
 	//몬스터 스폰정보 리스트
 	public List<SpawnMonsterWaveData> spawnMonsterWaveDatas;
 
-	public delegate void _onSpawnMonster(Transform _transform);
 	public _onSpawnMonster OnSpawnMonster;
 
 	Dictionary<short, Transform> monsterDics;
@@ -293,14 +292,6 @@ public partial class MultiDungeonManager : NonCreateSingleton<MultiDungeonManage
 		}
 	}
 
-	public enum DungeonType
-	{
-		None,
-		Mission,
-		Daily,
-		Event,
-		PvP
-	}
 
 	/// <summary>결과창에 보여줄 던전 타입</summary>
 	DungeonType _DGType;
@@ -533,71 +524,50 @@ public partial class MultiDungeonManager : NonCreateSingleton<MultiDungeonManage
 	/*
 	 * SETTING EVENT
 	 */
-	public delegate void OutDungeonRoomEvent(bool isMasterClient);
 	public OutDungeonRoomEvent OnOutDungeonRoomEvent;
 
-	public delegate void MonsterFirstTargetChangeEvent(ObjectType uiType, int uid, int monsterUID);
 	public MonsterFirstTargetChangeEvent OnMonsterFirstTargetChangeEvent;
 
-	public delegate void NetworkDungeonActiveEvent(bool isActive, NetworkUser user);
 	public NetworkDungeonActiveEvent OnNetworkDungeonActiveEvent;
 
-	public delegate void DungeonInfoDataEvent(List<DungeonInfoData> dungeonInfoDataList, NetworkUser owner);
 	public DungeonInfoDataEvent OnDungeonInfoData;
 
-	public delegate void dungeonPlayComplete();
 	public dungeonPlayComplete OnDungeonPlayerCompleteEvent;
 
 	public int RoomIndex;
 	public int RandomSeed;
 
-	public delegate void dungeonStageRoundChangeEvent(SFSObject sfsdata);
 	public dungeonStageRoundChangeEvent OnDungeonStageRoundChangeEvent;
 
-	public delegate void dungeonRoomOutEvent(bool isOut);
 	public dungeonRoomOutEvent OnDungeonRoomOutEvent;
 
-	public delegate void OutDungeonUserEvent(short uid);
 	public OutDungeonUserEvent OnOutDungeonUserEvent;
 
-	public delegate void MatchDungeonDailyEvent(ResultCode rCode, int queue);
 	public MatchDungeonDailyEvent OnMatchDungeonDailyEvent;
 
-	public delegate void MatchCancelEvent(bool isSuccess);
 	public MatchCancelEvent OnMatchCancelEvent;
 
-	public delegate void DungeonLoadCompleteEvent(SFSObject sfsdata);
 	public DungeonLoadCompleteEvent OnDungeonLoadCompleteEvent;
 
 
-	public delegate void TagMatchRankInfo(int value);
 	public TagMatchRankInfo OnTagMatchRankInfoEvent;
 
-	public delegate void TagMatchFinished();
 	public TagMatchFinished OnTagMatchFinished;
 
-	public delegate void TagMatchOutRoom();
 	public TagMatchOutRoom OnTagMatchOutRoom;
 
-	public delegate void TagMatchOutRoomDelay(Sfs2X.Entities.User user);
 	public TagMatchOutRoomDelay OnTagMatchOutRoomDelay;
 
-	public delegate void TagMatchReadyFinished();
 	public TagMatchReadyFinished OnTagMatchReadyFinished;
 
-	public delegate void TagMatchChangeCharacter(int changeIndex, int remainReadyTime);
 	public TagMatchChangeCharacter OnTagMatchChangeCharacter;
 
-	public delegate void TagMatchLeftTime(int countDown);
 	public TagMatchLeftTime OnTagMatchLeftTime;
 
-	public delegate void TagMatchChangePet(int nowState);
 	public TagMatchChangePet OnTagMatchChangePet;
 
-	public delegate void TagMatchFail();
 	public TagMatchFail OnTagMatchFail;
 
-	public delegate void MultiEventDungeonChangePet(int uid, int petId);
 	public MultiEventDungeonChangePet OnMultiEventDungeonChangePet;
 	/*
 	 * LISTENER EVENT

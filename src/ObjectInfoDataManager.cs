@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Text;
 using System.IO;
 using UnityEngine;
-using Constants;
+using static Constants;
 using Sfs2X.Util;
 using Sfs2X.Entities.Data;
 using AesEncrypterWindow;

@@ -1,6 +1,4 @@
 using UnityEngine;
-using LitJson;
-using ObjectInfo;
 using Window;
 
 /// <summary>

@@ -3,8 +3,7 @@ using System;
 using System.Linq;
 using System.Collections;
 using System.Collections.Generic;
-using Constants;
-using P31RestKit;
+using static Constants;
 using Sfs2X.Entities.Data;
 
 /// <summary>

@@ -3,10 +3,10 @@ using System;
 using System.Collections.Generic;
 using System.Collections;
 using UnityEngine;
-using Constants;
-using Constants.ItemEnum;
-using Constants.Localize;
-using Constants.QuestEnum;
+using static Constants;
+using static Constants.ItemEnum;
+using static Constants.Localize;
+using static Constants.QuestEnum;
 using Window;
 
 /// <summary>

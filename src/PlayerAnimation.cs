@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System;
-using Protocols;
 
 public class PlayerAnimation : MonoBehaviour {
 	public Action OnRevive = null;

@@ -1,5 +1,4 @@
-using Constants;
-using Define;
+using static Constants;
 using Multi.Object;
 using System;
 using System.Collections;

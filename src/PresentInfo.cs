@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 using Sfs2X.Entities.Data;
-using Constants;
+using static Constants;
 
 /// <summary>
 /// One row in the present/news list that shows a gift or buddy-point entry and claims it from the

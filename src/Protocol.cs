@@ -1,11 +1,8 @@
 using UnityEngine;
-using Sfs2X.Logging;
-using Sfs2X.Protocol.Serialization;
 using Sfs2X.Requests;
 using Sfs2X.Util;
 using Sfs2X.Entities;
 using Sfs2X.Entities.Data;
-using Sfs2X.Exceptions;
 using Sfs2X.Core;
 
 /// <summary>

@@ -1,7 +1,6 @@
 using UnityEngine;
 using Sfs2X.Entities.Data;
-using Constants;
-using P31RestKit;
+using static Constants;
 
 /// <summary>
 /// PvP 태그

@@ -2,7 +2,7 @@ using System.Collections.ObjectModel;
 
 using EnhancedEnum;
 
-using Constants.Localize;
+using static Constants.Localize;
 
 /// <summary>
 /// Maps a server result byte to a localization key; isColor wraps the message in red markup when

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Xml.Serialization;
 using UnityEngine;
 using SaveDataNamespace;
-using TableData;
 
 [Serializable]
 public class QuestNumberData

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.UI;
 
 /// <summary>
 /// Runs skill use for the local player (fd is null) and for companions (fd is set). For the player,
@@ -429,7 +428,7 @@ public class SkillAnimation : MonoBehaviour
             // multiplayer companion skips casting entirely.
             if (active.CastingTime > 0f && IsCasting == false)
             {
-                StartCoroutine("CastingCheck", Obvalio.Tuple.Create(active, skillIndex, skillSettingData.CastingAniName, isMultiJoystickPlay));
+                StartCoroutine("CastingCheck", System.Tuple.Create(active, skillIndex, skillSettingData.CastingAniName, isMultiJoystickPlay));
                 return false;
             }
         }
@@ -543,7 +542,7 @@ public class SkillAnimation : MonoBehaviour
                 {
                     // Looping clips never fire an end event, so they are stopped after
                     // SkillActiveTime.
-                    StartCoroutine("AnimationStop", Obvalio.Tuple.Create(skillSettingData.SkillActiveTime, skillSettingData.SkillName));
+                    StartCoroutine("AnimationStop", System.Tuple.Create(skillSettingData.SkillActiveTime, skillSettingData.SkillName));
                 }
 
                 // 튜토리얼 퀘스트 : 플레이어가 스킬 사용했는지 여부 확인
@@ -558,7 +557,7 @@ public class SkillAnimation : MonoBehaviour
                 if (fd.CharacterJob.GetSkillAniDic.ContainsKey(skillSettingData.SkillName) &&
                     fd.CharacterJob.GetSkillAniDic[skillSettingData.SkillName] == WrapMode.Loop)
                 {
-                    StartCoroutine("AnimationStop", Obvalio.Tuple.Create(skillSettingData.SkillActiveTime, skillSettingData.SkillName));
+                    StartCoroutine("AnimationStop", System.Tuple.Create(skillSettingData.SkillActiveTime, skillSettingData.SkillName));
                 }
             }
 
@@ -992,7 +991,7 @@ public class SkillAnimation : MonoBehaviour
     /// <summary>
     /// Stops only the named looping clip, after its active time has passed.
     /// </summary>
-    private IEnumerator AnimationStop(Obvalio.Tuple<float, string> t)
+    private IEnumerator AnimationStop(System.Tuple<float, string> t)
     {
         yield return new WaitForSeconds(t.Item1);
         ani.Stop(t.Item2);
@@ -1069,7 +1068,7 @@ public class SkillAnimation : MonoBehaviour
         isMoveAble = true;
     }
 
-    private IEnumerator CastingCheck(Obvalio.Tuple<SkillData.Active, int, string, bool> tuple)
+    private IEnumerator CastingCheck(System.Tuple<SkillData.Active, int, string, bool> tuple)
     {
         SkillData.Active active = tuple.Item1;
         float castingTime = active.CastingTime;

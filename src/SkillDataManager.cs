@@ -1,10 +1,10 @@
 using UnityEngine;
 using System.Collections.Generic;
 using SkillData;
-using Constants.Localize;
-using Constants.SkillEnum;
-using Constants.ItemEnum;
-using Constants;
+using static Constants.Localize;
+using static Constants.SkillEnum;
+using static Constants.ItemEnum;
+using static Constants;
 
 using System;
 using System.IO;

@@ -8,8 +8,6 @@ using Sfs2X;
 using Sfs2X.Requests;
 using Sfs2X.Core;
 using Sfs2X.Util;
-using Sfs2X.Entities.Invitation;
-using Sfs2X.Requests.Buddylist;
 using System.Collections.Generic;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using GameDataEnum;
 
 /// <summary>
 /// NPC trigger that opens UI on collision, touch or button press; eventList is shared by every

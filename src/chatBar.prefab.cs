@@ -2,14 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Constants;
-using NetBase.PACKET.TOWN.REQ;
-using NetBase.PACKET.TOWN.RES;
-using NetBase.PACKET.TOWN.NOTI;
-using NetBase.PACKET.PLAY;
-using NetBase.PACKET.CHANNEL;
-using PROTOCOL;
-using AssetBundles;
+using static Constants;
 
 /// <summary>
 /// One chat line in the chat list; its clickable link areas are pooled child objects that are

@@ -5,10 +5,6 @@ using System;
 using System.Text;
 using System.Xml.Serialization;
 using System.Collections.Generic;
-using Obvalio;
-using SmartMath;
-using TableData;
-using P31RestKit;
 
 namespace SaveDataNamespace
 {

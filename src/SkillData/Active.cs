@@ -1,11 +1,11 @@
 using UnityEngine;
 using System.Collections;
 using SkillData;
-using Constants.SkillEnum;
-using Constants.ItemEnum;
+using static Constants.SkillEnum;
+using static Constants.ItemEnum;
 using System.Collections.Generic;
 using System.Text;
-using Constants.Localize;
+using static Constants.Localize;
 
 namespace SkillData
 {

@@ -1,6 +1,6 @@
 using UnityEngine;
-using Constants.SkillEnum;
-using Constants.ItemEnum;
+using static Constants.SkillEnum;
+using static Constants.ItemEnum;
 
 namespace SkillData
 {

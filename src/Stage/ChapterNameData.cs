@@ -1,6 +1,6 @@
 using UnityEngine;
 using Stage;
-using Constants.Localize;
+using static Constants.Localize;
 
 namespace Stage {
 	/// <summary>

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Constants.StatusEnum;
-using AI;
+using static Constants.StatusEnum;
+using static AI;
 
 namespace Stage {
 	// 몬스터 AI 데이터 파일

@@ -1,5 +1,5 @@
 using UnityEngine;
-using Constants.Localize;
+using static Constants.Localize;
 using Stage;
 
 namespace Stage {

@@ -1,13 +1,11 @@
-using Constants;
-using Constants.InvenEnum;
-using Constants.Localize;
+using static Constants;
+using static Constants.InvenEnum;
+using static Constants.Localize;
 using DraggableHelperNamespace;
-using Protocol;
 using Sfs2X.Entities.Data;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using XsolaData;
 
 namespace Window
 {

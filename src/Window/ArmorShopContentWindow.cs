@@ -1,7 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Global;
-using P31RestKit;
 
 namespace Window
 {

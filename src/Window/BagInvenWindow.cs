@@ -1,4 +1,4 @@
-using Constants.Localize;
+using static Constants.Localize;
 using UnityEngine;
 using Window;
 

@@ -1,5 +1,5 @@
 namespace Window {
-	using Protocol;
+	using static Protocol;
 	using Sfs2X.Entities.Data;
 	using UnityEngine;
 

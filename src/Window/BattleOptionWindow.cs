@@ -1,6 +1,6 @@
 using UnityEngine;
-using Constants;
-using Constants.Localize;
+using static Constants;
+using static Constants.Localize;
 
 namespace Window
 {

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 
 using ItemData;
-using Constants;
+using static Constants;
 using Multi.Object;
 
 namespace Window

@@ -1,8 +1,8 @@
 using UnityEngine;
 using TabHelperNamespace;
 using System.Collections.Generic;
-using Constants.Localize;
-using Constants.ChainComboEnum;
+using static Constants.Localize;
+using static Constants.ChainComboEnum;
 
 namespace Window
 {

@@ -1,5 +1,5 @@
-using Constants;
-using Constants.ChainComboEnum;
+using static Constants;
+using static Constants.ChainComboEnum;
 using SaveDataNamespace;
 using Sfs2X.Entities.Data;
 using System;

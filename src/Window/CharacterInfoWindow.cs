@@ -1,5 +1,5 @@
-using Constants;
-using Constants.ChainComboEnum;
+using static Constants;
+using static Constants.ChainComboEnum;
 using System;
 using System.Collections.Generic;
 using System.Xml;

@@ -1,7 +1,7 @@
 namespace Window
 {
-    using Constants;
-    using Constants.ChainComboEnum;
+    using static Constants;
+    using static Constants.ChainComboEnum;
     using SaveDataNamespace;
     using System;
     using UnityEngine;

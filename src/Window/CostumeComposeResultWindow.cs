@@ -1,7 +1,7 @@
 using UnityEngine;
 
 using ItemData;
-using Constants;
+using static Constants;
 
 namespace Window
 {

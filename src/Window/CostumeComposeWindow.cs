@@ -2,7 +2,7 @@ namespace Window
 {
 	using System.Collections;
 	using System.Collections.Generic;
-	using Constants;
+	using static Constants;
 	using Sfs2X.Entities.Data;
 	using UnityEngine;
 

@@ -1,4 +1,4 @@
-using Constants.InvenEnum;
+using static Constants.InvenEnum;
 using UnityEngine;
 using Window;
 

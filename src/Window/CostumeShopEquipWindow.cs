@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using ItemData;
-using Constants.ItemEnum;
+using static Constants.ItemEnum;
 
 
 namespace Window

@@ -1,11 +1,10 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Constants;
-using Constants.ItemEnum;
-using Constants.Localize;
+using static Constants;
+using static Constants.ItemEnum;
+using static Constants.Localize;
 using ItemData;
-using Protocol;
 
 namespace Window
 {

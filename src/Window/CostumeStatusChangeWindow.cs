@@ -1,8 +1,8 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Constants;
-using Protocol;
+using static Constants;
+using static Protocol;
 using Sfs2X.Entities.Data;
 using E_LocalizeKey = Constants.Localize.E_LocalizeKey;
 

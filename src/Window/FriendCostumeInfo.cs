@@ -1,10 +1,8 @@
-using BaseTable;
-using Constants;
+using static Constants;
 using Sfs2X.Entities.Data;
 using System;
 
 namespace Window {
-	using Protocol;
 	using UnityEngine;
 
     /// <summary>

@@ -1,5 +1,4 @@
-using BaseTable;
-using Constants;
+using static Constants;
 using JobSystem;
 using UnityEngine;
 

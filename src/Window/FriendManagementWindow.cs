@@ -5,9 +5,9 @@ using UnityEngine;
 using Sfs2X.Requests;
 using Sfs2X.Entities.Data;
 using DraggableHelperNamespace;
-using Constants;
+using static Constants;
 
-using Protocol;
+using static Protocol;
 
 namespace Window
 {

@@ -1,14 +1,12 @@
 using UnityEngine;
-using Constants;
-using P31RestKit;
+using static Constants;
 using Window;
 using Sfs2X;
 using Sfs2X.Entities;
 using Sfs2X.Entities.Data;
 using Sfs2X.Util;
 using Sfs2X.Requests;
-using Constants.Localize;
-using PD.Window;
+using static Constants.Localize;
 
 namespace Window
 {

@@ -1,5 +1,5 @@
-using Constants.Localize;
-using Constants;
+using static Constants.Localize;
+using static Constants;
 using DungeonDataNamespace;
 using UnityEngine;
 

@@ -1,15 +1,13 @@
 using UnityEngine;
 using System;
-using Constants;
-using P31RestKit;
+using static Constants;
 using Window;
 using Sfs2X;
 using Sfs2X.Entities;
 using Sfs2X.Entities.Data;
 using Sfs2X.Util;
 using Sfs2X.Requests;
-using Constants.Localize;
-using PD.Window;
+using static Constants.Localize;
 
 // 길드 배경
 namespace Window

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using GameStruct;
 using Sfs2X.Entities.Data;
 
 namespace Window

@@ -1,5 +1,4 @@
 using UnityEngine;
-using GameStruct;
 using Sfs2X.Entities.Data;
 
 namespace Window

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
-using Constants.GuildEnum;
+using static Constants.GuildEnum;
 using E_LocalizeKey = Constants.Localize.E_LocalizeKey;
-using Protocol;
+using static Protocol;
 using Sfs2X.Entities.Data;
 using UnityEngine;
 

@@ -1,15 +1,10 @@
 using UnityEngine;
 using Sfs2X.Entities.Data;
-using Constants;
-using Constants.Localize;
-using SaveData;
-using Protocol;
-using Holoville.HOTween;
-using RapidJSON;
-using GameDataEnum;
-using Constants.GuildEnum;
-using Constants.Util;
-using GameData;
+using static Constants;
+using static Constants.Localize;
+using static Protocol;
+using static Constants.GuildEnum;
+using static Constants.Util;
 
 namespace Window
 {

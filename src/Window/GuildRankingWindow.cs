@@ -2,15 +2,11 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using Sfs2X.Entities.Data;
-using Constants.Localize;
-using Constants;
-using GameData;
-using Protocol;
-using SaveData;
-using Constants.GuildEnum;
-using Holoville.HOTween;
-using MIVATIX.SPF.GameContents.Guild;
-using Constants.Util;
+using static Constants.Localize;
+using static Constants;
+using static Protocol;
+using static Constants.GuildEnum;
+using static Constants.Util;
 
 namespace Window
 {

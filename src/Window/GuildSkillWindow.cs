@@ -1,13 +1,10 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Sfs2X.Entities.Data;
-using Constants.Localize;
-using Constants;
-using GameData;
-using Protocol;
-using SaveData;
-using Constants.GuildEnum;
-using Holoville.HOTween;
+using static Constants.Localize;
+using static Constants;
+using static Protocol;
+using static Constants.GuildEnum;
 
 namespace Window
 {

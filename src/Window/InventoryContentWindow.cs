@@ -1,7 +1,7 @@
 using System.Collections.Generic;
-using Constants;
-using Constants.InvenEnum;
-using Constants.ItemEnum;
+using static Constants;
+using static Constants.InvenEnum;
+using static Constants.ItemEnum;
 using UnityEngine;
 using Window;
 

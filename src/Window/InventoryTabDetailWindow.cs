@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Constants.Localize;
+using static Constants.Localize;
 using UnityEngine;
 
 namespace Window

@@ -1,4 +1,4 @@
-using Constants.Localize;
+using static Constants.Localize;
 using TabHelperNamespace;
 using UnityEngine;
 

@@ -6,7 +6,7 @@ using System.Text;
 
 using Sfs2X.Util;
 using Sfs2X.Entities.Data;
-using Constants;
+using static Constants;
 using E_LocalizeKey = Constants.Localize.E_LocalizeKey;
 
 namespace Window

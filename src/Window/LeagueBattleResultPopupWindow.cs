@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Constants.AchievementEnum;
+using static Constants.AchievementEnum;
 
 namespace Window
 {

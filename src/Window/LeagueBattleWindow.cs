@@ -1,9 +1,8 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using Sea.TrainingCenter;
 using Multi.Object;
-using Constants.ChainComboEnum;
+using static Constants.ChainComboEnum;
 
 namespace Window
 {

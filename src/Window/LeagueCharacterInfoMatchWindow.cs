@@ -1,6 +1,6 @@
 using UnityEngine;
-using Constants;
-using Constants.Util;
+using static Constants;
+using static Constants.Util;
 
 namespace Window
 {

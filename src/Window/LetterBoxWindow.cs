@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using System;
 using Sfs2X.Entities.Data;
-using Constants;
+using static Constants;
 
 namespace Window
 {

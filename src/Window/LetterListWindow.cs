@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Protocol;
+using static Protocol;
 using DraggableHelperNamespace;
 using Sfs2X.Entities.Data;
-using Constants.QuestEnum;
+using static Constants.QuestEnum;
 
 namespace Window
 {

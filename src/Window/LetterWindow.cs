@@ -2,8 +2,8 @@ namespace Window
 {
   using System;
   using System.Collections;
-  using Constants;
-  using Constants.QuestEnum;
+  using static Constants;
+  using static Constants.QuestEnum;
   using Sfs2X.Entities.Data;
   using UnityEngine;
 

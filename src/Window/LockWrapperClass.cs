@@ -1,9 +1,7 @@
-using Constants;
-using Constants.Localize;
-using Match.LorvivoModule.Network.Parser.Matching;
+using static Constants;
+using static Constants.Localize;
 using Sfs2X.Entities.Data;
 using UnityEngine;
-using Protocol = Constants.Protocol;
 
 namespace Window {
 	internal class LockWrapperClass {

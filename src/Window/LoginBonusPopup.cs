@@ -1,4 +1,4 @@
-using Constants.QuestEnum;
+using static Constants.QuestEnum;
 
 using UnityEngine;
 

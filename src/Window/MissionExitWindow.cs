@@ -1,7 +1,7 @@
 using System;
 using System.Text;
-using Constants;
-using Constants.Localize;
+using static Constants;
+using static Constants.Localize;
 using DungeonDataNamespace;
 using UnityEngine;
 

@@ -1,8 +1,7 @@
-using Constants.Localize;
+using static Constants.Localize;
 using SaveDataNamespace;
 using Sfs2X.Entities.Data;
 using Sfs2X.Requests;
-using StageDataNamespace;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -3,7 +3,6 @@ using Multi.Object;
 using Sfs2X.Entities;
 using Sfs2X.Entities.Data;
 using System.Collections.Generic;
-using Top;
 using UnityEngine;
 using Window;
 

@@ -1,5 +1,5 @@
-using Constants;
-using Constants.Localize;
+using static Constants;
+using static Constants.Localize;
 
 namespace Window
 {

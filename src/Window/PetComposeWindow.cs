@@ -1,9 +1,8 @@
 using UnityEngine;
 using Sfs2X.Entities.Data;
-using Protocol;
-using Constants.ItemEnum;
-using Constants.Localize;
-using Constants.QuestEnum;
+using static Constants.ItemEnum;
+using static Constants.Localize;
+using static Constants.QuestEnum;
 
 namespace Window
 {

@@ -2,7 +2,7 @@ using UnityEngine;
 
 using System.Collections.Generic;
 
-using Constants;
+using static Constants;
 using E_LocalizeKey = Constants.Localize.E_LocalizeKey;
 
 namespace Window

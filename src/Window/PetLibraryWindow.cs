@@ -1,5 +1,5 @@
 using System;
-using Constants;
+using static Constants;
 using Sfs2X.Entities.Data;
 using Sfs2X.Util;
 using UnityEngine;

@@ -1,7 +1,7 @@
 using UnityEngine;
-using Constants;
+using static Constants;
 using System.Collections.Generic;
-using Protocol;
+using static Protocol;
 
 namespace Window
 {

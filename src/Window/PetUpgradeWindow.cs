@@ -1,9 +1,9 @@
 using UnityEngine;
 using System.Collections;
-using Constants;
+using static Constants;
 using Sfs2X.Entities.Data;
 using System.Text;
-using Protocol;
+using static Protocol;
 
 namespace Window
 {

@@ -1,8 +1,8 @@
 using UnityEngine;
 
-using Protocol;
+using static Protocol;
 
-using Constants;
+using static Constants;
 using ItemData;
 using Sfs2X.Entities.Data;
 

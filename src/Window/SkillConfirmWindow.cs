@@ -1,6 +1,6 @@
 using UnityEngine;
-using Protocol;
-using Constants.Localize;
+using static Protocol;
+using static Constants.Localize;
 using Sfs2X.Entities.Data;
 namespace Window
 {

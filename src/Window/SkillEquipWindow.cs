@@ -1,5 +1,5 @@
 using UnityEngine;
-using Constants.Localize;
+using static Constants.Localize;
 using System.Text;
 using System.Collections.Generic;
 namespace Window

@@ -1,5 +1,4 @@
 using System.Text;
-using Protocol;
 using SkillData;
 using Window;
 using Window.GlobalPurchase;

@@ -1,4 +1,3 @@
-using Protocol;
 using Sfs2X.Entities.Data;
 using Window;
 using Window.GlobalPurchase;

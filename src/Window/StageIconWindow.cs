@@ -2,7 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 
-using Constants;
+using static Constants;
 using Window;
 
 namespace Window

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using ItemData;
-using Obvalio;
+using System;
 using ItemEnum = Constants.ItemEnum;
 using InvenEnum = Constants.InvenEnum;
 using ChainComboEnum = Constants.ChainComboEnum;

@@ -1,5 +1,5 @@
 using UnityEngine;
-using Constants;
+using static Constants;
 using Sfs2X.Entities.Data;
 using E_LocalizeKey = Constants.Localize.E_LocalizeKey;
 

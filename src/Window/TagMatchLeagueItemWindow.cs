@@ -1,5 +1,5 @@
-using Constants;
-using Protocol;
+using static Constants;
+using static Protocol;
 using Sfs2X.Entities.Data;
 using System;
 using System.Collections.Generic;

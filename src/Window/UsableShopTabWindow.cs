@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Constants;
+using static Constants;
 
 namespace Window
 {

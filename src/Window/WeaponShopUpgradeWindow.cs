@@ -1,7 +1,6 @@
 namespace Window
 {
-    using Constants;
-    using Costume;
+    using static Constants;
     using Sfs2X.Entities.Data;
     using System.Collections;
     using UnityEngine;

@@ -1,6 +1,6 @@
 namespace Window
 {
-    using Constants;
+    using static Constants;
     using System;
     using UnityEngine;
     using InvenEnum = Constants.InvenEnum;

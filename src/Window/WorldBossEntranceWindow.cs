@@ -1,6 +1,5 @@
-using Constants;
+using static Constants;
 using DraggableHelperNamespace;
-using Protocol;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

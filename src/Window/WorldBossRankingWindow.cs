@@ -1,6 +1,5 @@
-using Constants;
+using static Constants;
 using DraggableHelperNamespace;
-using Protocol;
 using Sfs2X.Entities.Data;
 using System;
 using System.Collections.Generic;
