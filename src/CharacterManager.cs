@@ -576,7 +576,7 @@ public class CharacterManager : UnityEngine.MonoBehaviour {
 	/// </summary>
 	public void CreateAIPlayerNext(FriendData fd, GameObject aiPlayer) {
 		aiPlayer.GetComponent<CharacterStatus>().ReadStatusFriend(fd, true);
-		aiPlayer.GetComponent<PlayerAI>().e_AIMode = fd.IsSupport ? PlayerAI.E_AIMode.Support : PlayerAI.E_AIMode.Defense;
+		aiPlayer.GetComponent<PlayerAI>().e_AIMode = fd.IsSupport ? PlayerAI.E_AIMode.PlayerSupport : PlayerAI.E_AIMode.PlayerFight;
 
         GameObject armor = null;
         AniSetting(fd);

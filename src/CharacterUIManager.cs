@@ -238,17 +238,17 @@ public sealed class CharacterUIManager : UIManagerBase<CharacterUIManager>
         // Exactly one of the selected player or the default create preview is active, and neither
         // is active while a deletion is pending or no class is chosen.
         activePlayer = mCharacterTabWindow.CurrentJobClass != CreateCharacterJobType.None &&
-            mCharacterTabWindow.CurrentDeleteType == CharacterJobSelectData.E_DeleteType.None &&
+            mCharacterTabWindow.CurrentDeleteType == CharacterDeleteWrapperClass.E_DeleteType.None &&
             mCharacterTabWindow.CurrentState == CharacterJobSelectData.E_State.Select;
 
         activeDefaultPlayer = mCharacterTabWindow.CurrentJobClass != CreateCharacterJobType.None &&
-            mCharacterTabWindow.CurrentDeleteType == CharacterJobSelectData.E_DeleteType.None &&
+            mCharacterTabWindow.CurrentDeleteType == CharacterDeleteWrapperClass.E_DeleteType.None &&
             mCharacterTabWindow.CurrentState == CharacterJobSelectData.E_State.Create;
 
         activeCharCard = mCharacterTabWindow.CurrentState == CharacterJobSelectData.E_State.BlankSlot;
 
         if (mCharacterTabWindow.CurrentJobClass != CreateCharacterJobType.None &&
-            mCharacterTabWindow.CurrentDeleteType == CharacterJobSelectData.E_DeleteType.None &&
+            mCharacterTabWindow.CurrentDeleteType == CharacterDeleteWrapperClass.E_DeleteType.None &&
             mCharacterTabWindow.CurrentState == CharacterJobSelectData.E_State.Select)
         {
             UIManagerBase<BattleUIManager>.Instance.m_BattleExpWindow.Reset();

@@ -156,7 +156,7 @@ public class ElevatorBlockManager : TargetAbleBase {
 		if (petAI_MyPet == null && petAI_AiPet == null) {	// 내펫,AI펫 없음
 
 			return true;
-		}else if( petAI_MyPet == null || petAI_MyPet.GetComponent<CharacterMovement>().Forward == CharacterMovement.E_Forward.Stop)
+		}else if( petAI_MyPet == null || petAI_MyPet.GetComponent<CharacterMovement>().Forward == CharacterMovement.E_Forwad.none)
 		{ // 내펫 없음 or 내펫 정지
 
 			if(petAI_MyPet!=null){
@@ -166,7 +166,7 @@ public class ElevatorBlockManager : TargetAbleBase {
 			isMyPetPass = true;
 		} 
 		
-		if( petAI_AiPet == null || petAI_AiPet.GetComponent<CharacterMovement>().Forward == CharacterMovement.E_Forward.Stop)
+		if( petAI_AiPet == null || petAI_AiPet.GetComponent<CharacterMovement>().Forward == CharacterMovement.E_Forwad.none)
 		{// AI펫 없음 or AI펫 정지
 
 			if(petAI_AiPet!=null){

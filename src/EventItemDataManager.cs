@@ -106,7 +106,7 @@ public class EventItemDataManager : MonoBehaviour
 
                 for (int i = 0; i < tempType.Length; ++i)
                 {
-                    eventData.TypeList.Add(int.Parse(tempType[i]).ToEnum<Constants.ItemEnum.E_ITEM_TYPE>());
+                    eventData.TypeList.Add(Constants.ToEnum<Constants.ItemEnum.E_ITEM_TYPE>(int.Parse(tempType[i])));
                 }
 
                 eventData.ItemID = int.Parse(xn["ItemID"].InnerText);

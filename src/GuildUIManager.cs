@@ -275,7 +275,7 @@ public class GuildUIManager : UIManagerBase<GuildUIManager>
 
 	#region Server Send
 	// 길드정보 보냄 (멤버 현재 페이지, 길드 정보 필요 여부, 수신 함수)
-	public void SendGuildMyInfo(Action<List<DGuildChar>, int> onReq, int memberPage, bool needGuildInfo)
+	public void SendGuildMyInfo(Action<List<DGuildChar>, int> onReq, int memberPage = 0, bool needGuildInfo = true)
 	{
 		SFSObject sfsobj	= SFSObject.NewInstance();
 		sfsobj.PutByte ("1", (byte)(needGuildInfo ? 1 : 0));

@@ -256,9 +256,9 @@ public class ItemDataManager : MonoBehaviour
 						newItem.ItemSave = true;
 					}
 
-					// The cast is valid because GetMyType reports Equipment, and only the equip
+					// The cast is valid because GetMyType reports EquipItem, and only the equip
 					// branch above builds EquipItem.
-					if (newItem.ItemSave && newItem.GetMyType() == ItemData.ItemType.Equipment)
+					if (newItem.ItemSave && newItem.GetMyType() == ItemData.E_EntityType.EquipItem)
 					{
 						ItemData.EquipItem tempEquip = newItem as ItemData.EquipItem;
 						if (tempEquip.IsCostume)

@@ -506,7 +506,7 @@ public class LoadingManager : MonoBehaviour
         }
     }
 
-    public void LoadTown(E_FADE_EFFECT e_fadeEffect, bool isShowBattleUI = true, bool hideLoadingBar = false)
+    public void LoadTown(E_FADE_EFFECT e_fadeEffect = E_FADE_EFFECT.FadeInOut, bool isShowBattleUI = true, bool hideLoadingBar = false, bool isMission = false)
     {
         OptionManager.Instance.TownList = 1;
 

@@ -51,7 +51,7 @@ public class MiniItemInfo : MonoBehaviour
 
         // The number from SetItem picks a layout: up to 2 share the smallest box, 3 and 4 grow it
         // by 19 units each; other values leave the layout unchanged.
-        switch(mStatusInfoEquipData.SetItem(item))
+        switch(mStatusInfoEquipData.SetItem(item, false, 0))
         {
             case -1:
             case 0:

@@ -505,7 +505,7 @@ public partial class MultiDungeonManager : NonCreateSingleton<MultiDungeonManage
 
 				RandomSeed = sfsobject.GetInt("r");
 
-				byte[] missionZonesDataByte = sfsobject.GetByteArray("z");
+				ByteArray missionZonesDataByte = sfsobject.GetByteArray("z");
 				missionDataInfo.InitZone();
 				missionDataInfo.Read(missionZonesDataByte);
 

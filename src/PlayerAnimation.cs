@@ -915,7 +915,7 @@ public class PlayerAnimation : MonoBehaviour {
             
 		if (mPlayerAI != null)
 		{
-			mPlayerAI.Init();
+			mPlayerAI.Init(false);
 		}
 	}
 

@@ -59,7 +59,7 @@ public class TrialTowerFloorHelper
         btn.SetButtonEnable(open);
         // Lock is hidden here; SetActive shows it only when the button object is turned off.
         goLock.SetActive(false);
-        titleOwnerName.text = (mode == Window.TrialTowerTabWindow.TabMode.RankPersonal) ? NGUILocalization.instance.Get(Constants.Localize.E_LocalizeKey.A1247) : NGUILocalization.instance.Get(Constants.Localize.E_LocalizeKey.A1248);
+        titleOwnerName.text = (mode == Window.TrialTowerTabWindow.TabMode.Person) ? NGUILocalization.instance.Get(Constants.Localize.E_LocalizeKey.A1247) : NGUILocalization.instance.Get(Constants.Localize.E_LocalizeKey.A1248);
         ownerName.text = data.Name;
         challengeNum.text = data.GameCount.ToString() + NGUILocalization.instance.Get(Constants.Localize.E_LocalizeKey.A1246);
 
@@ -67,7 +67,7 @@ public class TrialTowerFloorHelper
         // the guild mark otherwise.
         if (string.IsNullOrEmpty(data.ImgUrl))
         {
-            if (mode == Window.TrialTowerTabWindow.TabMode.RankPersonal)
+            if (mode == Window.TrialTowerTabWindow.TabMode.Person)
             {
                 icon.mainTexture = Singleton<BundlePatchManager>.Instance.ResourcesLoad<Texture>(JobSystem.BaseJob.GetClassRule((Constants.ChainComboEnum.E_Class)data.Job, "Public/UI/TrialTower/Pic ", string.Empty));
             }
@@ -88,9 +88,9 @@ public class TrialTowerFloorHelper
     /// </summary>
     public void ChangeMode(Window.TrialTowerTabWindow.TabMode mode)
     {
-        titleOwnerName.text = (mode == Window.TrialTowerTabWindow.TabMode.RankPersonal) ? NGUILocalization.instance.Get(Constants.Localize.E_LocalizeKey.A1247) : NGUILocalization.instance.Get(Constants.Localize.E_LocalizeKey.A1248);
+        titleOwnerName.text = (mode == Window.TrialTowerTabWindow.TabMode.Person) ? NGUILocalization.instance.Get(Constants.Localize.E_LocalizeKey.A1247) : NGUILocalization.instance.Get(Constants.Localize.E_LocalizeKey.A1248);
 
-        if (mode == Window.TrialTowerTabWindow.TabMode.RankPersonal)
+        if (mode == Window.TrialTowerTabWindow.TabMode.Person)
         {
             icon.mainTexture = Singleton<BundlePatchManager>.Instance.ResourcesLoad<Texture>(JobSystem.BaseJob.GetClassRule((Constants.ChainComboEnum.E_Class)data.Job, "Public/UI/TrialTower/Pic ", string.Empty));
         }

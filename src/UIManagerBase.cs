@@ -151,7 +151,7 @@ public abstract class UIManagerBase<T> : MonoBehaviour where T : UIManagerBase<T
 		}
 	}
 
-	public static void ShowUI(bool show, Action onFadeOutEnd = null)
+	public static void ShowUI(bool show = true, Action onFadeOutEnd = null)
 	{
 		// Ignores a show while already visible, and a hide while neither visible nor hidden; a
 		// hidden screen can still be closed.
@@ -390,7 +390,7 @@ public abstract class UIManagerBase<T> : MonoBehaviour where T : UIManagerBase<T
 	/// <summary>
 	/// changeIsHide is ignored here; hiding always sets both flags and deactivates the root.
 	/// </summary>
-	public virtual void HideUI(bool hide, bool changeIsHide = true)
+	public virtual void HideUI(bool hide = true, bool changeIsHide = true)
 	{
 		IsHide = hide;
 		IsVisible = !hide;

@@ -265,7 +265,7 @@ namespace Window
             }
             else
             {
-                GlobalMessageBox.Show(Info: rCode.Message);
+                GlobalMessageBox.Show(rCode.Message);
             }
         }
 
@@ -311,7 +311,7 @@ namespace Window
             }
             else
             {
-                GlobalMessageBox.Show(Info: rCode.Message);
+                GlobalMessageBox.Show(rCode.Message);
             }
         }
         #endregion

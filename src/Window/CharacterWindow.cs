@@ -111,9 +111,9 @@ namespace Window
 			#endregion
 			
 			#region [Event Button]
-			// The event panel shows only in Normal mode with no slot selected and when the save
+			// The event panel shows only in Select mode with no slot selected and when the save
 			// data allows a jump character.
-			this._goSetActive(this.uiEvent, this.mode == CharacterTabWindow.E_Mode.Normal && this.state == CharacterJobSelectData.E_State.None && SaveDataManager.Instance.SaveData.IsCreateableJumpCharacter);
+			this._goSetActive(this.uiEvent, this.mode == CharacterTabWindow.E_Mode.Select && this.state == CharacterJobSelectData.E_State.None && SaveDataManager.Instance.SaveData.IsCreateableJumpCharacter);
 			#endregion
 		}
 		#endregion

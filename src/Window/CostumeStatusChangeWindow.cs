@@ -192,9 +192,9 @@ namespace Window
 					CostumeOption.E_CostumeGrade grade;
 					SaveDataManager.Instance.m_PlayerData.m_UserInventoryData.GetCostumeGrade(itemResult.ItemDBID, out grade);
 					
-					// Grades ranked below RARE cannot use single-stat reroll and only get a
+					// Grades ranked below Grade2 cannot use single-stat reroll and only get a
 					// message.
-					if ((int)CostumeOption.E_CostumeGrade.RARE > (int)grade)
+					if ((int)CostumeOption.E_CostumeGrade.Grade2 > (int)grade)
 					{
 						GlobalMessageBox.Show(Localize.GetText(E_LocalizeKey.A973), string.Empty);
 					}

@@ -69,25 +69,25 @@ namespace Window
 
 		#region EventFunc
 		/// <summary>
-		/// Gold type maps to a skill gem donation, otherwise to a level up gem donation. The give
-		/// popup opens before this one closes.
+		/// Gold type maps to a gem-to-gold donation, otherwise to a gem-to-guild-point donation. The
+		/// give popup opens before this one closes.
 		/// </summary>
 		private void onClickGiveDia(GameObject go)
 		{
 			UIManagerBase<GuildUIManager>.Instance.m_GuildGivePopupWindow.SetGiveType(
-				giveType == GiveType.Gold ? GuildGivePopupWindow.GiveType.SkillDia : GuildGivePopupWindow.GiveType.LevelUpDia);
+				giveType == GiveType.Gold ? GuildGivePopupWindow.GiveType.DiaToGold : GuildGivePopupWindow.GiveType.DiaToPoint);
 			UIManagerBase<GuildUIManager>.Instance.m_GuildGivePopupWindow.ShowWindow (true);
 			ShowWindow (false);
 			SoundManager.Instance.PlayEffect("Effect/UI/button(deny)", 0);
 		}
 		
 		/// <summary>
-		/// Gold type maps to a skill gold donation, otherwise to a level up guild point donation.
+		/// Gold type maps to a gold donation, otherwise to a guild point donation.
 		/// </summary>
 		private void onClickGivePoint(GameObject go)
 		{
 			UIManagerBase<GuildUIManager>.Instance.m_GuildGivePopupWindow.SetGiveType(
-				giveType == GiveType.Gold ? GuildGivePopupWindow.GiveType.SkillGold : GuildGivePopupWindow.GiveType.LevelUpPoint);
+				giveType == GiveType.Gold ? GuildGivePopupWindow.GiveType.Gold : GuildGivePopupWindow.GiveType.GuildPoint);
 			UIManagerBase<GuildUIManager>.Instance.m_GuildGivePopupWindow.ShowWindow (true);
 			ShowWindow (false);
 			SoundManager.Instance.PlayEffect("Effect/UI/button(deny)", 0);

@@ -156,7 +156,7 @@ namespace Window
                         dungeonType = DungeonDataManager.Instance.GetDungeonDataByChapter(StageManager.Instance.m_StageData.ChapterNumber).DungeonType;
                     }
 
-					DungeonType enumType = dungeonType.ToEnum<DungeonType>();
+					DungeonType enumType = Constants.ToEnum<DungeonType>(dungeonType);
 
 					switch(enumType)
 					{

@@ -149,7 +149,7 @@ namespace Window
 
 		void onClickPass(bool check)
 		{
-			UIManagerBase<GuildUIManager>.Instance.m_GuildMemberWindow.SetBarMode(check ? GuildMemberBarHelper.BarMode.Kick : GuildMemberBarHelper.BarMode.GuildPoint);
+			UIManagerBase<GuildUIManager>.Instance.m_GuildMemberWindow.SetBarMode(check ? GuildMemberBarHelper.BarMode.Pass : GuildMemberBarHelper.BarMode.GuildPoint);
 			SoundManager.Instance.PlayEffect("Effect/UI/button(click)");
 		}
 

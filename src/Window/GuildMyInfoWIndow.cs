@@ -173,8 +173,8 @@ namespace Window
 				this.btnOut.SetActive(false);
 
 				// Info and Skill share the same layout and differ only in background: Skill gets
-				// MyGuildSkill, Info gets MyGuild.
-				UIManagerBase<GuildUIManager>.Instance.m_GuildBackgroundWindow.BGMode = (mode != E_InfoMode.Info ? GuildBackgroundWindow.E_BGMode.MyGuildSkill : GuildBackgroundWindow.E_BGMode.MyGuild);
+				// Skill, Info gets MyGuild.
+				UIManagerBase<GuildUIManager>.Instance.m_GuildBackgroundWindow.BGMode = (mode != E_InfoMode.Info ? GuildBackgroundWindow.E_BGMode.Skill : GuildBackgroundWindow.E_BGMode.MyGuild);
 				break;
 			case GuildMyInfoWindow.E_InfoMode.ManageInfo:
 				this.guildInfoGO.SetActive(true);

@@ -294,7 +294,7 @@ namespace Window
                 // With no dungeon the UI closes at once; after play ends, giving up or a
                 // disconnect also closes it right away, and otherwise the client asks the server
                 // to leave and waits for onDungeonRoomOut.
-                if (NonCreateSingleton<MultiDungeonManager>.Instance.DGState == MultiDungeonManager.DungeonState.DungeonNone)
+                if (NonCreateSingleton<MultiDungeonManager>.Instance.DGState == MultiDungeonManager.DungeonState.None)
                 {
                     closeUI();
                 }

@@ -725,7 +725,7 @@ namespace Window
 					for( int i = 0; i < usedItems.Count; i++ )
 					{
 						DItemUpdate itemUpdate = new DItemUpdate();
-						itemUpdate.setSFSObjectToObjectData( usedItems.GetSFSObject(i) );
+						SFSObjectUtil.setSFSObjectToObjectData( usedItems.GetSFSObject(i), itemUpdate );
 						itemUpdate.UpdateHelper();
 					}
 				}
@@ -737,7 +737,7 @@ namespace Window
 					// player for this battle.
 					var cInfo = new DCharBattleInfo();
 						
-					cInfo.setSFSObjectToObjectData( sfsObject.GetSFSObject( "4" ) );
+					SFSObjectUtil.setSFSObjectToObjectData( sfsObject.GetSFSObject( "4" ), cInfo );
 
 					FriendData ai;
 					GameObject aiGo;
@@ -783,7 +783,7 @@ namespace Window
 			if (isSuccess)
 			{
 				DQuestInfo dQuestInfo = new DQuestInfo();
-				dQuestInfo.setSFSObjectToObjectData(sfsObject.GetSFSObject("1"));
+				SFSObjectUtil.setSFSObjectToObjectData(sfsObject.GetSFSObject("1"), dQuestInfo);
 
 				// The popup is built from questData and isSecondReward before UpdateHelper and
 				// updateQuestInfo run. This way it shows the reward that was just claimed, not the

@@ -111,7 +111,7 @@ namespace Window
                                 else
                                 {
                                     itemList[i].e_RemarkType = NonCreateSingleton<PetManager>.Instance.IsLinkPet(petContentsList[index].PetDBID) ?
-                                                                InventoryItemInfo.E_RemarkType.Link : InventoryItemInfo.E_RemarkType.None;
+                                                                InventoryItemInfo.E_RemarkType.LinkedPet : InventoryItemInfo.E_RemarkType.None;
                                 }
                             }
                         }
@@ -139,7 +139,7 @@ namespace Window
                                 else
                                 {
                                     itemList[i].e_RemarkType = NonCreateSingleton<PetManager>.Instance.IsLinkPet(petContentsList[index].PetDBID) ?
-                                                                InventoryItemInfo.E_RemarkType.Link : InventoryItemInfo.E_RemarkType.None;
+                                                                InventoryItemInfo.E_RemarkType.LinkedPet : InventoryItemInfo.E_RemarkType.None;
                                 }
                             }
                         }
@@ -160,7 +160,7 @@ namespace Window
                             else
                             {
                                 itemList[i].e_RemarkType = NonCreateSingleton<PetManager>.Instance.IsLinkPet(petContentsList[index].PetDBID) ?
-                                                            InventoryItemInfo.E_RemarkType.Link : InventoryItemInfo.E_RemarkType.None;
+                                                            InventoryItemInfo.E_RemarkType.LinkedPet : InventoryItemInfo.E_RemarkType.None;
                             }
                         }
                         else
@@ -187,7 +187,7 @@ namespace Window
                                 else
                                 {
                                     itemList[i].e_RemarkType = NonCreateSingleton<PetManager>.Instance.IsLinkPet(petContentsList[index].PetDBID) ?
-                                                                InventoryItemInfo.E_RemarkType.Link : InventoryItemInfo.E_RemarkType.None;
+                                                                InventoryItemInfo.E_RemarkType.LinkedPet : InventoryItemInfo.E_RemarkType.None;
                                 }
                             }
                         }

@@ -221,7 +221,7 @@ namespace Window
 					// A grade of None adds no prefix to the item name.
 					switch (costumeOption.e_CostumeGrade)
 					{
-						case CostumeOption.E_CostumeGrade.None: break;
+						case CostumeOption.E_CostumeGrade.NONE: break;
 						default: this.labelItemName.text = $"{string.Format(Localize.GetText(Localize.E_LocalizeKey.A776), (int)costumeOption.e_CostumeGrade)} {this.labelItemName.text}"; break;
 					}
 				}

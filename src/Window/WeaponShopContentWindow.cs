@@ -316,7 +316,7 @@ namespace Window
                     dataCount = upgradeCostumeContentsList.Count;
                     break;
                 case TabMode.SelectCostume:
-                    CostumeOption.E_CostumeGrade costumeGrade = CostumeOption.E_CostumeGrade.None;
+                    CostumeOption.E_CostumeGrade costumeGrade = CostumeOption.E_CostumeGrade.NONE;
                     CostumeOption.E_CostumeGrade currentCostumeGrade = UIManagerBase<WeaponShopUIManager>.Instance.mWeaponShopUpgradeWindow.CurrentCostumeGrade;
                     contentsList.AddRange(SaveDataManager.Instance.m_PlayerData.m_UserInventoryData.CostumeItemList.FindAll(a =>
                     {
