@@ -1,0 +1,124 @@
+// Stand-in for the Unity engine (UnityEngine): Vector2, a 2D point or direction, with Unity's
+// formulas and its implicit conversions to and from Vector3 (z dropped, or set to 0).
+using System;
+using System.Globalization;
+
+namespace UnityEngine
+{
+	public struct Vector2
+	{
+		internal const float kEpsilon = 1e-5f;
+
+		public float x;
+		public float y;
+
+		public Vector2(float x, float y)
+		{
+			this.x = x;
+			this.y = y;
+		}
+
+		public static Vector2 zero
+		{
+			get { return new Vector2(0f, 0f); }
+		}
+
+		public static Vector2 one
+		{
+			get { return new Vector2(1f, 1f); }
+		}
+
+		public float magnitude
+		{
+			get { return (float)Math.Sqrt(x * x + y * y); }
+		}
+
+		public float sqrMagnitude
+		{
+			get { return x * x + y * y; }
+		}
+
+		public Vector2 normalized
+		{
+			get
+			{
+				float mag = magnitude;
+				if (mag > kEpsilon)
+				{
+					return this / mag;
+				}
+				return zero;
+			}
+		}
+
+		public static float Dot(Vector2 lhs, Vector2 rhs)
+		{
+			return lhs.x * rhs.x + lhs.y * rhs.y;
+		}
+
+		public static Vector2 Min(Vector2 lhs, Vector2 rhs)
+		{
+			return new Vector2(Math.Min(lhs.x, rhs.x), Math.Min(lhs.y, rhs.y));
+		}
+
+		public static Vector2 Max(Vector2 lhs, Vector2 rhs)
+		{
+			return new Vector2(Math.Max(lhs.x, rhs.x), Math.Max(lhs.y, rhs.y));
+		}
+
+		public static Vector2 operator +(Vector2 a, Vector2 b)
+		{
+			return new Vector2(a.x + b.x, a.y + b.y);
+		}
+
+		public static Vector2 operator -(Vector2 a, Vector2 b)
+		{
+			return new Vector2(a.x - b.x, a.y - b.y);
+		}
+
+		public static Vector2 operator /(Vector2 a, float d)
+		{
+			return new Vector2(a.x / d, a.y / d);
+		}
+
+		public static bool operator ==(Vector2 lhs, Vector2 rhs)
+		{
+			return (lhs - rhs).sqrMagnitude < kEpsilon * kEpsilon;
+		}
+
+		public static bool operator !=(Vector2 lhs, Vector2 rhs)
+		{
+			return !(lhs == rhs);
+		}
+
+		public static implicit operator Vector2(Vector3 v)
+		{
+			return new Vector2(v.x, v.y);
+		}
+
+		public static implicit operator Vector3(Vector2 v)
+		{
+			return new Vector3(v.x, v.y, 0f);
+		}
+
+		public override bool Equals(object other)
+		{
+			if (!(other is Vector2))
+			{
+				return false;
+			}
+			Vector2 v = (Vector2)other;
+			return x.Equals(v.x) && y.Equals(v.y);
+		}
+
+		public override int GetHashCode()
+		{
+			return x.GetHashCode() ^ (y.GetHashCode() << 2);
+		}
+
+		public override string ToString()
+		{
+			return "(" + x.ToString("F1", CultureInfo.InvariantCulture) + ", " + y.ToString("F1", CultureInfo.InvariantCulture) + ")";
+		}
+	}
+}

@@ -1,0 +1,81 @@
+// Stand-in for the Unity engine (UnityEngine): Vector4, four floats (NGUI keeps clip ranges and
+// margins in it), with Unity's implicit conversions to and from Vector2/Vector3.
+using System;
+using System.Globalization;
+
+namespace UnityEngine
+{
+	public struct Vector4
+	{
+		internal const float kEpsilon = 1e-5f;
+
+		public float x;
+		public float y;
+		public float z;
+		public float w;
+
+		public Vector4(float x, float y, float z, float w)
+		{
+			this.x = x;
+			this.y = y;
+			this.z = z;
+			this.w = w;
+		}
+
+		public static Vector4 zero
+		{
+			get { return new Vector4(0f, 0f, 0f, 0f); }
+		}
+
+		public float sqrMagnitude
+		{
+			get { return x * x + y * y + z * z + w * w; }
+		}
+
+		public static Vector4 operator -(Vector4 a, Vector4 b)
+		{
+			return new Vector4(a.x - b.x, a.y - b.y, a.z - b.z, a.w - b.w);
+		}
+
+		public static bool operator ==(Vector4 lhs, Vector4 rhs)
+		{
+			return (lhs - rhs).sqrMagnitude < kEpsilon * kEpsilon;
+		}
+
+		public static bool operator !=(Vector4 lhs, Vector4 rhs)
+		{
+			return !(lhs == rhs);
+		}
+
+		public static implicit operator Vector4(Vector3 v)
+		{
+			return new Vector4(v.x, v.y, v.z, 0f);
+		}
+
+		public static implicit operator Vector3(Vector4 v)
+		{
+			return new Vector3(v.x, v.y, v.z);
+		}
+
+		public override bool Equals(object other)
+		{
+			if (!(other is Vector4))
+			{
+				return false;
+			}
+			Vector4 v = (Vector4)other;
+			return x.Equals(v.x) && y.Equals(v.y) && z.Equals(v.z) && w.Equals(v.w);
+		}
+
+		public override int GetHashCode()
+		{
+			return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2) ^ (w.GetHashCode() >> 1);
+		}
+
+		public override string ToString()
+		{
+			CultureInfo c = CultureInfo.InvariantCulture;
+			return "(" + x.ToString("F1", c) + ", " + y.ToString("F1", c) + ", " + z.ToString("F1", c) + ", " + w.ToString("F1", c) + ")";
+		}
+	}
+}
