@@ -7,7 +7,8 @@
 // HostMap redirects host names: Connect looks up the host it is given (then the entry "*", which
 // stands for every host not named), and connects to the mapped "host:port" (or "host", keeping the
 // port asked for) instead. Runs and tests map the code's server names to the local stand-in, e.g.
-// SmartFox.HostMap["*"] = "127.0.0.1:" + server.Port. With no entry the host is used as given.
+// SmartFox.HostMap["*"] = "127.0.0.1:" + server.Port. With no entry only a loopback host is used as
+// given; any other host is refused, as an unreachable one is, so no run reaches a real server.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -130,6 +131,10 @@ namespace Sfs2X
 				{
 					if (!HostMap.TryGetValue("*", out target))
 					{
+						if (host != "localhost" && host != "::1" && (host == null || !host.StartsWith("127.")))
+						{
+							host = null;
+						}
 						return;
 					}
 				}
