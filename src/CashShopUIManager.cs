@@ -363,7 +363,7 @@ public sealed class CashShopUIManager : UIManagerBase<CashShopUIManager> {
                     GlobalMessageBox.ButtonColorYes = GlobalMessageBox.E_ButtonColor.BtnGreen;
                     GlobalMessageBox.ButtonColorNo = GlobalMessageBox.E_ButtonColor.BtnYellow;
                     GlobalMessageBox.Show(NGUILocalization.instance.Get(E_LocalizeKey.A422),
-                        NGUILocalization.instance.Get(E_LocalizeKey.A849), Localize.OK,
+                        NGUILocalization.instance.Get(E_LocalizeKey.A849), Constants.Localize.OK,
                         (GameObject go) =>
                         {
                             m_ItemBoxWindow.SetRandomBoxItem(m_ShopItemsPurchaseWindow.mItemData.Num, m_ShopItemsPurchaseWindow.mItemData.Name);

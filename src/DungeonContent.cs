@@ -91,7 +91,7 @@ public class DungeonContent : MonoBehaviour {
     {
         // The DungeonType string from data is converted to the enum. Types without a case here do
         // nothing on confirm.
-        DungeonDataNamespace.DungeonType type = data.DungeonType.ToEnum<DungeonDataNamespace.DungeonType>();
+        DungeonDataNamespace.DungeonType type = Constants.ToEnum<DungeonDataNamespace.DungeonType>(data.DungeonType);
 
         switch (type)
         {

@@ -26,7 +26,7 @@ public class GuildSkill {
     public GuildSkill() { }
     public GuildSkill(DGuildSkill dGuildSkill) {
         GuildID = dGuildSkill.guild_id;
-        e_GuildSkillType = dGuildSkill.guild_skill_type.ToEnum<E_GuildSkillType>();
+        e_GuildSkillType = Constants.ToEnum<E_GuildSkillType>(dGuildSkill.guild_skill_type);
         SkillLevel = dGuildSkill.guild_skill_level;
         SkillExp = dGuildSkill.guild_skill_exppoint;
 

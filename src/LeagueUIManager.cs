@@ -7,7 +7,6 @@ using Vectrosity;
 using Window;
 
 using static Constants;
-using static Constants.Util;
 
 /// <summary>
 /// Singleton screen for the league menu. The static flags IsVisible and IsHide outlive the object

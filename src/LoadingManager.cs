@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using static Constants.AssetBundle;
 using static Constants.Localize;
-using static Constants.Sound;
 using UnityEngine;
 
 /// <summary>

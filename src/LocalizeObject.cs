@@ -19,7 +19,7 @@ public class LocalizeObject : MonoBehaviour {
     {
         // currentLanguage is parsed into Unity's SystemLanguage enum, so its string must match an
         // enum member name.
-        SystemLanguage sysLang = NGUILocalization.instance.currentLanguage.ToEnum<SystemLanguage>();
+        SystemLanguage sysLang = Constants.ToEnum<SystemLanguage>(NGUILocalization.instance.currentLanguage);
 
         CustomUtils.SetActive(korean, sysLang == SystemLanguage.Korean);
         CustomUtils.SetActive(english, sysLang == SystemLanguage.English);

@@ -1784,7 +1784,7 @@ public sealed class NetworkManager : NonCreateSingleton<NetworkManager>
 			GlobalMessageBox.Show(NGUILocalization.instance.Get(Constants.Localize.E_LocalizeKey.A883));
 			return;
 		}
-		if (MultiEventDungeonUIManager.IsVisible == true && UIManagerBase<MultiEventDungeonUIManager>.Instance.mMultiEventDungeonWindow.mState != Constants.MultiEventState.E_MultiEventState.Default)
+		if (MultiEventDungeonUIManager.IsVisible == true && UIManagerBase<MultiEventDungeonUIManager>.Instance.mMultiEventDungeonWindow.mState != Window.MultiEventDungeonWindow.E_State.Normal)
 		{
 			GlobalMessageBox.Show(Constants.Localize.GetText(Constants.Localize.E_LocalizeKey.A960));
 			return;
@@ -1809,7 +1809,7 @@ public sealed class NetworkManager : NonCreateSingleton<NetworkManager>
 			GlobalMessageBox.Show(NGUILocalization.instance.Get(Constants.Localize.E_LocalizeKey.A883));
 			return;
 		}
-		if (MultiEventDungeonUIManager.IsVisible == true && UIManagerBase<MultiEventDungeonUIManager>.Instance.mMultiEventDungeonWindow.mState != Constants.MultiEventState.E_MultiEventState.Default)
+		if (MultiEventDungeonUIManager.IsVisible == true && UIManagerBase<MultiEventDungeonUIManager>.Instance.mMultiEventDungeonWindow.mState != Window.MultiEventDungeonWindow.E_State.Normal)
 		{
 			GlobalMessageBox.Show(Constants.Localize.GetText(Constants.Localize.E_LocalizeKey.A960));
 			return;

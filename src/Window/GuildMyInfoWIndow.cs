@@ -4,7 +4,6 @@ using static Constants;
 using static Constants.Localize;
 using static Protocol;
 using static Constants.GuildEnum;
-using static Constants.Util;
 
 namespace Window
 {

@@ -6,7 +6,6 @@ using static Constants.Localize;
 using static Constants;
 using static Protocol;
 using static Constants.GuildEnum;
-using static Constants.Util;
 
 namespace Window
 {

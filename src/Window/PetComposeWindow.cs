@@ -27,7 +27,7 @@ namespace Window
             col = uiObject.GetComponent<Collider>();
             Transform uiSkillChange = uiObject.transform.GetChild(0);
             btnCompose = new ButtonAdvancedHelper(uiSkillChange.FindChild("Btn Compose").gameObject);
-            btnCompose.ButtonText = Localize.GetText(E_LocalizeKey.A824);
+            btnCompose.ButtonText = Constants.Localize.GetText(E_LocalizeKey.A824);
             btnCompose.onClick = onClickedBtnCompose;
 
             Transform ani = uiSkillChange.FindChild("ani");

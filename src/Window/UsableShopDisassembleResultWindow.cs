@@ -142,15 +142,15 @@ namespace Window
                 switch(kvp.Key)
                 {
                     case E_SoulGrade.Low:
-                        itemList[index].SetItem(326200600, kvp.Value, 0);
+                        itemList[index].SetItem(326200600, kvp.Value, 0L);
                         sb.AppendFormat(NGUILocalization.instance.Get(Constants.Localize.E_LocalizeKey.A799), kvp.Value);
                         break;
                     case E_SoulGrade.Mid:
-                        itemList[index].SetItem(326300600, kvp.Value, 0);
+                        itemList[index].SetItem(326300600, kvp.Value, 0L);
                         sb.AppendFormat(NGUILocalization.instance.Get(Constants.Localize.E_LocalizeKey.A800), kvp.Value);
                         break;
                     case E_SoulGrade.High:
-                        itemList[index].SetItem(326400600, kvp.Value, 0);
+                        itemList[index].SetItem(326400600, kvp.Value, 0L);
                         sb.AppendFormat(NGUILocalization.instance.Get(Constants.Localize.E_LocalizeKey.A801), kvp.Value);
                         break;
                 }

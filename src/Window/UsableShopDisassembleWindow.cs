@@ -176,7 +176,7 @@ namespace Window
 
                 // Key "1" carries the result grade. It shares E_RecipeSucessType with crafting, so
                 // its values 1 to 4 pick the clip EF_Gage_01 to EF_Gage_04.
-                type = sfsObject.GetByte("1").ToEnum<UsableShopMakingWindow.E_RecipeSucessType>();
+                type = Constants.ToEnum<UsableShopMakingWindow.E_RecipeSucessType>(sfsObject.GetByte("1"));
                 Constants.DSLog.AddDebug("type", (byte)type);
 
                 var low = sfsObject.GetByte("2");
