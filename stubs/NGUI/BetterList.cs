@@ -1,0 +1,28 @@
+// Stand-in for NGUI (2.x API): BetterList<T>, NGUI's list with a public size.
+using System.Collections.Generic;
+
+public class BetterList<T>
+{
+	List<T> mItems = new List<T>();
+
+	public int size
+	{
+		get { return mItems.Count; }
+	}
+
+	public T this[int i]
+	{
+		get { return mItems[i]; }
+		set { mItems[i] = value; }
+	}
+
+	public void Add(T item)
+	{
+		mItems.Add(item);
+	}
+
+	public bool Remove(T item)
+	{
+		return mItems.Remove(item);
+	}
+}
