@@ -264,6 +264,149 @@ public sealed class BundlePatchManager : Singleton<BundlePatchManager>
 		}
 	}
 
+	/// <summary>
+	/// AssetStreamingStart: the bundles that ship with the app in the streaming assets. Reads the
+	/// patch list there and loads the character animation bundles, which CharacterManager reads
+	/// (and unloads) next; every other bundle loads on demand through LoadAssetBundle.
+	/// </summary>
+	public IEnumerator LoadStreamingAsset()
+	{
+		string localPath = Application.streamingAssetsPath + "/" + PatchURL;
+		string url = (Application.platform == RuntimePlatform.Android) ? localPath : ("file:///" + localPath);
+		yield return StartCoroutine(readPatchList(url, false));
+		yield return StartCoroutine(loadPatchBundles(false));
+	}
+
+	/// <summary>
+	/// AssetBundleDownloadStart: the bundles on the patch server. Reads the server's patch list,
+	/// downloads into the cache every bundle whose version differs from the one last stored (so no
+	/// later scene load has to wait for it), and keeps the character animation bundles loaded for
+	/// CharacterManager.
+	/// </summary>
+	public IEnumerator DownloadPatchList()
+	{
+		yield return StartCoroutine(readPatchList(serverPatchURL, true));
+		yield return StartCoroutine(loadPatchBundles(true));
+	}
+
+	/// <summary>
+	/// Fills bundleFile_Dic from the patch list at url: one bundle a line, "name,version,crc"
+	/// (commas, tabs or spaces between; the CRC may be left out, 0 skips the check). Blank lines
+	/// and lines starting with '#' are skipped. A failed download offers a retry, as a bundle
+	/// download does; a local list that cannot be read leaves the list empty (every load then
+	/// falls back to Resources).
+	/// </summary>
+	private IEnumerator readPatchList(string url, bool isRetry)
+	{
+		while (true)
+		{
+			WWW www = new WWW(url);
+			yield return www;
+			if (string.IsNullOrEmpty(www.error))
+			{
+				parsePatchList(www.text);
+				Constants.Log("[PatchList] ", bundleFile_Dic.Count, " bundles: ", www.url);
+				yield break;
+			}
+
+			Constants.LogError("patch list error: ", www.error, ", ", www.url);
+			if (!isRetry)
+			{
+				bundleFile_Dic.Clear();
+				yield break;
+			}
+			is3GorLTE = true;
+			GlobalMessageBox.Show(LanguageUtil.ToText(Constants.Localize.E_LocalizeKey.A36), Constants.Localize.OK, go => is3GorLTE = false, null, null);
+			while (is3GorLTE)
+			{
+				yield return null;
+			}
+		}
+	}
+
+	private void parsePatchList(string text)
+	{
+		bundleFile_Dic.Clear();
+		string[] lines = text.Split(new char[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries);
+		for (int i = 0; i < lines.Length; i++)
+		{
+			string line = lines[i].Trim();
+			if (line.Length == 0 || line.StartsWith("#"))
+			{
+				continue;
+			}
+			string[] parts = line.Split(new char[] { ',', '\t', ' ' }, StringSplitOptions.RemoveEmptyEntries);
+			int version;
+			if (parts.Length < 2 || !int.TryParse(parts[1], out version))
+			{
+				Constants.LogError("patch list line skipped: ", line);
+				continue;
+			}
+			uint crc = 0;
+			if (parts.Length > 2)
+			{
+				uint.TryParse(parts[2], out crc);
+			}
+			bundleFile_Dic[parts[0]] = new BundleVersionData(version, crc);
+		}
+	}
+
+	/// <summary>
+	/// Loads the listed animation bundles and, with cacheUpdates, downloads the other bundles whose
+	/// stored version differs, unloading each again once it is in the cache. Ccount counts the
+	/// bundles done; the title shows the progress.
+	/// </summary>
+	private IEnumerator loadPatchBundles(bool cacheUpdates)
+	{
+		List<string> keepList = new List<string>();
+		List<string> cacheList = new List<string>();
+		foreach (KeyValuePair<string, BundleVersionData> pair in bundleFile_Dic)
+		{
+			if (isAnimationBundle(pair.Key))
+			{
+				keepList.Add(pair.Key);
+			}
+			else if (cacheUpdates && PlayerPrefs.GetInt(pair.Key, -1) != pair.Value.Version)
+			{
+				cacheList.Add(pair.Key);
+			}
+		}
+
+		int total = keepList.Count + cacheList.Count;
+		Ccount = 0;
+		for (int i = 0; i < total; i++)
+		{
+			bool keep = i < keepList.Count;
+			string bundleName = keep ? keepList[i] : cacheList[i - keepList.Count];
+			NonCreateSingleton<NetworkManager>.Instance.SetLoadingMessage(LanguageUtil.ToText(Constants.Localize.E_LocalizeKey.A34), i, total);
+			if (!Singleton<BundleManager>.Instance.Contains(bundleName))
+			{
+				yield return StartCoroutine(DownloadAssetBundle(bundleName, bundleFile_Dic[bundleName]));
+			}
+			if (!keep)
+			{
+				Singleton<BundleManager>.Instance.UnloadAssetBundle(bundleName);
+			}
+			Ccount++;
+		}
+		if (total > 0)
+		{
+			NonCreateSingleton<NetworkManager>.Instance.SetLoadingMessage(LanguageUtil.ToText(Constants.Localize.E_LocalizeKey.A34), total, total);
+		}
+	}
+
+	private static bool isAnimationBundle(string bundleName)
+	{
+		foreach (Constants.AssetBundle.AssetBundleNames names in Constants.AssetBundle.AssetBundleNames.GetValues())
+		{
+			if (names.Value == bundleName && names.Value.StartsWith("Public/Animation"))
+			{
+				return true;
+			}
+		}
+		return false;
+	}
+
 	public T ResourcesLoad<T>(string path) where T : UnityEngine.Object
 	{
 		Constants.AssetBundle.AssetBundleNames assetBundleNames = null;

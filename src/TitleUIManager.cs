@@ -284,8 +284,8 @@ public class TitleUIManager : UIManagerBase<TitleUIManager>
     {
         ShowLoginButton(false);
         NonCreateSingleton<NetworkManager>.Instance.IsGuestMode = true;
-        // Guest play skips account login; the state depends on whether new resources were found.
-        NonCreateSingleton<NetworkManager>.Instance.mLoginState = NonCreateSingleton<NetworkManager>.Instance.IsNewResource ? NetworkManager.LoginState.PatchDownloaded : NetworkManager.LoginState.PatchCompleted;
+        // Guest play skips the platform sign-in; the auth server knows the guest by the device UUID.
+        NonCreateSingleton<NetworkManager>.Instance.mLoginState = NetworkManager.LoginState.SessionCheck;
     }
 
     IEnumerator login()

@@ -1,0 +1,6 @@
+namespace DungeonDataNamespace
+{
+	public class DungeonData
+	{
+	}
+}

@@ -1,0 +1,6 @@
+namespace ItemData
+{
+	public interface IEntity
+	{
+	}
+}

@@ -1,0 +1,8 @@
+using System;
+
+namespace JobSystem
+{
+	public class BaseJob
+	{
+	}
+}

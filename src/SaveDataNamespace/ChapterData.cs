@@ -1,0 +1,6 @@
+namespace SaveDataNamespace
+{
+	public class ChapterData
+	{
+	}
+}
