@@ -14,7 +14,7 @@ public class DCharAchievement
     /// </summary>
     public void UpdateHelper()
     {
-        AchievementData data = DataManager.AchievementDataManager.Instance.GetAchievement(achieve_id);
+        AchievementData data = AchievementDataManager.Instance.GetAchievement(achieve_id);
 	    if( data != null )
 	    {
 		    switch(active)

@@ -71,6 +71,13 @@ public class WhiteScreenManager : Singleton<WhiteScreenManager>
 		play(isWhite, show, DefaultFadeInTime, DefaultDelayTime, DefaultFadeOutTime, isDone, onCovered, onFadeOutEnd);
 	}
 
+	/// <summary>Fades that die with the object (a scene reset) leave the screen uncovered.</summary>
+	private void OnDestroy()
+	{
+		m_PlayCount = 0;
+		m_Alpha = 0f;
+	}
+
 	private static void play(bool isWhite, bool show, float fadeInTime, float delayTime, float fadeOutTime, Func<bool> isDone, Action<bool> onCovered, Action onFadeOutEnd)
 	{
 		WhiteScreenManager manager = Instance;
@@ -131,7 +138,10 @@ public class WhiteScreenManager : Singleton<WhiteScreenManager>
 		}
 		finally
 		{
-			m_PlayCount--;
+			if (m_PlayCount > 0)
+			{
+				m_PlayCount--;
+			}
 			if (m_PlayCount == 0)
 			{
 				m_Alpha = 0f;

@@ -418,6 +418,7 @@ namespace Window
                 return;
             }
             ResetPauseBtn();
+            UIManagerBase<AchievementUIManager>.ShowUI(true);
         }
 
         void onClickedSkillButton(GameObject go)

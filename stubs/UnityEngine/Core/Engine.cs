@@ -721,6 +721,10 @@ namespace UnityEngine
 			c.m_GameObject = go;
 			go.m_Components.Add(c);
 			MonoBehaviour mb = c as MonoBehaviour;
+			if (mb != null)
+			{
+				FillSerializedDefaults(mb);
+			}
 			if (mb != null && go.m_InScene)
 			{
 				RefreshBehaviour(mb);

@@ -140,6 +140,35 @@ namespace UnityEngine
 			}
 		}
 
+		// Unity's serializer never leaves a serialized string, list, array or [Serializable] class
+		// null on a script: a new component gets empty ones before Awake.
+		internal static void FillSerializedDefaults(MonoBehaviour c)
+		{
+			for (Type t = c.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+			{
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					Type ft = f.FieldType;
+					if (!IsSerializedField(f) || f.GetValue(c) != null || typeof(Object).IsAssignableFrom(ft))
+					{
+						continue;
+					}
+					if (ft == typeof(string))
+					{
+						f.SetValue(c, string.Empty);
+					}
+					else if (ft.IsArray)
+					{
+						f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
+					}
+					else if (!ft.IsValueType)
+					{
+						f.SetValue(c, NewInstance(ft));
+					}
+				}
+			}
+		}
+
 		static bool IsSerializedField(FieldInfo f)
 		{
 			if (f.IsStatic || f.IsInitOnly || f.IsLiteral || f.IsNotSerialized)

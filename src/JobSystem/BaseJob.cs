@@ -1,8 +1,0 @@
-using System;
-
-namespace JobSystem
-{
-	public class BaseJob
-	{
-	}
-}
