@@ -6,6 +6,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using DungeonDataNamespace;
 
 public class QuestManager : MonoBehaviour
 {

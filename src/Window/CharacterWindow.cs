@@ -1,6 +1,7 @@
 using UnityEngine;
 using Sfs2X.Entities.Data;
 using SaveDataNamespace;
+using DungeonDataNamespace;
 
 namespace Window
 {

@@ -7,6 +7,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using UnityEngine;
+using DungeonDataNamespace;
 
 namespace Window
 {

@@ -3,6 +3,7 @@ using UnityEngine;
 using System.Collections;
 using System.Text;
 using System.Collections.Generic;
+using DungeonDataNamespace;
 #endregion
 namespace Window
 {

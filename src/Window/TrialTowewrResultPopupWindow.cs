@@ -1,5 +1,6 @@
 using E_LocalizeKey = Constants.Localize.E_LocalizeKey;
 using UnityEngine;
+using DungeonDataNamespace;
 
 namespace Window
 {
