@@ -1,0 +1,6 @@
+namespace AIData
+{
+	public class AIPlayerData
+	{
+	}
+}
