@@ -280,7 +280,7 @@ public class EnemyAttack : MonoBehaviour
     /// <param name="burnDamage">화염데미지 값</param>
     /// <param name="attackID">Player SkillID</param>
     /// <returns></returns>
-    public bool Damage(Transform attackerTF, float criticalDamage, float criticalPer, int minATK, int maxATK, Vector3 dir, bool isBlow, bool isDownAttack, bool isStun, bool isFrozen, bool isBurn, bool isSlow, float stateRate, float plusSpeed = 0, float power = 1, bool aniPlay = true, int burnDamage = 0, int attackID = 0, bool isSkill = false)
+    public bool Damage(Transform attackerTF, float criticalDamage, float criticalPer, int minATK, int maxATK, Vector3 dir, bool isBlow = false, bool isDownAttack = false, bool isStun = false, bool isFrozen = false, bool isBurn = false, bool isSlow = false, float stateRate = 0, float plusSpeed = 0, float power = 1, bool aniPlay = true, int burnDamage = 0, int attackID = 0, bool isSkill = false)
     {
         // When the local player hits during an online dungeon, nothing is applied locally. The hit
         // is only sent to the server, and the ID is negated before sending. IDs below 10000 are

@@ -360,22 +360,22 @@ public sealed class InventoryUIManager : UIManagerBase<InventoryUIManager>
 
         // Only the main panels open at start. Item info, sell, box, lock, unseal and pet windows
         // stay hidden until they are requested.
-        m_MoneyInfoWindow.ShowWindow();
-        m_tabBarWindow.ShowWindow();
-        m_inventoryWindow.ShowWindow();
-        m_inventoryTabWindow.ShowWindow();
-		m_inventoryContentWindow.ShowWindow();
-		m_BagInvenWindow.ShowWindow();
-		m_statusInfoWindow.ShowWindow();
+        m_MoneyInfoWindow.ShowWindow(true);
+        m_tabBarWindow.ShowWindow(true);
+        m_inventoryWindow.ShowWindow(true);
+        m_inventoryTabWindow.ShowWindow(true);
+		m_inventoryContentWindow.ShowWindow(true);
+		m_BagInvenWindow.ShowWindow(true);
+		m_statusInfoWindow.ShowWindow(true);
 
         if (MissionUIManager.IsVisible)
-            MissionUIManager.Instance.HideUI();
+            MissionUIManager.Instance.HideUI(true);
 
 	    if (TrialTowerUIManager.IsVisible)
-		    TrialTowerUIManager.Instance.HideUI();
+		    TrialTowerUIManager.Instance.HideUI(true);
 
 		if (LeagueUIManager.IsVisible)
-			LeagueUIManager.Instance.HideUI();
+			LeagueUIManager.Instance.HideUI(true);
 
 		if (BattleUIManager.Instance != null)
 		{

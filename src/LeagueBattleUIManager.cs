@@ -334,7 +334,7 @@ public sealed class LeagueBattleUIManager : UIManagerBase<LeagueBattleUIManager>
                 BuffManager.Instance.SetBuffItem(bufItem);
         }
 
-        m_BattleBuffWindow.UpdateIconVIP(SaveDataManager.Instance.SaveData.IsVIP);
+        m_BattleBuffWindow.UpdateIconVIP(SaveDataManager.Instance.SaveData.IsVIP, true);
 
         // 물약 아이템을 자동 장착 한다.
         InventoryManager.Instance.AutoLinkItem(Constants.InvenEnum.EquipTarget.HPPotion);

@@ -120,7 +120,7 @@ public sealed class MultiEventDungeonUIManager : UIManagerBase<MultiEventDungeon
 	{
 		if (pause)
 		{
-			if (m_multiEventDungeonWindow.mState != MultiEventDungeonState.None)
+			if (m_multiEventDungeonWindow.mState != MultiEventDungeonWindow.E_State.Normal)
 			{
 				m_multiEventDungeonWindow.CloseUI();
 			}

@@ -202,7 +202,7 @@ public class PetAI : MonoBehaviour
 			{
 				// Emotion animations are limited to pets of RARE grade or higher; the idle sound
 				// plays for every grade.
-				if (petData.m_PetItem.E_Grade >= ItemClass.E_Grade.RARE)
+				if (petData.m_PetItem.E_Grade >= Constants.ItemEnum.E_ITEM_GRADE.Rare)
 				{
 					idleDeltaTime += Time.fixedDeltaTime;
 					if (idleDeltaTime >= emotionTime)

@@ -216,8 +216,8 @@ public class PlayerAttack : MonoBehaviour
     public void Damage(Transform attackerTF,
         float criticalDamage, float criticalPer,
         int minATK, int maxATK,
-        bool isDownAttack, bool isStun, bool isFrozen, bool isBurn, bool isSlow, bool isDown,
-        float stateRate, float power = 1f, bool aniPlay = true, bool ignoreDownCount = false, bool dotDamage = false, bool trapDamage = false,
+        bool isDownAttack, bool isStun = false, bool isFrozen = false, bool isBurn = false, bool isSlow = false, bool isDown = false,
+        float stateRate = 0f, float power = 1f, bool aniPlay = true, bool ignoreDownCount = false, bool dotDamage = false, bool trapDamage = false,
         int burnDamage = 0, int attackID = 0 // AI에게 보낼 값이 필요해서 아이디를 추가한다.
         )
     {

@@ -390,7 +390,7 @@ public abstract class UIManagerBase<T> : MonoBehaviour where T : UIManagerBase<T
 	/// <summary>
 	/// changeIsHide is ignored here; hiding always sets both flags and deactivates the root.
 	/// </summary>
-	public virtual void HideUI(bool hide = true, bool changeIsHide = true)
+	public virtual void HideUI(bool hide, bool changeIsHide = true)
 	{
 		IsHide = hide;
 		IsVisible = !hide;

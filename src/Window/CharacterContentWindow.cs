@@ -281,7 +281,7 @@ namespace Window
                     SaveDataManager.Instance.SaveData.IsCreateableJumpCharacter = false;
                 }
 
-                SFSObject sender = sfsObject.GetSFSObject("1");
+                ISFSObject sender = sfsObject.GetSFSObject("1");
                 DCharSimpleInfo charInfo = new DCharSimpleInfo();
                 SFSObjectUtil.setSFSObjectToObjectData(sender, charInfo);
 

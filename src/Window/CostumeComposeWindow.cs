@@ -238,7 +238,7 @@ namespace Window
 					{
 						btnCompose.ButtonText = Localize.GetText(Localize.E_LocalizeKey.A915);	//장비 변경
 
-						Item changeItemConsumable = ItemDataManager.Instance.GetItem(311600008);
+						ItemData.Item changeItemConsumable = ItemDataManager.Instance.GetItem(311600008);
 						labelInfo.text = string.Format(Localize.GetText(Localize.E_LocalizeKey.A916), changeItemConsumable.CashBuyCost);
 						spritePlus.spriteName = "outfitChangeArrow";
 						spritePlus.MakePixelPerfect();

@@ -124,7 +124,7 @@ namespace Window {
             isMyFriend = isMyFriend_;
 
             fd.SettingFriendCoustumeInfo(info);
-            CharacterManager.Instance.CreateCharacterWithFriendData(goPlayer, shadow: true);
+            CharacterManager.Instance.CreateCharacterWithFriendData(goPlayer, true, true);
             labelCharName.text = info.name;
             if (mOccupationIcon != null)
             {
@@ -151,7 +151,7 @@ namespace Window {
             {
                 GlobalMessageBox.Show(NGUILocalization.instance.Get(Localize.E_LocalizeKey.A196),
                                       NGUILocalization.instance.Get(Localize.E_LocalizeKey.A23),
-                                      priceContent: string.Format(NGUILocalization.instance.Get(Localize.E_LocalizeKey.A197), 6));
+                                      strComment: string.Format(NGUILocalization.instance.Get(Localize.E_LocalizeKey.A197), 6));
                 
                 return;
             }
@@ -190,7 +190,7 @@ namespace Window {
                 SaveDataManager.Instance.m_PlayerData.m_UserCharacterData.SendBuddyCount++;
                 GlobalMessageBox.Show(string.Format(NGUILocalization.instance.Get(Localize.E_LocalizeKey.A199), info.name, 6 - SaveDataManager.Instance.m_PlayerData.m_UserCharacterData.SendBuddyCount),
                                       NGUILocalization.instance.Get(Localize.E_LocalizeKey.A23),
-                                      priceContent: string.Format(NGUILocalization.instance.Get(Localize.E_LocalizeKey.A197), 6));
+                                      strComment: string.Format(NGUILocalization.instance.Get(Localize.E_LocalizeKey.A197), 6));
                 return;
             }
             else

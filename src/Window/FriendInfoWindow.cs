@@ -211,7 +211,7 @@ namespace Window
 
             //  cha_ cost
             objPlayer.GetComponent<FriendData>().SettingFriendCoustumeInfo(costumeInfo_);
-            CharacterManager.Instance.CreateCharacterWithFriendData(objPlayer, shadow: true);
+            CharacterManager.Instance.CreateCharacterWithFriendData(objPlayer, true, true);
         }
 
         // FriendData에서 첈_정보 받_니다.
@@ -258,7 +258,7 @@ namespace Window
 
             //  cha_ cost
             objPlayer.GetComponent<FriendData>().SettingFriendSimpleInfo(simpleInfo_);
-            CharacterManager.Instance.CreateCharacterWithFriendData(objPlayer, shadow: true);
+            CharacterManager.Instance.CreateCharacterWithFriendData(objPlayer, true, true);
         }
     } // class end
 } // namespace end

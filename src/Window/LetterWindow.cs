@@ -286,7 +286,7 @@ namespace Window
           instance.PutInt("1", this.CurrentFUID);
           instance.PutInt("2", this.CurrentFCID);
           instance.PutUtfString("3", str);
-          Protocol.LETTER_SEND.Send(new Protocol.OnSFSEvent(this.onResponseLetterSend), (ISFSObject) instance);
+          Protocol.LETTER_SEND.Send(new Protocol.OnSFSEvent(this.onResponseLetterSend), instance);
         }
         else
           GlobalMessageBox.Show(NGUILocalization.instance.Get(Localize.E_LocalizeKey.A346), string.Empty, (UIEventListener.VoidDelegate) null, (string) null, (string) null);
@@ -304,7 +304,7 @@ namespace Window
         return;
       SFSObject instance = SFSObject.NewInstance();
       instance.PutInt("1", this.currentDLetterInfo.seq);
-      Protocol.LETTER_GIFT_GET.Send(new Protocol.OnSFSEvent(this.onResponseLetterGiftGet), (ISFSObject) instance);
+      Protocol.LETTER_GIFT_GET.Send(new Protocol.OnSFSEvent(this.onResponseLetterGiftGet), instance);
     }
 
     private void onClickedDelete(GameObject go)

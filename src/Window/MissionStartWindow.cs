@@ -444,7 +444,7 @@ namespace Window
 				button_Complete.isEnabled = false;
 				button_Start.isEnabled = false;
 
-				if (questData.QuestType == E_QuestType.Main)
+				if (questData.QuestType == QUEST_TYPE.Main)
 				{
 					if (!obj_Restriction.activeSelf)
 					{
@@ -467,7 +467,7 @@ namespace Window
 
 			// Main quests and party play have no claimable item reward here, but isRemainedReward
 			// is still refreshed for StartMission.
-			if (questData.QuestType == E_QuestType.Main || !isSingleMode )
+			if (questData.QuestType == QUEST_TYPE.Main || !isSingleMode )
 			{
 				mReward.IsVisible = false;
 				button_Complete.isEnabled = false;

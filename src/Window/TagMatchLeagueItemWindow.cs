@@ -437,7 +437,7 @@ namespace Window
             /// </summary>
             private void onClickedBtn(GameObject go)
             {
-                GlobalMessageBox.Show(this.popupText, Constants.Localize.GetText(Constants.Localize.E_LocalizeKey.A1122), Constants.Localize.GetText(Constants.Localize.E_LocalizeKey.A137), yesEvent: delegate (GameObject goYes)
+                GlobalMessageBox.Show(this.popupText, Constants.Localize.GetText(Constants.Localize.E_LocalizeKey.A1122), Constants.Localize.GetText(Constants.Localize.E_LocalizeKey.A137), onClickedYes: delegate (GameObject goYes)
                 {
                     if (this.mPriceType == PriceType.Cash && SaveDataManager.Instance.SaveData.Cash < this.Price)
                     {

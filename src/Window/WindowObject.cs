@@ -19,7 +19,7 @@ namespace Window
 		/// Refreshes data and text only when changing from hidden to shown; repeated show calls do
 		/// nothing more.
 		/// </summary>
-		public virtual void ShowWindow(bool show = true)
+		public virtual void ShowWindow(bool show)
 		{
 			if(show && !isShow)
 			{
