@@ -633,7 +633,9 @@ public class AI : MonoBehaviour
 
 				// As on the player: the ticks are dealt here only outside the online dungeon, whose
 				// server sends its own damage (RESULT_DOTDAMAGE).
-				if (!NonCreateSingleton<MultiDungeonManager>.Instance.IsDungeonPlaying && m_EnemyAttack != null)
+				MultiDungeonManager dungeon = NonCreateSingleton<MultiDungeonManager>.Instance;
+				bool online = dungeon != null && dungeon.IsDungeonPlaying;
+				if (!online && m_EnemyAttack != null)
 				{
 					int tick = Mathf.RoundToInt(BurnDamage * BURN_TICK_RATE);
 					Transform attacker = m_EnemyAttack.AttackerTF;

@@ -60,8 +60,6 @@ public class AdvancedMovement : MonoBehaviour
 	{
 		myTransform = transform;
 		controller = GetComponent<CharacterController>();
-		enemyAnimation = GetComponent<EnemyAnimation>();
-		playerAnimation = GetComponent<PlayerAnimation>();
 		defaultWalkSpeed = walkSpeed;
 	}
 
@@ -121,6 +119,15 @@ public class AdvancedMovement : MonoBehaviour
 			return;
 		}
 		state = next;
+
+		if (enemyAnimation == null)
+		{
+			enemyAnimation = GetComponent<EnemyAnimation>();
+		}
+		if (enemyAnimation == null && playerAnimation == null)
+		{
+			playerAnimation = GetComponent<PlayerAnimation>();
+		}
 
 		if (enemyAnimation != null)
 		{

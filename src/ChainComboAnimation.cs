@@ -131,23 +131,6 @@ public class ChainComboAnimation : MonoBehaviour
 		ani = anim;
 		this.fd = fd;
 
-		if (ani != null)
-		{
-			foreach (string name in System.Enum.GetNames(typeof(Constants.ChainComboEnum.E_COMBO)))
-			{
-				if (name == Constants.ChainComboEnum.E_COMBO.DashAttack.ToString())
-				{
-					continue;
-				}
-				AnimationState state = ani[name];
-				if (state)
-				{
-					state.layer = COMBO_LAYER;
-					state.wrapMode = WrapMode.Once;
-				}
-			}
-		}
-
 		SetMoveDir();
 		StopCombo();
 		ResetCombo(true);
@@ -720,6 +703,12 @@ public class ChainComboAnimation : MonoBehaviour
 			{
 				ani.Stop(playingClip);
 			}
+			AnimationState state = ani[clip];
+			if (state)
+			{
+				state.layer = COMBO_LAYER;
+				state.wrapMode = WrapMode.Once;
+			}
 			ani.Stop(clip);
 			ani.Play(clip);
 			playingClip = clip;
@@ -731,7 +720,8 @@ public class ChainComboAnimation : MonoBehaviour
 			{
 				CameraEffect.ShakeCamera(ckey.shakeTime, ckey.shakePower, ckey.shakeDelay);
 			}
-			if (playerMulti != null)
+			MultiDungeonManager dungeon = NonCreateSingleton<MultiDungeonManager>.Instance;
+			if (playerMulti != null && dungeon != null && dungeon.IsDungeonPlaying)
 			{
 				playerMulti.DirectSendChainComboAttackData(myTransform.eulerAngles.y, ckey.key, currentStep + 1, currentContentNumber);
 			}

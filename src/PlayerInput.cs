@@ -156,6 +156,17 @@ public class PlayerInput : MonoBehaviour
 		get { return dungeon != null && dungeon.IsDungeonPlaying; }
 	}
 
+	/// <summary> PlayerMulti's sends read both multiplayer managers. </summary>
+	private static bool canSend
+	{
+		get { return dungeon != null && NonCreateSingleton<MultiTownManager>.Instance != null; }
+	}
+
+	private static bool isOnline
+	{
+		get { return canSend && (dungeon.IsDungeonPlaying || NonCreateSingleton<MultiTownManager>.Instance.IsPlayerBeTown); }
+	}
+
 	/// <summary> Drops the queued path, here and in PlayerMulti's queue. </summary>
 	public void ClearMoveQueueData()
 	{
@@ -172,7 +183,7 @@ public class PlayerInput : MonoBehaviour
 	public void SetSkillState(int skillNum)
 	{
 		m_State = EPlayerState.Skill;
-		if (playerMulti != null)
+		if (playerMulti != null && isDungeonPlaying)
 		{
 			playerMulti.DirectSendSkillAttackData(myTransform.eulerAngles.y, skillNum);
 		}
@@ -186,7 +197,7 @@ public class PlayerInput : MonoBehaviour
 	{
 		m_State = EPlayerState.Dash;
 		m_DashEndTime = Time.time + 0.6f;
-		if (playerMulti != null)
+		if (playerMulti != null && isOnline)
 		{
 			playerMulti.DirectSendDashData(dashDirectionY());
 		}
@@ -202,7 +213,7 @@ public class PlayerInput : MonoBehaviour
 	{
 		m_State = EPlayerState.BreakFall;
 		m_BreakFallEndTime = Time.time + time;
-		if (playerMulti != null)
+		if (playerMulti != null && isDungeonPlaying)
 		{
 			playerMulti.DirectSendBreakFallData(time, Position);
 		}
@@ -241,7 +252,7 @@ public class PlayerInput : MonoBehaviour
 		if (eInputType == InputType.JoystickForPlayer)
 		{
 			updateOwnState();
-			if (playerMulti != null)
+			if (playerMulti != null && isOnline)
 			{
 				playerMulti.NetworkMoveProcess();
 			}
@@ -310,7 +321,8 @@ public class PlayerInput : MonoBehaviour
 		{
 			busy = true;
 		}
-		if (comboAnimation != null && (comboAnimation.IsAttack || comboAnimation.IsFinish))
+		// A step's finish waits for the next step, which comes through the queue.
+		if (comboAnimation != null && comboAnimation.IsAttack)
 		{
 			busy = true;
 		}

@@ -1,7 +1,8 @@
 // Stand-in for the Unity engine (UnityEngine): Resources and TextAsset. A path names a file under
 // Engine.ResourcesRoot without its extension (letter case ignored). Where the file exists, a TextAsset
-// (or a plain Object load) gives its text and bytes. A GameObject asks first Engine.PrefabViewLoader
-// (the hook for plain prefab view files), else gets a placeholder GameObject standing for the prefab
+// (or a plain Object load) gives its text and bytes. A GameObject is built from its plain view file
+// (<path>.view, see PrefabView.cs) where one exists, else asks Engine.PrefabViewLoader (the host's
+// hook for the prefabs that hold managers), else gets a placeholder GameObject standing for the prefab
 // that is not written (see GameObject). Any other type with no file gets a blank object of that type;
 // a load that names no type and finds no file gives null, as Unity. A component type loads the
 // prefab and gives its component. Loaded assets are kept, so a path gives the same object each time
@@ -75,6 +76,10 @@ namespace UnityEngine
 			string file = FindFile(path);
 			if (type == typeof(GameObject))
 			{
+				if (file != null && file.EndsWith(".view"))
+				{
+					return PrefabView.Load(file, name);
+				}
 				if (Engine.PrefabViewLoader != null)
 				{
 					GameObject view = Engine.PrefabViewLoader(path);

@@ -1,0 +1,114 @@
+// The start: `dotnet run --project host -- [--replies FILE] [--account NAME] [--data DIR]`. Builds the
+// boot scene and runs the frame loop; standard input stands in for the touch screen, one command a
+// line: click PATH, press PATH, type PATH TEXT (a PATH with spaces in quotes), key NAME, wait SECONDS, tree [PATH], quit.
+using System;
+using System.Collections.Concurrent;
+using System.IO;
+using System.Threading;
+using UnityEngine;
+
+public static class Program
+{
+	public static int Main(string[] args)
+	{
+		string replies = Path.Combine(Engine.ResourcesRoot, "..", "stubs", "GameServer", "guest.json");
+		string account = null;
+		string data = Path.Combine(Path.GetTempPath(), "game-data");
+		for (int i = 0; i + 1 < args.Length; i += 2)
+		{
+			if (args[i] == "--replies") replies = args[i + 1];
+			else if (args[i] == "--account") account = args[i + 1];
+			else if (args[i] == "--data") data = args[i + 1];
+		}
+		Boot.Start(data, replies, account);
+
+		BlockingCollection<string> input = new BlockingCollection<string>();
+		Thread reader = new Thread(delegate()
+		{
+			string line;
+			while ((line = Console.ReadLine()) != null)
+			{
+				input.Add(line);
+			}
+			input.Add("quit");
+		});
+		reader.IsBackground = true;
+		reader.Start();
+
+		while (!Engine.IsQuitting)
+		{
+			string line;
+			if (input.TryTake(out line, (int)(Engine.FrameStep * 1000)))
+			{
+				if (!Command(line.Trim()))
+				{
+					break;
+				}
+			}
+			Engine.Frame();
+		}
+		Boot.Server.Stop();
+		return 0;
+	}
+
+	/// <summary>Runs one typed command; false for quit.</summary>
+	public static bool Command(string line)
+	{
+		// PATH is the rest of the line; for type, a PATH with spaces is given in quotes.
+		string[] parts = line.Split(new char[] { ' ' }, 2);
+		string arg = parts.Length > 1 ? parts[1].Trim() : null;
+		string text = "";
+		if (parts[0] == "type" && arg != null)
+		{
+			int end = arg.StartsWith("\"") ? arg.IndexOf('"', 1) : arg.IndexOf(' ');
+			text = end < 0 ? "" : arg.Substring(end + 1).Trim();
+			arg = end < 0 ? arg.Trim('"') : arg.Substring(0, end).Trim('"');
+		}
+		GameObject go = null;
+		switch (parts[0])
+		{
+			case "quit":
+				return false;
+			case "wait":
+				float seconds;
+				if (float.TryParse(arg, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out seconds))
+				{
+					for (float t = 0f; t < seconds; t += Engine.FrameStep)
+					{
+						Engine.Frame();
+						Thread.Sleep(1);
+					}
+				}
+				return true;
+			case "tree":
+				Console.Write(Boot.Tree(arg));
+				return true;
+			case "key":
+				Console.WriteLine("no key input: the scripts read none");
+				return true;
+			case "click":
+			case "press":
+			case "type":
+				go = arg == null ? null : Boot.Find(arg);
+				if (go == null)
+				{
+					Console.WriteLine("no active object at " + arg);
+					return true;
+				}
+				bool done = parts[0] == "click" ? UICamera.Click(go)
+					: parts[0] == "press" ? UICamera.Press(go, true) && UICamera.Press(go, false)
+					: UICamera.Type(go, text);
+				if (!done)
+				{
+					Console.WriteLine("the touch cannot reach " + arg);
+				}
+				return true;
+			default:
+				if (parts[0].Length > 0)
+				{
+					Console.WriteLine("commands: click PATH, press PATH, type PATH TEXT, key NAME, wait SECONDS, tree [PATH], quit");
+				}
+				return true;
+		}
+	}
+}
