@@ -49,6 +49,8 @@ public static class Boot
 		Server.Start(0);
 		Sfs2X.SmartFox.HostMap["*"] = "127.0.0.1:" + Server.Port;
 		BuildScene("");
+		// The boot scene's NetworkManager is set to the live servers (which HostMap sends to the stand-in).
+		UnityEngine.Object.FindObjectOfType<NetworkManager>().mServerType = NetworkManager.ServerType.RealServer;
 	}
 
 	static void BuildScene(string scene)

@@ -1,0 +1,52 @@
+using System.IO;
+using System.Linq;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+// The start as the host joins it: the boot scene, the game-server stand-in with the new guest's
+// replies (stubs/GameServer/guest.json), and the taps that the typed commands give.
+public class StartTests
+{
+	static void Boot()
+	{
+		string data = Path.Combine(Path.GetTempPath(), "start-test-" + System.Guid.NewGuid().ToString("N"));
+		global::Boot.Start(data, Path.Combine(Engine.ResourcesRoot, "..", "stubs", "GameServer", "guest.json"), null);
+	}
+
+	// Frames with a little real time between them, so the server's replies arrive as they would.
+	static bool RunUntil(System.Func<bool> condition, float seconds)
+	{
+		for (float t = 0f; t < seconds; t += Engine.FrameStep)
+		{
+			if (condition())
+			{
+				return true;
+			}
+			Engine.Frame();
+			Thread.Sleep(1);
+		}
+		return condition();
+	}
+
+	static void Tap(string path)
+	{
+		Assert.True(RunUntil(() => global::Boot.Find(path) != null, 10f), "no " + path);
+		Assert.True(UICamera.Click(global::Boot.Find(path)));
+	}
+
+	[Fact]
+	public void GuestLoginRunsThroughAuthAndGameZonesToTouchToStart()
+	{
+		Boot();
+		Tap("Btn Guest");
+		Tap("Message Box UI(Clone)/Panel/Btn Yes");
+
+		Assert.True(RunUntil(() => NonCreateSingleton<NetworkManager>.Instance.mLoginState == NetworkManager.LoginState.FinishedFilesLoad, 30f));
+		GameServer.ServerRequest[] received = global::Boot.Server.Received;
+		Assert.Equal(2, received.Count(r => r.Kind == "login"));
+		Assert.Contains(received, r => r.Name == Protocol.RESOURCE_VERSION.Key);
+		Assert.NotNull(global::Boot.Find("Btn Touch Screen"));
+		Assert.Equal(LoginManager.E_LoginType.Guest, NonCreateSingleton<LoginManager>.Instance.LoginType);
+	}
+}
