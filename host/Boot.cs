@@ -20,13 +20,13 @@ public static class Boot
 				typeof(ChattingManager), typeof(InAppPurchaseManager), typeof(ExitImageDownloader), typeof(SoundManager), typeof(NGUILocalization) },
 			new Type[] { typeof(MultiTownManager), typeof(MultiDungeonManager), typeof(PvPTagManager), typeof(FriendManager), typeof(PetManager) } } },
 		{ "Public/Etc/Managers", new object[] {
-			new Type[] { typeof(CharacterManager), typeof(QuestManager), typeof(ItemDataManager), typeof(SkillDataManager), typeof(StatusDataManager),
+			new Type[] { typeof(CharacterManager), typeof(QuestManager), typeof(TutorialManager), typeof(ItemDataManager), typeof(SkillDataManager), typeof(StatusDataManager),
 				typeof(LanguageDataManager), typeof(PetDataManager), typeof(AchievementDataManager), typeof(BasisDataManager),
 				typeof(LoginBonusDataManager), typeof(WorldBossDataManager), typeof(LeagueDataManager), typeof(CharAttackInfoDataManager),
 				typeof(ObjectInfoDataManager), typeof(EventItemDataManager), typeof(TagMatchRewardDataManager), typeof(QuestDataManager),
 				typeof(StageDataManager), typeof(RecipeDataManager) } } },
 		{ "ManagerLoading", new object[] { "Public/UI/Title/Title UI" } },
-		{ "Char_Create", new object[] { new Type[] { typeof(CreateScene) } } },
+		{ "Char_Create", new object[] { new Type[] { typeof(CreateScene) }, "Char_Create/Main Camera", "Char_Create/PlayerPosition", "Char_Create/Char Card" } },
 	};
 
 	public static GameServer.Server Server;
