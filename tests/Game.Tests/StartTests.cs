@@ -49,4 +49,26 @@ public class StartTests
 		Assert.NotNull(global::Boot.Find("Btn Touch Screen"));
 		Assert.Equal(LoginManager.E_LoginType.Guest, NonCreateSingleton<LoginManager>.Instance.LoginType);
 	}
+
+	[Fact]
+	public void NewGuestCreatesACharacterThatTheListThenShows()
+	{
+		Boot();
+		Tap("Btn Guest");
+		Tap("Message Box UI(Clone)/Panel/Btn Yes");
+		Tap("Btn Touch Screen");
+		Assert.True(RunUntil(() => NonCreateSingleton<NetworkManager>.Instance.mLoginState == NetworkManager.LoginState.Enter, 30f));
+		Tap("JobSelectPanel/1");
+		Assert.Null(global::Boot.Find("JobSelectPanel/1/Select"));
+
+		Tap("Start Panel/Btn Start");
+		Tap("JobSelectPanel/1");
+		GameObject input = global::Boot.Find("Create Panel/Input");
+		Assert.True(UICamera.Type(input, "Guest1"));
+		Tap("Create Panel/Btn Create");
+
+		Assert.True(RunUntil(() => global::Boot.Find("JobSelectPanel/1/Select/Name Label") != null, 10f));
+		Assert.Equal("Guest1", global::Boot.Find("JobSelectPanel/1/Select/Name Label").GetComponent<UILabel>().text);
+		Assert.Equal(Protocol.CREATE_CHARACTER.Key, global::Boot.Server.Received.Last(r => r.Kind == "extension" && r.Name != Protocol.CHARACTER_LIST.Key).Name);
+	}
 }
