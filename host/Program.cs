@@ -13,7 +13,7 @@ public static class Program
 	{
 		string replies = Path.Combine(Engine.ResourcesRoot, "..", "stubs", "GameServer", "guest.json");
 		string account = null;
-		string data = Path.Combine(Path.GetTempPath(), "game-data");
+		string data = Path.Combine(Path.GetTempPath(), "game-data-" + Guid.NewGuid().ToString("N"));
 		for (int i = 0; i + 1 < args.Length; i += 2)
 		{
 			if (args[i] == "--replies") replies = args[i + 1];
