@@ -159,9 +159,17 @@ namespace UnityEngine
 			return (T)FindObjectOfType(typeof(T));
 		}
 
+		/// <summary>As in Unity, the array is of the type asked for, so `as T[]` works on it.</summary>
 		public static Object[] FindObjectsOfType(Type type)
 		{
-			return Engine.FindObjects(type).ToArray();
+			List<Object> found = Engine.FindObjects(type);
+			if (type == null || !typeof(Object).IsAssignableFrom(type))
+			{
+				return found.ToArray();
+			}
+			Object[] result = (Object[])Array.CreateInstance(type, found.Count);
+			found.CopyTo(result);
+			return result;
 		}
 
 		public static T[] FindObjectsOfType<T>() where T : Object
