@@ -28,8 +28,9 @@
 //   Engine.IsQuitting       true once Application.Quit was called (the host ends its loop)
 //   Engine.LoadedLevelName  the last scene loaded
 //   Engine.Pause(bool)      sends OnApplicationPause to the active scripts
-//   Engine.Reset()          for tests: forgets every object (calling no script), coroutine, invoke,
-//                           touch, pending load and cached asset, sets time back to 0 and reloads
+//   Engine.Reset()          for tests: destroys every object of the scene (OnDisable and OnDestroy run,
+//                           as when a player quits), forgets every coroutine, invoke, touch, pending
+//                           load and cached asset, sets time back to 0 and reloads
 //                           PlayerPrefs from the file when next read
 //   Engine.CreateAsset(name, parent, placeholder)  an asset GameObject (outside the scene: no
 //                           lifecycle until Object.Instantiate copies it in)
@@ -151,6 +152,13 @@ namespace UnityEngine
 
 		public static void Reset()
 		{
+			foreach (GameObject go in s_Objects.ToArray())
+			{
+				if (go.m_InScene && go.m_Transform.m_Parent == null)
+				{
+					DestroyGameObject(go);
+				}
+			}
 			foreach (GameObject go in s_Objects.ToArray())
 			{
 				go.m_Destroyed = true;
