@@ -20,13 +20,14 @@ public static class Boot
 				typeof(ChattingManager), typeof(InAppPurchaseManager), typeof(ExitImageDownloader), typeof(SoundManager), typeof(NGUILocalization) },
 			new Type[] { typeof(MultiTownManager), typeof(MultiDungeonManager), typeof(PvPTagManager), typeof(FriendManager), typeof(PetManager) } } },
 		{ "Public/Etc/Managers", new object[] {
-			new Type[] { typeof(CharacterManager), typeof(QuestManager), typeof(TutorialManager), typeof(ItemDataManager), typeof(SkillDataManager), typeof(StatusDataManager),
+			new Type[] { typeof(CharacterManager), typeof(QuestManager), typeof(TutorialManager), typeof(FinalQuestData), typeof(ItemDataManager), typeof(SkillDataManager), typeof(StatusDataManager),
 				typeof(LanguageDataManager), typeof(PetDataManager), typeof(AchievementDataManager), typeof(BasisDataManager),
 				typeof(LoginBonusDataManager), typeof(WorldBossDataManager), typeof(LeagueDataManager), typeof(CharAttackInfoDataManager),
 				typeof(ObjectInfoDataManager), typeof(EventItemDataManager), typeof(TagMatchRewardDataManager), typeof(QuestDataManager),
 				typeof(StageDataManager), typeof(RecipeDataManager) } } },
 		{ "ManagerLoading", new object[] { "Public/UI/Title/Title UI" } },
 		{ "Char_Create", new object[] { new Type[] { typeof(CreateScene) }, "Char_Create/Main Camera", "Char_Create/PlayerPosition", "Char_Create/Char Card" } },
+		{ "Town", new object[] { "Town/Main Camera", "Town/PlayerPosition" } },
 	};
 
 	public static GameServer.Server Server;
@@ -49,8 +50,10 @@ public static class Boot
 		Server.Start(0);
 		Sfs2X.SmartFox.HostMap["*"] = "127.0.0.1:" + Server.Port;
 		BuildScene("");
-		// The boot scene's NetworkManager is set to the live servers (which HostMap sends to the stand-in).
+		// As the boot scene sets them: the live servers (which HostMap sends to the stand-in), and the
+		// town's multiplayer room on.
 		UnityEngine.Object.FindObjectOfType<NetworkManager>().mServerType = NetworkManager.ServerType.RealServer;
+		UnityEngine.Object.FindObjectOfType<MultiTownManager>().IsActive = true;
 	}
 
 	static void BuildScene(string scene)

@@ -240,6 +240,7 @@ public sealed class BattleUIManager : UIManagerBase<BattleUIManager>
 
 	protected override void Awake() {
 		base.Awake();
+		DontDestroyOnLoad(gameObject);
 	}
 	
 	protected override void OnDestroy() {

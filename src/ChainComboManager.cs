@@ -19,7 +19,10 @@ public class ChainComboManager : Singleton<ChainComboManager>
 	public int MagicianComboLimitTime = 0;
 	public int ThiefComboLimitTime = 0;
 
-	/// <summary> The class of the character being played (the chosen save's character). </summary>
+	/// <summary>
+	/// The class of the character being played (the chosen save's character); before one is chosen,
+	/// the first class, whose keys the battle screen shows when it opens on the first load.
+	/// </summary>
 	public Constants.ChainComboEnum.E_Class e_Class
 	{
 		get
@@ -29,7 +32,7 @@ public class ChainComboManager : Singleton<ChainComboManager>
 			{
 				return save.m_PlayerData.m_UserCharacterData.Class;
 			}
-			return Constants.ChainComboEnum.E_Class.NONE;
+			return Constants.ChainComboEnum.E_Class.Fighter;
 		}
 	}
 

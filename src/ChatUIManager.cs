@@ -47,6 +47,7 @@ public sealed class ChatUIManager : UIManagerBase<ChatUIManager>
 		setCameraEnable(false);
 	
 		base.Awake ();
+		DontDestroyOnLoad(gameObject);
 	}
 	
 	protected override void OnDestroy ()

@@ -6,6 +6,7 @@ using System.Collections.Generic;
 /// wind-up, the skill clip and the push), EnemyEffect (the effect and its collider), ColliderAttack
 /// (damage and status on hit) and BossAI (the skill's range).
 /// </summary>
+[System.Serializable]
 public class EnemySkillData
 {
 	/// <summary>Numeric id (parsed with int.Parse when the skill is cast).</summary>

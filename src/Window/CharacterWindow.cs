@@ -419,7 +419,7 @@ namespace Window
 						||	(SaveDataManager.Instance.IsTutorialSave(Constants.TutorialEnum.TutorialLeague) == false && StageDataManager.Instance.StageClearCheck(2, 2)))
 						&& !SaveDataManager.Instance.m_PlayerData.m_LoginBonus.IsLoginBonus;
 					
-					NonCreateSingleton<LoadingManager>.Instance.LoadTown(E_FADE_EFFECT.FadeInOut, isAutoPlayOnTown2, false);
+					LoadingManager.Instance.LoadTown(E_FADE_EFFECT.FadeInOut, isAutoPlayOnTown2, false);
 				}
 			}
 			else
