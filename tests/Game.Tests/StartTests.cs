@@ -36,26 +36,19 @@ public class StartTests
 	}
 
 	[Fact]
-	public void GuestLoginRunsThroughAuthAndGameZonesToTouchToStart()
+	public void NewGuestLogsInCreatesACharacterThatTheListShowsAndEntersTheTown()
 	{
 		Boot();
 		Tap("Btn Guest");
 		Tap("Message Box UI(Clone)/Panel/Btn Yes");
 
+		// the guest login: the auth zone, then the game zone, the resource check and the data files
 		Assert.True(RunUntil(() => NonCreateSingleton<NetworkManager>.Instance.mLoginState == NetworkManager.LoginState.FinishedFilesLoad, 30f));
-		GameServer.ServerRequest[] received = global::Boot.Server.Received;
-		Assert.Equal(2, received.Count(r => r.Kind == "login"));
-		Assert.Contains(received, r => r.Name == Protocol.RESOURCE_VERSION.Key);
-		Assert.NotNull(global::Boot.Find("Btn Touch Screen"));
+		Assert.Equal(2, global::Boot.Server.Received.Count(r => r.Kind == "login"));
+		Assert.Contains(global::Boot.Server.Received, r => r.Name == Protocol.RESOURCE_VERSION.Key);
 		Assert.Equal(LoginManager.E_LoginType.Guest, NonCreateSingleton<LoginManager>.Instance.LoginType);
-	}
 
-	[Fact]
-	public void NewGuestCreatesACharacterThatTheListThenShows()
-	{
-		Boot();
-		Tap("Btn Guest");
-		Tap("Message Box UI(Clone)/Panel/Btn Yes");
+		// touch to start: the character screen with an empty list; a character made with the name typed in
 		Tap("Btn Touch Screen");
 		Assert.True(RunUntil(() => NonCreateSingleton<NetworkManager>.Instance.mLoginState == NetworkManager.LoginState.Enter, 30f));
 		Tap("JobSelectPanel/1");
@@ -70,5 +63,11 @@ public class StartTests
 		Assert.True(RunUntil(() => global::Boot.Find("JobSelectPanel/1/Select/Name Label") != null, 10f));
 		Assert.Equal("Guest1", global::Boot.Find("JobSelectPanel/1/Select/Name Label").GetComponent<UILabel>().text);
 		Assert.Equal(Protocol.CREATE_CHARACTER.Key, global::Boot.Server.Received.Last(r => r.Kind == "extension" && r.Name != Protocol.CHARACTER_LIST.Key).Name);
+
+		Tap("JobSelectPanel/1");
+		Tap("Start Panel/Btn Start");
+		Assert.True(RunUntil(() => global::Boot.Server.Received.Any(r => r.Name == Protocol.REQUEST_JOIN_TOWN_ROOM.Key), 30f));
+		Assert.Equal(NetworkManager.LoginState.TownEnter, NonCreateSingleton<NetworkManager>.Instance.mLoginState);
+		Assert.Equal("KeyTalk", global::Boot.Find("Battle UI(Clone)/BattleCamera/UI Battle/btn X/btn X Sprite").GetComponent<UISprite>().spriteName);
 	}
 }

@@ -152,11 +152,13 @@ namespace UnityEngine
 
 		public static void Reset()
 		{
-			foreach (GameObject go in s_Objects.ToArray())
+			// The newest objects go first, so that what came later can still reach what it was built on.
+			GameObject[] objects = s_Objects.ToArray();
+			for (int i = objects.Length - 1; i >= 0; i--)
 			{
-				if (go.m_InScene && go.m_Transform.m_Parent == null)
+				if (objects[i].m_InScene && objects[i].m_Transform.m_Parent == null)
 				{
-					DestroyGameObject(go);
+					DestroyGameObject(objects[i]);
 				}
 			}
 			foreach (GameObject go in s_Objects.ToArray())
