@@ -836,6 +836,13 @@ public static partial class Constants
 			ItemShopData,
 			LoginBonusData,
 			SkillData,
+			QuestData,
+			DailyQuestData,
+			MonsterInfoData,
+			MonsterManageData,
+			MonsterSkillData,
+			MonsterAIData,
+			RecipeData,
 		}
 
 		/// <summary> PersistentDataPath + "/Data/" + the type's name, e.g. ".../Data/ItemData". </summary>

@@ -7,28 +7,18 @@ using Sfs2X.Entities.Data;
 using Sfs2X.Util;
 
 /// <summary>
-/// Reads one of the data files the server hands out (PersistentDataPath + "/Data/" + name,
-/// encrypted with the loading iv) as the other table loaders do: an SFSArray of byte arrays, one
-/// row each, read field by field into a row helper. Runs on the loading thread.
+/// Reads one of the data files the server hands out (Constants.Resource.GetEnumResPath, encrypted
+/// with the loading iv) as the other table loaders do: an SFSArray of byte arrays, one row each,
+/// read field by field into a row helper. Runs on the loading thread.
 /// </summary>
 public static class DataTableReader
 {
-	/// <summary>
-	/// The rows of the table; empty (with an error logged) when the file is missing, so that a
-	/// table not yet handed out leaves its lookups empty instead of stopping the whole load.
-	/// </summary>
-	public static List<T> Read<T>(string iv, string tableName, ref StringBuilder sb) where T : new()
+	/// <summary> The rows of the table. </summary>
+	public static List<T> Read<T>(string iv, Constants.Resource.E_DataType dataType, ref StringBuilder sb) where T : new()
 	{
 		List<T> rows = new List<T>();
 
-		string path = Constants.PersistentDataPath + "/Data/" + tableName;
-		if (!File.Exists(path))
-		{
-			Constants.LogError("No data file: ", path);
-			return rows;
-		}
-
-		byte[] plain = new AesEncrypterWindow.AesEncrypter(iv).decrypt(File.ReadAllBytes(path));
+		byte[] plain = new AesEncrypterWindow.AesEncrypter(iv).decrypt(File.ReadAllBytes(Constants.Resource.GetEnumResPath(dataType)));
 		SFSArray root = SFSArray.NewFromBinaryData(new ByteArray(plain));
 
 		int count = root.Size();

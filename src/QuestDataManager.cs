@@ -31,7 +31,7 @@ public class QuestDataManager : Singleton<QuestDataManager>
 	{
 		Dictionary<int, QuestData> dic = new Dictionary<int, QuestData>();
 
-		foreach (DataReadHelper.QuestDataHelper row in DataTableReader.Read<DataReadHelper.QuestDataHelper>(iv, "QuestData", ref sb))
+		foreach (DataReadHelper.QuestDataHelper row in DataTableReader.Read<DataReadHelper.QuestDataHelper>(iv, Constants.Resource.E_DataType.QuestData, ref sb))
 		{
 			QuestData data = new QuestData();
 			data.QuestCode = row.quest_id;
@@ -64,7 +64,7 @@ public class QuestDataManager : Singleton<QuestDataManager>
 				dic.Add(data.QuestCode, data);
 		}
 
-		foreach (DataReadHelper.DailyQuestDataHelper row in DataTableReader.Read<DataReadHelper.DailyQuestDataHelper>(iv, "DailyQuestData", ref sb))
+		foreach (DataReadHelper.DailyQuestDataHelper row in DataTableReader.Read<DataReadHelper.DailyQuestDataHelper>(iv, Constants.Resource.E_DataType.DailyQuestData, ref sb))
 		{
 			QuestData data = new QuestData();
 			data.QuestCode = row.dquest_id;

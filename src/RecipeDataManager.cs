@@ -33,7 +33,7 @@ public class RecipeDataManager : Singleton<RecipeDataManager>
 		Dictionary<int, RecipeData> recipes = new Dictionary<int, RecipeData>();
 		Dictionary<int, List<RecipeData>> groups = new Dictionary<int, List<RecipeData>>();
 
-		foreach (DataReadHelper.RecipeDataHelper row in DataTableReader.Read<DataReadHelper.RecipeDataHelper>(iv, "RecipeData", ref sb))
+		foreach (DataReadHelper.RecipeDataHelper row in DataTableReader.Read<DataReadHelper.RecipeDataHelper>(iv, Constants.Resource.E_DataType.RecipeData, ref sb))
 		{
 			if (recipes.ContainsKey(row.recipe_id))
 				continue;

@@ -43,7 +43,7 @@ public class StageDataManager : Singleton<StageDataManager>
 	private void readStageData(string iv, ref StringBuilder sb)
 	{
 		Dictionary<int, MonsterInfoData> infoDic = new Dictionary<int, MonsterInfoData>();
-		foreach (DataReadHelper.MonsterInfoDataHelper row in DataTableReader.Read<DataReadHelper.MonsterInfoDataHelper>(iv, "MonsterInfoData", ref sb))
+		foreach (DataReadHelper.MonsterInfoDataHelper row in DataTableReader.Read<DataReadHelper.MonsterInfoDataHelper>(iv, Constants.Resource.E_DataType.MonsterInfoData, ref sb))
 		{
 			MonsterInfoData info = new MonsterInfoData();
 			info.NameID = row.name_id;
@@ -54,7 +54,7 @@ public class StageDataManager : Singleton<StageDataManager>
 
 		// Prefab names of the monsters placed on each stage (chapter * 1000 + stage).
 		Dictionary<int, List<string>> monsterNameDic = new Dictionary<int, List<string>>();
-		foreach (DataReadHelper.MonsterManageDataHelper row in DataTableReader.Read<DataReadHelper.MonsterManageDataHelper>(iv, "MonsterManageData", ref sb))
+		foreach (DataReadHelper.MonsterManageDataHelper row in DataTableReader.Read<DataReadHelper.MonsterManageDataHelper>(iv, Constants.Resource.E_DataType.MonsterManageData, ref sb))
 		{
 			MonsterInfoData info;
 			if (!infoDic.TryGetValue(row.monster_id, out info) || string.IsNullOrEmpty(info.PrefabName))
@@ -72,7 +72,7 @@ public class StageDataManager : Singleton<StageDataManager>
 		}
 
 		Dictionary<int, SortedDictionary<int, StageData>> stages = new Dictionary<int, SortedDictionary<int, StageData>>();
-		foreach (DataReadHelper.QuestDataHelper row in DataTableReader.Read<DataReadHelper.QuestDataHelper>(iv, "QuestData", ref sb))
+		foreach (DataReadHelper.QuestDataHelper row in DataTableReader.Read<DataReadHelper.QuestDataHelper>(iv, Constants.Resource.E_DataType.QuestData, ref sb))
 		{
 			// A stage is its main quest's row.
 			if (row.squest_no != 0)
@@ -103,7 +103,7 @@ public class StageDataManager : Singleton<StageDataManager>
 		}
 
 		Dictionary<string, MonsterSkillData> skills = new Dictionary<string, MonsterSkillData>();
-		foreach (DataReadHelper.MonsterSkillDataHelper row in DataTableReader.Read<DataReadHelper.MonsterSkillDataHelper>(iv, "MonsterSkillData", ref sb))
+		foreach (DataReadHelper.MonsterSkillDataHelper row in DataTableReader.Read<DataReadHelper.MonsterSkillDataHelper>(iv, Constants.Resource.E_DataType.MonsterSkillData, ref sb))
 		{
 			if (string.IsNullOrEmpty(row.mskill_id) || skills.ContainsKey(row.mskill_id))
 				continue;
@@ -143,7 +143,7 @@ public class StageDataManager : Singleton<StageDataManager>
 
 		Dictionary<string, MonsterAIData> ais = new Dictionary<string, MonsterAIData>();
 		Dictionary<Constants.StatusEnum.E_Monster, MonsterAIData> gradeAIs = new Dictionary<Constants.StatusEnum.E_Monster, MonsterAIData>();
-		foreach (DataReadHelper.MonsterAIDataHelper row in DataTableReader.Read<DataReadHelper.MonsterAIDataHelper>(iv, "MonsterAIData", ref sb))
+		foreach (DataReadHelper.MonsterAIDataHelper row in DataTableReader.Read<DataReadHelper.MonsterAIDataHelper>(iv, Constants.Resource.E_DataType.MonsterAIData, ref sb))
 		{
 			if (string.IsNullOrEmpty(row.monster_ai) || ais.ContainsKey(row.monster_ai))
 				continue;
