@@ -6,9 +6,8 @@ public static partial class Constants
 	{
 		/// <summary>
 		/// A pet skill, found by the byte that the server and the pet data send for it (0 is an
-		/// empty slot). Value is the skill's icon name. The name and description are the language
-		/// data's records NAME_KEY_BASE + key and DESCRIPTION_KEY_BASE + key, formatted with the
-		/// skill's activation probability ({0}) and value ({1}).
+		/// empty slot). Value is the skill's icon name, which also stands for its name and
+		/// description: no text for them is known.
 		/// </summary>
 		public class PetSkillType : EnhancedEnum.EnumBaseType<PetSkillType, byte, string>
 		{
@@ -90,12 +89,12 @@ public static partial class Constants
 
 			public string GetName(int activeProb, int value)
 			{
-				return string.Format(getText(NAME_KEY_BASE + Key), activeProb, value);
+				return Value;
 			}
 
 			public string GetDescription(int activeProb, int value)
 			{
-				return string.Format(getText(DESCRIPTION_KEY_BASE + Key), activeProb, value);
+				return Value;
 			}
 
 			/// <summary> True when the skill acts on this kind of event and wins its roll; activeProb is in percent. </summary>
@@ -108,8 +107,6 @@ public static partial class Constants
 				return UnityEngine.Random.Range(0, 100) < activeProb;
 			}
 
-			private const int NAME_KEY_BASE = 982;
-			private const int DESCRIPTION_KEY_BASE = 1053;
 			private const int AUTO_COOL_TIME = 30;
 			private const int EVENT_COOL_TIME = 10;
 			private const int BUFF_DURATION = 5;

@@ -392,17 +392,17 @@ public static partial class Constants
 
 		public static string GetItemClassToString(E_ITEM_CLASS itemClass)
 		{
-			return getText(ITEM_CLASS_KEY_BASE + (int)itemClass);
+			return itemClass.ToString();
 		}
 
 		public static string GetItemTypeToString(E_ITEM_TYPE itemType)
 		{
-			return getText(ITEM_TYPE_KEY_BASE + (int)itemType);
+			return itemType.ToString();
 		}
 
 		public static string GetItemGradeToString(E_ITEM_GRADE itemGrade)
 		{
-			return getText(ITEM_GRADE_KEY_BASE + (int)itemGrade);
+			return itemGrade.ToString();
 		}
 
 		/// <summary>
@@ -426,10 +426,6 @@ public static partial class Constants
 			int index = (int)itemGrade;
 			return index < 0 || index >= GRADE_COLOR_BRIGHT.Length ? 0 : index;
 		}
-
-		private const int ITEM_CLASS_KEY_BASE = 281;
-		private const int ITEM_TYPE_KEY_BASE = 1376;
-		private const int ITEM_GRADE_KEY_BASE = 464;
 
 		// NONE, Common, Rare, Special, Unique, Legend, Paid, Event, SuperLegend, Magic, C
 		private static readonly string[] GRADE_COLOR_BRIGHT = { "FFFFFF", "FFFFFF", "3FA9F5", "7AC943", "C45CFF", "FF9A1E", "FFD400", "FF6EC7", "FF3B3B", "5CC8FF", "FFFFFF" };
@@ -710,7 +706,7 @@ public static partial class Constants
 
 		public static string GetSkillTypeToString(E_SKILL_TYPE skillType)
 		{
-			return getText(SKILL_TYPE_KEY_BASE + (int)skillType);
+			return skillType.ToString();
 		}
 
 		/// <summary> The weapon's name, the same text as the item type of that number. </summary>
@@ -719,7 +715,6 @@ public static partial class Constants
 			return ItemEnum.GetItemTypeToString((ItemEnum.E_ITEM_TYPE)(int)weaponType);
 		}
 
-		private const int SKILL_TYPE_KEY_BASE = 453;
 	}
 
 	public static class StatusEnum
@@ -757,7 +752,7 @@ public static partial class Constants
 
 		public static string GetGradeName(LeagueGradeType grade)
 		{
-			return getText(LEAGUE_GRADE_KEY_BASE + (int)grade);
+			return grade.ToString();
 		}
 
 		/// <summary> The coloured grade name, followed by text when there is one: "[rrggbb]Gold League[-]". </summary>
@@ -778,8 +773,6 @@ public static partial class Constants
 			string color = index < 0 || index >= colors.Length ? colors[0] : colors[index];
 			return "[" + color + "]" + GetGradeName(grade) + (string.IsNullOrEmpty(text) ? string.Empty : " " + text) + "[-]";
 		}
-
-		private const int LEAGUE_GRADE_KEY_BASE = 292;
 
 		// None, Beginner, Rookie, Bronze, Silver, Gold
 		private static readonly string[] LEAGUE_COLOR = { "FFFFFF", "8CE65A", "5CC8FF", "E0955A", "D8D8D8", "FFD400" };
