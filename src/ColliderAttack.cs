@@ -182,7 +182,7 @@ public class ColliderAttack : MonoBehaviour
                     float damageRDM;
                     int damageRangeMax;
                     int damageRangeMin;
-                    m_PlayerAttack.AttackDamageCalc(out attackDamage, out damageRDM, out damageRangeMax, out damageRangeMin);
+                    m_PlayerAttack.AttackDamageCalc(out attackDamage, out damageRDM, out damageRangeMin, out damageRangeMax);
 
                     //데미지를 우선 입음
                     if (m_PlayerAttack.OnAttack != null)
@@ -351,7 +351,7 @@ public class ColliderAttack : MonoBehaviour
                 float damageRDM;
                 int damageRangeMax;
                 int damageRangeMin;
-                m_PlayerAttack.AttackDamageCalc(out attackDamage, out damageRDM, out damageRangeMax, out damageRangeMin);
+                m_PlayerAttack.AttackDamageCalc(out attackDamage, out damageRDM, out damageRangeMin, out damageRangeMax);
 
                 if (m_ActiveSkill == null)
                 {
@@ -443,7 +443,7 @@ public class ColliderAttack : MonoBehaviour
 
                             // Here the range is calculated after OnAttack, whereas the monster
                             // path calculates it before OnAttack.
-                            m_PlayerAttack.AttackDamageCalc(out attackDamage, out damageRDM, out damageRangeMax, out damageRangeMin);
+                            m_PlayerAttack.AttackDamageCalc(out attackDamage, out damageRDM, out damageRangeMin, out damageRangeMax);
                             if (m_ActiveSkill == null)
                             {
                                 // PvP basic attack: first the IncAtkPer bonus, then each end grows
@@ -582,7 +582,7 @@ public class ColliderAttack : MonoBehaviour
                         // 몬스터가 입힌 대미지
                         if (m_EnemySkill == null)
                         {
-                            m_EnemyAttack.AttackDamageCalc(out attackDamage, out damageRDM, out damageRangeMax, out damageRangeMin);
+                            m_EnemyAttack.AttackDamageCalc(out attackDamage, out damageRDM, out damageRangeMin, out damageRangeMax);
                             // A monster basic hit uses this component's own status flags on every
                             // hit, with no power scaling.
                             colliderPlayerAttack.Damage(AttackerTF, attackDamage, damageRDM, damageRangeMin, damageRangeMax, IsDownAttack, IsStun, IsFrozen, IsBurn, IsSlow, IsBlow,
@@ -590,7 +590,7 @@ public class ColliderAttack : MonoBehaviour
                         }
                         else
                         {
-                            m_EnemyAttack.AttackDamageCalc(out attackDamage, out damageRDM, out damageRangeMax, out damageRangeMin);
+                            m_EnemyAttack.AttackDamageCalc(out attackDamage, out damageRDM, out damageRangeMin, out damageRangeMax);
                             // A knocked-down player is hit only when the monster skill has
                             // IsDownAttack.
                             if (!colliderPlayerAnimation.IsKnockDown || (colliderPlayerAnimation.IsKnockDown && m_EnemySkill.IsDownAttack))
