@@ -83,13 +83,6 @@ public class DialogManager : Singleton<DialogManager>
 			showLine();
 	}
 
-	/// <summary>Ends the dialog at once.</summary>
-	public void SkipDialog()
-	{
-		if (!isEndDialog)
-			endDialog();
-	}
-
 	void Update()
 	{
 		// A dialog without lines lasts one frame.

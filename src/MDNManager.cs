@@ -15,7 +15,6 @@ public class MDNManager : Singleton<MDNManager>
 	public const double GB = MB * 1024.0;
 
 	private WebViewObject webView;
-	private string webViewCallback;
 
 	/// <summary>The device's phone number; empty where the device has none.</summary>
 	public string MDN
@@ -69,8 +68,8 @@ public class MDNManager : Singleton<MDNManager>
 	}
 
 	/// <summary>
-	/// Opens url in a full-screen web view. The navigation flags are the native view's buttons;
-	/// callbackMethod, when given, is sent to this object once the view is closed.
+	/// Opens url in a full-screen web view. The navigation flags and the callback on closing belong
+	/// to the native view, which is not here.
 	/// </summary>
 	public void ShowWebView(string url, bool gesture, bool navigation, bool history, bool back, bool forward, string callbackMethod)
 	{
@@ -81,26 +80,8 @@ public class MDNManager : Singleton<MDNManager>
 			webView = go.AddComponent<WebViewObject>();
 			webView.Init(onWebViewMessage, null);
 		}
-		webViewCallback = callbackMethod;
 		webView.LoadURL(url);
 		webView.SetVisibility(true);
-	}
-
-	/// <summary>Closes the web view (the native view's close button).</summary>
-	public void CloseWebView()
-	{
-		if (webView == null || !webView.IsVisible)
-		{
-			return;
-		}
-		string url = webView.Url;
-		webView.SetVisibility(false);
-		if (!string.IsNullOrEmpty(webViewCallback))
-		{
-			string callback = webViewCallback;
-			webViewCallback = null;
-			gameObject.SendMessage(callback, url, SendMessageOptions.DontRequireReceiver);
-		}
 	}
 
 	private void onWebViewMessage(string message)

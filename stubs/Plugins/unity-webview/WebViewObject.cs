@@ -16,13 +16,6 @@ public class WebViewObject : MonoBehaviour
 	private bool m_IsLoadPending;
 	private readonly int[] m_Margins = new int[4];
 
-	public string Url
-	{
-		get { return m_HistoryIndex < 0 ? null : m_History[m_HistoryIndex]; }
-	}
-
-	public bool IsVisible { get; private set; }
-
 	public void Init(Action<string> cb, Action<bool> visibilityCallback)
 	{
 		m_Callback = cb;
@@ -51,7 +44,6 @@ public class WebViewObject : MonoBehaviour
 
 	public void SetVisibility(bool v)
 	{
-		IsVisible = v;
 		if (m_VisibilityCallback != null)
 		{
 			m_VisibilityCallback(v);
@@ -101,7 +93,7 @@ public class WebViewObject : MonoBehaviour
 		m_IsLoadPending = false;
 		if (m_Callback != null)
 		{
-			m_Callback(Url);
+			m_Callback(m_History[m_HistoryIndex]);
 		}
 	}
 }
