@@ -43,10 +43,8 @@ public class UICamera : MonoBehaviour
 	static GameObject mLastClicked;
 	static float mLastClickTime = -1f;
 
-	public bool useMouse = true;
 	public bool useTouch = true;
 	public bool allowMultiTouch = true;
-	public bool useKeyboard = true;
 
 	Camera mCam;
 

@@ -305,12 +305,6 @@ public class UICenterOnChild : MonoBehaviour
 	protected UIDraggablePanel mDrag;
 	protected GameObject mCenteredObject;
 
-	/// <summary>The child last centred.</summary>
-	public GameObject centeredObject
-	{
-		get { return mCenteredObject; }
-	}
-
 	protected virtual void OnEnable()
 	{
 		Recenter();

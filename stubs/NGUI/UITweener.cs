@@ -33,7 +33,6 @@ public abstract class UITweener : MonoBehaviour
 	public bool ignoreTimeScale = true;
 	public float delay = 0f;
 	public float duration = 1f;
-	public int tweenGroup = 0;
 	public GameObject eventReceiver;
 	public string callWhenFinished;
 	public OnFinished onFinished;
@@ -57,12 +56,6 @@ public abstract class UITweener : MonoBehaviour
 			}
 			return mAmountPerDelta;
 		}
-	}
-
-	/// <summary>Current factor, 0 to 1, before easing.</summary>
-	public float tweenFactor
-	{
-		get { return mFactor; }
 	}
 
 	protected virtual void Start()

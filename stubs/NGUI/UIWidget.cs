@@ -26,7 +26,6 @@ public class UIWidget : MonoBehaviour
 	protected int mDepth = 0;
 
 	protected Transform mTrans;
-	protected GameObject mGo;
 
 	public Color color
 	{
@@ -66,18 +65,6 @@ public class UIWidget : MonoBehaviour
 				mTrans = transform;
 			}
 			return mTrans;
-		}
-	}
-
-	public GameObject cachedGameObject
-	{
-		get
-		{
-			if (mGo == null)
-			{
-				mGo = gameObject;
-			}
-			return mGo;
 		}
 	}
 

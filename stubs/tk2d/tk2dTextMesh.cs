@@ -1,5 +1,5 @@
 // Stand-in for 2D Toolkit (tk2d): tk2dTextMesh, a text mesh. Keeps its text and
-// colour; ForceBuild commits them (there is no mesh to build). Nothing is drawn.
+// colour; ForceBuild has no mesh to build. Nothing is drawn.
 using UnityEngine;
 
 public class tk2dTextMesh : MonoBehaviour
@@ -8,7 +8,6 @@ public class tk2dTextMesh : MonoBehaviour
 	protected string mText = string.Empty;
 	[SerializeField]
 	protected Color mColor = Color.white;
-	protected string mBuiltText = string.Empty;
 
 	public string text
 	{
@@ -22,14 +21,8 @@ public class tk2dTextMesh : MonoBehaviour
 		set { mColor = value; }
 	}
 
-	/// <summary>Text as last built.</summary>
-	public string builtText
-	{
-		get { return mBuiltText; }
-	}
-
+	/// <summary>Nothing is drawn, so there is no mesh to build.</summary>
 	public void ForceBuild()
 	{
-		mBuiltText = mText;
 	}
 }

@@ -16,11 +16,6 @@ namespace Facebook.Unity
 
 		public static bool IsInitialized { get; private set; }
 
-		public static bool IsLoggedIn
-		{
-			get { return AccessToken.CurrentAccessToken != null; }
-		}
-
 		public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null)
 		{
 			IsInitialized = true;

@@ -4,12 +4,6 @@ using System;
 
 namespace UnityEngine
 {
-	public enum Space
-	{
-		World = 0,
-		Self = 1
-	}
-
 	public enum WrapMode
 	{
 		Default = 0,

@@ -11,11 +11,6 @@ namespace Com.Google.Android.Gms.Common.Api
 			m_StatusCode = statusCode;
 		}
 
-		public int getStatusCode()
-		{
-			return m_StatusCode;
-		}
-
 		public Status getStatus()
 		{
 			return this;
