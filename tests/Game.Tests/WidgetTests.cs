@@ -8,7 +8,8 @@ using Xunit;
 
 // The game's own list and tab widgets (issue 9) as a window of src joins them: the friend screen's
 // management window fills its bars (DraggableBarHelper) from the server's friend list and changes
-// list when one of its tabs (UICheckboxAdvanced in one radio group) is clicked.
+// list when one of its tabs (UICheckboxAdvanced in one radio group) is clicked; the guild screen's
+// tabs (TabHelper) switch its panels.
 public class WidgetTests
 {
 	// Three friends (FRIEND_LIST "33", key "1") and one request (FRIEND_REQUEST_LIST "29": the
@@ -45,8 +46,20 @@ public class WidgetTests
 	/// </summary>
 	static Server OpenFriendManagement(out GameObject management, out Transform list)
 	{
+		Server server = Connect(Replies);
+		GameObject screen = (GameObject)UnityEngine.Object.Instantiate(Resources.Load<GameObject>(UIType.FRIEND.Value));
+		management = Panel(screen, "UI Management");
+		GameObject listPanel = Panel(screen, "UI Friend List");
+		list = listPanel.transform;
+		new Window.FriendManagementWindow(management, listPanel).ShowWindow(true);
+		return server;
+	}
+
+	/// <summary>The boot scene's managers, connected to the server stand-in and in the town.</summary>
+	static Server Connect(string replies)
+	{
 		Engine.Reset();
-		Server server = new Server(Replies);
+		Server server = new Server(replies);
 		server.Start(0);
 		SmartFox.HostMap["*"] = "127.0.0.1:" + server.Port;
 		GameObject boot = new GameObject("Boot");
@@ -62,12 +75,6 @@ public class WidgetTests
 		network.mLoginState = NetworkManager.LoginState.InGameConnect;
 		Assert.True(RunUntil(() => server.Received.Any(r => r.Name == Protocol.RESOURCE_VERSION.Key)));
 		network.mLoginState = NetworkManager.LoginState.TownEnter;
-
-		GameObject screen = (GameObject)UnityEngine.Object.Instantiate(Resources.Load<GameObject>(UIType.FRIEND.Value));
-		management = Panel(screen, "UI Management");
-		GameObject listPanel = Panel(screen, "UI Friend List");
-		list = listPanel.transform;
-		new Window.FriendManagementWindow(management, listPanel).ShowWindow(true);
 		return server;
 	}
 
@@ -153,6 +160,42 @@ public class WidgetTests
 			Assert.Equal(3, list.childCount);
 			Assert.False(management.transform.Find("Friend Search").gameObject.activeSelf);
 			Assert.Equal(1, server.Received.Count(r => r.Name == Protocol.FRIEND_LIST.Key));
+		}
+	}
+
+	/// <summary>
+	/// The guild screen as UIManagerBase shows it (its prefab, FindObject, Init) over the town's
+	/// battle HUD, for a player in no guild: its second tab (GuildTabWindow on TabHelper) swaps the
+	/// guild ranking for the not-in-a-guild popup, which asks the server for the player's guild.
+	/// </summary>
+	[Fact]
+	public void GuildScreenShowsTheNoGuildPopupOnTheMyGuildTabClick()
+	{
+		using (Server server = Connect("{ \"commands\": { } }"))
+		{
+			GameObject managers = new GameObject("Managers");
+			managers.AddComponent<MultiDungeonManager>();
+			managers.AddComponent<PetManager>();
+			managers.AddComponent<CharacterManager>();
+			Engine.Frame();
+			SaveDataManager.Instance.SaveData.SaveDataList.Add(new SaveDataNamespace.PlayerData());
+			SaveDataManager.Instance.SaveIndex = 0;
+			SaveDataManager.Instance.m_PlayerData.m_UserCharacterData.Class = Constants.ChainComboEnum.E_Class.Fighter;
+			UIManagerBase<BattleUIManager>.ShowUI(true);
+			UIManagerBase<GuildUIManager>.ShowUI(true);
+			Assert.True(RunUntil(() => server.Received.Any(r => r.Name == Protocol.GUILD_MY.Key)));
+
+			Transform guild = UIManagerBase<GuildUIManager>.Instance.transform;
+			UICheckboxAdvanced[] tabs = guild.Find("UI Tab").GetComponentsInChildren<UICheckboxAdvanced>();
+			Assert.True(guild.Find("Rank Panel").gameObject.activeSelf);
+			Assert.False(guild.Find("Not Belong Guild Popup").gameObject.activeSelf);
+
+			Assert.True(UICamera.Click(tabs[1].gameObject));
+			Assert.Equal(new[] { false, true, false, false }, tabs.Select(t => t.isChecked).ToArray());
+			Assert.True(guild.Find("Not Belong Guild Popup").gameObject.activeSelf);
+			Assert.False(guild.Find("Rank Panel").gameObject.activeSelf);
+			Assert.False(guild.Find("BG Panel").gameObject.activeSelf);
+			Assert.True(RunUntil(() => server.Received.Count(r => r.Name == Protocol.GUILD_MY.Key) == 2));
 		}
 	}
 }
