@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using GameServer;
 using GooglePlayGames;
@@ -28,10 +27,7 @@ public class AccountTests : IDisposable
 
 	static void start(string replies, string account)
 	{
-		// A new run: LoadingManager keeps the last scene's name in a static, which Engine.Reset does
-		// not clear; left in the town by an earlier test, the title's load would take it as leaving
-		// the town (MultiTownManager.OnSceneChangeStart, with no player).
-		typeof(LoadingManager).GetField("m_loadedLevelName", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, string.Empty);
+		World.Reset();
 		string data = Path.Combine(Path.GetTempPath(), "account-test-" + Guid.NewGuid().ToString("N"));
 		global::Boot.Start(data, replies ?? Path.Combine(Engine.ResourcesRoot, "..", "stubs", "GameServer", "guest.json"), account);
 	}

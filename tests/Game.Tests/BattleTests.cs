@@ -45,7 +45,7 @@ public class BattleTests
 	/// </summary>
 	static void stage(int monsterDefence)
 	{
-		Engine.Reset();
+		World.Reset();
 		GameObject boot = new GameObject("Boot");
 		boot.AddComponent<NetworkManager>();
 		boot.AddComponent<LogoManager>().LogoTime = 3600f;

@@ -58,7 +58,7 @@ public class NetworkTests : IDisposable
 	/// </summary>
 	Server connect(string replies, out NetworkManager network)
 	{
-		Engine.Reset();
+		World.Reset();
 		Server server = new Server(replies);
 		m_Server = server;
 		server.Start(0);

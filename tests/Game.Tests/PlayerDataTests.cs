@@ -37,7 +37,7 @@ public class PlayerDataTests : IDisposable
 	[Fact]
 	public void BuyingAPotionPutsTheRepliedStackInTheBagAndLeavesTheRepliedGold()
 	{
-		Engine.Reset();
+		World.Reset();
 		// 500 gold, two potions in the bag, linked to the HP potion slot.
 		enterTown("'money': 500, 'inven_cnt': { 'byte': 20 }, 'hp': " + POTION,
 			"{ '0': { 'long': 11 }, '1': " + POTION + ", '2': { 'short': 2 }, '3': { 'byte': 1 } }",
@@ -65,7 +65,7 @@ public class PlayerDataTests : IDisposable
 	[Fact]
 	public void ActionPointsComeBackOverTimeAndASpendNeedsThemHeld()
 	{
-		Engine.Reset();
+		World.Reset();
 		// 3 points counted 10 minutes and 5 seconds before the sync: two have come back since.
 		enterTown("'p_action': 3, 'action_dt': { 'long': " + (SERVER_NOW - 605000) + " }", "", "");
 		ActionPointManager ap = ActionPointManager.Instance;
@@ -87,7 +87,7 @@ public class PlayerDataTests : IDisposable
 	[Fact]
 	public void ARefusedBuyLeavesTheGoldAndTheBagAsTheyWere()
 	{
-		Engine.Reset();
+		World.Reset();
 		enterTown("'money': 50, 'inven_cnt': { 'byte': 20 }", "",
 			"'19': { 'params': { '0': { 'byte': " + ResultCode.NOT_ENOUGHT_GOLD.Key + " } } }");
 		bool? result = null;
@@ -104,7 +104,7 @@ public class PlayerDataTests : IDisposable
 	[Fact]
 	public void AFullBagTakesOnlyMoreOfAStackAndAStackStopsAtTheLimit()
 	{
-		Engine.Reset();
+		World.Reset();
 		// Two slots, both taken: a sword and a potion stack one short of the limit.
 		enterTown("'inven_cnt': { 'byte': 2 }",
 			"{ '0': { 'long': 1 }, '1': " + SWORD + ", '2': { 'short': 1 }, '3': { 'byte': 1 } }, "
@@ -128,7 +128,7 @@ public class PlayerDataTests : IDisposable
 	[Fact]
 	public void APotionBoughtAndUsedCanRaiseThePointsAboveTheMaxWhereNoneComeBack()
 	{
-		Engine.Reset();
+		World.Reset();
 		enterTown("'p_action': 2, 'action_dt': { 'long': " + SERVER_NOW + " }", "",
 			"'86': { 'params': { '0': { 'byte': 1 }, '4': 15, '5': { 'long': " + (SERVER_NOW - 3600000) + " } } }");
 		ActionPointManager ap = ActionPointManager.Instance;
@@ -152,7 +152,7 @@ public class PlayerDataTests : IDisposable
 	[Fact]
 	public void LongAgoCountedPointsRefillOnlyUpToTheMax()
 	{
-		Engine.Reset();
+		World.Reset();
 		enterTown("'p_action': 3, 'action_dt': { 'long': " + (SERVER_NOW - 86400000) + " }", "", "");
 		ActionPointManager ap = ActionPointManager.Instance;
 		ap.MaxAP = 10;

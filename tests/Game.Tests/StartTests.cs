@@ -10,6 +10,7 @@ public class StartTests
 {
 	static void Boot()
 	{
+		World.Reset();
 		string data = Path.Combine(Path.GetTempPath(), "start-test-" + System.Guid.NewGuid().ToString("N"));
 		global::Boot.Start(data, Path.Combine(Engine.ResourcesRoot, "..", "stubs", "GameServer", "guest.json"), null);
 	}

@@ -58,7 +58,7 @@ public class WidgetTests
 	/// <summary>The boot scene's managers, connected to the server stand-in and in the town.</summary>
 	static Server Connect(string replies)
 	{
-		Engine.Reset();
+		World.Reset();
 		Server server = new Server(replies);
 		server.Start(0);
 		SmartFox.HostMap["*"] = "127.0.0.1:" + server.Port;
