@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using GameServer;
 using GooglePlayGames;
 using Prime31;
@@ -32,21 +31,6 @@ public class AccountTests : IDisposable
 		global::Boot.Start(data, replies ?? Path.Combine(Engine.ResourcesRoot, "..", "stubs", "GameServer", "guest.json"), account);
 	}
 
-	// Frames with a little real time between them, so the server's replies arrive as they would.
-	static bool RunUntil(Func<bool> condition, float seconds)
-	{
-		for (float t = 0f; t < seconds; t += Engine.FrameStep)
-		{
-			if (condition())
-			{
-				return true;
-			}
-			Engine.Frame();
-			Thread.Sleep(1);
-		}
-		return condition();
-	}
-
 	static ServerRequest[] received(string kind, string name)
 	{
 		return global::Boot.Server.Received.Where(r => r.Kind == kind && (name == null || r.Name == name)).ToArray();
@@ -67,7 +51,7 @@ public class AccountTests : IDisposable
 
 		// The title's auto login, 3 s after it opens: on a first run it goes straight to Google Play,
 		// and the login runs on through the auth zone and the game zone to the data files.
-		Assert.True(RunUntil(() => NonCreateSingleton<NetworkManager>.Instance.mLoginState == NetworkManager.LoginState.FinishedFilesLoad, 30f));
+		Assert.True(World.RunUntil(() => NonCreateSingleton<NetworkManager>.Instance.mLoginState == NetworkManager.LoginState.FinishedFilesLoad, 30f));
 		LoginManager login = NonCreateSingleton<LoginManager>.Instance;
 		Assert.Equal(LoginManager.E_LoginType.GooglePlus, login.LoginType);
 		Assert.Equal("g-player-7", login.LoginID);
@@ -87,13 +71,13 @@ public class AccountTests : IDisposable
 	{
 		start(null, null);
 
-		Assert.True(RunUntil(() => global::Boot.Find("UI Login/Btn GooglePlus") != null, 10f));
+		Assert.True(World.RunUntil(() => global::Boot.Find("UI Login/Btn GooglePlus") != null, 10f));
 		Assert.NotNull(global::Boot.Find("Btn Guest"));
 		Assert.Equal(1, PlayerPrefs.GetInt("CHECK_LOGOUT"));
 
 		// The Google button is refused the same way: the buttons come back and nothing logs in.
 		Assert.True(UICamera.Click(global::Boot.Find("UI Login/Btn GooglePlus")));
-		RunUntil(() => false, 1f);
+		World.RunUntil(() => false, 1f);
 		Assert.NotNull(global::Boot.Find("UI Login/Btn GooglePlus"));
 		Assert.Equal(LoginManager.E_LoginState.None, NonCreateSingleton<LoginManager>.Instance.LoginState);
 		Assert.Equal(NetworkManager.LoginState.None, NonCreateSingleton<NetworkManager>.Instance.mLoginState);
@@ -113,7 +97,7 @@ public class AccountTests : IDisposable
 		Engine.Frame();
 		network.mServerInfo.SetData("game1.example", 9933, 9933, 1, "game1", false, 0, "account-key");
 		network.mLoginState = NetworkManager.LoginState.InGameConnect;
-		Assert.True(RunUntil(() => received("extension", Protocol.RESOURCE_VERSION.Key).Length > 0, 10f));
+		Assert.True(World.RunUntil(() => received("extension", Protocol.RESOURCE_VERSION.Key).Length > 0, 10f));
 
 		m_Views = Engine.PrefabViewLoader;
 		Func<string, GameObject> views = m_Views;
@@ -142,9 +126,9 @@ public class AccountTests : IDisposable
 
 		// As the shop's Yes on a store entry starts it.
 		InAppPurchaseManager.Instance.purchaseConsumableProduct(SKU);
-		Assert.True(RunUntil(() => messageBoxText() != null, 5f));
+		Assert.True(World.RunUntil(() => messageBoxText() != null, 5f));
 		Assert.Equal(NGUILocalization.instance.Get(Constants.Localize.E_LocalizeKey.A227), messageBoxText());
-		RunUntil(() => false, 1f);
+		World.RunUntil(() => false, 1f);
 		Assert.Empty(received("extension", Protocol.BUY_DIA_SHOP_DIA.Key));
 		Assert.Equal(0, SaveDataManager.Instance.SaveData.Cash);
 		Assert.Equal(string.Empty, PlayerPrefs.GetString("IAP_PENDING_PURCHASE"));
@@ -161,7 +145,7 @@ public class AccountTests : IDisposable
 		{
 			GoogleIAB.payNextPurchase(SKU);
 			InAppPurchaseManager.Instance.purchaseConsumableProduct(SKU);
-			Assert.True(RunUntil(() => SaveDataManager.Instance.SaveData.Cash == 1300, 5f));
+			Assert.True(World.RunUntil(() => SaveDataManager.Instance.SaveData.Cash == 1300, 5f));
 		}
 		finally
 		{
@@ -174,7 +158,7 @@ public class AccountTests : IDisposable
 		Assert.Contains("\"productId\":\"" + SKU + "\"", buy.Params.GetUtfString("5"));
 		// Credited: the purchase leaves the waiting list, and the shop shows the diamonds gained.
 		Assert.Equal(string.Empty, PlayerPrefs.GetString("IAP_PENDING_PURCHASE"));
-		Assert.True(RunUntil(() => messageBoxText() != null, 5f));
+		Assert.True(World.RunUntil(() => messageBoxText() != null, 5f));
 		Assert.Equal(LanguageUtil.ToText(Constants.Localize.E_LocalizeKey.A229, 1300), messageBoxText());
 	}
 }

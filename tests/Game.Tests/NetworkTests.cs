@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text;
-using System.Threading;
 using GameServer;
 using Sfs2X;
 using Sfs2X.Entities.Data;
@@ -34,23 +33,6 @@ public class NetworkTests : IDisposable
 	// ---- helpers ----
 
 	/// <summary>
-	/// Runs frames until the condition holds, letting real time pass between frames so that the
-	/// socket's thread can deliver (as the player's frame loop does); false after about 5 s.
-	/// </summary>
-	static bool runUntil(Func<bool> condition)
-	{
-		return Engine.RunUntil(delegate
-		{
-			if (condition())
-			{
-				return true;
-			}
-			Thread.Sleep(2);
-			return false;
-		}, 2000);
-	}
-
-	/// <summary>
 	/// The boot scene's network objects, the server stand-in with these replies, and the game
 	/// connection opened as NetworkManager opens it once the auth server has named the game
 	/// server (AuthConnector's LOGIN_SERVER_INFO: mServerInfo.SetData, then InGameConnect).
@@ -73,7 +55,7 @@ public class NetworkTests : IDisposable
 
 		network.mServerInfo.SetData("game1.example", 9933, 9933, 1, "game1", false, 0, "guest-account");
 		network.mLoginState = NetworkManager.LoginState.InGameConnect;
-		Assert.True(runUntil(() => server.Received.Any(r => r.Name == Protocol.RESOURCE_VERSION.Key)));
+		Assert.True(World.RunUntil(() => server.Received.Any(r => r.Name == Protocol.RESOURCE_VERSION.Key)));
 		return server;
 	}
 
@@ -126,7 +108,7 @@ public class NetworkTests : IDisposable
 		Protocol.USER_INFO.Send(delegate(bool ok, SFSObject reply, ResultCode code) { first = ok; firstCode = code; firstReply = reply; }, request);
 		Protocol.USER_INFO.Send(delegate(bool ok, SFSObject reply, ResultCode code) { second = ok; secondCode = code; });
 
-		Assert.True(runUntil(() => secondCode != null));
+		Assert.True(World.RunUntil(() => secondCode != null));
 		ServerRequest sent = server.Received.First(r => r.Kind == "extension" && r.Name == "11");
 		Assert.Equal("hello", sent.Params.GetUtfString("1"));
 		Assert.True(first);
@@ -210,7 +192,7 @@ public class NetworkTests : IDisposable
 		try
 		{
 			connect(replies, out network);
-			Assert.True(runUntil(() => network.mLoginState == NetworkManager.LoginState.FinishedFilesLoad));
+			Assert.True(World.RunUntil(() => network.mLoginState == NetworkManager.LoginState.FinishedFilesLoad));
 			// The record's version is kept once its file is stored; the server-only one is skipped.
 			Assert.Equal(5, PlayerPrefs.GetInt("res_ver"));
 			Assert.Equal(5, PlayerPrefs.GetInt(Constants.Resource.GetEnumResKey(Constants.Resource.E_DataType.LanguageData)));

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
-using System.Threading;
 using GameServer;
 using SaveDataNamespace;
 using Sfs2X;
@@ -47,7 +45,7 @@ public class PlayerDataTests : IDisposable
 		InventoryManager.Instance.OnResultBuy = ok => result = ok;
 
 		InventoryManager.Instance.BuyItem(Protocol.BuyType.GOLD, POTION, 3);
-		runUntil(() => result.HasValue);
+		Assert.True(World.RunUntil(() => result.HasValue));
 
 		Assert.True(result.Value);
 		ServerRequest sent = lastRequest("19");
@@ -94,7 +92,7 @@ public class PlayerDataTests : IDisposable
 		InventoryManager.Instance.OnResultBuy = ok => result = ok;
 
 		InventoryManager.Instance.BuyItem(Protocol.BuyType.GOLD, POTION, 1);
-		runUntil(() => result.HasValue);
+		Assert.True(World.RunUntil(() => result.HasValue));
 
 		Assert.False(result.Value);
 		Assert.Equal(50, player().m_UserCharacterData.Gold);
@@ -119,7 +117,7 @@ public class PlayerDataTests : IDisposable
 		bool? result = null;
 		inventory.OnResultBuy = ok => result = ok;
 		inventory.BuyItem(Protocol.BuyType.GOLD, POTION, 1);
-		runUntil(() => result.HasValue);
+		Assert.True(World.RunUntil(() => result.HasValue));
 
 		Assert.Equal(InventoryManager.MAX_STACK_COUNT, inventory.GetItemSize(POTION, E_InvenItemMode.Inven));
 		Assert.False(inventory.IsItemAddAble(E_InvenItemMode.Inven, POTION, false));
@@ -137,7 +135,7 @@ public class PlayerDataTests : IDisposable
 		InventoryManager.Instance.OnResultBuy = ok => result = ok;
 
 		InventoryManager.Instance.BuyItemAndUse(Protocol.BuyType.CASH, POTION);
-		runUntil(() => result.HasValue);
+		Assert.True(World.RunUntil(() => result.HasValue));
 
 		// An hour since the count, and still 15: nothing comes back above the max.
 		Assert.Equal(15, ap.CurrentAP);
@@ -190,7 +188,7 @@ public class PlayerDataTests : IDisposable
 		Engine.Frame();
 		m_Network.mServerInfo.SetData("game1.example", 9933, 9933, 1, "1", false, 0, "tester");
 		m_Network.mLoginState = NetworkManager.LoginState.InGameConnect;
-		runUntil(() => m_Network.DelayTime != 0);
+		Assert.True(World.RunUntil(() => m_Network.DelayTime != 0));
 
 		bool joined = false;
 		SFSObject join = SFSObject.NewInstance();
@@ -215,7 +213,7 @@ public class PlayerDataTests : IDisposable
 			info.UpdateHelper();
 			joined = isSuccess;
 		}, join);
-		runUntil(() => joined);
+		Assert.True(World.RunUntil(() => joined));
 	}
 
 	// DCharInfo in wire order; the fields not named are 0.
@@ -266,15 +264,4 @@ public class PlayerDataTests : IDisposable
 		return found;
 	}
 
-	// Frames until the condition holds; the replies come over a socket, so real time passes too.
-	static void runUntil(Func<bool> condition)
-	{
-		Stopwatch watch = Stopwatch.StartNew();
-		while (!condition())
-		{
-			Assert.True(watch.ElapsedMilliseconds < 5000, "timed out");
-			Engine.Frame();
-			Thread.Sleep(2);
-		}
-	}
 }

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Threading;
 using GameServer;
 using Sfs2X;
 using UnityEngine;
@@ -23,20 +22,6 @@ public class WidgetTests
 	{
 		return "{ \"0\": " + fuid + ", \"1\": " + fcid + ", \"2\": \"" + name + "\", \"3\": { \"byte\": 1 }, \"4\": { \"byte\": " + level + " },"
 			+ " \"5\": { \"byte\": 2 }, \"6\": { \"long\": 1500000000000 }, \"7\": \"\", \"8\": { \"byte\": 0 } }";
-	}
-
-	/// <summary>Frames with a little real time between them, so the server's replies arrive; false after about 5 s.</summary>
-	static bool RunUntil(Func<bool> condition)
-	{
-		return Engine.RunUntil(delegate
-		{
-			if (condition())
-			{
-				return true;
-			}
-			Thread.Sleep(2);
-			return false;
-		}, 2000);
 	}
 
 	/// <summary>
@@ -73,7 +58,7 @@ public class WidgetTests
 		Engine.Frame();
 		network.mServerInfo.SetData("game1.example", 9933, 9933, 1, "game1", false, 0, "friend-account");
 		network.mLoginState = NetworkManager.LoginState.InGameConnect;
-		Assert.True(RunUntil(() => server.Received.Any(r => r.Name == Protocol.RESOURCE_VERSION.Key)));
+		Assert.True(World.RunUntil(() => server.Received.Any(r => r.Name == Protocol.RESOURCE_VERSION.Key)));
 		network.mLoginState = NetworkManager.LoginState.TownEnter;
 		return server;
 	}
@@ -106,7 +91,7 @@ public class WidgetTests
 		Transform list;
 		using (Server server = OpenFriendManagement(out management, out list))
 		{
-			Assert.True(RunUntil(() => list.childCount == 3));
+			Assert.True(World.RunUntil(() => list.childCount == 3));
 			Assert.Equal(new[] { "Ari", "Bo", "Cy" }, ShownNames(list));
 			Transform first = list.GetChild(0);
 			Assert.Equal("12", first.Find("Label Level").GetComponent<UILabel>().text);
@@ -135,7 +120,7 @@ public class WidgetTests
 		Transform list;
 		using (Server server = OpenFriendManagement(out management, out list))
 		{
-			Assert.True(RunUntil(() => list.childCount == 3));
+			Assert.True(World.RunUntil(() => list.childCount == 3));
 			UICheckboxAdvanced friends = Tab(management, "tab 01").GetComponent<UICheckboxAdvanced>();
 			UICheckboxAdvanced search = Tab(management, "tab 02").GetComponent<UICheckboxAdvanced>();
 			UICheckboxAdvanced requests = Tab(management, "tab 03").GetComponent<UICheckboxAdvanced>();
@@ -183,7 +168,7 @@ public class WidgetTests
 			SaveDataManager.Instance.m_PlayerData.m_UserCharacterData.Class = Constants.ChainComboEnum.E_Class.Fighter;
 			UIManagerBase<BattleUIManager>.ShowUI(true);
 			UIManagerBase<GuildUIManager>.ShowUI(true);
-			Assert.True(RunUntil(() => server.Received.Any(r => r.Name == Protocol.GUILD_MY.Key)));
+			Assert.True(World.RunUntil(() => server.Received.Any(r => r.Name == Protocol.GUILD_MY.Key)));
 
 			Transform guild = UIManagerBase<GuildUIManager>.Instance.transform;
 			UICheckboxAdvanced[] tabs = guild.Find("UI Tab").GetComponentsInChildren<UICheckboxAdvanced>();
@@ -195,7 +180,7 @@ public class WidgetTests
 			Assert.True(guild.Find("Not Belong Guild Popup").gameObject.activeSelf);
 			Assert.False(guild.Find("Rank Panel").gameObject.activeSelf);
 			Assert.False(guild.Find("BG Panel").gameObject.activeSelf);
-			Assert.True(RunUntil(() => server.Received.Count(r => r.Name == Protocol.GUILD_MY.Key) == 2));
+			Assert.True(World.RunUntil(() => server.Received.Count(r => r.Name == Protocol.GUILD_MY.Key) == 2));
 		}
 	}
 }
