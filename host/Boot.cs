@@ -27,7 +27,7 @@ public static class Boot
 				typeof(StageDataManager), typeof(RecipeDataManager) } } },
 		{ "ManagerLoading", new object[] { "Public/UI/Title/Title UI" } },
 		{ "Char_Create", new object[] { new Type[] { typeof(CreateScene) }, "Char_Create/Main Camera", "Char_Create/PlayerPosition", "Char_Create/Char Card" } },
-		{ "Town", new object[] { "Town/Main Camera", "Town/PlayerPosition" } },
+		{ "Town", new object[] { "Town/Main Camera", "Town/PlayerPosition", "Town/NPC" } },
 	};
 
 	public static GameServer.Server Server;

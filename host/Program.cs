@@ -84,7 +84,15 @@ public static class Program
 				Console.Write(Boot.Tree(arg));
 				return true;
 			case "key":
-				Console.WriteLine("no key input: the scripts read none");
+				KeyCode key;
+				if (Enum.TryParse(arg, out key))
+				{
+					Engine.KeyDown(key);
+				}
+				else
+				{
+					Console.WriteLine("no key " + arg);
+				}
 				return true;
 			case "click":
 			case "press":

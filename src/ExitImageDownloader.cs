@@ -19,7 +19,9 @@ public sealed class ExitImageDownloader : NonCreateSingleton<ExitImageDownloader
 	// Update is called once per frame
 	void Update ()
 	{
-	
+		// The back key opens the exit popup.
+		if (Input.GetKeyDown(KeyCode.Escape))
+			UIManagerBase<ExitUIManager>.ShowUI(true);
 	}
 		
 		

@@ -28,4 +28,38 @@ static class World
 		}
 		return condition();
 	}
+
+	// A new guest in the town as the README's typed commands take it there (the default replies).
+	public static void Town()
+	{
+		Reset();
+		string data = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "town-test-" + Guid.NewGuid().ToString("N"));
+		Boot.Start(data, System.IO.Path.Combine(Engine.ResourcesRoot, "..", "stubs", "GameServer", "guest.json"), null);
+		Tap("Btn Guest");
+		Tap("Message Box UI(Clone)/Panel/Btn Yes");
+		RunUntil(() => NonCreateSingleton<NetworkManager>.Instance.mLoginState == NetworkManager.LoginState.FinishedFilesLoad, 30f);
+		Tap("Btn Touch Screen");
+		RunUntil(() => NonCreateSingleton<NetworkManager>.Instance.mLoginState == NetworkManager.LoginState.Enter, 30f);
+		Tap("JobSelectPanel/1");
+		Tap("Start Panel/Btn Start");
+		Tap("JobSelectPanel/1");
+		UICamera.Type(Boot.Find("Create Panel/Input"), "Guest1");
+		Tap("Create Panel/Btn Create");
+		RunUntil(() => Boot.Find("JobSelectPanel/1/Select/Name Label") != null, 10f);
+		Tap("JobSelectPanel/1");
+		Tap("Start Panel/Btn Start");
+		if (!RunUntil(() => NonCreateSingleton<NetworkManager>.Instance.mLoginState == NetworkManager.LoginState.TownEnter && Boot.Find("NPC") != null, 60f))
+		{
+			throw new Exception("the guest did not reach the town");
+		}
+	}
+
+	// A click on the object at PATH once it is there, as the host's click command gives it.
+	public static void Tap(string path)
+	{
+		if (!RunUntil(() => Boot.Find(path) != null, 40f) || !UICamera.Click(Boot.Find(path)))
+		{
+			throw new Exception("no " + path);
+		}
+	}
 }

@@ -37,7 +37,8 @@
 //   Engine.Roots()          the scene's root objects; Engine.FindAll<T>() every component of a type in
 //                           the scene, active or not
 // Input (see Input.cs): Engine.TouchBegin(finger, position), Engine.TouchMove(finger, position),
-//   Engine.TouchEnd(finger), Engine.SetMousePosition(position); applied at the start of the next frame.
+//   Engine.TouchEnd(finger), Engine.SetMousePosition(position), Engine.KeyDown(key); applied at the start of
+//   the next frame.
 using System;
 using System.Collections;
 using System.Collections.Generic;

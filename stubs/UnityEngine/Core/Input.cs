@@ -2,6 +2,7 @@
 // the host feeds touches and the pointer position through Engine.TouchBegin/TouchMove/TouchEnd and
 // Engine.SetMousePosition; a touch begun before a frame is Began in that frame, Stationary or Moved
 // in later ones, Ended in the frame after TouchEnd, then gone. The pointer follows the last touch.
+// A key fed through Engine.KeyDown(key) is down (GetKeyDown) in the next frame alone.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -25,6 +26,19 @@ namespace UnityEngine
 		{
 			get { return s_MousePosition; }
 		}
+
+		internal static List<KeyCode> s_KeysDown = new List<KeyCode>();
+
+		public static bool GetKeyDown(KeyCode key)
+		{
+			return s_KeysDown.Contains(key);
+		}
+	}
+
+	public enum KeyCode
+	{
+		None,
+		Escape
 	}
 
 	public struct Touch
@@ -89,6 +103,13 @@ namespace UnityEngine
 			QueueTouch(fingerId, new Vector2(float.NaN, float.NaN), TouchPhase.Ended);
 		}
 
+		static List<KeyCode> s_KeyEvents = new List<KeyCode>();
+
+		public static void KeyDown(KeyCode key)
+		{
+			s_KeyEvents.Add(key);
+		}
+
 		static void QueueTouch(int fingerId, Vector2 position, TouchPhase phase)
 		{
 			TouchEvent e = new TouchEvent();
@@ -101,6 +122,8 @@ namespace UnityEngine
 		static void ResetInput()
 		{
 			s_TouchEvents.Clear();
+			s_KeyEvents.Clear();
+			Input.s_KeysDown.Clear();
 			Input.s_Touches.Clear();
 			Input.s_MousePosition = new Vector3(0f, 0f, 0f);
 		}
@@ -109,6 +132,9 @@ namespace UnityEngine
 		// end fed together give Began in this frame and Ended in the next.
 		static void BeginInputFrame()
 		{
+			Input.s_KeysDown.Clear();
+			Input.s_KeysDown.AddRange(s_KeyEvents);
+			s_KeyEvents.Clear();
 			List<Touch> touches = Input.s_Touches;
 			for (int i = touches.Count - 1; i >= 0; i--)
 			{
