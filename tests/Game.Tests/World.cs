@@ -5,13 +5,23 @@ using UnityEngine;
 
 // A new run of the player, as each test needs one. The tests share one process, and LoadingManager
 // keeps the last scene's name in a static that a new player starts without: left in the town by an
-// earlier test, the next load would be taken as leaving the town.
+// earlier test, the next load would be taken as leaving the town; so are the screens' shown flags.
 static class World
 {
 	public static void Reset()
 	{
 		Engine.Reset();
 		typeof(LoadingManager).GetField("m_loadedLevelName", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, string.Empty);
+		// A screen still loading when the last test ended counts as shown until the process ends.
+		foreach (Type t in typeof(NetworkManager).Assembly.GetTypes())
+		{
+			if (t.BaseType != null && t.BaseType.IsGenericType && t.BaseType.GetGenericTypeDefinition() == typeof(UIManagerBase<>))
+			{
+				t.BaseType.GetProperty("IsVisible").SetValue(null, false);
+				t.BaseType.GetProperty("IsHide").SetValue(null, false);
+				t.BaseType.GetField("UIManager", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+			}
+		}
 	}
 
 	// Frames with a little real time between them, so the server's replies arrive as they would.
