@@ -54,6 +54,14 @@ namespace Window
 		{
 			this.uiItem = uiItem;
 			shopContentDic.Clear();
+			// Each tab's list, filled as the armor shop fills its own (the tab's number is the list's).
+			foreach (TabMode tabMode in Enum.GetValues(typeof(TabMode)))
+			{
+				if (tabMode != TabMode.NONE)
+				{
+					shopContentDic.Add(tabMode, ItemDataManager.Instance.GetShopList((int)tabMode, ItemDataManager.ShopType.ArmorShop));
+				}
+			}
 			// Slots are found as Item_01 to Item_12. Missing slots are skipped, so itemList may
 			// hold fewer than 12.
 			for (int i = 1; i <= 12; i++)
