@@ -71,7 +71,7 @@ public class ShopTests
 		open("NPC/Usable Shop", () => UIManagerBase<UsableShopUIManager>.IsVisible);
 		buy("UI Item/Item_01", 309100001);
 		Assert.Equal(309100001, buys().Last().Params.GetInt("2"));
-		Assert.Equal("130", label("Usable Shop UI(Clone)/UI Tab Bar/Tab Bar/Cash Bar/Gold Label"));
+		Assert.Equal("120", label("Usable Shop UI(Clone)/UI Tab Bar/Tab Bar/Cash Bar/Gold Label"));
 	}
 
 	[Fact]
