@@ -44,7 +44,7 @@ public class ShopTests
 	}
 
 	[Fact]
-	public void TheWeaponShopSellsAStoneForCashAndListsTheBagsWeaponsToEnchant()
+	public void TheWeaponShopSellsAStoneForCashUpgradesTheBoughtSwordAndEnchantsIt()
 	{
 		World.Town();
 		armorSword();
@@ -56,38 +56,109 @@ public class ShopTests
 		Assert.Equal(316600002, sent.Params.GetInt("2"));
 		Assert.Equal("490", label("Weapon Shop UI(Clone)/UI Tab Bar/Tab Bar/Cash Bar/Cash Label"));
 		Assert.Equal("1", label("Weapon Shop UI(Clone)/UI Stone/Stone Weapon/Label"));
-
 		World.Tap("Message Box UI(Clone)/Panel/Btn OK");
-		World.Tap("UI Tab/tab_01");
-		Assert.Equal(101100002, Boot.Find("Weapon Shop UI(Clone)/UI Item/Item_01").GetComponent<InventoryItemInfo>().ItemCode);
+
+		upgradeAndEnchant();
+		ServerRequest upgrade = requests(Protocol.RECIPE_UPGRADE).Single();
+		Assert.Equal((short)3, upgrade.Params.GetShort("1"));
+		Assert.Equal(1001L, upgrade.Params.GetLong("2"));
+		ServerRequest enchant = requests(Protocol.ITEM_UPGRADE).Single();
+		Assert.Equal(1001L, enchant.Params.GetLong("1"));
+		Assert.Equal(101200002, enchant.Params.GetInt("2"));
+		Assert.Equal(101201002, InventoryManager.Instance.GetItemByItemDBID(1001, Constants.InvenEnum.E_InvenItemMode.Common).ItemCode);
+		Assert.Equal("130", label("Weapon Shop UI(Clone)/UI Tab Bar/Tab Bar/Cash Bar/Gold Label"));
 	}
 
 	[Fact]
-	public void TheUsableShopSellsAPotion()
+	public void TheUsableShopSellsAPotionRefusesToCraftWithoutMaterialsDismantlesTheSwordAndCraftsFromItsSouls()
 	{
 		World.Town();
 		armorSword();
-		weaponStone();
+		open("NPC/Weapon Shop", () => UIManagerBase<WeaponShopUIManager>.IsVisible);
+		step("UI Tab/tab_02");
+		buy("UI Item/Item_02", 316600002);
+		step("Message Box UI(Clone)/Panel/Btn OK");
+		upgradeAndEnchant();
+		close(null, () => UIManagerBase<WeaponShopUIManager>.IsVisible);
+
 		open("NPC/Usable Shop", () => UIManagerBase<UsableShopUIManager>.IsVisible);
 		buy("UI Item/Item_01", 309100001);
 		Assert.Equal(309100001, buys().Last().Params.GetInt("2"));
 		Assert.Equal("120", label("Usable Shop UI(Clone)/UI Tab Bar/Tab Bar/Cash Bar/Gold Label"));
+		step("Message Box UI(Clone)/Panel/Btn OK");
+
+		step("UI Tab/tab_03");
+		step("UI Item/Item_01");
+		step("UI Item Info/Btn Buy");
+		step("UI Making/Btn Making");
+		Assert.Equal("A856", label("Message Box UI(Clone)/Panel/No Item/Message Label"));
+		Assert.Empty(requests(Protocol.RECIPE_MAKE));
+		step("Message Box UI(Clone)/Panel/Btn OK");
+
+		step("UI Tab/tab_04");
+		step("UI Item/Item_01");
+		step("UI Item Info/Btn Buy");
+		step("UI Disassemble/Btn Disassemble");
+		Assert.True(World.RunUntil(() => Boot.Find("UI Disassemble Result/Btn Exit") != null, 10f));
+		Assert.Equal(1001L, requests(Protocol.ITEM_DISMANTLE).Single().Params.GetLong("1"));
+		Assert.Equal(2, InventoryManager.Instance.GetItemSize(326200600, Constants.InvenEnum.E_InvenItemMode.Common));
+		Assert.Equal(0, InventoryManager.Instance.GetItemSize(101201002, Constants.InvenEnum.E_InvenItemMode.Common));
+		step("UI Disassemble Result/Btn Exit");
+
+		step("UI Tab/tab_03");
+		step("UI Item/Item_01");
+		step("UI Item Info/Btn Buy");
+		step("UI Making/Btn Making");
+		step("UI Making Popup/Btn Make");
+		Assert.True(World.RunUntil(() => Boot.Find("Message Box UI(Clone)/Panel/Btn OK") != null, 10f));
+		ServerRequest make = requests(Protocol.RECIPE_MAKE).Single();
+		Assert.Equal((short)1, make.Params.GetShort("1"));
+		Assert.Equal((short)1, make.Params.GetShort("2"));
+		Assert.Equal(2, InventoryManager.Instance.GetItemSize(309100001, Constants.InvenEnum.E_InvenItemMode.Common));
+		Assert.Equal(0, InventoryManager.Instance.GetItemSize(326200600, Constants.InvenEnum.E_InvenItemMode.Common));
 	}
 
 	[Fact]
-	public void TheCashShopSellsABoxForCashAndOffersToOpenIt()
+	public void TheCashShopSellsABoxForCashAndOpensIt()
 	{
 		World.Town();
 		armorSword();
-		weaponStone();
+		open("NPC/Weapon Shop", () => UIManagerBase<WeaponShopUIManager>.IsVisible);
+		step("UI Tab/tab_02");
+		buy("UI Item/Item_02", 316600002);
+		close("Btn OK", () => UIManagerBase<WeaponShopUIManager>.IsVisible);
 		open("NPC/Usable Shop", () => UIManagerBase<UsableShopUIManager>.IsVisible);
 		buy("UI Item/Item_01", 309100001);
 		close("Btn OK", () => UIManagerBase<UsableShopUIManager>.IsVisible);
+
 		open("NPC/Cash Shop", () => UIManagerBase<CashShopUIManager>.IsVisible);
 		buy("UI Item/Item_01", 312600001);
 		Assert.Equal((byte)Protocol.BuyType.CASH, buys().Last().Params.GetByte("1"));
 		Assert.Equal("440", label("Cash Shop UI(Clone)/UI Tab Bar/Tab Bar/Cash Bar/Cash Label"));
-		Assert.Equal("A849", label("Message Box UI(Clone)/Panel/Btn Yes/Yes Label"));
+		step("Message Box UI(Clone)/Panel/Btn Yes");
+		step("UI Item Box/Btn Open");
+		Assert.True(World.RunUntil(() => InventoryManager.Instance.GetItemSize(315100001, Constants.InvenEnum.E_InvenItemMode.Common) == 1, 10f));
+		ServerRequest use = requests(Protocol.ITEM_USE_INVEN).Single();
+		Assert.Equal(1004L, use.Params.GetLong("1"));
+		Assert.Equal(312600001, use.Params.GetInt("2"));
+		Assert.Equal(0, InventoryManager.Instance.GetItemSize(312600001, Constants.InvenEnum.E_InvenItemMode.Common));
+	}
+
+	// In the weapon shop: the upgrade tab's sword and its upgrade, then the enchant tab's sword and its enchant.
+	static void upgradeAndEnchant()
+	{
+		step("UI Tab/tab_03");
+		step("UI Item/Item_01");
+		step("UI Item Info/Btn Buy");
+		step("UI Upgrade/Btn Upgrade");
+		step("Message Box UI(Clone)/Panel/Btn Yes");
+		step("Message Box UI(Clone)/Panel/Btn OK");
+		step("UI Tab/tab_01");
+		step("UI Item/Item_01");
+		step("UI Item Info/Btn Buy");
+		step("UI Inchant/Btn Inchant");
+		step("Message Box UI(Clone)/Panel/Btn Yes");
+		step("Message Box UI(Clone)/Panel/Btn OK");
 	}
 
 	static void armorSword()
@@ -95,14 +166,6 @@ public class ShopTests
 		open("NPC/Armor Shop", () => UIManagerBase<ArmorShopUIManager>.IsVisible);
 		buy("UI Item/Item_02", 101100002);
 		close("Btn OK", () => UIManagerBase<ArmorShopUIManager>.IsVisible);
-	}
-
-	static void weaponStone()
-	{
-		open("NPC/Weapon Shop", () => UIManagerBase<WeaponShopUIManager>.IsVisible);
-		World.Tap("UI Tab/tab_02");
-		buy("UI Item/Item_02", 316600002);
-		close("Btn OK", () => UIManagerBase<WeaponShopUIManager>.IsVisible);
 	}
 
 	static void open(string npc, Func<bool> visible)
@@ -124,7 +187,10 @@ public class ShopTests
 
 	static void close(string messageButton, Func<bool> visible)
 	{
-		World.Tap("Message Box UI(Clone)/Panel/" + messageButton);
+		if (messageButton != null)
+		{
+			World.Tap("Message Box UI(Clone)/Panel/" + messageButton);
+		}
 		World.Tap("UI Tab Bar/Exit");
 		Assert.True(World.RunUntil(() => !visible(), 10f));
 		World.RunUntil(() => false, 2f);
@@ -132,7 +198,19 @@ public class ShopTests
 
 	static ServerRequest[] buys()
 	{
-		return Boot.Server.Received.Where(r => r.Kind == "extension" && r.Name == Protocol.BUY_ITEM.Key).ToArray();
+		return requests(Protocol.BUY_ITEM);
+	}
+
+	static ServerRequest[] requests(Protocol command)
+	{
+		return Boot.Server.Received.Where(r => r.Kind == "extension" && r.Name == command.Key).ToArray();
+	}
+
+	// A tap and a moment for what it opens, as the typed commands wait.
+	static void step(string path)
+	{
+		World.Tap(path);
+		World.RunUntil(() => false, 1f);
 	}
 
 	static string label(string path)
