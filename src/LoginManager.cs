@@ -250,7 +250,9 @@ public class LoginManager : NonCreateSingleton<LoginManager>
 		if (network != null)
 		{
 			network.IsGuestMode = false;
-			network.GoToTitle();
+			// In the next frame: a server reply's handler (ACCOUNT_DROP) calls this, and GoToTitle
+			// empties the handler queue that the reply's dispatch still works on.
+			network.AutoGoToTitle(0f);
 		}
 	}
 

@@ -14,8 +14,6 @@ public class MDNManager : Singleton<MDNManager>
 	public const double MB = KB * 1024.0;
 	public const double GB = MB * 1024.0;
 
-	private WebViewObject webView;
-
 	/// <summary>The device's phone number; empty where the device has none.</summary>
 	public string MDN
 	{
@@ -68,24 +66,13 @@ public class MDNManager : Singleton<MDNManager>
 	}
 
 	/// <summary>
-	/// Opens url in a full-screen web view. The navigation flags and the callback on closing belong
-	/// to the native view, which is not here.
+	/// Opens url in a full-screen web view. The native view is not here: the game's own web view
+	/// screen (WebViewUIManager's window, closed with its cancel button) shows the page. The
+	/// navigation flags and the callback on closing belong to the native view.
 	/// </summary>
 	public void ShowWebView(string url, bool gesture, bool navigation, bool history, bool back, bool forward, string callbackMethod)
 	{
-		if (webView == null)
-		{
-			GameObject go = new GameObject("MDNWebView");
-			go.transform.parent = transform;
-			webView = go.AddComponent<WebViewObject>();
-			webView.Init(onWebViewMessage, null);
-		}
-		webView.LoadURL(url);
-		webView.SetVisibility(true);
-	}
-
-	private void onWebViewMessage(string message)
-	{
-		Constants.Log("[WebView] ", message);
+		UIManagerBase<WebViewUIManager>.ShowUI(true);
+		UIManagerBase<WebViewUIManager>.Instance.m_WebViewWindow.ShowWindow(true, url);
 	}
 }

@@ -76,18 +76,18 @@ public sealed class OptionUIManager : UIManagerBase<OptionUIManager>
 
 		if( isShowControllerType == false )
 		{
+			// Clears the pause flag when closing, so the battle resumes (the HUD may be gone
+			// already, as when the title is loaded).
 			if( UIManagerBase<BattleUIManager>.Instance != null )
 			{
 				UIManagerBase<BattleUIManager>.Instance.BattleCamera = true;
+				UIManagerBase<BattleUIManager>.Instance.m_BattleStatusWindow.isStop = false;
 			}
 
 			if( this.m_TownOption.IsShow )
 			{
 				this.m_TownOption.ShowWindow( false );
 			}
-
-			// Always clears the pause flag when closing, so the battle resumes.
-			UIManagerBase<BattleUIManager>.Instance.m_BattleStatusWindow.isStop = false;
 		}
 		else
 		{
