@@ -5,21 +5,32 @@ using UnityEngine;
 
 // A new run of the player, as each test needs one. The tests share one process, and LoadingManager
 // keeps the last scene's name in a static that a new player starts without: left in the town by an
-// earlier test, the next load would be taken as leaving the town; so are the screens' shown flags.
+// earlier test, the next load would be taken as leaving the town; so are the screens' shown flags
+// and the singletons' quitting flags.
 static class World
 {
 	public static void Reset()
 	{
 		Engine.Reset();
 		typeof(LoadingManager).GetField("m_loadedLevelName", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, string.Empty);
-		// A screen still loading when the last test ended counts as shown until the process ends.
+		// A screen still loading when the last test ended counts as shown until the process ends, and
+		// after a quit the singletons stay quitting.
 		foreach (Type t in typeof(NetworkManager).Assembly.GetTypes())
 		{
-			if (t.BaseType != null && t.BaseType.IsGenericType && t.BaseType.GetGenericTypeDefinition() == typeof(UIManagerBase<>))
+			if (t.BaseType == null || !t.BaseType.IsGenericType)
+			{
+				continue;
+			}
+			Type generic = t.BaseType.GetGenericTypeDefinition();
+			if (generic == typeof(UIManagerBase<>))
 			{
 				t.BaseType.GetProperty("IsVisible").SetValue(null, false);
 				t.BaseType.GetProperty("IsHide").SetValue(null, false);
 				t.BaseType.GetField("UIManager", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+			}
+			else if (generic == typeof(Singleton<>) || generic == typeof(NonCreateSingleton<>))
+			{
+				t.BaseType.GetField("m_IsApplicationIsQuitting", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
 			}
 		}
 	}
