@@ -12,17 +12,12 @@ public class DLoginBonus
 	public DLoginBonus() {}
 
 	/// <summary>
-	/// True once after a bonus has been received: the town offers the bonus screen the first time
-	/// it asks, not again on later town loads.
+	/// True from a received bonus until SetNoData (the bonus popup's close), so the join, the town
+	/// and the bonus screen all read the same answer.
 	/// </summary>
 	public bool IsLoginBonus
 	{
-		get
-		{
-			bool result = isLoginBonus;
-			isLoginBonus = false;
-			return result;
-		}
+		get { return isLoginBonus; }
 	}
 
 	public void UpdateHelper()

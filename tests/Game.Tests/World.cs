@@ -62,6 +62,9 @@ static class World
 		{
 			throw new Exception("the guest did not reach the town");
 		}
+		// the login bonus that the default replies give on the way in: the roulette, then its popup
+		Tap("UI Login Bonus Popup/Btn Box");
+		Tap("UI Item Popup/Btn Exit");
 	}
 
 	// A click on the object at PATH once it is there, as the host's click command gives it.
