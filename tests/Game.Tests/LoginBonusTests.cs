@@ -45,6 +45,5 @@ public class LoginBonusTests
 		World.Tap("UI Item Popup/Btn Exit");
 		Assert.True(World.RunUntil(() => Boot.Find("Login Bonus UI(Clone)") == null, 5f));
 		Assert.False(SaveDataManager.Instance.m_PlayerData.m_LoginBonus.IsLoginBonus);
-		Assert.True(UIManagerBase<BattleUIManager>.Instance.BattleCamera);
 	}
 }

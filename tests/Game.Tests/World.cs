@@ -42,6 +42,17 @@ static class World
 	// A new guest in the town as the README's typed commands take it there (the default replies).
 	public static void Town()
 	{
+		Arrive();
+		// the login bonus that the default replies give on the way in: the roulette, then its popup
+		Tap("UI Login Bonus Popup/Btn Box");
+		Tap("UI Item Popup/Btn Exit");
+		// the first town tutorial's dialog
+		Tap("Dialog UI/Btn Next");
+	}
+
+	// A new guest just arrived in the town, before the login bonus and the first town tutorial.
+	public static void Arrive()
+	{
 		Reset();
 		string data = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "town-test-" + Guid.NewGuid().ToString("N"));
 		Boot.Start(data, System.IO.Path.Combine(Engine.ResourcesRoot, "..", "stubs", "GameServer", "guest.json"), null);
@@ -62,9 +73,6 @@ static class World
 		{
 			throw new Exception("the guest did not reach the town");
 		}
-		// the login bonus that the default replies give on the way in: the roulette, then its popup
-		Tap("UI Login Bonus Popup/Btn Box");
-		Tap("UI Item Popup/Btn Exit");
 	}
 
 	// A click on the object at PATH once it is there, as the host's click command gives it.
