@@ -19,7 +19,8 @@ public class LoginBonusTests
 		World.Tap("Btn Touch Screen");
 
 		// the board: day 1's reward stamped, then named in its popup; the count is used up
-		Assert.True(World.RunUntil(() => Boot.Find("Login Check Popup/Item Label") != null, 30f));
+		// (the popup is hidden in its Start, and shown again when the stamp's animation ends)
+		Assert.True(World.RunUntil(() => Boot.Find("Login Check Popup/Item Label") != null && Boot.Find("Login Check Popup/Item Label").GetComponent<UILabel>().text != "", 30f));
 		Assert.Equal("A142 1000", Boot.Find("Login Check Popup/Item Label").GetComponent<UILabel>().text);
 		Assert.Equal("+1000", Boot.Find("Login Check/Items/1/Amount Label").GetComponent<UILabel>().text);
 		Assert.NotNull(Boot.Find("Login Check/Items/1/Check"));
