@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine): the things a coroutine may yield. Coroutine is the
 // handle StartCoroutine returns; WaitForSeconds waits scaled time; WaitForEndOfFrame resumes after
-// LateUpdate; WaitForFixedUpdate after the next FixedUpdate step; an AsyncOperation (and its kinds)
-// once isDone.
+// LateUpdate and the frame's destroys; WaitForFixedUpdate after the next FixedUpdate step; an
+// AsyncOperation (and its kinds) once isDone.
 using System.Collections;
 
 namespace UnityEngine
