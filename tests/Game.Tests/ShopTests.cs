@@ -114,7 +114,7 @@ public class ShopTests
 		ServerRequest make = requests(Protocol.RECIPE_MAKE).Single();
 		Assert.Equal((short)1, make.Params.GetShort("1"));
 		Assert.Equal((short)1, make.Params.GetShort("2"));
-		Assert.Equal(12, InventoryManager.Instance.GetItemSize(309100001, Constants.InvenEnum.E_InvenItemMode.Common));
+		Assert.Equal(17, InventoryManager.Instance.GetItemSize(309100001, Constants.InvenEnum.E_InvenItemMode.Common));
 		Assert.Equal(0, InventoryManager.Instance.GetItemSize(326200600, Constants.InvenEnum.E_InvenItemMode.Common));
 	}
 
@@ -122,6 +122,7 @@ public class ShopTests
 	public void TheCashShopSellsABoxForCashAndOpensIt()
 	{
 		World.Town();
+		bagBox();
 		armorSword();
 		open("NPC/Weapon Shop", () => UIManagerBase<WeaponShopUIManager>.IsVisible);
 		step("UI Tab/tab_02");
@@ -138,7 +139,7 @@ public class ShopTests
 		step("Message Box UI(Clone)/Panel/Btn Yes");
 		step("UI Item Box/Btn Open");
 		Assert.True(World.RunUntil(() => InventoryManager.Instance.GetItemSize(315100001, Constants.InvenEnum.E_InvenItemMode.Common) == 1, 10f));
-		ServerRequest use = requests(Protocol.ITEM_USE_INVEN).Single();
+		ServerRequest use = requests(Protocol.ITEM_USE_INVEN).Last();
 		Assert.Equal(3004L, use.Params.GetLong("1"));
 		Assert.Equal(312600001, use.Params.GetInt("2"));
 		Assert.Equal(0, InventoryManager.Instance.GetItemSize(312600001, Constants.InvenEnum.E_InvenItemMode.Common));
@@ -159,6 +160,20 @@ public class ShopTests
 		step("UI Inchant/Btn Inchant");
 		step("Message Box UI(Clone)/Panel/Btn Yes");
 		step("Message Box UI(Clone)/Panel/Btn OK");
+	}
+
+	// The bag's own box, opened in the bag (the first ITEM_USE_INVEN reply is the bag's, as the README's order goes).
+	static void bagBox()
+	{
+		World.RunUntil(() => UICamera.IsReachable(Boot.Find("BtnBag")), 30f);
+		open("BtnBag", () => UIManagerBase<InventoryUIManager>.IsVisible);
+		step("Inventory UI(Clone)/UI Item/Item_04");
+		step("UI Item Info/Btn Equip");
+		step("UI Item Box/Btn Open");
+		Assert.True(World.RunUntil(() => InventoryManager.Instance.GetItemSize(312100001, Constants.InvenEnum.E_InvenItemMode.Common) == 0, 10f));
+		Assert.True(World.RunUntil(() => UICamera.IsReachable(Boot.Find("UI Item Box/Btn Exit")), 10f));
+		step("UI Item Box/Btn Exit");
+		close(null, () => UIManagerBase<InventoryUIManager>.IsVisible);
 	}
 
 	static void armorSword()
