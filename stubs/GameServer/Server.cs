@@ -23,6 +23,9 @@
 //   }                                                     // other commands, sent right after it.
 // }                                                       // A null entry sends nothing that time;
 //                                                         // a command not named gets no reply.
+// An entry with "when": { "key": value, ... } answers only a request whose params hold those
+// values (compared as text), each time, ahead of the entries without one; the list's order is
+// that of the entries without "when".
 //
 // Typed values (in "data", "params" and inside them):
 //   { "byte": 0 }  { "short": 3 }  { "int": 5 }  { "long": 1500000000000 }  { "float": 1.5 }
@@ -652,8 +655,9 @@ namespace GameServer
 					else if (kind == SFSWire.EXTENSION)
 					{
 						string cmd = message.GetUtfString(SFSWire.COMMAND);
-						record("extension", cmd, message.GetSFSObject(SFSWire.PARAMS) as SFSObject);
-						extension(stream, cmd, message.GetInt(SFSWire.ROOM));
+						SFSObject request = message.GetSFSObject(SFSWire.PARAMS) as SFSObject;
+						record("extension", cmd, request);
+						extension(stream, cmd, message.GetInt(SFSWire.ROOM), request);
 					}
 					else if (kind == SFSWire.UDP_INIT)
 					{
@@ -684,8 +688,11 @@ namespace GameServer
 			}
 		}
 
-		/// <summary>The next entry of the list for name (the last one repeats); false when there is no list.</summary>
-		private bool next(Dictionary<string, List<JsonElement?>> lists, string prefix, string name, out JsonElement? entry)
+		/// <summary>
+		/// The entry whose "when" the request matches, else the next entry of the list for name without
+		/// one (the last one repeats); false when there is no list.
+		/// </summary>
+		private bool next(Dictionary<string, List<JsonElement?>> lists, string prefix, string name, out JsonElement? entry, SFSObject request = null)
 		{
 			entry = null;
 			List<JsonElement?> list;
@@ -697,12 +704,44 @@ namespace GameServer
 				}
 				name = "*";
 			}
+			List<JsonElement?> plain = new List<JsonElement?>();
+			foreach (JsonElement? item in list)
+			{
+				JsonElement when;
+				if (item == null || !item.Value.TryGetProperty("when", out when))
+				{
+					plain.Add(item);
+				}
+				else if (matches(when, request))
+				{
+					entry = item;
+					return true;
+				}
+			}
+			if (plain.Count == 0)
+			{
+				return true;
+			}
 			lock (m_Lock)
 			{
 				int used;
 				m_Used.TryGetValue(prefix + ":" + name, out used);
-				entry = list[Math.Min(used, list.Count - 1)];
+				entry = plain[Math.Min(used, plain.Count - 1)];
 				m_Used[prefix + ":" + name] = used + 1;
+			}
+			return true;
+		}
+
+		private static bool matches(JsonElement when, SFSObject request)
+		{
+			foreach (JsonProperty property in when.EnumerateObject())
+			{
+				SFSValue value = request == null ? null : request.GetValue(property.Name);
+				string expected = property.Value.ValueKind == JsonValueKind.String ? property.Value.GetString() : property.Value.GetRawText();
+				if (value == null || value.Data == null || Convert.ToString(value.Data, CultureInfo.InvariantCulture) != expected)
+				{
+					return false;
+				}
 			}
 			return true;
 		}
@@ -743,10 +782,10 @@ namespace GameServer
 			}
 		}
 
-		private void extension(Stream stream, string cmd, int room)
+		private void extension(Stream stream, string cmd, int room, SFSObject request)
 		{
 			JsonElement? entry;
-			if (!next(m_Commands, "cmd", cmd, out entry) || entry == null)
+			if (!next(m_Commands, "cmd", cmd, out entry, request) || entry == null)
 			{
 				return;
 			}
