@@ -6,7 +6,7 @@ using System;
 /// </summary>
 public class DGuildInfo
 {
-	public const int MaxLevel = 10;
+	private const int MaxLevel = 10;
 
 	public int guild_id;
 	public string name;
