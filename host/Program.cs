@@ -88,6 +88,11 @@ public static class Program
 				if (Enum.TryParse(arg, out key))
 				{
 					Engine.KeyDown(key);
+					// Return goes to the selected input as NGUI hands it on: a return character submits it.
+					if (key == KeyCode.Return && UICamera.selectedObject != null)
+					{
+						UICamera.Type(UICamera.selectedObject, "\n");
+					}
 				}
 				else
 				{

@@ -2,7 +2,8 @@
 // touched (UICamera sends OnSelect) and takes typed text through OnInput, which UICamera.Type sends:
 // '\b' deletes the last character, '\n' or '\r' submits (onSubmit, then functionName, default
 // "OnSubmit", sent to eventReceiver) and ends the selection; other characters are added up to maxChars.
-// The text shows on the label, or the default text when empty and not selected.
+// The text shows on the label, or the default text when empty and not selected; a text equal to the
+// default text is cleared when the input is selected.
 using UnityEngine;
 
 public class UIInput : MonoBehaviour
@@ -120,6 +121,11 @@ public class UIInput : MonoBehaviour
 	protected virtual void OnSelect(bool isSelected)
 	{
 		mSelected = isSelected && enabled;
+		// As NGUI does: selected, an input that shows its default text starts empty.
+		if (mSelected && mText == mDefaultText)
+		{
+			mText = string.Empty;
+		}
 		UpdateLabel();
 	}
 

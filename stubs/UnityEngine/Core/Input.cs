@@ -38,7 +38,8 @@ namespace UnityEngine
 	public enum KeyCode
 	{
 		None,
-		Escape
+		Escape,
+		Return
 	}
 
 	public struct Touch

@@ -1,0 +1,80 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Jobs 19 to 23 from the town: chat, friends, letters and mail, the guild (default replies).
+public class SocialTests
+{
+	static GameServer.ServerRequest[] sent(Protocol protocol)
+	{
+		return Boot.Server.Received.Where(r => r.Kind == "extension" && r.Name == protocol.Key).ToArray();
+	}
+
+	static string label(string path)
+	{
+		GameObject go = Boot.Find(path);
+		return go == null ? null : go.GetComponent<UILabel>().text;
+	}
+
+	[Fact]
+	public void TheFriendNPCListsTheFriendsAndOpensAFriendsInfo()
+	{
+		World.Town();
+		World.Tap("NPC/Friend");
+		World.Tap("UI Tab/Tab/tab 03");
+		Assert.True(World.RunUntil(() => label("Char Popup 01/Label Char Name") == "Friend1", 10f));
+		Assert.Single(sent(Protocol.FRIEND_LIST_COSTUME));
+
+		World.Tap("Char Popup 01/Btn Info");
+		Assert.True(World.RunUntil(() => label("Friend Info UI(Clone)/Camera/Anchor/UI Challenge/Label/Label Name") == "Friend1", 10f));
+		Assert.Equal(2, sent(Protocol.FRIEND_INFO)[0].Params.GetInt("1"));
+	}
+
+	[Fact]
+	public void TheLetterNPCListsTheMailAndAMailsBuddyPointsArrive()
+	{
+		World.Town();
+		World.Tap("NPC/Letter");
+		Assert.True(World.RunUntil(() => label("UI List/Table/0000/Label Name") == "Friend1", 10f));
+		World.Tap("UI List/Table/0000/Btn Get");
+		Assert.True(World.RunUntil(() => SaveDataManager.Instance.m_PlayerData.m_UserCharacterData.BuddyPoint == 15, 10f));
+		Assert.Equal(1, sent(Protocol.MAIL_GET)[0].Params.GetInt("2"));
+		Assert.True(World.RunUntil(() => Boot.Find("UI List/Table/0000") == null, 5f));
+	}
+
+	[Fact]
+	public void WithNoGuildThePlayerMakesOneAndSeesItAsTheirGuild()
+	{
+		World.Town();
+		World.Tap("NPC/Guild");
+		World.Tap("UI Tab/tab_02");
+		World.Tap("Not Belong Guild Popup/base/Btn Make");
+		World.Tap("Message Box UI(Clone)/Panel/Btn Yes");
+		World.RunUntil(() => false, 1f);
+		World.Tap("Make Guild Popup/Btn Yes");
+		// No name: the code's own message, and nothing is sent.
+		World.RunUntil(() => label("Message Box UI(Clone)/Panel/No Item/Message Label") == "A1170", 5f);
+		Assert.Equal("A1170", label("Message Box UI(Clone)/Panel/No Item/Message Label"));
+		World.Tap("Message Box UI(Clone)/Panel/Btn OK");
+		UICamera.Type(Boot.Find("Make Guild Popup/input"), "Guild8");
+		World.Tap("Make Guild Popup/Btn Yes");
+		Assert.True(World.RunUntil(() => SaveDataManager.Instance.m_PlayerData.m_UserCharacterData.GuildID == 8, 10f));
+		Assert.Equal("Guild8", sent(Protocol.GUILD_CREATE).Single().Params.GetUtfString("1"));
+		World.Tap("Message Box UI(Clone)/Panel/Btn OK");
+		Assert.True(World.RunUntil(() => label("MyGuild Info Panel/Info/base/Label GuildName") == "Guild8", 10f));
+	}
+
+	[Fact]
+	public void AChatLineIsSentOnReturnAndAnotherPlayersLineShows()
+	{
+		World.Town();
+		World.Tap("btnChatOpen");
+		GameObject input = Boot.Find("inputChatNormal");
+		UICamera.Type(input, "\n");
+		UICamera.Type(input, "hello\n");
+		Assert.True(World.RunUntil(() => Boot.Find("UI Chat Base/base/chatList/list/0002") != null, 10f));
+		Assert.Equal("hello", sent(Protocol.REQUEST_CHANNEL_CHAT_MSG).Single().Params.GetUtfString("1"));
+		string[] lines = Boot.Find("UI Chat Base/base/chatList/list").GetComponentsInChildren<UILabel>().Select(l => l.text).ToArray();
+		Assert.Equal(new[] { "hello", "Guest1", "hi", "Friend1" }, lines.Take(4));
+	}
+}
