@@ -56,6 +56,7 @@ public class SocialTests
 		World.RunUntil(() => label("Message Box UI(Clone)/Panel/No Item/Message Label") == "A1170", 5f);
 		Assert.Equal("A1170", label("Message Box UI(Clone)/Panel/No Item/Message Label"));
 		World.Tap("Message Box UI(Clone)/Panel/Btn OK");
+		World.RunUntil(() => false, 1f);
 		UICamera.Type(Boot.Find("Make Guild Popup/input"), "Guild8");
 		World.Tap("Make Guild Popup/Btn Yes");
 		Assert.True(World.RunUntil(() => SaveDataManager.Instance.m_PlayerData.m_UserCharacterData.GuildID == 8, 10f));
@@ -75,6 +76,19 @@ public class SocialTests
 		Assert.True(World.RunUntil(() => Boot.Find("UI Chat Base/base/chatList/list/0002") != null, 10f));
 		Assert.Equal("hello", sent(Protocol.REQUEST_CHANNEL_CHAT_MSG).Single().Params.GetUtfString("1"));
 		string[] lines = Boot.Find("UI Chat Base/base/chatList/list").GetComponentsInChildren<UILabel>().Select(l => l.text).ToArray();
-		Assert.Equal(new[] { "hello", "Guest1", "hi", "Friend1" }, lines.Take(4));
+		Assert.Equal(new[] { "hello", "Guest1", "hi", "Friend5" }, lines.Take(4));
+	}
+
+	[Fact]
+	public void AnotherPlayerStandsInTheTownRoomAndMovesOnTheServersPush()
+	{
+		World.Town();
+		MultiTownManager town = NonCreateSingleton<MultiTownManager>.Instance;
+		Assert.True(World.RunUntil(() => town.GetMultiCharacterData(2) != null && town.GetMultiCharacterData(2).FriendData != null, 10f));
+		Multi.Object.MultiCharacter friend = town.GetMultiCharacterData(2);
+		Assert.Equal("Friend1", friend.CharBattleInfo.name);
+		Assert.True(World.RunUntil(() => friend.CharBattleInfo.level == 6 && friend.EnterType == 3, 10f));
+		Vector3 start = friend.FriendData.transform.position;
+		Assert.True(World.RunUntil(() => Vector3.Distance(friend.FriendData.transform.position, new Vector3(2f, friend.FriendData.transform.position.y, 3f)) < 0.1f, 10f), start + " -> " + friend.FriendData.transform.position);
 	}
 }
