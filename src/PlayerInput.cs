@@ -290,6 +290,12 @@ public class PlayerInput : MonoBehaviour
 	#region The queue (another player's body)
 	private void updateQueue()
 	{
+		// A body that comes into the room gets its armor and animation a moment later
+		// (MultiTownManager.CreateMultiPlayerExtend); until then it plays nothing.
+		if (GetComponentsInChildren<Animation>().Length == 0)
+		{
+			return;
+		}
 		updateRemoteState();
 
 		if (IsDirectGetQueueData)

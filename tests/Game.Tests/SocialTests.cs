@@ -87,6 +87,8 @@ public class SocialTests
 		Assert.True(World.RunUntil(() => town.GetMultiCharacterData(2) != null && town.GetMultiCharacterData(2).FriendData != null, 10f));
 		Multi.Object.MultiCharacter friend = town.GetMultiCharacterData(2);
 		Assert.Equal("Friend1", friend.CharBattleInfo.name);
+		Assert.True(World.RunUntil(() => town.GetMultiCharacterData(3) != null, 10f));
+		Assert.Equal("Friend2", town.GetMultiCharacterData(3).CharBattleInfo.name);
 		Assert.True(World.RunUntil(() => friend.CharBattleInfo.level == 6 && friend.EnterType == 3, 10f));
 		Vector3 start = friend.FriendData.transform.position;
 		Assert.True(World.RunUntil(() => Vector3.Distance(friend.FriendData.transform.position, new Vector3(2f, friend.FriendData.transform.position.y, 3f)) < 0.1f, 10f), start + " -> " + friend.FriendData.transform.position);
