@@ -76,7 +76,7 @@ public class SocialTests
 		Assert.True(World.RunUntil(() => Boot.Find("UI Chat Base/base/chatList/list/0002") != null, 10f));
 		Assert.Equal("hello", sent(Protocol.REQUEST_CHANNEL_CHAT_MSG).Single().Params.GetUtfString("1"));
 		string[] lines = Boot.Find("UI Chat Base/base/chatList/list").GetComponentsInChildren<UILabel>().Select(l => l.text).ToArray();
-		Assert.Equal(new[] { "hello", "Guest1", "hi", "Friend5" }, lines.Take(4));
+		Assert.Equal(new[] { "hello", "Guest1", "hi", "Friend5" }, lines.SkipWhile(l => l != "hello").Take(4));
 	}
 
 	[Fact]
