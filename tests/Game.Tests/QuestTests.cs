@@ -1,0 +1,42 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Daily quests, achievements and the scenario dungeon, from their openers in the town.
+public class QuestTests
+{
+	static bool sent(string command, short quest)
+	{
+		return Boot.Server.Received.Any(r => r.Kind == "extension" && r.Name == command && r.Params.GetShort("1") == quest);
+	}
+
+	static string label(string path)
+	{
+		return Boot.Find(path).GetComponent<UILabel>().text;
+	}
+
+	[Fact]
+	public void TheDailyQuestBoardListsTheDaysQuestsAQuestIsTakenAndADoneOneGivesItsReward()
+	{
+		World.Town();
+		World.Tap("NPC/Daily Quest Board");
+		World.RunUntil(() => Boot.Find("Table/0001") != null, 10f);
+		Assert.Equal("+100", label("Table/0000/Item/Amount Label"));
+		Assert.Equal("+200", label("Table/0001/Item/Amount Label"));
+		World.Tap("Table/0000/Btn Confirm");
+		World.Tap("Message Box UI(Clone)/Panel/Btn Yes");
+		var quests = SaveDataManager.Instance.m_PlayerData.m_UserQuestData;
+		Assert.True(World.RunUntil(() => quests.QuestOfDailyCountDic.ContainsKey(1), 10f));
+		Assert.True(sent(Protocol.DAILY_QUEST_TO_RECEIVE.Key, 1));
+		Assert.Equal("+200", label("Table/0000/Item/Amount Label"));
+		Assert.Null(Boot.Find("Table/0001"));
+
+		// The held quest 3 is done (JOIN_GAME_MAP): its icon on the HUD opens its board, whose button takes the reward.
+		World.Tap("Back Button/Btn Back");
+		World.Tap("Daily/02");
+		World.Tap("Quest Info Panel/Btn Complete");
+		Assert.True(World.RunUntil(() => !quests.QuestOfDailyCountDic.ContainsKey(3), 10f));
+		Assert.True(sent(Protocol.DAILY_QUEST_REWARD.Key, 3));
+		Assert.Equal(200, SaveDataManager.Instance.m_PlayerData.m_UserCharacterData.Gold);
+	}
+}
