@@ -33,6 +33,7 @@ public class QuestTests
 
 		// The held quest 3 is done (JOIN_GAME_MAP): its icon on the HUD opens its board, whose button takes the reward.
 		World.Tap("Back Button/Btn Back");
+		Assert.True(World.RunUntil(() => UIManagerBase<BattleUIManager>.Instance.BattleUICamera, 10f));
 		World.Tap("Daily/02");
 		World.Tap("Quest Info Panel/Btn Complete");
 		Assert.True(World.RunUntil(() => !quests.QuestOfDailyCountDic.ContainsKey(3), 10f));
