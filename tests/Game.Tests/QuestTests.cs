@@ -40,4 +40,24 @@ public class QuestTests
 		Assert.True(sent(Protocol.DAILY_QUEST_REWARD.Key, 3));
 		Assert.Equal(200, SaveDataManager.Instance.m_PlayerData.m_UserCharacterData.Gold);
 	}
+
+	[Fact]
+	public void TheMedalButtonListsTheAchievementsAndAReachedOneGivesItsReward()
+	{
+		World.Town();
+		Assert.True(World.RunUntil(() => Boot.Find("BtnMedal/New Mark") != null && UIManagerBase<BattleUIManager>.Instance.BattleUICamera, 10f));
+		// The HUD's buttons wait for its opening animation.
+		World.RunUntil(() => false, 3f);
+		World.Tap("BtnMedal");
+		World.RunUntil(() => Boot.Find("Table/0001") != null, 10f);
+		Assert.Equal("1 / 1", label("Table/0000/Bar/Label Count"));
+		Assert.Equal("0 / 2", label("Achievement/Label Progress"));
+		World.Tap("Table/0000/Bar/Btn Get");
+		var achievements = SaveDataManager.Instance.m_PlayerData.m_UserAchievementData;
+		Assert.True(World.RunUntil(() => achievements.AchievementCompleteList.Contains(10001), 10f));
+		Assert.Contains(Boot.Server.Received, r => r.Name == Protocol.ACHIEVE_REWARD.Key && r.Params.GetInt("1") == 10001);
+		Assert.Equal(100, SaveDataManager.Instance.m_PlayerData.m_UserCharacterData.Gold);
+		Assert.Equal("1 / 2", label("Achievement/Label Progress"));
+		Assert.Null(Boot.Find("BtnMedal/New Mark"));
+	}
 }
