@@ -165,7 +165,7 @@ public class AccompanyFriendBarInfo : DraggableHelperNamespace.BaseDraggableBar
 	/// <summary>The accompany window of the screen that holds this row.</summary>
 	private Window.AccompanyWindow findWindow()
 	{
-		if (UIManagerBase<MissionUIManager>.IsVisible && MissionUIManager.Instance != null && MissionUIManager.Instance.m_AccompanyWindow != null && MissionUIManager.Instance.m_AccompanyWindow.IsShow)
+		if (MissionUIManager.IsVisible && MissionUIManager.Instance != null && MissionUIManager.Instance.m_AccompanyWindow != null && MissionUIManager.Instance.m_AccompanyWindow.IsShow)
 		{
 			return MissionUIManager.Instance.m_AccompanyWindow;
 		}

@@ -16,7 +16,7 @@ public class DQuestInfo
 	public DQuestInfo() {}
 
 	/// <summary>
-	/// Records the stage's quest numbers, and the stage as cleared once its main quest is done. A
+	/// Records the stage's quest numbers and the stage as cleared, once its main quest is done. A
 	/// join or map reply passes isInit for the record that is also the starting position; it is
 	/// recorded the same way.
 	/// </summary>
@@ -25,10 +25,10 @@ public class DQuestInfo
 		SaveDataNamespace.PlayerData playerData = SaveDataManager.Instance.m_PlayerData;
 		SaveDataNamespace.ChapterData key = new SaveDataNamespace.ChapterData(chapt, stage);
 		Dictionary<SaveDataNamespace.ChapterData, QuestNumberData> questDic = playerData.m_UserQuestData.QuestCompleteDic;
-		questDic[key] = new QuestNumberData(squest, r_squest);
-
 		if (main_quest_end == 1)
 		{
+			// A stage is in the quest record once its main quest is done (QuestManager.IsCleardMainQuest).
+			questDic[key] = new QuestNumberData(squest, r_squest);
 			Dictionary<int, List<int>> clearDic = playerData.m_UserStageData.ClearStageDic;
 			if (!clearDic.ContainsKey(chapt))
 			{

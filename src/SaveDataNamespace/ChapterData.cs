@@ -3,17 +3,14 @@ using System;
 namespace SaveDataNamespace
 {
 	/// <summary>
-	/// A chapter and stage; equal values are the same key of the save data's dictionaries.
+	/// A chapter and stage; equal values are the same key of the save data's dictionaries. A value
+	/// type: MissionStartWindow sets the members of a field it never creates.
 	/// </summary>
-	public class ChapterData
+	public struct ChapterData
 	{
 		public int ChapterNum { get; set; }
 
 		public int StageNum { get; set; }
-
-		public ChapterData()
-		{
-		}
 
 		public ChapterData(int chapterNum, int stageNum)
 		{
@@ -23,8 +20,7 @@ namespace SaveDataNamespace
 
 		public override bool Equals(object obj)
 		{
-			ChapterData other = obj as ChapterData;
-			return other != null && other.ChapterNum == ChapterNum && other.StageNum == StageNum;
+			return obj is ChapterData && ((ChapterData)obj).ChapterNum == ChapterNum && ((ChapterData)obj).StageNum == StageNum;
 		}
 
 		public override int GetHashCode()
