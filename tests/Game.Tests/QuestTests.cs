@@ -60,4 +60,31 @@ public class QuestTests
 		Assert.Equal("1 / 2", label("Achievement/Label Progress"));
 		Assert.Null(Boot.Find("BtnMedal/New Mark"));
 	}
+
+	// From the dungeon hub: chapter 1's first stage, a companion, the start, and the stage's first scene.
+	public static void EnterStage()
+	{
+		World.Town();
+		World.Tap("NPC/Dungeon");
+		World.Tap("dungeonList/01");
+		World.Tap("Message Box UI(Clone)/Panel/Btn Yes");
+		World.Tap("Stage 01/Mission");
+		World.Tap("UI Start Popup/Btn Start");
+		World.Tap("Offset(Friend)/0000/Btn Select");
+		World.Tap("UI Accompany Popup/Btn Enter");
+		if (!World.RunUntil(() => LoadingManager.loadedLevelName == "Ch01_Q01_Z01" && StageManager.Instance != null && StageManager.Instance.IsPlaye, 60f))
+		{
+			throw new System.Exception("the stage did not start");
+		}
+	}
+
+	[Fact]
+	public void TheDungeonHubsChapterStartsItsFirstStageWithACompanion()
+	{
+		EnterStage();
+		Assert.Contains(Boot.Server.Received, r => r.Name == Protocol.QUEST_INFO.Key && r.Params.GetByte("2") == 1 && r.Params.GetByte("3") == 1);
+		Assert.Contains(Boot.Server.Received, r => r.Name == Protocol.QUEST_START.Key && r.Params.GetShort("1") == 1010 && r.Params.GetInt("3") == 2);
+		Assert.Equal(5, ActionPointManager.Instance.ActionPoint);
+		Assert.Equal(1010, StageManager.Instance.m_QuestData.QuestCode);
+	}
 }
