@@ -7,8 +7,9 @@ using UnityEngine;
 /// Setting a condition runs it: IsBlow launches the monster, lays it down and stands it up again;
 /// IsStun, IsFrozen, IsBurn and IsSlow hold for a time and then clear themselves (the same times
 /// and the same burn ticks as the player's in PlayerAnimation); IsDie plays the death.
+/// Only its kinds are put on a monster.
 /// </summary>
-public class AI : MonoBehaviour
+public abstract class AI : MonoBehaviour
 {
 	public enum AIMode
 	{

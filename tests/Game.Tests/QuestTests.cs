@@ -68,6 +68,8 @@ public class QuestTests
 		World.Tap("NPC/Dungeon");
 		World.Tap("dungeonList/01");
 		World.Tap("Message Box UI(Clone)/Panel/Btn Yes");
+		// The map is up once its fade has cleared the last stage away (resetStage turns the screen's collider off).
+		World.RunUntil(() => MissionUIManager.Instance != null && !MissionUIManager.Instance.GetComponent<Collider>().enabled, 20f);
 		World.Tap("Stage 01/Mission");
 		World.Tap("UI Start Popup/Btn Start");
 		World.Tap("Offset(Friend)/0000/Btn Select");
@@ -86,5 +88,8 @@ public class QuestTests
 		Assert.Contains(Boot.Server.Received, r => r.Name == Protocol.QUEST_START.Key && r.Params.GetShort("1") == 1010 && r.Params.GetInt("3") == 2);
 		Assert.Equal(5, ActionPointManager.Instance.ActionPoint);
 		Assert.Equal(1010, StageManager.Instance.m_QuestData.QuestCode);
+		// The stage's monster stands in the scene, registered and alive.
+		Assert.Single(EnemyManager.Instance.EnableEnemyList);
+		Assert.False(EnemyManager.Instance.IsAllEnemyDie);
 	}
 }
