@@ -13,6 +13,7 @@ using UnityEngine;
 /// - A portal leads to the next zone (SceneClear with its scene's name); a portal naming none, the
 ///   stage's result box, a defence stage's kill goal or the multiplayer mission's end clear the
 ///   stage (StageClear).
+/// - The result screen is loaded with the first zone and kept for the clear or the death.
 /// - Each monster's death counts (MonsterDie): kills, the gold it drops (between the stage's
 ///   StageDropGoldMin and StageDropGoldMax) and the experience bar.
 /// - The clear sends the quest end request through QuestManager: QUEST_END, EVENT_DUNGEON_END or
@@ -148,6 +149,13 @@ public class StageManager : MonoBehaviour
 		if (EnemyManager.Instance == null)
 		{
 			new GameObject("EnemyManager").AddComponent<EnemyManager>();
+		}
+
+		// The result screen waits through the run (it outlives the zones): a death
+		// (PlayerAnimation) and the quest end's reply (QuestManager) show their window in it.
+		if (UIManagerBase<ResultUIManager>.Instance == null)
+		{
+			UIManagerBase<ResultUIManager>.ShowUI(true);
 		}
 	}
 

@@ -348,6 +348,28 @@ namespace UnityEngine
 					m_Clones.Add(queued);
 				}
 			}
+			// A clamped clip (ClampForever) holds the queue only until its end: then the queued clip
+			// starts and stops the clips of its layer.
+			if (m_Pending.Count > 0 && AnyEnabled())
+			{
+				float at = float.NegativeInfinity;
+				for (int i = 0; i < m_States.Count + m_Clones.Count; i++)
+				{
+					AnimationState s = i < m_States.Count ? m_States[i] : m_Clones[i - m_States.Count];
+					if (s.m_Enabled)
+					{
+						at = Math.Max(at, s.m_WrapMode == WrapMode.ClampForever ? s.ClampEndClock() : s.EndClock());
+					}
+				}
+				if (at <= now)
+				{
+					AnimationState queued = m_Pending[0];
+					m_Pending.RemoveAt(0);
+					StopOthers(queued, PlayMode.StopSameLayer);
+					queued.Begin(at);
+					m_Clones.Add(queued);
+				}
+			}
 		}
 	}
 }

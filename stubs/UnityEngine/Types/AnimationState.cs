@@ -132,6 +132,16 @@ namespace UnityEngine
 		}
 
 		// The clock time at which this playing state reaches its end, or +infinity.
+		// When a clamped clip (ClampForever) reaches its end; never for other clips.
+		internal float ClampEndClock()
+		{
+			if (!m_Enabled || m_WrapMode != WrapMode.ClampForever || m_Speed <= 0f)
+			{
+				return float.PositiveInfinity;
+			}
+			return m_Clock + Math.Max(0f, length - m_TimeAt) / m_Speed;
+		}
+
 		internal float EndClock()
 		{
 			if (!m_Enabled || !StopsAtEnd)
