@@ -22,8 +22,8 @@
 //                           (default Android, local network, 1280x720)
 // Running:
 //   Engine.Frame()          one frame: Start for the behaviours new since the last frame, FixedUpdate
-//                           steps, Update, the Invoke calls due, coroutines, LateUpdate, end-of-frame
-//                           coroutines, the pending and due destroys, then a requested level load or quit
+//                           steps, Update, the Invoke calls due, coroutines, LateUpdate, the pending and
+//                           due destroys, end-of-frame coroutines, then a requested level load or quit
 //   Engine.Run(frames), Engine.RunSeconds(seconds), Engine.RunUntil(condition, maxFrames)
 //   Engine.IsQuitting       true once Application.Quit was called (the host ends its loop)
 //   Engine.LoadedLevelName  the last scene loaded
@@ -213,8 +213,10 @@ namespace UnityEngine
 				RunInvokes();
 				RunCoroutines(WaitKind.Frame);
 				CallOnStarted("LateUpdate");
-				RunCoroutines(WaitKind.EndOfFrame);
+				// Unity destroys after the update loop and before rendering, so end-of-frame
+				// coroutines no longer see what was destroyed during the frame.
 				ProcessDestroys();
+				RunCoroutines(WaitKind.EndOfFrame);
 				if (s_PendingLevel != null)
 				{
 					DoLoadLevel();
