@@ -266,11 +266,17 @@ namespace UnityEngine
 			return null;
 		}
 
-		// The named state; a name never given gets a clip of the default length.
+		// The named state; the default clip (clip) is one of the clips, as in Unity; a name never given
+		// gets a clip of the default length.
 		AnimationState GetState(string name)
 		{
 			Refresh();
 			AnimationState state = FindState(name);
+			if (state == null && m_Clip != null && m_Clip.name == name)
+			{
+				AddClip(m_Clip, name);
+				state = FindState(name);
+			}
 			if (state == null)
 			{
 				AnimationClip made = new AnimationClip();
