@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// The pet shop, from its town NPC: a pet bought.
+// The pet shop, from its town NPC: a pet bought; two pets composed, the compose refused with one.
 public class PetShopTests
 {
 	[Fact]
@@ -20,5 +20,26 @@ public class PetShopTests
 		Assert.Equal(1001, NonCreateSingleton<PetManager>.Instance.GetPetInvenByDBID(7004).PetID);
 		Assert.Equal("200", Boot.Find("Pet Shop UI(Clone)/UI Tab Bar/Tab Bar/Cash Bar/Cash Label").GetComponent<UILabel>().text);
 		Assert.Equal("A422", Boot.Find("Message Box UI(Clone)/Panel/No Item/Message Label").GetComponent<UILabel>().text);
+	}
+
+	[Fact]
+	public void OnePetCannotBeComposedAndTwoAreComposedIntoANewOne()
+	{
+		World.Town();
+		World.Tap("NPC/Pet Shop");
+		World.Tap("Pet Shop UI(Clone)/UI Tab/tab_03");
+		World.Tap("Pet Shop UI(Clone)/UI Item/Item_01");
+		World.Tap("Pet Shop UI(Clone)/UI Pet Info Popup/Btn Accompany");
+		Assert.False(UICamera.Click(Boot.Find("UI Compose/Window/Btn Compose")));
+
+		World.Tap("Pet Shop UI(Clone)/UI Item/Item_02");
+		World.Tap("Pet Shop UI(Clone)/UI Pet Info Popup/Btn Accompany");
+		World.Tap("UI Compose/Window/Btn Compose");
+		World.Tap("Message Box UI(Clone)/Panel/Btn Yes");
+		Assert.True(World.RunUntil(() => Boot.Find("Message Box UI(Clone)/Panel/Reward/Item Message Label") != null, 15f));
+		var sent = global::Boot.Server.Received.Single(r => r.Name == Protocol.PET_COMPOSE.Key);
+		Assert.Equal(new long[] { 7001, 7002 }, new[] { sent.Params.GetLong("1"), sent.Params.GetLong("2") });
+		Assert.Null(NonCreateSingleton<PetManager>.Instance.GetPetInvenByDBID(7001));
+		Assert.Equal(1002, NonCreateSingleton<PetManager>.Instance.GetPetInvenByDBID(7005).PetID);
 	}
 }
