@@ -19,11 +19,11 @@ public class CostumeShopTests
 		World.Tap("Btn Total Purchase");
 		Assert.Equal("100", Boot.Find("UI Item Bill/Label/Label Total Price").GetComponent<UILabel>().text);
 		World.Tap("UI Item Bill/Btn Buy");
-		Assert.True(World.RunUntil(() => SaveDataManager.Instance.SaveData.Cash == 400, 10f));
+		Assert.True(World.RunUntil(() => SaveDataManager.Instance.SaveData.Cash == 0, 10f));
 		var sent = global::Boot.Server.Received.Last(r => r.Name == Protocol.PURCHASE_ALL_CASH_ITEM.Key);
 		Assert.Equal(new[] { 318100 }, sent.Params.GetIntArray("1"));
 		Assert.Contains(SaveDataManager.Instance.m_PlayerData.m_UserInventoryData.CostumeItemList, c => c.ItemCode == 318100);
-		Assert.Equal("400", Boot.Find("UI Tab Bar/Tab Bar/Cash Bar/Cash Label").GetComponent<UILabel>().text);
+		Assert.Equal("0", Boot.Find("Costume Shop UI(Clone)/UI Tab Bar/Tab Bar/Cash Bar/Cash Label").GetComponent<UILabel>().text);
 	}
 
 	[Fact]
@@ -38,6 +38,6 @@ public class CostumeShopTests
 		Assert.True(World.RunUntil(() => Boot.Find("Message Box UI(Clone)/Panel/No Item/Message Label") != null, 10f));
 		Assert.Equal("A175", Boot.Find("Message Box UI(Clone)/Panel/No Item/Message Label").GetComponent<UILabel>().text);
 		Assert.DoesNotContain(global::Boot.Server.Received, r => r.Name == Protocol.PURCHASE_ALL_CASH_ITEM.Key);
-		Assert.Equal(500, SaveDataManager.Instance.SaveData.Cash);
+		Assert.Equal(100, SaveDataManager.Instance.SaveData.Cash);
 	}
 }
