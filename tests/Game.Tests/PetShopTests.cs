@@ -2,11 +2,12 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// The pet shop, from its town NPC: a pet bought; two pets composed, the compose refused with one.
+// The pet shop, from its town NPC: a pet bought (and set into a slot from the bag, so that it follows the
+// player); two pets composed, the compose refused with one.
 public class PetShopTests
 {
 	[Fact]
-	public void APetBoughtLeavesTheCashAndJoinsThePets()
+	public void APetBoughtLeavesTheCashJoinsThePetsAndSetIntoASlotFollowsThePlayer()
 	{
 		World.Town();
 		World.Tap("NPC/Pet Shop");
@@ -20,6 +21,22 @@ public class PetShopTests
 		Assert.Equal(1001, NonCreateSingleton<PetManager>.Instance.GetPetInvenByDBID(7004).PetID);
 		Assert.Equal("0", Boot.Find("Pet Shop UI(Clone)/UI Tab Bar/Tab Bar/Cash Bar/Cash Label").GetComponent<UILabel>().text);
 		Assert.Equal("A422", Boot.Find("Message Box UI(Clone)/Panel/No Item/Message Label").GetComponent<UILabel>().text);
+
+		// set into the first slot from the bag's pet tab, it follows the player in the town
+		World.Tap("Message Box UI(Clone)/Panel/Btn OK");
+		World.Tap("Pet Shop UI(Clone)/UI Tab Bar/Exit");
+		World.RunUntil(() => UICamera.IsReachable(Boot.Find("BtnBag")), 30f);
+		World.Tap("BtnBag");
+		World.Tap("tabPet");
+		World.Tap("Inventory UI(Clone)/UI Item/Item_03");
+		World.Tap("Inventory UI(Clone)/UI Pet Info/Btn Accompany");
+		World.Tap("UI Pet Bottom/Equip Image/01");
+		World.Tap("Inventory UI(Clone)/UI Tab Bar/Exit");
+		Assert.True(World.RunUntil(() => global::Boot.Server.Received.Any(r => r.Name == Protocol.PET_SLOT_CHANGE.Key), 10f));
+		Assert.Equal(7004L, global::Boot.Server.Received.Last(r => r.Name == Protocol.PET_SLOT_CHANGE.Key).Params.GetLong("1"));
+		int cid = SaveDataManager.Instance.m_PlayerData.m_UserCharacterData.CharacterID;
+		Assert.Equal(cid, NonCreateSingleton<PetManager>.Instance.GetPetAI(cid).CID);
+		Assert.Equal(7004L, NonCreateSingleton<PetManager>.Instance.GetLinkPet(0).PetDBID);
 	}
 
 	[Fact]
