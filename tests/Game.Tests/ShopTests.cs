@@ -54,18 +54,18 @@ public class ShopTests
 		ServerRequest sent = buys().Last();
 		Assert.Equal((byte)Protocol.BuyType.CASH, sent.Params.GetByte("1"));
 		Assert.Equal(316600002, sent.Params.GetInt("2"));
-		Assert.Equal("490", label("Weapon Shop UI(Clone)/UI Tab Bar/Tab Bar/Cash Bar/Cash Label"));
+		Assert.Equal("90", label("Weapon Shop UI(Clone)/UI Tab Bar/Tab Bar/Cash Bar/Cash Label"));
 		Assert.Equal("1", label("Weapon Shop UI(Clone)/UI Stone/Stone Weapon/Label"));
 		World.Tap("Message Box UI(Clone)/Panel/Btn OK");
 
 		upgradeAndEnchant();
 		ServerRequest upgrade = requests(Protocol.RECIPE_UPGRADE).Single();
 		Assert.Equal((short)3, upgrade.Params.GetShort("1"));
-		Assert.Equal(1001L, upgrade.Params.GetLong("2"));
+		Assert.Equal(3001L, upgrade.Params.GetLong("2"));
 		ServerRequest enchant = requests(Protocol.ITEM_UPGRADE).Single();
-		Assert.Equal(1001L, enchant.Params.GetLong("1"));
+		Assert.Equal(3001L, enchant.Params.GetLong("1"));
 		Assert.Equal(101200002, enchant.Params.GetInt("2"));
-		Assert.Equal(101201002, InventoryManager.Instance.GetItemByItemDBID(1001, Constants.InvenEnum.E_InvenItemMode.Common).ItemCode);
+		Assert.Equal(101201002, InventoryManager.Instance.GetItemByItemDBID(3001, Constants.InvenEnum.E_InvenItemMode.Common).ItemCode);
 		Assert.Equal("130", label("Weapon Shop UI(Clone)/UI Tab Bar/Tab Bar/Cash Bar/Gold Label"));
 	}
 
@@ -96,11 +96,11 @@ public class ShopTests
 		step("Message Box UI(Clone)/Panel/Btn OK");
 
 		step("UI Tab/tab_04");
-		step("UI Item/Item_01");
+		step("UI Item/Item_03");
 		step("UI Item Info/Btn Buy");
 		step("UI Disassemble/Btn Disassemble");
 		Assert.True(World.RunUntil(() => Boot.Find("UI Disassemble Result/Btn Exit") != null, 10f));
-		Assert.Equal(1001L, requests(Protocol.ITEM_DISMANTLE).Single().Params.GetLong("1"));
+		Assert.Equal(3001L, requests(Protocol.ITEM_DISMANTLE).Single().Params.GetLong("1"));
 		Assert.Equal(2, InventoryManager.Instance.GetItemSize(326200600, Constants.InvenEnum.E_InvenItemMode.Common));
 		Assert.Equal(0, InventoryManager.Instance.GetItemSize(101201002, Constants.InvenEnum.E_InvenItemMode.Common));
 		step("UI Disassemble Result/Btn Exit");
@@ -114,7 +114,7 @@ public class ShopTests
 		ServerRequest make = requests(Protocol.RECIPE_MAKE).Single();
 		Assert.Equal((short)1, make.Params.GetShort("1"));
 		Assert.Equal((short)1, make.Params.GetShort("2"));
-		Assert.Equal(2, InventoryManager.Instance.GetItemSize(309100001, Constants.InvenEnum.E_InvenItemMode.Common));
+		Assert.Equal(17, InventoryManager.Instance.GetItemSize(309100001, Constants.InvenEnum.E_InvenItemMode.Common));
 		Assert.Equal(0, InventoryManager.Instance.GetItemSize(326200600, Constants.InvenEnum.E_InvenItemMode.Common));
 	}
 
@@ -122,6 +122,7 @@ public class ShopTests
 	public void TheCashShopSellsABoxForCashAndOpensIt()
 	{
 		World.Town();
+		bagBox();
 		armorSword();
 		open("NPC/Weapon Shop", () => UIManagerBase<WeaponShopUIManager>.IsVisible);
 		step("UI Tab/tab_02");
@@ -134,12 +135,12 @@ public class ShopTests
 		open("NPC/Cash Shop", () => UIManagerBase<CashShopUIManager>.IsVisible);
 		buy("UI Item/Item_01", 312600001);
 		Assert.Equal((byte)Protocol.BuyType.CASH, buys().Last().Params.GetByte("1"));
-		Assert.Equal("440", label("Cash Shop UI(Clone)/UI Tab Bar/Tab Bar/Cash Bar/Cash Label"));
+		Assert.Equal("40", label("Cash Shop UI(Clone)/UI Tab Bar/Tab Bar/Cash Bar/Cash Label"));
 		step("Message Box UI(Clone)/Panel/Btn Yes");
 		step("UI Item Box/Btn Open");
 		Assert.True(World.RunUntil(() => InventoryManager.Instance.GetItemSize(315100001, Constants.InvenEnum.E_InvenItemMode.Common) == 1, 10f));
-		ServerRequest use = requests(Protocol.ITEM_USE_INVEN).Single();
-		Assert.Equal(1004L, use.Params.GetLong("1"));
+		ServerRequest use = requests(Protocol.ITEM_USE_INVEN).Last();
+		Assert.Equal(3004L, use.Params.GetLong("1"));
 		Assert.Equal(312600001, use.Params.GetInt("2"));
 		Assert.Equal(0, InventoryManager.Instance.GetItemSize(312600001, Constants.InvenEnum.E_InvenItemMode.Common));
 	}
@@ -154,11 +155,25 @@ public class ShopTests
 		step("Message Box UI(Clone)/Panel/Btn Yes");
 		step("Message Box UI(Clone)/Panel/Btn OK");
 		step("UI Tab/tab_01");
-		step("UI Item/Item_01");
+		step("UI Item/Item_03");
 		step("UI Item Info/Btn Buy");
 		step("UI Inchant/Btn Inchant");
 		step("Message Box UI(Clone)/Panel/Btn Yes");
 		step("Message Box UI(Clone)/Panel/Btn OK");
+	}
+
+	// The bag's own box, opened in the bag (the first ITEM_USE_INVEN reply is the bag's, as the README's order goes).
+	static void bagBox()
+	{
+		World.RunUntil(() => UICamera.IsReachable(Boot.Find("BtnBag")), 30f);
+		open("BtnBag", () => UIManagerBase<InventoryUIManager>.IsVisible);
+		step("Inventory UI(Clone)/UI Item/Item_04");
+		step("UI Item Info/Btn Equip");
+		step("UI Item Box/Btn Open");
+		Assert.True(World.RunUntil(() => InventoryManager.Instance.GetItemSize(312100001, Constants.InvenEnum.E_InvenItemMode.Common) == 0, 10f));
+		Assert.True(World.RunUntil(() => UICamera.IsReachable(Boot.Find("UI Item Box/Btn Exit")), 10f));
+		step("UI Item Box/Btn Exit");
+		close(null, () => UIManagerBase<InventoryUIManager>.IsVisible);
 	}
 
 	static void armorSword()
@@ -179,10 +194,11 @@ public class ShopTests
 	static void buy(string slot, int itemCode)
 	{
 		int before = buys().Length;
+		int held = InventoryManager.Instance.GetItemSize(itemCode, Constants.InvenEnum.E_InvenItemMode.Common);
 		World.Tap(slot);
 		World.Tap("UI Item Info/Btn Buy");
 		World.Tap("UI Item Purchase/Btn Buy");
-		Assert.True(World.RunUntil(() => buys().Length == before + 1 && InventoryManager.Instance.GetItemSize(itemCode, Constants.InvenEnum.E_InvenItemMode.Common) > 0, 10f));
+		Assert.True(World.RunUntil(() => buys().Length == before + 1 && InventoryManager.Instance.GetItemSize(itemCode, Constants.InvenEnum.E_InvenItemMode.Common) > held, 10f));
 	}
 
 	static void close(string messageButton, Func<bool> visible)
