@@ -297,6 +297,7 @@ public class InventoryManager : Singleton<InventoryManager>
 		{
 			UIManagerBase<InventoryUIManager>.Instance.m_InventoryContentWindw.UpdateData();
 			UIManagerBase<InventoryUIManager>.Instance.m_BagInvenWindow.UpdateData();
+			UIManagerBase<InventoryUIManager>.Instance.m_CostumeInvenWindow.UpdateData();
 			UIManagerBase<InventoryUIManager>.Instance.m_MoneyInfoWindow.UpdateData();
 		}
 
