@@ -75,6 +75,7 @@ namespace UnityEngine
 			dst.layer = src.layer;
 			dst.m_ActiveSelf = src.m_ActiveSelf;
 			dst.m_Placeholder = src.m_Placeholder;
+			dst.m_Lacks = src.m_Lacks;
 			map[src] = dst;
 			map[src.m_Transform] = dst.m_Transform;
 			Transform st = src.m_Transform;

@@ -2,7 +2,8 @@
 // state and components (the first is always its Transform). A GameObject made with `new` is in the
 // scene; one made by Resources is an asset (no lifecycle) until Instantiate copies it into the scene.
 // A placeholder GameObject stands for a prefab that is not written: Find/FindChild on it makes a blank
-// child of that name, and GetComponent on it adds the component asked for.
+// child of that name, and GetComponent on it adds the component asked for, unless its view says that
+// the prefab lacks that type (m_Lacks).
 using System;
 using System.Collections.Generic;
 
@@ -15,6 +16,7 @@ namespace UnityEngine
 		internal bool m_ActiveSelf = true;
 		internal bool m_InScene;
 		internal bool m_Placeholder;
+		internal List<Type> m_Lacks = new List<Type>();
 		internal bool m_DontDestroyOnLoad;
 		internal bool m_Destroying;
 		string m_Tag = "Untagged";
@@ -134,7 +136,7 @@ namespace UnityEngine
 		internal Component GetComponent(Type type)
 		{
 			Component c = FindOwnComponent(type);
-			if (c == null && m_Placeholder && Engine.CanAdd(type))
+			if (c == null && m_Placeholder && Engine.CanAdd(type) && !m_Lacks.Exists(t => t.IsAssignableFrom(type)))
 			{
 				c = AddComponent(type);
 			}
@@ -174,7 +176,7 @@ namespace UnityEngine
 		public T GetComponentInChildren<T>()
 		{
 			Component c = FindInChildren(this, typeof(T), false);
-			if (c == null && m_Placeholder && Engine.CanAdd(typeof(T)))
+			if (c == null && m_Placeholder && Engine.CanAdd(typeof(T)) && !m_Lacks.Exists(t => t.IsAssignableFrom(typeof(T))))
 			{
 				c = AddComponent(typeof(T));
 			}
