@@ -1,6 +1,7 @@
 // The start: `dotnet run --project host -- [--replies FILE] [--account NAME] [--data DIR]`. Builds the
 // boot scene and runs the frame loop; standard input stands in for the touch screen, one command a
-// line: click PATH, press PATH, type PATH TEXT (a PATH with spaces in quotes), key NAME, wait SECONDS, tree [PATH], quit.
+// line: click PATH, press PATH, type PATH TEXT, drag PATH TARGET (a PATH with spaces in quotes), key NAME, wait SECONDS,
+// tree [PATH], quit.
 using System;
 using System.Collections.Concurrent;
 using System.IO;
@@ -54,11 +55,11 @@ public static class Program
 	/// <summary>Runs one typed command; false for quit.</summary>
 	public static bool Command(string line)
 	{
-		// PATH is the rest of the line; for type, a PATH with spaces is given in quotes.
+		// PATH is the rest of the line; for type and drag, a PATH with spaces is given in quotes.
 		string[] parts = line.Split(new char[] { ' ' }, 2);
 		string arg = parts.Length > 1 ? parts[1].Trim() : null;
 		string text = "";
-		if (parts[0] == "type" && arg != null)
+		if ((parts[0] == "type" || parts[0] == "drag") && arg != null)
 		{
 			int end = arg.StartsWith("\"") ? arg.IndexOf('"', 1) : arg.IndexOf(' ');
 			text = end < 0 ? "" : arg.Substring(end + 1).Trim();
@@ -97,6 +98,7 @@ public static class Program
 			case "click":
 			case "press":
 			case "type":
+			case "drag":
 				go = arg == null ? null : Boot.Find(arg);
 				if (go == null)
 				{
@@ -105,6 +107,7 @@ public static class Program
 				}
 				bool done = parts[0] == "click" ? UICamera.Click(go)
 					: parts[0] == "press" ? UICamera.Press(go, true) && UICamera.Press(go, false)
+					: parts[0] == "drag" ? UICamera.Drag(go, new Vector2(10f, 10f), Boot.Find(text))
 					: UICamera.Type(go, text);
 				if (!done)
 				{
@@ -114,7 +117,7 @@ public static class Program
 			default:
 				if (parts[0].Length > 0)
 				{
-					Console.WriteLine("commands: click PATH, press PATH, type PATH TEXT, key NAME, wait SECONDS, tree [PATH], quit");
+					Console.WriteLine("commands: click PATH, press PATH, type PATH TEXT, drag PATH TARGET, key NAME, wait SECONDS, tree [PATH], quit");
 				}
 				return true;
 		}
