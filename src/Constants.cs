@@ -100,7 +100,7 @@ public static partial class Constants
 	}
 
 	/// <summary>
-	/// Writes the time left into format, which names its parts {dd} (days), {hh} (hours of the
+	/// Writes the time left into format, which names its parts {dd} or {d} (days), {hh} (hours of the
 	/// day), {mm} and {ss}, e.g. "( {hh} : {mm} : {ss} )"; without a format only the days are
 	/// written. addDays lengthens the stamp, e.g. a mail kept 14 days after update_dt.
 	/// </summary>
@@ -112,7 +112,7 @@ public static partial class Constants
 		{
 			format = "{dd}";
 		}
-		result = format.Replace("{dd}", timeLeft.Days.ToString())
+		result = format.Replace("{dd}", timeLeft.Days.ToString()).Replace("{d}", timeLeft.Days.ToString())
 			.Replace("{hh}", timeLeft.Hours.ToString("00"))
 			.Replace("{mm}", timeLeft.Minutes.ToString("00"))
 			.Replace("{ss}", timeLeft.Seconds.ToString("00"));
