@@ -22,10 +22,9 @@
 //                           (default Android, local network, 1280x720)
 // Running:
 //   Engine.Frame()          one frame: Start for the behaviours new since the last frame, FixedUpdate
-//                           steps, Update, the Invoke calls due, coroutines, LateUpdate, the pending and
-//                           due destroys (before rendering, as Unity does them), end-of-frame coroutines
-//                           (after rendering) and the destroys they ask for, then a requested level load
-//                           or quit
+//                           steps, Update, the Invoke calls due, coroutines, LateUpdate, the pending and due
+//                           destroys (before rendering, as Unity's), end-of-frame coroutines, then a
+//                           requested level load or quit
 //   Engine.Run(frames), Engine.RunSeconds(seconds), Engine.RunUntil(condition, maxFrames)
 //   Engine.IsQuitting       true once Application.Quit was called (the host ends its loop)
 //   Engine.LoadedLevelName  the last scene loaded
@@ -217,7 +216,6 @@ namespace UnityEngine
 				CallOnStarted("LateUpdate");
 				ProcessDestroys();
 				RunCoroutines(WaitKind.EndOfFrame);
-				ProcessDestroys();
 				if (s_PendingLevel != null)
 				{
 					DoLoadLevel();
