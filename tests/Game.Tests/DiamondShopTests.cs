@@ -28,9 +28,9 @@ public class DiamondShopTests
 		Assert.True(World.RunUntil(() => UIManagerBase<GlobalPurchaseUIManager>.IsVisible, 10f));
 		touch("Global Purchase/Tab/TabGold");
 		Assert.Equal("Gold_01", Boot.Find("Item List/0/Sprite Icon").GetComponent<UISprite>().spriteName);
-		Assert.Equal("500", Boot.Find("Item List/1/Label Price").GetComponent<UILabel>().text);
+		Assert.Equal("5,000", Boot.Find("Item List/1/Label Price").GetComponent<UILabel>().text);
 
-		// 500 diamonds are more than the 100 held: the code's message, and nothing is sent.
+		// 5000 diamonds are more than the guest holds: the code's message, and nothing is sent.
 		touch("Item List/1");
 		Assert.True(World.RunUntil(() => message() == NGUILocalization.instance.Get(Constants.Localize.E_LocalizeKey.A226), 5f));
 		touch("Message Box UI(Clone)/Panel/Btn OK");
