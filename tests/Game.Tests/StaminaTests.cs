@@ -1,0 +1,65 @@
+using System.Linq;
+using GameServer;
+using UnityEngine;
+using Xunit;
+
+// The stamina popup (issue 24) as a dungeon start opens it when the action points fall short. The
+// dungeon's start button is not reachable yet, so the start is made through the call it makes
+// (MissionHelper.StartMission), with the weapon equipped from the bag as the start requires.
+public class StaminaTests
+{
+	const string MESSAGE = "Message Box UI(Clone)/Panel/No Item/Message Label";
+
+	static void touch(string path)
+	{
+		Assert.True(World.RunUntil(() => UICamera.IsReachable(Boot.Find(path)), 20f), path);
+		World.Tap(path);
+	}
+
+	static string text(string path)
+	{
+		GameObject go = Boot.Find(path);
+		return go == null ? null : go.GetComponent<UILabel>().text;
+	}
+
+	static string key(Constants.Localize.E_LocalizeKey k)
+	{
+		return NGUILocalization.instance.Get(k);
+	}
+
+	[Fact]
+	public void AStartShortOfPointsOffersThePotionsAndBuysOneWithDiamondsWhereNoneIsHeld()
+	{
+		World.Town();
+		touch("BtnBag");
+		Assert.True(World.RunUntil(() => UIManagerBase<InventoryUIManager>.IsVisible, 10f));
+		touch("Inventory UI(Clone)/UI Item/Item_01");
+		touch("UI Item Info/Btn Equip");
+		Assert.True(World.RunUntil(() => SaveDataManager.Instance.m_PlayerData.m_UserInventoryData.EquipItemDic.ContainsKey(Constants.InvenEnum.EquipTarget.Weapon), 10f));
+
+		bool started = false;
+		QuestData quest = new QuestData();
+		quest.NeedActionPoint = quest.NeedVIPActionPoint = 5;
+		MissionHelper.StartMission(0, false, quest, null, () => started = true);
+		Assert.True(World.RunUntil(() => text(MESSAGE) == key(Constants.Localize.E_LocalizeKey.A309), 5f));
+		touch("Message Box UI(Clone)/Panel/Btn Yes");
+		Assert.True(World.RunUntil(() => UIManagerBase<GlobalAPPopupUIManager>.IsVisible, 10f));
+		Assert.Equal("x0", text("UI ACP Use Popup/Label ACP Number 01"));
+		Assert.False(started);
+
+		// The full potion: none held and 150 diamonds are more than the guest holds.
+		touch("UI ACP Use Popup/Btn Use 01");
+		Assert.True(World.RunUntil(() => text(MESSAGE) == key(Constants.Localize.E_LocalizeKey.A211), 5f));
+		touch("Message Box UI(Clone)/Panel/Btn No");
+		Assert.True(World.RunUntil(() => text(MESSAGE) == null, 5f));
+
+		// The light potion: bought with 10 diamonds.
+		touch("UI ACP Use Popup/Btn Use 02");
+		Assert.True(World.RunUntil(() => text(MESSAGE) == string.Format(key(Constants.Localize.E_LocalizeKey.A210), LanguageUtil.ToText(0), 10), 5f));
+		touch("Message Box UI(Clone)/Panel/Btn Yes");
+		Assert.True(World.RunUntil(() => Boot.Server.Received.Any(r => r.Kind == "extension" && r.Name == Protocol.BUY_ITEM.Key), 10f));
+		ServerRequest buy = Boot.Server.Received.Last(r => r.Kind == "extension" && r.Name == Protocol.BUY_ITEM.Key);
+		Assert.Equal(311600001, buy.Params.GetInt("2"));
+		Assert.Equal((byte)Protocol.BuyType.CASH, buy.Params.GetByte("1"));
+	}
+}
