@@ -49,4 +49,24 @@ public class DiamondShopTests
 		Assert.Equal(1, buy.Params.GetInt("1"));
 		Assert.Equal(90, SaveDataManager.Instance.SaveData.Cash);
 	}
+
+	// The event package as the mission screen offers it in the town (MissionUIManager's own calls;
+	// the mission screen is not reachable yet): the step-1 item at its discount, and a skip counted.
+	[Fact]
+	public void TheEventPackageOffersItsItemAtItsDiscountAndCountsASkip()
+	{
+		World.Town();
+		byte step;
+		ItemData.Item item;
+		Assert.True(EventItemDataManager.Instance.GetEventItemData(out step, out item));
+		EventPackageUIManager.ShowUI(step, item);
+		Assert.True(World.RunUntil(() => text("UI Event Package Popup/Label Price") == "90", 10f));
+		Assert.Equal("150", text("UI Event Package Popup/Label Before Price"));
+
+		touch("UI Event Package Popup/Btn Cancel");
+		Assert.True(World.RunUntil(() => text(MESSAGE) == string.Format(NGUILocalization.instance.Get(Constants.Localize.E_LocalizeKey.A180), 2), 5f));
+		touch("Message Box UI(Clone)/Panel/Btn Yes");
+		Assert.True(World.RunUntil(() => !UIManagerBase<EventPackageUIManager>.IsVisible, 10f));
+		Assert.Equal(1, PlayerPrefs.GetInt("eventcount" + SaveDataManager.Instance.m_PlayerName));
+	}
 }
