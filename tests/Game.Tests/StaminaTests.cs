@@ -39,7 +39,7 @@ public class StaminaTests
 
 		bool started = false;
 		QuestData quest = new QuestData();
-		quest.NeedActionPoint = quest.NeedVIPActionPoint = 5;
+		quest.NeedActionPoint = quest.NeedVIPActionPoint = 50;
 		MissionHelper.StartMission(0, false, quest, null, () => started = true);
 		Assert.True(World.RunUntil(() => text(MESSAGE) == key(Constants.Localize.E_LocalizeKey.A309), 5f));
 		touch("Message Box UI(Clone)/Panel/Btn Yes");
