@@ -18,7 +18,8 @@ public static class Boot
 		{ "", new object[] {
 			new Type[] { typeof(NetworkManager), typeof(LogoManager), typeof(LoginManager), typeof(SaveDataManager), typeof(OptionManager),
 				typeof(ChattingManager), typeof(InAppPurchaseManager), typeof(ExitImageDownloader), typeof(SoundManager), typeof(NGUILocalization) },
-			new Type[] { typeof(MultiTownManager), typeof(MultiDungeonManager), typeof(PvPTagManager), typeof(FriendManager), typeof(PetManager) } } },
+			new Type[] { typeof(MultiTownManager), typeof(MultiDungeonManager), typeof(PvPTagManager), typeof(FriendManager), typeof(PetManager) },
+			"Public/Etc/ChainComboManager" } },
 		{ "Public/Etc/Managers", new object[] {
 			new Type[] { typeof(CharacterManager), typeof(QuestManager), typeof(TutorialManager), typeof(FinalQuestData), typeof(ItemDataManager), typeof(SkillDataManager), typeof(StatusDataManager),
 				typeof(LanguageDataManager), typeof(PetDataManager), typeof(AchievementDataManager), typeof(BasisDataManager),

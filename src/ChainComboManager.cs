@@ -19,6 +19,11 @@ public class ChainComboManager : Singleton<ChainComboManager>
 	public int MagicianComboLimitTime = 0;
 	public int ThiefComboLimitTime = 0;
 
+	void Awake()
+	{
+		DontDestroyOnLoad(gameObject);
+	}
+
 	/// <summary>
 	/// The class of the character being played (the chosen save's character); before one is chosen,
 	/// the first class, whose keys the battle screen shows when it opens on the first load.

@@ -22,8 +22,9 @@
 //                           (default Android, local network, 1280x720)
 // Running:
 //   Engine.Frame()          one frame: Start for the behaviours new since the last frame, FixedUpdate
-//                           steps, Update, the Invoke calls due, coroutines, LateUpdate, the pending and due
-//                           destroys (before rendering, as Unity's), end-of-frame coroutines, then a
+//                           steps (each with its trigger messages, EngineTriggers.cs), Update, the
+//                           Invoke calls due, coroutines, LateUpdate, the pending and due destroys
+//                           (before rendering, as Unity's), end-of-frame coroutines, then a
 //                           requested level load or quit
 //   Engine.Run(frames), Engine.RunSeconds(seconds), Engine.RunUntil(condition, maxFrames)
 //   Engine.IsQuitting       true once Application.Quit was called (the host ends its loop)
@@ -306,6 +307,7 @@ namespace UnityEngine
 				try
 				{
 					CallOnStarted("FixedUpdate");
+					RunTriggers();
 					RunCoroutines(WaitKind.Fixed);
 				}
 				finally

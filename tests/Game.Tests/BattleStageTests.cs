@@ -1,0 +1,60 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// The battle in chapter 1's first stage (jobs 37 to 45), entered from the town's dungeon NPC.
+public class BattleStageTests
+{
+	// The first town tutorial's sword from the bag (the player's weapon), then chapter 1's first
+	// stage from the dungeon hub, with a companion.
+	static void enterStage()
+	{
+		World.Town();
+		World.RunUntil(() => false, 3f);
+		World.Tap("BtnBag");
+		World.Tap("UI Item/Item_01");
+		World.Tap("UI Item Info/Btn Equip");
+		World.RunUntil(() => false, 1f);
+		World.Tap("UI Tab Bar/Exit");
+		World.RunUntil(() => false, 2f);
+		World.Tap("NPC/Dungeon");
+		World.Tap("dungeonList/01");
+		World.Tap("Message Box UI(Clone)/Panel/Btn Yes");
+		World.RunUntil(() => MissionUIManager.Instance != null && !MissionUIManager.Instance.GetComponent<Collider>().enabled, 20f);
+		World.Tap("Stage 01/Mission");
+		World.Tap("UI Start Popup/Btn Start");
+		World.Tap("Offset(Friend)/0000/Btn Select");
+		World.Tap("UI Accompany Popup/Btn Enter");
+		if (!World.RunUntil(() => LoadingManager.loadedLevelName == "Ch01_Q01_Z01" && StageManager.Instance != null && StageManager.Instance.IsPlaye, 60f))
+		{
+			throw new System.Exception("the stage did not start");
+		}
+	}
+
+	static void pressAttack(int times)
+	{
+		for (int i = 0; i < times; i++)
+		{
+			GameObject x = Boot.Find("UI Battle/btn X");
+			UICamera.Press(x, true);
+			UICamera.Press(x, false);
+			World.RunUntil(() => false, 0.4f);
+		}
+	}
+
+	[Fact]
+	public void TheAttackButtonsChainStrikesTheStagesMonsterDead()
+	{
+		enterStage();
+		GameObject goblin = Boot.Find("Goblin/Goblin");
+		EnemyHealth health = goblin.GetComponent<EnemyHealth>();
+		ChainComboAnimation combo = CharacterManager.Instance.Player.GetComponent<ChainComboAnimation>();
+
+		pressAttack(2);
+		Assert.True(combo.AttackCheck());
+		Assert.True(health.CurrentHPPer < 1f);
+		pressAttack(2);
+		Assert.True(World.RunUntil(() => EnemyManager.Instance.IsAllEnemyDie, 5f));
+		Assert.Equal(1, StageManager.Instance.MonsterKillCount);
+	}
+}
