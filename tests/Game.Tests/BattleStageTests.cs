@@ -7,7 +7,7 @@ public class BattleStageTests
 {
 	// The first town tutorial's sword from the bag (the player's weapon), then chapter 1's first
 	// stage from the dungeon hub, with a companion.
-	static void enterStage()
+	public static void Enter()
 	{
 		World.Town();
 		World.RunUntil(() => false, 3f);
@@ -31,7 +31,7 @@ public class BattleStageTests
 		}
 	}
 
-	static void pressAttack(int times)
+	public static void Press(int times)
 	{
 		for (int i = 0; i < times; i++)
 		{
@@ -45,16 +45,35 @@ public class BattleStageTests
 	[Fact]
 	public void TheAttackButtonsChainStrikesTheStagesMonsterDead()
 	{
-		enterStage();
+		Enter();
 		GameObject goblin = Boot.Find("Goblin/Goblin");
 		EnemyHealth health = goblin.GetComponent<EnemyHealth>();
 		ChainComboAnimation combo = CharacterManager.Instance.Player.GetComponent<ChainComboAnimation>();
 
-		pressAttack(2);
+		Press(2);
 		Assert.True(combo.AttackCheck());
 		Assert.True(health.CurrentHPPer < 1f);
-		pressAttack(2);
+		Press(2);
 		Assert.True(World.RunUntil(() => EnemyManager.Instance.IsAllEnemyDie, 5f));
 		Assert.Equal(1, StageManager.Instance.MonsterKillCount);
+	}
+
+	[Fact]
+	public void TheCleanedZonesPortalLeadsOnAndTheResultBoxClearsTheStage()
+	{
+		Enter();
+		Press(4);
+		Assert.True(World.RunUntil(() => EnemyManager.Instance.IsAllEnemyDie, 5f));
+		World.RunUntil(() => false, 1f);
+		// The stage's first dialog ends, then the auto battle walks the player into the opened portal.
+		World.Tap("Dialog UI/Btn Next");
+		World.Tap("Anchor/btn Auto");
+		Assert.True(World.RunUntil(() => LoadingManager.loadedLevelName == "Ch01_Q01_Z02", 20f));
+		// In the last zone it strikes the result box open (the zone has no monster left).
+		Assert.True(World.RunUntil(() => Boot.Find("UI Result Clear/BtnGet") != null, 20f));
+		Assert.True(Object.FindObjectOfType<ResultBox>().IsOpen);
+		Assert.Contains(Boot.Server.Received, r => r.Name == Protocol.QUEST_END.Key && r.Params.GetShort("1") == 1010 && r.Params.GetByte("2") == 1);
+		Assert.Equal("50", Boot.Find("UI Result Clear/ExpLabel").GetComponent<UILabel>().text);
+		Assert.Equal(600, SaveDataManager.Instance.m_PlayerData.m_UserCharacterData.Gold);
 	}
 }
