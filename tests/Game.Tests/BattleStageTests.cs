@@ -75,5 +75,16 @@ public class BattleStageTests
 		Assert.Contains(Boot.Server.Received, r => r.Name == Protocol.QUEST_END.Key && r.Params.GetShort("1") == 1010 && r.Params.GetByte("2") == 1);
 		Assert.Equal("50", Boot.Find("UI Result Clear/ExpLabel").GetComponent<UILabel>().text);
 		Assert.Equal(600, SaveDataManager.Instance.m_PlayerData.m_UserCharacterData.Gold);
+
+		// The reward's reveal (once the window's opening has played), the map with the stage marked
+		// cleared, and its exit to the town.
+		World.RunUntil(() => false, 5f);
+		World.Tap("UI Result Clear/BtnGet");
+		World.Tap("UI Result Clear/BtnCancel");
+		Assert.True(World.RunUntil(() => Boot.Find("UI Start Popup/Tab/01/Clear") != null, 20f));
+		World.Tap("UI Start Popup/Btn Cancel");
+		World.Tap("UI Exit/Mission Exit");
+		Assert.True(World.RunUntil(() => LoadingManager.LevelIsTown && Boot.Find("NPC") != null, 60f));
+		Assert.Null(StageManager.Instance);
 	}
 }
