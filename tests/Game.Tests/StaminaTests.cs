@@ -4,8 +4,9 @@ using UnityEngine;
 using Xunit;
 
 // The stamina popup (issue 24) as a dungeon start opens it when the action points fall short. The
-// dungeon's start button is not reachable yet, so the start is made through the call it makes
-// (MissionHelper.StartMission), with the weapon equipped from the bag as the start requires.
+// guest's 10 points cover chapter 1's stage, so the start is made through the call that the start
+// button makes (MissionHelper.StartMission) for a quest of 50 points, with the weapon equipped from
+// the bag as a start requires.
 public class StaminaTests
 {
 	const string MESSAGE = "Message Box UI(Clone)/Panel/No Item/Message Label";
