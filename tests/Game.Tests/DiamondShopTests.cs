@@ -50,23 +50,25 @@ public class DiamondShopTests
 		Assert.Equal(90, SaveDataManager.Instance.SaveData.Cash);
 	}
 
-	// The event package as the mission screen offers it in the town (MissionUIManager's own calls;
-	// the mission screen is not reachable yet): the step-1 item at its discount, and a skip counted.
+	// The event package that the mission screen offers in the town (from the dungeon hub): the
+	// step-1 item at its discount, bought with diamonds.
 	[Fact]
-	public void TheEventPackageOffersItsItemAtItsDiscountAndCountsASkip()
+	public void TheMissionScreenOffersTheEventPackageWhoseItemIsBoughtAtItsDiscount()
 	{
 		World.Town();
-		byte step;
-		ItemData.Item item;
-		Assert.True(EventItemDataManager.Instance.GetEventItemData(out step, out item));
-		EventPackageUIManager.ShowUI(step, item);
-		Assert.True(World.RunUntil(() => text("UI Event Package Popup/Label Price") == "90", 10f));
+		touch("NPC/Dungeon");
+		touch("dungeonList/01");
+		touch("Message Box UI(Clone)/Panel/Btn Yes");
+		Assert.True(World.RunUntil(() => text("UI Event Package Popup/Label Price") == "90", 20f));
 		Assert.Equal("150", text("UI Event Package Popup/Label Before Price"));
 
-		touch("UI Event Package Popup/Btn Cancel");
-		Assert.True(World.RunUntil(() => text(MESSAGE) == string.Format(NGUILocalization.instance.Get(Constants.Localize.E_LocalizeKey.A180), 2), 5f));
+		touch("UI Event Package Popup/Btn Buy");
+		Assert.True(World.RunUntil(() => text(MESSAGE) == NGUILocalization.instance.Get(Constants.Localize.E_LocalizeKey.A178), 5f));
 		touch("Message Box UI(Clone)/Panel/Btn Yes");
-		Assert.True(World.RunUntil(() => !UIManagerBase<EventPackageUIManager>.IsVisible, 10f));
-		Assert.Equal(1, PlayerPrefs.GetInt("eventcount" + SaveDataManager.Instance.m_PlayerName));
+		Assert.True(World.RunUntil(() => text(MESSAGE) == NGUILocalization.instance.Get(Constants.Localize.E_LocalizeKey.A181), 10f));
+		ServerRequest buy = Assert.Single(Boot.Server.Received.Where(r => r.Kind == "extension" && r.Name == Protocol.BUY_EVENT_POPUP_ITEM.Key));
+		Assert.Equal(311600002, buy.Params.GetInt("2"));
+		Assert.Equal(10, SaveDataManager.Instance.SaveData.Cash);
+		Assert.False(UIManagerBase<EventPackageUIManager>.IsVisible);
 	}
 }
