@@ -29,7 +29,7 @@ public class StaminaTests
 	}
 
 	[Fact]
-	public void AStartShortOfPointsOffersThePotionsAndBuysOneWithDiamondsWhereNoneIsHeld()
+	public void AStartShortOfPointsOffersThePotionsOneIsBoughtWithDiamondsAndUsedForItsPoints()
 	{
 		World.Town();
 		touch("BtnBag");
@@ -54,13 +54,22 @@ public class StaminaTests
 		touch("Message Box UI(Clone)/Panel/Btn No");
 		Assert.True(World.RunUntil(() => text(MESSAGE) == null, 5f));
 
-		// The light potion: bought with 10 diamonds.
+		// The light potion: bought with 10 diamonds, then used; the HUD shows the points it gives.
 		touch("UI ACP Use Popup/Btn Use 02");
 		Assert.True(World.RunUntil(() => text(MESSAGE) == string.Format(key(Constants.Localize.E_LocalizeKey.A210), LanguageUtil.ToText(0), 10), 5f));
 		touch("Message Box UI(Clone)/Panel/Btn Yes");
-		Assert.True(World.RunUntil(() => Boot.Server.Received.Any(r => r.Kind == "extension" && r.Name == Protocol.BUY_ITEM.Key), 10f));
+		Assert.True(World.RunUntil(() => text("UI ACP Use Popup/Label ACP Number 02") == "x1", 10f));
 		ServerRequest buy = Boot.Server.Received.Last(r => r.Kind == "extension" && r.Name == Protocol.BUY_ITEM.Key);
 		Assert.Equal(311600001, buy.Params.GetInt("2"));
 		Assert.Equal((byte)Protocol.BuyType.CASH, buy.Params.GetByte("1"));
+		Assert.True(World.RunUntil(() => text(MESSAGE) == null, 5f));
+
+		touch("UI ACP Use Popup/Btn Use 02");
+		Assert.True(World.RunUntil(() => text(MESSAGE) == string.Format(key(Constants.Localize.E_LocalizeKey.A212), LanguageUtil.ToText(0)), 5f));
+		touch("Message Box UI(Clone)/Panel/Btn Yes");
+		Assert.True(World.RunUntil(() => text(MESSAGE) == key(Constants.Localize.E_LocalizeKey.A214), 10f));
+		Assert.Equal(311600001, Boot.Server.Received.Last(r => r.Kind == "extension" && r.Name == Protocol.ITEM_USE_INVEN.Key).Params.GetInt("2"));
+		Assert.Equal(20, ActionPointManager.Instance.ActionPoint);
+		Assert.StartsWith("20/", text("UI Status/Label Action Point"));
 	}
 }
