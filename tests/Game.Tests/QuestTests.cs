@@ -1,0 +1,95 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Daily quests, achievements and the scenario dungeon, from their openers in the town.
+public class QuestTests
+{
+	static bool sent(string command, short quest)
+	{
+		return Boot.Server.Received.Any(r => r.Kind == "extension" && r.Name == command && r.Params.GetShort("1") == quest);
+	}
+
+	static string label(string path)
+	{
+		return Boot.Find(path).GetComponent<UILabel>().text;
+	}
+
+	[Fact]
+	public void TheDailyQuestBoardListsTheDaysQuestsAQuestIsTakenAndADoneOneGivesItsReward()
+	{
+		World.Town();
+		World.Tap("NPC/Daily Quest Board");
+		World.RunUntil(() => Boot.Find("Table/0001") != null, 10f);
+		Assert.Equal("+100", label("Table/0000/Item/Amount Label"));
+		Assert.Equal("+200", label("Table/0001/Item/Amount Label"));
+		World.Tap("Table/0000/Btn Confirm");
+		World.Tap("Message Box UI(Clone)/Panel/Btn Yes");
+		var quests = SaveDataManager.Instance.m_PlayerData.m_UserQuestData;
+		Assert.True(World.RunUntil(() => quests.QuestOfDailyCountDic.ContainsKey(1), 10f));
+		Assert.True(sent(Protocol.DAILY_QUEST_TO_RECEIVE.Key, 1));
+		Assert.Equal("+200", label("Table/0000/Item/Amount Label"));
+		Assert.Null(Boot.Find("Table/0001"));
+
+		// The held quest 3 is done (JOIN_GAME_MAP): its icon on the HUD opens its board, whose button takes the reward.
+		World.Tap("Back Button/Btn Back");
+		Assert.True(World.RunUntil(() => UIManagerBase<BattleUIManager>.Instance.BattleUICamera, 10f));
+		World.Tap("Daily/02");
+		World.Tap("Quest Info Panel/Btn Complete");
+		Assert.True(World.RunUntil(() => !quests.QuestOfDailyCountDic.ContainsKey(3), 10f));
+		Assert.True(sent(Protocol.DAILY_QUEST_REWARD.Key, 3));
+		Assert.Equal(200, SaveDataManager.Instance.m_PlayerData.m_UserCharacterData.Gold);
+	}
+
+	[Fact]
+	public void TheMedalButtonListsTheAchievementsAndAReachedOneGivesItsReward()
+	{
+		World.Town();
+		Assert.True(World.RunUntil(() => Boot.Find("BtnMedal/New Mark") != null && UIManagerBase<BattleUIManager>.Instance.BattleUICamera, 10f));
+		// The HUD's buttons wait for its opening animation.
+		World.RunUntil(() => false, 3f);
+		World.Tap("BtnMedal");
+		World.RunUntil(() => Boot.Find("Table/0001") != null, 10f);
+		Assert.Equal("1 / 1", label("Table/0000/Bar/Label Count"));
+		Assert.Equal("0 / 2", label("Achievement/Label Progress"));
+		World.Tap("Table/0000/Bar/Btn Get");
+		var achievements = SaveDataManager.Instance.m_PlayerData.m_UserAchievementData;
+		Assert.True(World.RunUntil(() => achievements.AchievementCompleteList.Contains(10001), 10f));
+		Assert.Contains(Boot.Server.Received, r => r.Name == Protocol.ACHIEVE_REWARD.Key && r.Params.GetInt("1") == 10001);
+		Assert.Equal(100, SaveDataManager.Instance.m_PlayerData.m_UserCharacterData.Gold);
+		Assert.Equal("1 / 2", label("Achievement/Label Progress"));
+		Assert.Null(Boot.Find("BtnMedal/New Mark"));
+	}
+
+	// From the dungeon hub: chapter 1's first stage, a companion, the start, and the stage's first scene.
+	public static void EnterStage()
+	{
+		World.Town();
+		World.Tap("NPC/Dungeon");
+		World.Tap("dungeonList/01");
+		World.Tap("Message Box UI(Clone)/Panel/Btn Yes");
+		// The map is up once its fade has cleared the last stage away (resetStage turns the screen's collider off).
+		World.RunUntil(() => MissionUIManager.Instance != null && !MissionUIManager.Instance.GetComponent<Collider>().enabled, 20f);
+		World.Tap("Stage 01/Mission");
+		World.Tap("UI Start Popup/Btn Start");
+		World.Tap("Offset(Friend)/0000/Btn Select");
+		World.Tap("UI Accompany Popup/Btn Enter");
+		if (!World.RunUntil(() => LoadingManager.loadedLevelName == "Ch01_Q01_Z01" && StageManager.Instance != null && StageManager.Instance.IsPlaye, 60f))
+		{
+			throw new System.Exception("the stage did not start");
+		}
+	}
+
+	[Fact]
+	public void TheDungeonHubsChapterStartsItsFirstStageWithACompanion()
+	{
+		EnterStage();
+		Assert.Contains(Boot.Server.Received, r => r.Name == Protocol.QUEST_INFO.Key && r.Params.GetByte("2") == 1 && r.Params.GetByte("3") == 1);
+		Assert.Contains(Boot.Server.Received, r => r.Name == Protocol.QUEST_START.Key && r.Params.GetShort("1") == 1010 && r.Params.GetInt("3") == 2);
+		Assert.Equal(5, ActionPointManager.Instance.ActionPoint);
+		Assert.Equal(1010, StageManager.Instance.m_QuestData.QuestCode);
+		// The stage's monster stands in the scene, registered and alive.
+		Assert.Single(EnemyManager.Instance.EnableEnemyList);
+		Assert.False(EnemyManager.Instance.IsAllEnemyDie);
+	}
+}
