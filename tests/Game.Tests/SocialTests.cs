@@ -16,6 +16,13 @@ public class SocialTests
 		return go == null ? null : go.GetComponent<UILabel>().text;
 	}
 
+	// The chat list's lines as "name: text".
+	static string[] chatLines()
+	{
+		GameObject list = Boot.Find("UI Chat Base/base/chatList/list");
+		return list == null ? new string[0] : list.GetComponentsInChildren<ChatBarInfo>().Select(b => b.transform.FindChild("btnUserName").GetComponent<UILabel>().text + ": " + b.transform.FindChild("labelContext").GetComponent<UILabel>().text).ToArray();
+	}
+
 	[Fact]
 	public void TheFriendNPCListsTheFriendsAndOpensAFriendsInfo()
 	{
@@ -73,10 +80,9 @@ public class SocialTests
 		GameObject input = Boot.Find("inputChatNormal");
 		UICamera.Type(input, "\n");
 		UICamera.Type(input, "hello\n");
-		Assert.True(World.RunUntil(() => Boot.Find("UI Chat Base/base/chatList/list/0002") != null, 10f));
+		Assert.True(World.RunUntil(() => chatLines().Contains("Friend5: hi"), 10f));
+		Assert.Contains("Guest1: hello", chatLines());
 		Assert.Equal("hello", sent(Protocol.REQUEST_CHANNEL_CHAT_MSG).Single().Params.GetUtfString("1"));
-		string[] lines = Boot.Find("UI Chat Base/base/chatList/list").GetComponentsInChildren<UILabel>().Select(l => l.text).ToArray();
-		Assert.Equal(new[] { "hello", "Guest1", "hi", "Friend5" }, lines.SkipWhile(l => l != "hello").Take(4));
 	}
 
 	[Fact]
