@@ -28,6 +28,9 @@ public static class Boot
 		{ "ManagerLoading", new object[] { "Public/UI/Title/Title UI" } },
 		{ "Char_Create", new object[] { new Type[] { typeof(CreateScene) }, "Char_Create/Main Camera", "Char_Create/PlayerPosition", "Char_Create/Char Card" } },
 		{ "Town", new object[] { "Town/Main Camera", "Town/PlayerPosition", "Town/NPC" } },
+		{ "Ch21_Q01_Z01", new object[] { "Ch21/Main Camera", "Ch21/PlayerPosition" } },
+		{ "Ch32_Q01_Z01", new object[] { "Ch32/Main Camera", "Ch32/PlayerPosition" } },
+		{ "Ch60_Q01_Z01", new object[] { "Ch60/Main Camera", "Ch60/PlayerPosition" } },
 	};
 
 	public static GameServer.Server Server;
