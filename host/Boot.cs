@@ -30,8 +30,8 @@ public static class Boot
 		{ "Town", new object[] { "Town/Main Camera", "Town/PlayerPosition", "Town/NPC" } },
 		{ "Ch01_Q01_Z01", new object[] { "Ch01/Main Camera", "Ch01/PlayerPosition", "Ch01/Goblin" } },
 		{ "Ch21_Q01_Z01", new object[] { "Ch01/Main Camera", "Ch01/PlayerPosition", "Ch01/Goblin" } },
-		{ "Ch32_Q01_Z01", new object[] { "Ch01/Main Camera", "Ch01/PlayerPosition" } },
-		{ "Ch60_Q01_Z01", new object[] { "Ch01/Main Camera", "Ch01/PlayerPosition", "Ch01/Goblin" } },
+		{ "Ch32_Q01_Z01", new object[] { new Type[] { typeof(InfinityTowerType) }, "Ch01/Main Camera", "Ch01/PlayerPosition" } },
+		{ "Ch60_Q01_Z01", new object[] { new Type[] { typeof(InfinityTowerType) }, "Ch01/Main Camera", "Ch01/PlayerPosition", "Ch01/Goblin" } },
 	};
 
 	public static GameServer.Server Server;
