@@ -1,0 +1,85 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Hashina (job 27), the trial tower (job 31) and the infinity tower (job 32), from their town NPCs.
+public class TowerTests
+{
+	static string label(string path)
+	{
+		return Boot.Find(path).GetComponent<UILabel>().text;
+	}
+
+	static GameServer.ServerRequest sent(Protocol protocol)
+	{
+		return Boot.Server.Received.LastOrDefault(r => r.Kind == "extension" && r.Name == protocol.Key);
+	}
+
+	[Fact]
+	public void AHashinaGateStartsItsStage()
+	{
+		World.Town();
+		World.Tap("NPC/Hashina");
+		World.Tap("UI Map/CH/Gate 01/CH21ST01");
+		Assert.True(World.RunUntil(() => Boot.Find("Message Box UI(Clone)/Panel/No Item/Message Label") != null, 10f));
+		Assert.Equal("CH21ST01A231", label("Message Box UI(Clone)/Panel/No Item/Message Label"));
+		World.Tap("Message Box UI(Clone)/Panel/Btn Yes");
+		Assert.True(World.RunUntil(() => LoadingManager.loadedLevelName == "Ch21_Q01_Z01" && StageManager.Instance != null && StageManager.Instance.IsPlaye, 60f));
+		Assert.Equal(21010, StageManager.Instance.m_QuestData.QuestCode);
+		Assert.False(UIManagerBase<HashinaDungeonUIManager>.IsVisible);
+	}
+
+	[Fact]
+	public void TheTrialTowersFirstFloorShowsItsOwnerAndStartsTheFightAgainstHim()
+	{
+		World.Town();
+		// The sword equipped, as the first town tutorial has it (a stage wants a weapon).
+		World.RunUntil(() => UICamera.IsReachable(Boot.Find("BtnBag")), 30f);
+		World.Tap("BtnBag");
+		World.Tap("Inventory UI(Clone)/UI Item/Item_01");
+		World.Tap("UI Item Info/Btn Equip");
+		Assert.True(World.RunUntil(() => SaveDataManager.Instance.m_PlayerData.m_UserInventoryData.EquipItemDic.ContainsKey(Constants.InvenEnum.EquipTarget.Weapon), 10f));
+		World.Tap("Inventory UI(Clone)/UI Tab Bar/Exit");
+
+		World.Tap("NPC/Hashina");
+		World.Tap("UI Map/Ch32");
+		Assert.True(World.RunUntil(() => Boot.Find("Floor UI/Floor 01/btn/label/Label (OwnerName)") != null, 10f));
+		Assert.NotNull(sent(Protocol.TRIALTOWER_INFO));
+		Assert.Equal("Owner1", label("Floor UI/Floor 01/btn/label/Label (OwnerName)"));
+		Assert.Equal("Owner2", label("Floor UI/Floor 02/btn/label/Label (OwnerName)"));
+
+		World.Tap("Floor UI/Floor 01");
+		Assert.True(World.RunUntil(() => label("FloorInfo Popup/base/description Label/Right/Label (Rank2Name)") == "Guest9", 10f));
+		Assert.Equal((short)32010, sent(Protocol.TRIALTOWER_STAGE).Params.GetShort("2"));
+		Assert.Equal("Owner1", label("FloorInfo Popup/base/description Label/Left/Label (OwnerName)"));
+
+		World.Tap("FloorInfo Popup/base/Btn Challenge");
+		World.Tap("Message Box UI(Clone)/Panel/Btn Yes2");
+		Assert.True(World.RunUntil(() => LoadingManager.loadedLevelName == "Ch32_Q01_Z01" && StageManager.Instance != null && StageManager.Instance.IsPlaye, 60f));
+		Assert.Equal((short)32010, sent(Protocol.TRIALTOWER_START).Params.GetShort("2"));
+		Assert.Equal(5, ActionPointManager.Instance.ActionPoint);
+		Assert.Equal("Owner1", StageManager.Instance.TrialTowerBattleInfo.name);
+		Assert.NotNull(Object.FindObjectsOfType<FriendData>().FirstOrDefault(f => f.CharacterName == "Owner1"));
+	}
+
+	[Fact]
+	public void AnInfinityTowerFloorRunsItsClockAndEndsInItsResult()
+	{
+		World.Town();
+		World.Tap("NPC/Infinity Tower");
+		Assert.True(World.RunUntil(() => Boot.Find("UI Acquired Stars/Current Star Label") != null, 10f));
+		Assert.Equal("0 / 30", label("UI Acquired Stars/Current Star Label"));
+		World.Tap("UI Map/Floor/10");
+		Assert.Equal("FLOOR 10", label("UI Start Popup/Floor Label"));
+		World.Tap("UI Start Popup/Btn Start");
+		Assert.True(World.RunUntil(() => LoadingManager.loadedLevelName == "Ch60_Q01_Z01" && UIManagerBase<InfinityTowerBattleUIManager>.IsVisible, 60f));
+		Assert.Equal(1, InfinityTowerManager.Instance.CurrentFloor);
+
+		// The floor's monster fells the player: the run ends failed.
+		Assert.True(World.RunUntil(() => Boot.Find("UI Result/Sprite (ResultTxt)") != null, 120f));
+		Assert.Equal("Txt_Failed", Boot.Find("UI Result/Sprite (ResultTxt)").GetComponent<UISprite>().spriteName);
+		Assert.Equal("5", label("UI Result/Acquired Stars Label"));
+		World.Tap("UI Result/BtnCancel");
+		Assert.True(World.RunUntil(() => LoadingManager.LevelIsTown && Boot.Find("NPC") != null, 60f));
+	}
+}
