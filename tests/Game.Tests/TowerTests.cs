@@ -30,7 +30,7 @@ public class TowerTests
 	}
 
 	[Fact]
-	public void TheTrialTowersFirstFloorShowsItsOwnerAndStartsTheFightAgainstHim()
+	public void TheTrialTowersFirstFloorShowsItsOwnerStartsTheFightAgainstHimAndAGiveUpLeadsBack()
 	{
 		World.Town();
 		// The sword equipped, as the first town tutorial has it (a stage wants a weapon).
@@ -60,6 +60,15 @@ public class TowerTests
 		Assert.Equal(5, ActionPointManager.Instance.ActionPoint);
 		Assert.Equal("Owner1", StageManager.Instance.TrialTowerBattleInfo.name);
 		Assert.NotNull(Object.FindObjectsOfType<FriendData>().FirstOrDefault(f => f.CharacterName == "Owner1"));
+
+		// Giving up takes the player back to the tower, whose exit leads to the town.
+		World.RunUntil(() => UICamera.IsReachable(Boot.Find("BtnOption")), 30f);
+		World.Tap("BtnOption");
+		World.Tap("Option Battle/Btn GiveUp");
+		World.Tap("Option GiveUp/BtnGiveUp");
+		Assert.True(World.RunUntil(() => UIManagerBase<TrialTowerUIManager>.IsVisible && StageManager.Instance == null, 10f));
+		World.Tap("Exit UI/Mission Exit");
+		Assert.True(World.RunUntil(() => LoadingManager.LevelIsTown && Boot.Find("NPC") != null, 60f));
 	}
 
 	[Fact]
