@@ -71,6 +71,9 @@ public class QuestTests
 		// The map is up once its fade has cleared the last stage away (resetStage turns the screen's collider off).
 		World.RunUntil(() => MissionUIManager.Instance != null && !MissionUIManager.Instance.GetComponent<Collider>().enabled, 20f);
 		World.Tap("Stage 01/Mission");
+		// Stage 1's mission quest waits for its reward (QUEST_INFO): taken first.
+		World.Tap("UI Start Popup/Mission/Btn Complete");
+		World.Tap("Message Box UI(Clone)/Panel/Btn OK");
 		World.Tap("UI Start Popup/Btn Start");
 		World.Tap("Offset(Friend)/0000/Btn Select");
 		World.Tap("UI Accompany Popup/Btn Enter");
@@ -81,13 +84,15 @@ public class QuestTests
 	}
 
 	[Fact]
-	public void TheDungeonHubsChapterStartsItsFirstStageWithACompanion()
+	public void TheDungeonHubsChapterGivesItsStagesRewardAndStartsTheStageWithACompanion()
 	{
 		EnterStage();
 		Assert.Contains(Boot.Server.Received, r => r.Name == Protocol.QUEST_INFO.Key && r.Params.GetByte("2") == 1 && r.Params.GetByte("3") == 1);
-		Assert.Contains(Boot.Server.Received, r => r.Name == Protocol.QUEST_START.Key && r.Params.GetShort("1") == 1010 && r.Params.GetInt("3") == 2);
+		Assert.Contains(Boot.Server.Received, r => r.Name == Protocol.QUEST_REWARD.Key && r.Params.GetShort("1") == 1011);
+		Assert.Equal(200, SaveDataManager.Instance.m_PlayerData.m_UserCharacterData.Gold);
+		Assert.Contains(Boot.Server.Received, r => r.Name == Protocol.QUEST_START.Key && r.Params.GetShort("1") == 1011 && r.Params.GetInt("3") == 2);
 		Assert.Equal(5, ActionPointManager.Instance.ActionPoint);
-		Assert.Equal(1010, StageManager.Instance.m_QuestData.QuestCode);
+		Assert.Equal(1011, StageManager.Instance.m_QuestData.QuestCode);
 		// The stage's monster stands in the scene, registered and alive.
 		Assert.Single(EnemyManager.Instance.EnableEnemyList);
 		Assert.False(EnemyManager.Instance.IsAllEnemyDie);
