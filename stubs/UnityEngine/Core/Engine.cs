@@ -22,8 +22,9 @@
 //                           (default Android, local network, 1280x720)
 // Running:
 //   Engine.Frame()          one frame: Start for the behaviours new since the last frame, FixedUpdate
-//                           steps, Update, the Invoke calls due, coroutines, LateUpdate, end-of-frame
-//                           coroutines, the pending and due destroys, then a requested level load or quit
+//                           steps, the trigger messages, Update, the Invoke calls due, coroutines,
+//                           LateUpdate, end-of-frame coroutines, the pending and due destroys, then a
+//                           requested level load or quit
 //   Engine.Run(frames), Engine.RunSeconds(seconds), Engine.RunUntil(condition, maxFrames)
 //   Engine.IsQuitting       true once Application.Quit was called (the host ends its loop)
 //   Engine.LoadedLevelName  the last scene loaded
@@ -208,6 +209,7 @@ namespace UnityEngine
 
 				RunStarts();
 				RunFixedSteps();
+				Physics.SendTriggers();
 				RunStarts();
 				CallOnStarted("Update");
 				RunInvokes();

@@ -1,5 +1,8 @@
 // Stand-in for the Unity engine (UnityEngine): Physics queries, answered from the world bounds (or
-// sphere) of the enabled colliders on active objects of the scene. Nothing is simulated;
+// sphere) of the enabled colliders on active objects of the scene. Nothing is simulated but the
+// trigger messages: after the fixed steps of a frame, a trigger collider whose bounds come to meet
+// another collider's, one of the two moving (a Rigidbody on it or above it, or a
+// CharacterController), sends OnTriggerEnter to both objects, and OnTriggerExit when they part.
 // IgnoreCollision only records the pair.
 using System;
 using System.Collections.Generic;
@@ -11,6 +14,76 @@ namespace UnityEngine
 		const int AllLayers = ~0;
 
 		static readonly HashSet<KeyValuePair<int, int>> s_Ignored = new HashSet<KeyValuePair<int, int>>();
+		static Dictionary<KeyValuePair<int, int>, Collider[]> s_Touching = new Dictionary<KeyValuePair<int, int>, Collider[]>();
+
+		// Called by Engine.Frame after the fixed steps.
+		internal static void SendTriggers()
+		{
+			List<Collider> all = ActiveColliders(AllLayers);
+			Dictionary<KeyValuePair<int, int>, Collider[]> touching = new Dictionary<KeyValuePair<int, int>, Collider[]>();
+			for (int i = 0; i < all.Count; i++)
+			{
+				for (int j = i + 1; j < all.Count; j++)
+				{
+					Collider a = all[i], b = all[j];
+					if ((!a.m_IsTrigger && !b.m_IsTrigger) || a.gameObject == b.gameObject || (!moves(a) && !moves(b)))
+					{
+						continue;
+					}
+					KeyValuePair<int, int> pair = new KeyValuePair<int, int>(Math.Min(a.GetInstanceID(), b.GetInstanceID()), Math.Max(a.GetInstanceID(), b.GetInstanceID()));
+					Bounds ba = a.WorldBounds(), bb = b.WorldBounds();
+					if (s_Ignored.Contains(pair) || ba.min.x > bb.max.x || bb.min.x > ba.max.x || ba.min.y > bb.max.y || bb.min.y > ba.max.y || ba.min.z > bb.max.z || bb.min.z > ba.max.z)
+					{
+						continue;
+					}
+					touching[pair] = new Collider[] { a, b };
+				}
+			}
+			Dictionary<KeyValuePair<int, int>, Collider[]> before = s_Touching;
+			s_Touching = touching;
+			foreach (KeyValuePair<KeyValuePair<int, int>, Collider[]> kv in touching)
+			{
+				if (!before.ContainsKey(kv.Key))
+				{
+					send(kv.Value, "OnTriggerEnter");
+				}
+			}
+			foreach (KeyValuePair<KeyValuePair<int, int>, Collider[]> kv in before)
+			{
+				if (!touching.ContainsKey(kv.Key))
+				{
+					send(kv.Value, "OnTriggerExit");
+				}
+			}
+		}
+
+		static bool moves(Collider c)
+		{
+			if (c is CharacterController)
+			{
+				return true;
+			}
+			for (Transform t = c.transform; t != null; t = t.parent)
+			{
+				if (t.gameObject.GetComponents<Rigidbody>().Length > 0)
+				{
+					return true;
+				}
+			}
+			return false;
+		}
+
+		static void send(Collider[] pair, string message)
+		{
+			if (pair[0] != null && pair[1] != null)
+			{
+				pair[0].gameObject.SendMessage(message, pair[1], SendMessageOptions.DontRequireReceiver);
+			}
+			if (pair[0] != null && pair[1] != null)
+			{
+				pair[1].gameObject.SendMessage(message, pair[0], SendMessageOptions.DontRequireReceiver);
+			}
+		}
 
 		static List<Collider> ActiveColliders(int layerMask)
 		{
