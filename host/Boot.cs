@@ -11,8 +11,8 @@ using UnityEngine;
 public static class Boot
 {
 	// The root objects of each scene, by scene name (or "Town" for any scene whose name holds it),
-	// and of the prefabs that hold managers: a blank object with these components, or the view
-	// file under Resources that gives a root's tree.
+	// and of the prefabs that hold managers: a blank object with these components (and the children
+	// that the view files after them give), or the view file under Resources that gives a root's tree.
 	static readonly Dictionary<string, object[]> Roots = new Dictionary<string, object[]>
 	{
 		{ "", new object[] {
@@ -24,7 +24,7 @@ public static class Boot
 				typeof(LanguageDataManager), typeof(PetDataManager), typeof(AchievementDataManager), typeof(BasisDataManager),
 				typeof(LoginBonusDataManager), typeof(WorldBossDataManager), typeof(LeagueDataManager), typeof(CharAttackInfoDataManager),
 				typeof(ObjectInfoDataManager), typeof(EventItemDataManager), typeof(TagMatchRewardDataManager), typeof(QuestDataManager),
-				typeof(StageDataManager), typeof(RecipeDataManager) } } },
+				typeof(StageDataManager), typeof(RecipeDataManager) }, "Public/Etc/ChainComboManager" } },
 		{ "ManagerLoading", new object[] { "Public/UI/Title/Title UI" } },
 		{ "Char_Create", new object[] { new Type[] { typeof(CreateScene) }, "Char_Create/Main Camera", "Char_Create/PlayerPosition", "Char_Create/Char Card" } },
 		{ "Town", new object[] { "Town/Main Camera", "Town/PlayerPosition", "Town/NPC" } },
@@ -92,6 +92,11 @@ public static class Boot
 		foreach (Type t in (Type[])roots[0])
 		{
 			asset.AddComponent(t);
+		}
+		// The view files after the types: children holding the field values that the prefab holds.
+		for (int i = 1; i < roots.Length; i++)
+		{
+			Resources.Load<GameObject>((string)roots[i]).transform.parent = asset.transform;
 		}
 		return asset;
 	}
