@@ -23,4 +23,31 @@ public class StageTests
 		Assert.Contains(Boot.Server.Received, r => r.Name == Protocol.ITEM_USE_FEATHERS.Key && r.Params.GetByte("1") == 2);
 		Assert.Null(StageManager.Instance);
 	}
+
+	[Fact]
+	public void TheAttackKeyBeatsTheMonsterThePortalLeadsOnTheBoxClearsTheStageAndTheResultLeadsBackToTheTown()
+	{
+		QuestTests.EnterStage();
+		World.RunUntil(() => UIManagerBase<BattleUIManager>.Instance.BattleUICamera, 10f);
+		GameObject goblin = Boot.Find("Goblin/Goblin");
+		Assert.True(UICamera.Press(Boot.Find("btn X"), true));
+		UICamera.Press(Boot.Find("btn X"), false);
+		Assert.True(World.RunUntil(() => goblin == null || goblin.GetComponent<AI>().IsDie, 10f));
+
+		// The portal at the start opens once the zone's monster is dead and takes the player on; the
+		// box ahead there opens to the sword and the stage is cleared.
+		Assert.True(World.RunUntil(() => LoadingManager.loadedLevelName == "Ch01_Q01_Z02", 30f));
+		Assert.True(World.RunUntil(() => Boot.Find("UI Result Clear/BtnGet") != null, 30f));
+		Assert.Contains(Boot.Server.Received, r => r.Name == Protocol.QUEST_END.Key && r.Params.GetShort("1") == 1011 && r.Params.GetByte("2") == 1);
+		Assert.Equal(300, SaveDataManager.Instance.m_PlayerData.m_UserCharacterData.Gold);
+		Assert.True(StageDataManager.Instance.StageClearCheck(1, 1));
+
+		// The get button takes touches once the rewards have been laid out.
+		World.RunUntil(() => UICamera.IsReachable(Boot.Find("UI Result Clear/BtnGet")), 10f);
+		World.Tap("UI Result Clear/BtnGet");
+		Assert.True(World.RunUntil(() => MissionUIManager.IsVisible && Boot.Find("UI Exit/Mission Exit") != null, 30f));
+		World.RunUntil(() => UICamera.IsReachable(Boot.Find("UI Exit/Mission Exit")), 20f);
+		World.Tap("UI Exit/Mission Exit");
+		Assert.True(World.RunUntil(() => LoadingManager.LevelIsTown && Boot.Find("NPC") != null, 60f));
+	}
 }
