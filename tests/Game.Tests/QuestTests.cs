@@ -62,9 +62,19 @@ public class QuestTests
 	}
 
 	// From the dungeon hub: chapter 1's first stage, a companion, the start, and the stage's first scene.
-	public static void EnterStage()
+	public static void EnterStage(bool takeDailyQuest = false)
 	{
 		World.Town();
+		if (takeDailyQuest)
+		{
+			// The board's first quest (quest 1: kill monsters), then back to the town.
+			World.Tap("NPC/Daily Quest Board");
+			World.Tap("Table/0000/Btn Confirm");
+			World.Tap("Message Box UI(Clone)/Panel/Btn Yes");
+			World.RunUntil(() => SaveDataManager.Instance.m_PlayerData.m_UserQuestData.QuestOfDailyCountDic.ContainsKey(1), 10f);
+			World.Tap("Back Button/Btn Back");
+			World.RunUntil(() => !UIManagerBase<DailyQuestBoardUIManager>.IsVisible && UIManagerBase<BattleUIManager>.Instance.BattleUICamera, 10f);
+		}
 		World.Tap("NPC/Dungeon");
 		World.Tap("dungeonList/01");
 		World.Tap("Message Box UI(Clone)/Panel/Btn Yes");

@@ -27,7 +27,7 @@ public class StageTests
 	[Fact]
 	public void TheAttackKeyBeatsTheMonsterThePortalLeadsOnTheBoxClearsTheStageAndTheResultLeadsBackToTheTown()
 	{
-		QuestTests.EnterStage();
+		QuestTests.EnterStage(true);
 		World.RunUntil(() => UIManagerBase<BattleUIManager>.Instance.BattleUICamera, 10f);
 		GameObject goblin = Boot.Find("Goblin/Goblin");
 		Assert.True(UICamera.Press(Boot.Find("btn X"), true));
@@ -41,6 +41,8 @@ public class StageTests
 		Assert.Contains(Boot.Server.Received, r => r.Name == Protocol.QUEST_END.Key && r.Params.GetShort("1") == 1011 && r.Params.GetByte("2") == 1);
 		Assert.Equal(300, SaveDataManager.Instance.m_PlayerData.m_UserCharacterData.Gold);
 		Assert.True(StageDataManager.Instance.StageClearCheck(1, 1));
+		// The kill counts for the daily quest taken on the board (quest 1, monsters).
+		Assert.Contains(Boot.Server.Received, r => r.Name == Protocol.DAILY_QUEST_UPDATE.Key && r.Params.GetShort("1") == 1 && r.Params.GetShort("2") == 1);
 
 		// The get button takes touches once the rewards have been laid out.
 		World.RunUntil(() => UICamera.IsReachable(Boot.Find("UI Result Clear/BtnGet")), 10f);
