@@ -52,4 +52,15 @@ public class StageTests
 		World.Tap("UI Exit/Mission Exit");
 		Assert.True(World.RunUntil(() => LoadingManager.LevelIsTown && Boot.Find("NPC") != null, 60f));
 	}
+
+	[Fact]
+	public void TheAutoToggleLetsThePlayerFightAndClearTheStage()
+	{
+		QuestTests.EnterStage();
+		World.RunUntil(() => UIManagerBase<BattleUIManager>.Instance.BattleUICamera, 10f);
+		World.Tap("Anchor/btn Auto");
+		Assert.True(OptionManager.Instance.IsAutoAttack);
+		Assert.True(World.RunUntil(() => Boot.Server.Received.Any(r => r.Name == Protocol.QUEST_END.Key), 60f));
+		Assert.Equal("Ch01_Q01_Z02", LoadingManager.loadedLevelName);
+	}
 }
