@@ -24,7 +24,7 @@ public static class Boot
 				typeof(LanguageDataManager), typeof(PetDataManager), typeof(AchievementDataManager), typeof(BasisDataManager),
 				typeof(LoginBonusDataManager), typeof(WorldBossDataManager), typeof(LeagueDataManager), typeof(CharAttackInfoDataManager),
 				typeof(ObjectInfoDataManager), typeof(EventItemDataManager), typeof(TagMatchRewardDataManager), typeof(QuestDataManager),
-				typeof(StageDataManager), typeof(RecipeDataManager) }, "Public/Etc/ChainComboManager" } },
+				typeof(StageDataManager), typeof(RecipeDataManager) }, "Public/Etc/ChainComboManager", "Public/Etc/AIDataManager" } },
 		{ "ManagerLoading", new object[] { "Public/UI/Title/Title UI" } },
 		{ "Char_Create", new object[] { new Type[] { typeof(CreateScene) }, "Char_Create/Main Camera", "Char_Create/PlayerPosition", "Char_Create/Char Card" } },
 		{ "Town", new object[] { "Town/Main Camera", "Town/PlayerPosition", "Town/NPC" } },

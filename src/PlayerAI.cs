@@ -237,6 +237,8 @@ public class PlayerAI : TargetAbleBase
         characterStatus = GetComponent<CharacterStatus>();
         controller = GetComponent<CharacterController>();
         myGameObject = gameObject;
+        // The companion is made before its stage loads and goes with it from zone to zone (OnLevelWasLoaded).
+        DontDestroyOnLoad(myGameObject);
 
         emoticonGO = Instantiate(CharacterManager.Instance.GetEffects("Emoticon")) as GameObject;
 
