@@ -7,8 +7,9 @@ using Xunit;
 public class BattleStageTests
 {
 	// The first town tutorial's sword from the bag (a stage needs a weapon), then the dungeon hub's
-	// chapter 1, its first stage's reward, the start and the companion.
-	public static void Enter()
+	// chapter 1, its first stage's reward, the start and the companion (Friend1 "0000" stays out of
+	// the fight, Friend2 "0001" comes along).
+	public static void Enter(string companion = "0001")
 	{
 		World.Town();
 		World.RunUntil(() => false, 3f);
@@ -26,7 +27,7 @@ public class BattleStageTests
 		World.Tap("UI Start Popup/Mission/Btn Complete");
 		World.Tap("Message Box UI(Clone)/Panel/Btn OK");
 		World.Tap("UI Start Popup/Btn Start");
-		World.Tap("Offset(Friend)/0001/Btn Select");
+		World.Tap("Offset(Friend)/" + companion + "/Btn Select");
 		World.Tap("UI Accompany Popup/Btn Enter");
 		if (!World.RunUntil(() => LoadingManager.loadedLevelName == "Ch01_Q01_Z01" && StageManager.Instance != null && StageManager.Instance.IsPlaye, 60f))
 		{
@@ -47,5 +48,18 @@ public class BattleStageTests
 		Assert.True(World.RunUntil(() => EnemyManager.Instance.IsAllEnemyDie, 20f));
 		Assert.Equal(1, StageManager.Instance.MonsterKillCount);
 		Assert.True(companion.transform.position.z > 0.5f);
+	}
+
+	[Fact]
+	public void TheStageCameraTakesItsPlaceAtThePlayerAndLooksAtIt()
+	{
+		Enter("0000");
+		// The zone's camera stands at the scene's origin (its view); it follows the player.
+		Transform camera = GameObject.FindWithTag("MainCamera").transform;
+		Transform player = CharacterManager.Instance.Player.transform;
+		Vector3 toPlayer = player.position - camera.position;
+		Assert.True(toPlayer.magnitude > 2f);
+		Assert.True(Vector3.Dot(camera.forward, toPlayer.normalized) > 0.9f);
+		Assert.Equal(player, camera.GetComponent<PlayerFollowCamera>().Target);
 	}
 }
