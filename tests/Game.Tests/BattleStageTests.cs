@@ -62,4 +62,24 @@ public class BattleStageTests
 		Assert.True(Vector3.Dot(camera.forward, toPlayer.normalized) > 0.9f);
 		Assert.Equal(player, camera.GetComponent<PlayerFollowCamera>().Target);
 	}
+
+	[Fact]
+	public void TheFallenPlayerBuysAFeatherWithCashToRise()
+	{
+		Enter("0000");
+		PlayerHealth health = CharacterManager.Instance.Player.GetComponent<PlayerHealth>();
+		Assert.True(World.RunUntil(() => health.IsDie, 120f));
+		Assert.True(World.RunUntil(() => Boot.Find("UI Result Failed/Btn Use") != null, 10f));
+		World.RunUntil(() => false, 1f);
+
+		// No feather in the bag: it is bought with the guest's cash (its 10) and used at once.
+		World.Tap("UI Result Failed/Btn Use");
+		World.Tap("Message Box UI(Clone)/Panel/Btn Yes");
+		Assert.True(World.RunUntil(() => Boot.Find("UI Result Failed/Btn Use") == null, 10f));
+		Assert.Contains(Boot.Server.Received, r => r.Name == Protocol.ITEM_USE_FEATHERS.Key && r.Params.GetByte("1") == 1);
+		Assert.Equal(90, SaveDataManager.Instance.SaveData.Cash);
+		// The player rises (its revival clip plays) and the battle screen is back.
+		Assert.True(CharacterManager.Instance.Player.transform.Find("armor").GetComponent<Animation>().IsPlaying("Resurrection"));
+		Assert.True(UIManagerBase<BattleUIManager>.Instance.BattleCamera);
+	}
 }
