@@ -117,6 +117,7 @@ public sealed class LeagueBattleUIManager : UIManagerBase<LeagueBattleUIManager>
     protected override void Awake()
     {
         base.Awake();
+        DontDestroyOnLoad(gameObject);
     }
 
     protected override void OnDestroy()

@@ -13,6 +13,7 @@ public sealed class LeagueLoadingUIManager : UIManagerBase<LeagueLoadingUIManage
 	protected override void Awake()
 	{
 		base.Awake();
+		DontDestroyOnLoad(gameObject);
 	}
 
 	protected override void OnDestroy()
