@@ -5,8 +5,13 @@ using Xunit;
 // The league, from the PvP hub that the town's PvP NPC opens, with the bag's sword equipped.
 public class LeagueTests
 {
+	static string Text(string path)
+	{
+		return Boot.Find(path).GetComponent<UILabel>().text;
+	}
+
 	[Fact]
-	public void TheLeagueJoinsAndShowsItsTable()
+	public void TheLeagueShowsTheSeasonJoinsAndFightsARival()
 	{
 		World.Town();
 		World.RunUntil(() => UICamera.IsReachable(Boot.Find("BtnBag")), 30f);
@@ -18,11 +23,37 @@ public class LeagueTests
 		World.RunUntil(() => !UIManagerBase<InventoryUIManager>.IsVisible, 10f);
 		World.Tap("NPC/PvP");
 		World.RunUntil(() => Boot.Find("League UI/base/Schedule/Label (Start)") != null
-			&& Boot.Find("League UI/base/Schedule/Label (Start)").GetComponent<UILabel>().text != "", 10f);
+			&& Text("League UI/base/Schedule/Label (Start)") != "", 10f);
 		World.Tap("League UI/base/Btn Entrance");
+
+		// the ended season's result (LEAGUE_RESULT): the rank, then the reward; its OK ends it (LEAGUE_FINISH)
+		Assert.True(World.RunUntil(() => Boot.Find("UI Popup Shadow/League End/Label Rank") != null, 10f));
+		Assert.Equal("2", Text("UI Popup Shadow/League End/Label Rank"));
+		World.Tap("UI Popup Shadow/Btn OK");
+		World.Tap("UI Popup Shadow/Btn OK");
+		Assert.Equal("+100", Text("UI Popup Shadow/Reward/Items/Item_01/Item/Amount Label"));
+		World.Tap("UI Popup Shadow/Btn OK");
+		Assert.True(World.RunUntil(() => Boot.Server.Received.Any(r => r.Name == Protocol.LEAGUE_FINISH.Key) && Boot.Find("UI Popup Shadow") == null, 5f));
+
+		// the start button: first the table (no league yet), then the join and the new table
+		World.Tap("UI League Title/Btn League Start");
+		World.RunUntil(() => Boot.Server.Received.Any(r => r.Name == Protocol.LEAGUE_TABLE.Key), 5f);
+		World.RunUntil(() => false, 1f);
 		World.Tap("UI League Title/Btn League Start");
 		Assert.True(World.RunUntil(() => Boot.Find("Item List/01/Label Name") != null, 10f));
 		Assert.Contains(Boot.Server.Received, r => r.Name == Protocol.LEAGUE_JOIN.Key);
-		Assert.Equal("Rival1", Boot.Find("Item List/01/Label Name").GetComponent<UILabel>().text);
+		Assert.Equal("Rival1", Text("Item List/01/Label Name"));
+		Assert.Equal("Guest1", Text("Item List/02/Label Name"));
+
+		// the rival challenged with the free invitation: the arena, and the result when the time runs out
+		World.Tap("Item List/01");
+		World.Tap("Character Info League/Contents/Btn Challenge");
+		Assert.True(World.RunUntil(() => LoadingManager.loadedLevelName == "LeagueStage01", 30f));
+		Assert.Equal(101, Boot.Server.Received.Last(r => r.Name == Protocol.LEAGUE_BATTLE_START.Key).Params.GetInt("1"));
+		Assert.True(World.RunUntil(() => Boot.Find("UI Result Popup/Label Total Score") != null, 150f));
+		Assert.Equal(0, Boot.Server.Received.Last(r => r.Name == Protocol.LEAGUE_BATTLE_END.Key).Params.GetByte("2"));
+		Assert.Equal("33", Text("UI Result Popup/Label Total Score"));
+		Assert.Equal("Rival1", Text("League Battle UI(Clone)/Right Anchor/UI Player Right/P2 Main/Label Name"));
+		Assert.Equal(550, SaveDataManager.Instance.m_PlayerData.m_UserCharacterData.Gold);
 	}
 }
