@@ -1,0 +1,72 @@
+using System.Linq;
+using GameServer;
+using UnityEngine;
+using Xunit;
+
+// The diamond shop from the money bar's gold button in the bag (issue 24), as the typed commands
+// reach it. (The store purchase is tested in AccountTests.)
+public class DiamondShopTests
+{
+	// A touch once the object takes one.
+	static void touch(string path)
+	{
+		Assert.True(World.RunUntil(() => UICamera.IsReachable(Boot.Find(path)), 20f), path);
+		World.Tap(path);
+	}
+
+	static string text(string path)
+	{
+		GameObject go = Boot.Find(path);
+		return go == null ? null : go.GetComponent<UILabel>().text;
+	}
+
+	const string MESSAGE = "Message Box UI(Clone)/Panel/No Item/Message Label";
+	const string BAR = "Inventory UI(Clone)/UI Tab Bar/Tab Bar/Cash Bar";
+
+	[Fact]
+	public void GoldBoughtWithDiamondsIsSentAndTheMoneyBarShowsTheNewBalances()
+	{
+		World.Town();
+		touch("BtnBag");
+		Assert.True(World.RunUntil(() => UIManagerBase<InventoryUIManager>.IsVisible, 10f));
+		touch(BAR);
+		touch(BAR + "/Btn BuyGold");
+		Assert.True(World.RunUntil(() => UIManagerBase<GlobalPurchaseUIManager>.IsVisible, 10f));
+		Assert.True(World.RunUntil(() => Boot.Find("Item List/0/Sprite Icon") != null, 5f));
+		Assert.Equal("Gold_01", Boot.Find("Item List/0/Sprite Icon").GetComponent<UISprite>().spriteName);
+
+		// 5000 diamonds are more than the guest holds: the code's message, and nothing is sent.
+		touch("Item List/1");
+		Assert.True(World.RunUntil(() => text(MESSAGE) == NGUILocalization.instance.Get(Constants.Localize.E_LocalizeKey.A226), 5f));
+		touch("Message Box UI(Clone)/Panel/Btn OK");
+		Assert.True(World.RunUntil(() => text(MESSAGE) == null, 5f));
+
+		touch("Item List/0");
+		touch("Message Box UI(Clone)/Panel/Btn Yes");
+		Assert.True(World.RunUntil(() => text(BAR + "/Gold Label") == "1500", 10f));
+		Assert.Equal("90", text(BAR + "/Cash Label"));
+		ServerRequest buy = Assert.Single(Boot.Server.Received.Where(r => r.Kind == "extension" && r.Name == Protocol.BUY_DIA_SHOP_GOLD.Key));
+		Assert.Equal(1, buy.Params.GetInt("1"));
+		Assert.Equal(90, SaveDataManager.Instance.SaveData.Cash);
+	}
+
+	// The event package as the mission screen offers it in the town (MissionUIManager's own calls;
+	// the mission screen is not reachable yet): the step-1 item at its discount, and a skip counted.
+	[Fact]
+	public void TheEventPackageOffersItsItemAtItsDiscountAndCountsASkip()
+	{
+		World.Town();
+		byte step;
+		ItemData.Item item;
+		Assert.True(EventItemDataManager.Instance.GetEventItemData(out step, out item));
+		EventPackageUIManager.ShowUI(step, item);
+		Assert.True(World.RunUntil(() => text("UI Event Package Popup/Label Price") == "90", 10f));
+		Assert.Equal("150", text("UI Event Package Popup/Label Before Price"));
+
+		touch("UI Event Package Popup/Btn Cancel");
+		Assert.True(World.RunUntil(() => text(MESSAGE) == string.Format(NGUILocalization.instance.Get(Constants.Localize.E_LocalizeKey.A180), 2), 5f));
+		touch("Message Box UI(Clone)/Panel/Btn Yes");
+		Assert.True(World.RunUntil(() => !UIManagerBase<EventPackageUIManager>.IsVisible, 10f));
+		Assert.Equal(1, PlayerPrefs.GetInt("eventcount" + SaveDataManager.Instance.m_PlayerName));
+	}
+}
