@@ -5,8 +5,25 @@ using Xunit;
 // The tag match, from the PvP hub that the town's PvP NPC opens.
 public class TagMatchTests
 {
+	static string Text(string path)
+	{
+		return Boot.Find(path).GetComponent<UILabel>().text;
+	}
+
+	static GameServer.ServerRequest Sent(Protocol protocol)
+	{
+		return Boot.Server.Received.LastOrDefault(r => r.Name == protocol.Key);
+	}
+
+	static void Enter()
+	{
+		World.Tap("Character Info UI/base/Btn Challenge");
+		World.Tap("Offset(Friend)/0000/Btn Select");
+		World.Tap("UI Accompany Popup/Btn Enter");
+	}
+
 	[Fact]
-	public void TheTagMatchAsksForARivalWithTheChosenCompanion()
+	public void TheTagMatchFindsARivalFightsAndEnds()
 	{
 		World.Town();
 		World.RunUntil(() => UICamera.IsReachable(Boot.Find("BtnBag")), 30f);
@@ -18,22 +35,46 @@ public class TagMatchTests
 		World.RunUntil(() => !UIManagerBase<InventoryUIManager>.IsVisible, 10f);
 		World.Tap("NPC/PvP");
 		World.RunUntil(() => Boot.Find("TagMach UI/base/Schedule/Label (Start)") != null
-			&& Boot.Find("TagMach UI/base/Schedule/Label (Start)").GetComponent<UILabel>().text != "", 10f);
+			&& Text("TagMach UI/base/Schedule/Label (Start)") != "", 10f);
 		World.Tap("TagMach UI/base/Btn Entrance");
 		Assert.True(World.RunUntil(() => UIManagerBase<TagMatchUIManager>.Instance != null && UIManagerBase<TagMatchUIManager>.Instance.mQuestData != null, 10f));
 		int ap = ActionPointManager.Instance.CurrentAP;
 
-		// the challenge opens the companions; one chosen, the entry spends the match's action points
-		World.Tap("Character Info UI/base/Btn Challenge");
-		World.Tap("Offset(Friend)/0000/Btn Select");
-		World.Tap("UI Accompany Popup/Btn Enter");
-		Assert.True(World.RunUntil(() => Boot.Server.Received.Any(r => r.Name == Protocol.REQUEST_MATCH_PVPTAG.Key), 5f));
-		Assert.Equal(2, Boot.Server.Received.Last(r => r.Name == Protocol.REQUEST_MATCH_PVPTAG.Key).Params.GetInt("2"));
+		// the companion chosen, the entry spends the match's action points; no rival found: the code's message
+		Enter();
+		Assert.True(World.RunUntil(() => Sent(Protocol.REQUEST_MATCH_PVPTAG) != null, 5f));
+		Assert.Equal(2, Sent(Protocol.REQUEST_MATCH_PVPTAG).Params.GetInt("2"));
 		Assert.Equal(ap - 5, ActionPointManager.Instance.CurrentAP);
-
-		// no rival found: the code's message, and the screen is back to its challenge
 		Assert.True(World.RunUntil(() => Boot.Find("Message Box UI(Clone)/Panel/No Item/Message Label") != null, 5f));
-		Assert.Equal(Constants.Localize.GetText(Constants.Localize.E_LocalizeKey.A1321), Boot.Find("Message Box UI(Clone)/Panel/No Item/Message Label").GetComponent<UILabel>().text);
-		Assert.Equal(MultiDungeonManager.DungeonState.None, MultiDungeonManager.Instance.DGState);
+		Assert.Equal(Constants.Localize.GetText(Constants.Localize.E_LocalizeKey.A1321), Text("Message Box UI(Clone)/Panel/No Item/Message Label"));
+		World.Tap("Message Box UI(Clone)/Panel/Btn OK");
+
+		// the second finds Rival1's team: ready without extras, the arena, the fight
+		Enter();
+		Assert.True(World.RunUntil(() => Boot.Find("Enemy Info UI/info/character info/character/label/label (Name)") != null, 10f));
+		Assert.Equal("Rival1", Text("Enemy Info UI/info/character info/character/label/label (Name)"));
+		World.Tap("League Item UI/base/Btn Ready");
+		Assert.True(World.RunUntil(() => MultiDungeonManager.Instance.DGState == MultiDungeonManager.DungeonState.DungeonPlaying, 60f));
+		Assert.Equal("PvPTag01", LoadingManager.loadedLevelName);
+		Assert.True(World.RunUntil(() => Boot.Find("UI Player Left/P1 Sub/Label Name") != null, 10f));
+		Assert.Equal("Friend1", Text("UI Player Left/P1 Sub/Label Name"));
+		Assert.Equal("Rival1", Text("UI Player Right/P2 Main/Label Name"));
+
+		// the companion swapped in, then the clock runs out and the server ends the room: a loss
+		World.Tap("UI Player Left/P1 Sub/profile");
+		Assert.True(World.RunUntil(() => Sent(Protocol.REQUEST_CHANGE_PVPTAG_CHAR) != null, 5f));
+		Assert.True(World.RunUntil(() => MultiDungeonManager.Instance.ActivePlayerPvPTagCharInfo.CharIndex == 2, 5f));
+		Assert.True(World.RunUntil(() => Boot.Find("UI Result Popup/Label Total Score") != null, 150f));
+		Assert.Equal("5", Text("UI Result Popup/Label Total Score"));
+		Assert.Equal(650, SaveDataManager.Instance.m_PlayerData.m_UserCharacterData.Gold);
+
+		// back on the tag match screen after the season's end: its reward
+		World.Tap("UI Result Popup/Btn Okay");
+		Assert.True(World.RunUntil(() => Sent(Protocol.REQUEST_OUT_DUNGEON_DAILY) != null && UIManagerBase<TagMatchUIManager>.IsVisible, 20f));
+		World.RunUntil(() => Boot.Server.Received.Count(r => r.Name == Protocol.REQUEST_PVP_RANKING.Key) == 3, 10f);
+		World.RunUntil(() => false, 1f);
+		World.Tap("Character Info UI/base/Btn Challenge");
+		Assert.True(World.RunUntil(() => Sent(Protocol.REQUEST_PVP_REWARD) != null && Boot.Find("Message Box UI(Clone)/Panel/No Item/Message Label") != null, 5f));
+		Assert.Equal(Constants.Localize.GetText(Constants.Localize.E_LocalizeKey.A1273), Text("Message Box UI(Clone)/Panel/No Item/Message Label"));
 	}
 }
