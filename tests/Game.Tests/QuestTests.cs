@@ -65,6 +65,7 @@ public class QuestTests
 	public static void EnterStage(bool takeDailyQuest = false)
 	{
 		World.Town();
+		World.EquipSword();
 		if (takeDailyQuest)
 		{
 			// The board's first quest (quest 1: kill monsters), then back to the town.

@@ -33,13 +33,7 @@ public class TowerTests
 	public void TheTrialTowersFirstFloorShowsItsOwnerStartsTheFightAgainstHimAndAGiveUpLeadsBack()
 	{
 		World.Town();
-		// The sword equipped, as the first town tutorial has it (a stage wants a weapon).
-		World.RunUntil(() => UICamera.IsReachable(Boot.Find("BtnBag")), 30f);
-		World.Tap("BtnBag");
-		World.Tap("Inventory UI(Clone)/UI Item/Item_01");
-		World.Tap("UI Item Info/Btn Equip");
-		Assert.True(World.RunUntil(() => SaveDataManager.Instance.m_PlayerData.m_UserInventoryData.EquipItemDic.ContainsKey(Constants.InvenEnum.EquipTarget.Weapon), 10f));
-		World.Tap("Inventory UI(Clone)/UI Tab Bar/Exit");
+		World.EquipSword();
 
 		World.Tap("NPC/Hashina");
 		World.Tap("UI Map/Ch32");

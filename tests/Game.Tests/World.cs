@@ -94,4 +94,19 @@ static class World
 			throw new Exception("no " + path);
 		}
 	}
+
+	// The bag's sword equipped, as the first town tutorial has the new guest do (a stage wants a weapon).
+	public static void EquipSword()
+	{
+		RunUntil(() => UICamera.IsReachable(Boot.Find("BtnBag")), 30f);
+		Tap("BtnBag");
+		Tap("Inventory UI(Clone)/UI Item/Item_01");
+		Tap("UI Item Info/Btn Equip");
+		if (!RunUntil(() => SaveDataManager.Instance.m_PlayerData.m_UserInventoryData.EquipItemDic.ContainsKey(Constants.InvenEnum.EquipTarget.Weapon), 10f))
+		{
+			throw new Exception("the sword was not equipped");
+		}
+		Tap("Inventory UI(Clone)/UI Tab Bar/Exit");
+		RunUntil(() => !UIManagerBase<InventoryUIManager>.IsVisible && UIManagerBase<BattleUIManager>.Instance.BattleUICamera, 10f);
+	}
 }
