@@ -28,6 +28,7 @@ public static class Boot
 		{ "ManagerLoading", new object[] { "Public/UI/Title/Title UI" } },
 		{ "Char_Create", new object[] { new Type[] { typeof(CreateScene) }, "Char_Create/Main Camera", "Char_Create/PlayerPosition", "Char_Create/Char Card" } },
 		{ "Town", new object[] { "Town/Main Camera", "Town/PlayerPosition", "Town/NPC" } },
+		{ "Ch30_Q01_Z01", new object[] { "Ch30/Main Camera", "Ch30/PlayerPosition" } },
 	};
 
 	public static GameServer.Server Server;
