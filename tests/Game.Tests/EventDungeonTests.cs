@@ -16,6 +16,19 @@ public class EventDungeonTests
 		return global::Boot.Find(path).GetComponent<UILabel>().text;
 	}
 
+	// The new guest of the default replies holds no weapon: a start gives the code's message (A366)
+	// and sends nothing; a guest holding one sends the start.
+	static bool Armed
+	{
+		get { return SaveDataManager.Instance.m_PlayerData.m_UserInventoryData.EquipItemDic.ContainsKey(Constants.InvenEnum.EquipTarget.Weapon); }
+	}
+
+	static void AssertNoWeaponMessage()
+	{
+		Assert.True(World.RunUntil(() => global::Boot.Find("Message Box UI(Clone)/Panel/No Item/Message Label") != null, 5f));
+		Assert.Equal("A366", Text("Message Box UI(Clone)/Panel/No Item/Message Label"));
+	}
+
 	static void TapNotice(string name)
 	{
 		World.RunUntil(() => UICamera.IsReachable(global::Boot.Find(name)), 30f);
@@ -33,12 +46,19 @@ public class EventDungeonTests
 		Assert.Equal(1, SaveDataManager.Instance.m_PlayerData.m_EventDungeonInfo.free_join);
 		Assert.True(global::Boot.Find("UI Start Popup/freeEnter/labelRemainFreeEnter").activeInHierarchy);
 
-		// The new guest holds no weapon: the companion window's enter gives the code's message.
 		World.Tap("UI Start Popup/Btn Start");
 		World.Tap("UI Accompany Popup/Btn Enter");
-		Assert.True(World.RunUntil(() => global::Boot.Find("Message Box UI(Clone)/Panel/No Item/Message Label") != null, 5f));
-		Assert.Equal("A366", Text("Message Box UI(Clone)/Panel/No Item/Message Label"));
-		Assert.Null(Sent(Protocol.EVENT_DUNGEON_START));
+		if (!Armed)
+		{
+			AssertNoWeaponMessage();
+			Assert.Null(Sent(Protocol.EVENT_DUNGEON_START));
+			return;
+		}
+		// The free entry is spent and the event's stage 1 (chapter 30) is entered.
+		Assert.True(World.RunUntil(() => Sent(Protocol.EVENT_DUNGEON_START) != null, 10f));
+		Assert.Equal((byte)1, Sent(Protocol.EVENT_DUNGEON_START).Params.GetByte("2"));
+		Assert.True(World.RunUntil(() => LoadingManager.loadedLevelName == "Ch30_Q01_Z01", 20f));
+		Assert.Equal(0, SaveDataManager.Instance.m_PlayerData.m_EventDungeonInfo.free_join);
 	}
 
 	[Fact]
@@ -51,8 +71,17 @@ public class EventDungeonTests
 		Assert.Equal("50", Text("UI Start Popup/Basic Reward/Exp/Label Exp"));
 
 		World.Tap("UI Start Popup/Btn World Start");
-		Assert.True(World.RunUntil(() => global::Boot.Find("Message Box UI(Clone)/Panel/No Item/Message Label") != null, 5f));
-		Assert.Equal("A366", Text("Message Box UI(Clone)/Panel/No Item/Message Label"));
-		Assert.Null(Sent(Protocol.REQUEST_MATCH_DUNGEON_DAILY));
+		if (!Armed)
+		{
+			AssertNoWeaponMessage();
+			Assert.Null(Sent(Protocol.REQUEST_MATCH_DUNGEON_DAILY));
+			return;
+		}
+		// The world match waits in its queue until it is cancelled.
+		Assert.True(World.RunUntil(() => NonCreateSingleton<MultiDungeonManager>.Instance.DGState == MultiDungeonManager.DungeonState.Matching, 10f));
+		Assert.Equal((short)31011, Sent(Protocol.REQUEST_MATCH_DUNGEON_DAILY).Params.GetShort("1"));
+		World.Tap("UI Wait Popup/Btn Cancel");
+		Assert.True(World.RunUntil(() => NonCreateSingleton<MultiDungeonManager>.Instance.DGState == MultiDungeonManager.DungeonState.None, 10f));
+		Assert.NotNull(Sent(Protocol.REQUEST_CANCEL_MATCHING));
 	}
 }
