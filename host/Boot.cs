@@ -29,6 +29,7 @@ public static class Boot
 		{ "Char_Create", new object[] { new Type[] { typeof(CreateScene) }, "Char_Create/Main Camera", "Char_Create/PlayerPosition", "Char_Create/Char Card" } },
 		{ "Town", new object[] { "Town/Main Camera", "Town/PlayerPosition", "Town/NPC" } },
 		{ "Ch30_Q01_Z01", new object[] { "Ch30/Main Camera", "Ch30/PlayerPosition" } },
+		{ "Ch31_Q01_Z01", new object[] { "Ch30/Main Camera", "Ch30/PlayerPosition", "Ch31/StageManager" } },
 	};
 
 	public static GameServer.Server Server;

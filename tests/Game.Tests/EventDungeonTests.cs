@@ -83,5 +83,12 @@ public class EventDungeonTests
 		World.Tap("UI Wait Popup/Btn Cancel");
 		Assert.True(World.RunUntil(() => NonCreateSingleton<MultiDungeonManager>.Instance.DGState == MultiDungeonManager.DungeonState.None, 10f));
 		Assert.NotNull(Sent(Protocol.REQUEST_CANCEL_MATCHING));
+
+		// The town match is made at once with Friend1: the party's stage loads and plays.
+		World.Tap("UI Start Popup/Btn Town Start");
+		Assert.True(World.RunUntil(() => LoadingManager.loadedLevelName == "Ch31_Q01_Z01", 20f));
+		Assert.True(World.RunUntil(() => NonCreateSingleton<MultiDungeonManager>.Instance.DGState == MultiDungeonManager.DungeonState.DungeonPlaying, 20f));
+		Assert.NotNull(Sent(Protocol.REQUEST_DUNGEON_LOAD_COMPLETE));
+		Assert.True(NonCreateSingleton<MultiDungeonManager>.Instance.MultiCharDatas.ContainsKey(2));
 	}
 }
