@@ -649,7 +649,7 @@ public partial class MultiDungeonManager : NonCreateSingleton<MultiDungeonManage
 		if (isSuccess)
 		{
 			// 던전 클리어 체크
-			StartCoroutine("checkDungeonLoadComplete", sfsobject);
+			StartCoroutine("dungeonCompleteWaitCheck", sfsobject);
 		}
 		else
 		{

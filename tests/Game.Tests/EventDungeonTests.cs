@@ -89,6 +89,9 @@ public class EventDungeonTests
 		Assert.True(World.RunUntil(() => LoadingManager.loadedLevelName == "Ch31_Q01_Z01", 20f));
 		Assert.True(World.RunUntil(() => NonCreateSingleton<MultiDungeonManager>.Instance.DGState == MultiDungeonManager.DungeonState.DungeonPlaying, 20f));
 		Assert.NotNull(Sent(Protocol.REQUEST_DUNGEON_LOAD_COMPLETE));
-		Assert.True(NonCreateSingleton<MultiDungeonManager>.Instance.MultiCharDatas.ContainsKey(2));
+		// Friend1 is in the party's bar.
+		Assert.True(World.RunUntil(() => global::Boot.Find("Multi Grid/01/labelName") != null, 10f));
+		Assert.Equal("Friend1", Text("Multi Grid/01/labelName"));
+		Assert.NotNull(NonCreateSingleton<MultiDungeonManager>.Instance.MultiCharDatas[2].FriendData);
 	}
 }
