@@ -46,6 +46,14 @@ public class EventDungeonTests
 		Assert.Equal(1, SaveDataManager.Instance.m_PlayerData.m_EventDungeonInfo.free_join);
 		Assert.True(global::Boot.Find("UI Start Popup/freeEnter/labelRemainFreeEnter").activeInHierarchy);
 
+		// Mission 1 is cleared and its reward waits: taking it gives its 50 gold.
+		Assert.Equal("A384", Text("UI Start Popup/Label Mission Reward"));
+		World.Tap("UI Start Popup/Btn Complete");
+		Assert.True(World.RunUntil(() => SaveDataManager.Instance.m_PlayerData.m_EventDungeonInfo.reward_squest_no == 0, 10f));
+		Assert.Equal((byte)1, Sent(Protocol.EVENT_DUNGEON_REWARD).Params.GetByte("2"));
+		Assert.Equal(550, SaveDataManager.Instance.m_PlayerData.m_UserCharacterData.Gold);
+		World.Tap("Message Box UI(Clone)/Panel/Btn OK");
+
 		World.Tap("UI Start Popup/Btn Start");
 		World.Tap("UI Accompany Popup/Btn Enter");
 		if (!Armed)
