@@ -36,7 +36,7 @@ public class MissionTests
 			return;
 		}
 		Assert.True(World.RunUntil(() => NonCreateSingleton<MultiDungeonManager>.Instance.DGState == MultiDungeonManager.DungeonState.Matching, 10f));
-		Assert.Equal((short)1013, Sent(Protocol.REQUEST_MATCH_DUNGEON_MISSION).Params.GetShort("1"));
+		Assert.Equal((short)1033, Sent(Protocol.REQUEST_MATCH_DUNGEON_MISSION).Params.GetShort("1"));
 		World.Tap("Mission Wait UI(Clone)/Camera/Anchor/Popup/Inside/Btn Cancel");
 		Assert.True(World.RunUntil(() => !UIManagerBase<MissionWaitUIManager>.IsVisible, 10f));
 		Assert.NotNull(Sent(Protocol.REQUEST_CANCEL_MATCHING));
