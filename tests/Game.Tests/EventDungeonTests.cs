@@ -78,6 +78,13 @@ public class EventDungeonTests
 		Assert.True(World.RunUntil(() => Text("UI Start Popup/Label Boss Name") == "Ch31", 10f));
 		Assert.Equal("50", Text("UI Start Popup/Basic Reward/Exp/Label Exp"));
 
+		// The ranking of the dungeon's season (its RankSeq 1): Friend1 first, the guest second.
+		World.Tap("UI Start Popup/Mission/Btn RankScore");
+		Assert.True(World.RunUntil(() => global::Boot.Find("UI Rank List/List/01/Base/Child/Label Name") != null && Text("UI Rank List/List/01/Base/Child/Label Name") == "Friend1", 10f));
+		Assert.Equal(1, Sent(Protocol.REQUEST_DUNGEON_RANKING).Params.GetInt("3"));
+		Assert.Equal("2", Text("UI Rank List/List/02/Base/Child/rankIcon/Label"));
+		World.Tap("UI Rank Popup/Btn Exit");
+
 		World.Tap("UI Start Popup/Btn World Start");
 		if (!Armed)
 		{
