@@ -95,6 +95,13 @@ public class EventDungeonTests
 		// The world match waits in its queue until it is cancelled.
 		Assert.True(World.RunUntil(() => NonCreateSingleton<MultiDungeonManager>.Instance.DGState == MultiDungeonManager.DungeonState.Matching, 10f));
 		Assert.Equal((short)31011, Sent(Protocol.REQUEST_MATCH_DUNGEON_DAILY).Params.GetShort("1"));
+		// The party's invitation goes to the chat, where the channel's copy of it shows.
+		World.Tap("UI Wait Popup/Btn Party");
+		Assert.True(World.RunUntil(() => Sent(Protocol.REQUEST_INVITEROOM_BYCHATTING) != null, 10f));
+		Assert.Equal(31011, Sent(Protocol.REQUEST_INVITEROOM_BYCHATTING).Params.GetInt("1"));
+		World.Tap("Notice Panel/2_Chat");
+		Assert.True(World.RunUntil(() => global::Boot.Find("chatList/list/0002/btnUserName") != null, 10f));
+		Assert.Equal("Guest1", Text("chatList/list/0002/btnUserName"));
 		World.Tap("UI Wait Popup/Btn Cancel");
 		Assert.True(World.RunUntil(() => NonCreateSingleton<MultiDungeonManager>.Instance.DGState == MultiDungeonManager.DungeonState.None, 10f));
 		Assert.NotNull(Sent(Protocol.REQUEST_CANCEL_MATCHING));
