@@ -1,0 +1,65 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// The battle in chapter 1's first stage (jobs 37 to 45), entered from the town's dungeon NPC with the
+// companion chosen there.
+public class BattleStageTests
+{
+	// The first town tutorial's sword from the bag (a stage needs a weapon), then the dungeon hub's
+	// chapter 1, its first stage's reward, the start and the companion (Friend1 "0000" stays out of
+	// the fight, Friend2 "0001" comes along).
+	public static void Enter(string companion = "0001")
+	{
+		World.Town();
+		World.RunUntil(() => false, 3f);
+		World.Tap("BtnBag");
+		World.Tap("UI Item/Item_01");
+		World.Tap("UI Item Info/Btn Equip");
+		World.RunUntil(() => false, 1f);
+		World.Tap("UI Tab Bar/Exit");
+		World.RunUntil(() => false, 2f);
+		World.Tap("NPC/Dungeon");
+		World.Tap("dungeonList/01");
+		World.Tap("Message Box UI(Clone)/Panel/Btn Yes");
+		World.RunUntil(() => MissionUIManager.Instance != null && !MissionUIManager.Instance.GetComponent<Collider>().enabled, 20f);
+		World.Tap("Stage 01/Mission");
+		World.Tap("UI Start Popup/Mission/Btn Complete");
+		World.Tap("Message Box UI(Clone)/Panel/Btn OK");
+		World.Tap("UI Start Popup/Btn Start");
+		World.Tap("Offset(Friend)/" + companion + "/Btn Select");
+		World.Tap("UI Accompany Popup/Btn Enter");
+		if (!World.RunUntil(() => LoadingManager.loadedLevelName == "Ch01_Q01_Z01" && StageManager.Instance != null && StageManager.Instance.IsPlaye, 60f))
+		{
+			throw new System.Exception("the stage did not start");
+		}
+	}
+
+	[Fact]
+	public void TheChosenCompanionFightsBesideThePlayerAndBeatsTheMonster()
+	{
+		Enter();
+		Assert.Contains(Boot.Server.Received, r => r.Name == Protocol.QUEST_START.Key && r.Params.GetInt("3") == 3);
+		// Made on the map before the stage loaded, the companion came along into it (its AI's table: job code 11).
+		GameObject companion = GameObject.FindWithTag("AIPlayer");
+		Assert.NotNull(companion);
+		Assert.Equal("Friend2", companion.GetComponent<FriendData>().CharacterName);
+		// It walks up to the monster and strikes it dead, the player standing still.
+		Assert.True(World.RunUntil(() => EnemyManager.Instance.IsAllEnemyDie, 20f));
+		Assert.Equal(1, StageManager.Instance.MonsterKillCount);
+		Assert.True(companion.transform.position.z > 0.5f);
+	}
+
+	[Fact]
+	public void TheStageCameraTakesItsPlaceAtThePlayerAndLooksAtIt()
+	{
+		Enter("0000");
+		// The zone's camera stands at the scene's origin (its view); it follows the player.
+		Transform camera = GameObject.FindWithTag("MainCamera").transform;
+		Transform player = CharacterManager.Instance.Player.transform;
+		Vector3 toPlayer = player.position - camera.position;
+		Assert.True(toPlayer.magnitude > 2f);
+		Assert.True(Vector3.Dot(camera.forward, toPlayer.normalized) > 0.9f);
+		Assert.Equal(player, camera.GetComponent<PlayerFollowCamera>().Target);
+	}
+}
