@@ -28,11 +28,15 @@ public static class Boot
 		{ "ManagerLoading", new object[] { "Public/UI/Title/Title UI" } },
 		{ "Char_Create", new object[] { new Type[] { typeof(CreateScene) }, "Char_Create/Main Camera", "Char_Create/PlayerPosition", "Char_Create/Char Card" } },
 		{ "Town", new object[] { "Town/Main Camera", "Town/PlayerPosition", "Town/NPC" } },
+		{ "LeagueStage01", new object[] { new Type[] { typeof(PvPScene) }, "LeagueStage/Main Camera", "LeagueStage/PlayerPosition" } },
+		{ "PvPTag01", new object[] { new Type[] { typeof(PvPScene) }, new Type[] { typeof(StageManager) }, "LeagueStage/Main Camera", "LeagueStage/PlayerPosition" } },
 		{ "Ch01_Q01_Z01", new object[] { "Ch01/Main Camera", "Ch01/PlayerPosition", "Ch01/Goblin", "Ch01/Portal" } },
 		{ "Ch01_Q01_Z02", new object[] { "Ch01/Main Camera", "Ch01/PlayerPosition", "Ch01/Result Box" } },
 		{ "Ch21_Q01_Z01", new object[] { "Ch01/Main Camera", "Ch01/PlayerPosition", "Ch01/Goblin" } },
 		{ "Ch32_Q01_Z01", new object[] { new Type[] { typeof(InfinityTowerType) }, "Ch01/Main Camera", "Ch01/PlayerPosition" } },
 		{ "Ch60_Q01_Z01", new object[] { new Type[] { typeof(InfinityTowerType) }, "Ch01/Main Camera", "Ch01/PlayerPosition", "Ch01/Goblin" } },
+		{ "Ch30_Q01_Z01", new object[] { "Ch01/Main Camera", "Ch01/PlayerPosition" } },
+		{ "Ch31_Q01_Z01", new object[] { "Ch01/Main Camera", "Ch01/PlayerPosition", "Ch31/StageManager" } },
 	};
 
 	public static GameServer.Server Server;

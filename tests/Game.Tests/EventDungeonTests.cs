@@ -1,0 +1,119 @@
+using System.Linq;
+using GameServer;
+using UnityEngine;
+using Xunit;
+
+// The event dungeon (job 29) and the party dungeon (job 30), from their HUD notices in the town.
+public class EventDungeonTests
+{
+	static ServerRequest Sent(Protocol protocol)
+	{
+		return global::Boot.Server.Received.LastOrDefault(r => r.Kind == "extension" && r.Name == protocol.Key);
+	}
+
+	static string Text(string path)
+	{
+		return global::Boot.Find(path).GetComponent<UILabel>().text;
+	}
+
+	// The new guest of the default replies holds no weapon: a start gives the code's message (A366)
+	// and sends nothing; a guest holding one sends the start.
+	static bool Armed
+	{
+		get { return SaveDataManager.Instance.m_PlayerData.m_UserInventoryData.EquipItemDic.ContainsKey(Constants.InvenEnum.EquipTarget.Weapon); }
+	}
+
+	static void AssertNoWeaponMessage()
+	{
+		Assert.True(World.RunUntil(() => global::Boot.Find("Message Box UI(Clone)/Panel/No Item/Message Label") != null, 5f));
+		Assert.Equal("A366", Text("Message Box UI(Clone)/Panel/No Item/Message Label"));
+	}
+
+	static void TapNotice(string name)
+	{
+		World.RunUntil(() => UICamera.IsReachable(global::Boot.Find(name)), 30f);
+		World.Tap(name);
+	}
+
+	[Fact]
+	public void TheEventDungeonNoticeOpensTheRunningEventAndItsStartAsksForAWeapon()
+	{
+		World.Town();
+		TapNotice("Notice Panel/5_EventDungeon");
+		Assert.True(World.RunUntil(() => Sent(Protocol.EVENT_DUNGEON_CHAR_INFO) != null, 10f));
+		Assert.Equal(1, Sent(Protocol.EVENT_DUNGEON_CHAR_INFO).Params.GetInt("1"));
+		Assert.True(World.RunUntil(() => Text("UI Start Popup/Label Exp") == "50", 10f));
+		Assert.Equal(1, SaveDataManager.Instance.m_PlayerData.m_EventDungeonInfo.free_join);
+		Assert.True(global::Boot.Find("UI Start Popup/freeEnter/labelRemainFreeEnter").activeInHierarchy);
+
+		// Mission 1 is cleared and its reward waits: taking it gives its 50 gold.
+		Assert.Equal("A384", Text("UI Start Popup/Label Mission Reward"));
+		World.Tap("UI Start Popup/Btn Complete");
+		Assert.True(World.RunUntil(() => SaveDataManager.Instance.m_PlayerData.m_EventDungeonInfo.reward_squest_no == 0, 10f));
+		Assert.Equal((byte)1, Sent(Protocol.EVENT_DUNGEON_REWARD).Params.GetByte("2"));
+		Assert.Equal(550, SaveDataManager.Instance.m_PlayerData.m_UserCharacterData.Gold);
+		World.Tap("Message Box UI(Clone)/Panel/Btn OK");
+
+		World.Tap("UI Start Popup/Btn Start");
+		World.Tap("UI Accompany Popup/Btn Enter");
+		if (!Armed)
+		{
+			AssertNoWeaponMessage();
+			Assert.Null(Sent(Protocol.EVENT_DUNGEON_START));
+			return;
+		}
+		// The free entry is spent and the event's stage 1 (chapter 30) is entered.
+		Assert.True(World.RunUntil(() => Sent(Protocol.EVENT_DUNGEON_START) != null, 10f));
+		Assert.Equal((byte)1, Sent(Protocol.EVENT_DUNGEON_START).Params.GetByte("2"));
+		Assert.True(World.RunUntil(() => LoadingManager.loadedLevelName == "Ch30_Q01_Z01", 20f));
+		Assert.Equal(0, SaveDataManager.Instance.m_PlayerData.m_EventDungeonInfo.free_join);
+	}
+
+	[Fact]
+	public void ThePartyNoticeListsThePartyDungeonAndItsStartAsksForAWeapon()
+	{
+		World.Town();
+		TapNotice("Notice Panel/6_Party");
+		Assert.True(World.RunUntil(() => UIManagerBase<MultiEventDungeonUIManager>.IsVisible && Sent(Protocol.REQUEST_DUNGEON_LIST) != null, 10f));
+		Assert.True(World.RunUntil(() => Text("UI Start Popup/Label Boss Name") == "Ch31", 10f));
+		Assert.Equal("50", Text("UI Start Popup/Basic Reward/Exp/Label Exp"));
+
+		// The ranking of the dungeon's season (its RankSeq 1): Friend1 first, the guest second.
+		World.Tap("UI Start Popup/Mission/Btn RankScore");
+		Assert.True(World.RunUntil(() => global::Boot.Find("UI Rank List/List/01/Base/Child/Label Name") != null && Text("UI Rank List/List/01/Base/Child/Label Name") == "Friend1", 10f));
+		Assert.Equal(1, Sent(Protocol.REQUEST_DUNGEON_RANKING).Params.GetInt("3"));
+		Assert.Equal("2", Text("UI Rank List/List/02/Base/Child/rankIcon/Label"));
+		World.Tap("UI Rank Popup/Btn Exit");
+
+		World.Tap("UI Start Popup/Btn World Start");
+		if (!Armed)
+		{
+			AssertNoWeaponMessage();
+			Assert.Null(Sent(Protocol.REQUEST_MATCH_DUNGEON_DAILY));
+			return;
+		}
+		// The world match waits in its queue until it is cancelled.
+		Assert.True(World.RunUntil(() => NonCreateSingleton<MultiDungeonManager>.Instance.DGState == MultiDungeonManager.DungeonState.Matching, 10f));
+		Assert.Equal((short)31011, Sent(Protocol.REQUEST_MATCH_DUNGEON_DAILY).Params.GetShort("1"));
+		// The party's invitation goes to the chat, where the channel's copy of it shows.
+		World.Tap("UI Wait Popup/Btn Party");
+		Assert.True(World.RunUntil(() => Sent(Protocol.REQUEST_INVITEROOM_BYCHATTING) != null, 10f));
+		Assert.Equal(31011, Sent(Protocol.REQUEST_INVITEROOM_BYCHATTING).Params.GetInt("1"));
+		World.Tap("Notice Panel/2_Chat");
+		Assert.True(World.RunUntil(() => global::Boot.Find("chatList/list/0002/btnUserName") != null, 10f));
+		Assert.Equal("Guest1", Text("chatList/list/0002/btnUserName"));
+		World.Tap("UI Wait Popup/Btn Cancel");
+		Assert.True(World.RunUntil(() => NonCreateSingleton<MultiDungeonManager>.Instance.DGState == MultiDungeonManager.DungeonState.None, 10f));
+		Assert.NotNull(Sent(Protocol.REQUEST_CANCEL_MATCHING));
+
+		// The town match is made at once with Friend1: the party's stage loads and plays.
+		World.Tap("UI Start Popup/Btn Town Start");
+		Assert.True(World.RunUntil(() => LoadingManager.loadedLevelName == "Ch31_Q01_Z01", 20f));
+		Assert.True(World.RunUntil(() => NonCreateSingleton<MultiDungeonManager>.Instance.DGState == MultiDungeonManager.DungeonState.DungeonPlaying, 20f));
+		Assert.NotNull(Sent(Protocol.REQUEST_DUNGEON_LOAD_COMPLETE));
+		// Friend1 is in the party's bar.
+		Assert.True(World.RunUntil(() => global::Boot.Find("Multi Grid/01/labelName") != null, 10f));
+		Assert.Equal("Friend1", Text("Multi Grid/01/labelName"));
+		Assert.NotNull(NonCreateSingleton<MultiDungeonManager>.Instance.MultiCharDatas[2].FriendData);
+	}
+}
