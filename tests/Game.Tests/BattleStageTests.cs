@@ -9,7 +9,7 @@ public class BattleStageTests
 	// The first town tutorial's sword from the bag (a stage needs a weapon), then the dungeon hub's
 	// chapter 1, its first stage's reward, the start and the companion (Friend1 "0000" stays out of
 	// the fight, Friend2 "0001" comes along).
-	public static void Enter(string companion = "0001")
+	public static void Enter(string companion = "0001", bool pet = false)
 	{
 		World.Town();
 		World.RunUntil(() => false, 3f);
@@ -17,6 +17,14 @@ public class BattleStageTests
 		World.Tap("UI Item/Item_01");
 		World.Tap("UI Item Info/Btn Equip");
 		World.RunUntil(() => false, 1f);
+		if (pet)
+		{
+			// The bag's first pet into the first slot (sent on leaving the bag).
+			World.Tap("tabPet");
+			World.Tap("Inventory UI(Clone)/UI Item/Item_01");
+			World.Tap("Inventory UI(Clone)/UI Pet Info/Btn Accompany");
+			World.Tap("UI Pet Bottom/Equip Image/01");
+		}
 		World.Tap("UI Tab Bar/Exit");
 		World.RunUntil(() => false, 2f);
 		World.Tap("NPC/Dungeon");
@@ -81,5 +89,18 @@ public class BattleStageTests
 		// The player rises (its revival clip plays) and the battle screen is back.
 		Assert.True(CharacterManager.Instance.Player.transform.Find("armor").GetComponent<Animation>().IsPlaying("Resurrection"));
 		Assert.True(UIManagerBase<BattleUIManager>.Instance.BattleCamera);
+	}
+
+	[Fact]
+	public void TheSlottedPetComesIntoTheStageBesideThePlayer()
+	{
+		Enter("0000", true);
+		Assert.Contains(Boot.Server.Received, r => r.Name == Protocol.PET_SLOT_CHANGE.Key);
+		int cid = SaveDataManager.Instance.m_PlayerData.m_UserCharacterData.CharacterID;
+		PetAI pet = NonCreateSingleton<PetManager>.Instance.GetPetAI(cid);
+		Assert.NotNull(pet);
+		Assert.True(pet.gameObject.activeInHierarchy);
+		World.RunUntil(() => false, 2f);
+		Assert.True((pet.transform.position - CharacterManager.Instance.Player.transform.position).magnitude < 3f);
 	}
 }
