@@ -374,12 +374,6 @@ public class StageManager : MonoBehaviour
 	/// </summary>
 	private void onSceneLoadEnd()
 	{
-		// The tag match's arena holds a run too: its fight plays once the loading screen is gone.
-		if (LoadingManager.IsPvPDungeon)
-		{
-			IsPlaye = true;
-			return;
-		}
 		if (m_StageData == null || isClear || !isStageScene(LoadingManager.loadedLevelName))
 		{
 			return;
