@@ -55,5 +55,14 @@ public class LeagueTests
 		Assert.Equal("33", Text("UI Result Popup/Label Total Score"));
 		Assert.Equal("Rival1", Text("League Battle UI(Clone)/Right Anchor/UI Player Right/P2 Main/Label Name"));
 		Assert.Equal(550, SaveDataManager.Instance.m_PlayerData.m_UserCharacterData.Gold);
+
+		// back on the league screen: no invitation left and too few action points for another challenge
+		World.Tap("UI Result Popup/Btn Okay");
+		Assert.True(World.RunUntil(() => Boot.Find("Item List/01/Label Name") != null, 20f));
+		World.Tap("Item List/01");
+		World.Tap("Character Info League/Contents/Btn Challenge");
+		Assert.True(World.RunUntil(() => Boot.Find("Message Box UI(Clone)/Panel/No Item/Message Label") != null, 5f));
+		Assert.Equal(NGUILocalization.instance.Get(Constants.Localize.E_LocalizeKey.A309), Text("Message Box UI(Clone)/Panel/No Item/Message Label"));
+		Assert.Single(Boot.Server.Received, r => r.Name == Protocol.LEAGUE_BATTLE_START.Key);
 	}
 }
