@@ -100,6 +100,8 @@ static class World
 	{
 		RunUntil(() => UICamera.IsReachable(Boot.Find("BtnBag")), 30f);
 		Tap("BtnBag");
+		// the tutorial's guide to the equip button, once the bag has faded in
+		RunUntil(() => Boot.Find("Tutorial Weapon Equip UI 02(Clone)") != null, 10f);
 		Tap("Inventory UI(Clone)/UI Item/Item_01");
 		Tap("UI Item Info/Btn Equip");
 		if (!RunUntil(() => SaveDataManager.Instance.m_PlayerData.m_UserInventoryData.EquipItemDic.ContainsKey(Constants.InvenEnum.EquipTarget.Weapon), 10f))
@@ -108,5 +110,9 @@ static class World
 		}
 		Tap("Inventory UI(Clone)/UI Tab Bar/Exit");
 		RunUntil(() => !UIManagerBase<InventoryUIManager>.IsVisible && UIManagerBase<BattleUIManager>.Instance.BattleUICamera, 10f);
+		// the tutorial's last dialog, which opens once the bag has faded out (an open one holds a stage's portal)
+		RunUntil(() => DialogManager.Instance.CurrentDialogName == "Direction_Intro05_Scene#03", 10f);
+		Tap("Dialog UI/Btn Next");
+		RunUntil(() => !TutorialManager.Instance.IsTutorial, 10f);
 	}
 }
