@@ -27,8 +27,8 @@ public class TutorialTests
 
 		World.Tap("Inventory UI(Clone)/UI Item/Item_01");
 		World.Tap("UI Item Info/Btn Equip");
-		Assert.True(World.RunUntil(() => SaveDataManager.Instance.IsTutorialSave(Constants.TutorialEnum.FirstTown), 10f));
-		Assert.Contains(Boot.Server.Received, r => r.Name == Protocol.TUTORIAL_FINISH.Key && r.Params.GetInt("1") == (int)Constants.TutorialEnum.FirstTown);
+		Assert.True(World.RunUntil(() => Boot.Server.Received.Any(r => r.Name == Protocol.TUTORIAL_FINISH.Key && r.Params.GetInt("1") == (int)Constants.TutorialEnum.FirstTown), 10f));
+		Assert.True(SaveDataManager.Instance.IsTutorialSave(Constants.TutorialEnum.FirstTown));
 
 		World.Tap("Inventory UI(Clone)/UI Tab Bar/Exit");
 		Assert.True(World.RunUntil(() => DialogManager.Instance.CurrentDialogName == "Direction_Intro05_Scene#03" && !DialogManager.Instance.IsEndDialog, 20f));
