@@ -92,7 +92,7 @@ public class BattleStageTests
 	}
 
 	[Fact]
-	public void TheSlottedPetComesIntoTheStageBesideThePlayer()
+	public void TheSlottedPetComesIntoTheStageBesideThePlayerAndItsSkillHealsIt()
 	{
 		Enter("0000", true);
 		Assert.Contains(Boot.Server.Received, r => r.Name == Protocol.PET_SLOT_CHANGE.Key);
@@ -102,5 +102,18 @@ public class BattleStageTests
 		Assert.True(pet.gameObject.activeInHierarchy);
 		World.RunUntil(() => false, 2f);
 		Assert.True((pet.transform.position - CharacterManager.Instance.Player.transform.position).magnitude < 3f);
+
+		// Its skill (HEAL_HP, 5%) heals the player, whom the monster strikes, once its 30 s have passed.
+		PlayerHealth health = CharacterManager.Instance.Player.GetComponent<PlayerHealth>();
+		int heal = Mathf.RoundToInt(health.MaxHealth * 0.05f);
+		float last = health.CurHealth;
+		bool healed = false;
+		World.RunUntil(() =>
+		{
+			healed |= health.CurHealth - last == heal;
+			last = health.CurHealth;
+			return healed || health.IsDie;
+		}, 40f);
+		Assert.True(healed);
 	}
 }
