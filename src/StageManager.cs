@@ -19,7 +19,7 @@ using UnityEngine;
 /// - The clear sends the quest end request through QuestManager: QUEST_END, EVENT_DUNGEON_END or
 ///   MISSION_NEWTWORK_END, TRIALTOWER_END in the trial tower.
 /// In the trial tower the opponent of TrialTowerBattleInfo is made when the first zone starts,
-/// and each further zone reports the climb (TRIALTOWER_PROGRESS).
+/// its fall clears the stage, and each further zone reports the climb (TRIALTOWER_PROGRESS).
 /// </summary>
 public class StageManager : MonoBehaviour
 {
@@ -64,6 +64,8 @@ public class StageManager : MonoBehaviour
 	public DCharBattleInfo TrialTowerBattleInfo;
 	/// <summary>The trial tower's run number (TrialTowerUIManager.TrialTowerSeq at the start).</summary>
 	public int TrialTowerSeq;
+	/// <summary>The trial tower's opponent in the scene: its fall clears the floor.</summary>
+	private PlayerHealth trialTowerOpponent;
 	/// <summary>Sent with the event dungeon's end.</summary>
 	public byte QuestMissionNum = 1;
 
@@ -180,6 +182,12 @@ public class StageManager : MonoBehaviour
 					onQuestUpdate(Constants.QuestEnum.E_CompletionCategory.TimeAttack, string.Empty);
 				}
 			}
+		}
+
+		if (trialTowerOpponent != null && trialTowerOpponent.IsDie)
+		{
+			StageClear(true);
+			return;
 		}
 
 		// A defence stage is cleared by its kill goal (the goal the hit count window shows). In a
@@ -460,6 +468,9 @@ public class StageManager : MonoBehaviour
 		{
 			playerHealth.SetBossHP();
 		}
+		trialTowerOpponent = playerHealth;
+		// The player's swings hit players here too (TrialTowerUIManager clears this on the way back).
+		CharacterManager.Instance.Player.GetComponent<PlayerAttack>().IsPVP = true;
 	}
 
 	/// <summary>
