@@ -66,6 +66,29 @@ public class TowerTests
 	}
 
 	[Fact]
+	public void InTheTrialTowerTheAutoBattleAndTheOwnerStrikeEachOther()
+	{
+		World.Town();
+		World.EquipSword();
+		World.Tap("NPC/Hashina");
+		World.Tap("UI Map/Ch32");
+		World.RunUntil(() => Boot.Find("Floor UI/Floor 01/btn/label/Label (OwnerName)") != null, 10f);
+		World.Tap("Floor UI/Floor 01");
+		World.RunUntil(() => Boot.Find("FloorInfo Popup/base/description Label/Right/Label (Rank2Name)") != null, 10f);
+		World.Tap("FloorInfo Popup/base/Btn Challenge");
+		World.Tap("Message Box UI(Clone)/Panel/Btn Yes2");
+		Assert.True(World.RunUntil(() => LoadingManager.loadedLevelName == "Ch32_Q01_Z01" && StageManager.Instance != null && StageManager.Instance.IsPlaye, 60f));
+		World.RunUntil(() => UIManagerBase<BattleUIManager>.Instance.BattleUICamera, 10f);
+		PlayerHealth player = CharacterManager.Instance.Player.GetComponent<PlayerHealth>();
+		PlayerHealth owner = Object.FindObjectsOfType<PlayerAI>().Single(a => a.GetComponent<FriendData>().CharacterName == "Owner1").GetComponent<PlayerHealth>();
+
+		// The auto battle walks the player up to the floor's owner, whose swings (a player's, in
+		// the tower) and the owner's own land on each other.
+		World.Tap("Anchor/btn Auto");
+		Assert.True(World.RunUntil(() => owner.CurHealth < owner.MaxHealth && player.CurHealth < player.MaxHealth, 30f));
+	}
+
+	[Fact]
 	public void AnInfinityTowerFloorRunsItsClockAndEndsInItsResult()
 	{
 		World.Town();
