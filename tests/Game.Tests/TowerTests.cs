@@ -66,7 +66,7 @@ public class TowerTests
 	}
 
 	[Fact]
-	public void InTheTrialTowerTheAutoBattleAndTheOwnerStrikeEachOther()
+	public void InTheTrialTowerTheAutoBattleBeatsTheOwnerAndTheEndShowsTheResult()
 	{
 		World.Town();
 		World.EquipSword();
@@ -74,7 +74,7 @@ public class TowerTests
 		World.Tap("UI Map/Ch32");
 		World.RunUntil(() => Boot.Find("Floor UI/Floor 01/btn/label/Label (OwnerName)") != null, 10f);
 		World.Tap("Floor UI/Floor 01");
-		World.RunUntil(() => Boot.Find("FloorInfo Popup/base/description Label/Right/Label (Rank2Name)") != null, 10f);
+		World.RunUntil(() => Boot.Find("FloorInfo Popup/base/description Label/Right/Label (Rank2Name)") != null && label("FloorInfo Popup/base/description Label/Right/Label (Rank2Name)") == "Guest9", 10f);
 		World.Tap("FloorInfo Popup/base/Btn Challenge");
 		World.Tap("Message Box UI(Clone)/Panel/Btn Yes2");
 		Assert.True(World.RunUntil(() => LoadingManager.loadedLevelName == "Ch32_Q01_Z01" && StageManager.Instance != null && StageManager.Instance.IsPlaye, 60f));
@@ -84,8 +84,27 @@ public class TowerTests
 
 		// The auto battle walks the player up to the floor's owner, whose swings (a player's, in
 		// the tower) and the owner's own land on each other.
+		// One sequence of the fighters' random choices (the engine's seed), so that the fight ends.
+		Random.seed = 1;
 		World.Tap("Anchor/btn Auto");
 		Assert.True(World.RunUntil(() => owner.CurHealth < owner.MaxHealth && player.CurHealth < player.MaxHealth, 30f));
+
+		// The attack key, pressed on top, beats the owner; its fall clears the floor: TRIALTOWER_END
+		// goes and its reply shows the result's scores.
+		for (int i = 0; i < 300 && !owner.IsDie; i++)
+		{
+			UICamera.Press(Boot.Find("btn X"), true);
+			UICamera.Press(Boot.Find("btn X"), false);
+			World.RunUntil(() => owner.IsDie, 1f);
+		}
+		Assert.True(World.RunUntil(() => owner.IsDie && sent(Protocol.TRIALTOWER_END) != null, 10f));
+		Assert.Equal((short)32010, sent(Protocol.TRIALTOWER_END).Params.GetShort("2"));
+		Assert.True(World.RunUntil(() => Boot.Find("UI Result Clear/BtnGet") != null, 30f));
+		World.RunUntil(() => UICamera.IsReachable(Boot.Find("UI Result Clear/BtnGet")), 10f);
+		World.Tap("UI Result Clear/BtnGet");
+		Assert.True(World.RunUntil(() => UIManagerBase<TrialTowerResultUIManager>.IsVisible && Boot.Find("UI Result Popup/description Label/Label (TotalScore)") != null, 30f));
+		Assert.Equal("900", label("UI Result Popup/description Label/Label (TotalScore)"));
+		Assert.Equal("+900", label("UI Result Popup/description Label/Label (ClearBonus)"));
 	}
 
 	[Fact]
