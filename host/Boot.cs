@@ -40,7 +40,7 @@ public static class Boot
 		{ "Ch21_Q01_Z01", new object[] { "Ch01/Main Camera", "Ch01/PlayerPosition", "Ch01/Goblin" } },
 		{ "Ch32_Q01_Z01", new object[] { new Type[] { typeof(InfinityTowerType) }, "Ch01/Main Camera", "Ch01/PlayerPosition" } },
 		{ "Ch60_Q01_Z01", new object[] { new Type[] { typeof(InfinityTowerType) }, "Ch01/Main Camera", "Ch01/PlayerPosition", "Ch01/Goblin" } },
-		{ "Ch30_Q01_Z01", new object[] { "Ch01/Main Camera", "Ch01/PlayerPosition" } },
+		{ "Ch30_Q01_Z01", new object[] { "Ch01/Main Camera", "Ch01/PlayerPosition", "Ch01/Goblin", "Ch01/Result Box" } },
 		{ "Ch31_Q01_Z01", new object[] { "Ch01/Main Camera", "Ch01/PlayerPosition", "Ch31/StageManager" } },
 	};
 

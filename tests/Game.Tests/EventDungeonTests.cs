@@ -69,6 +69,42 @@ public class EventDungeonTests
 		Assert.Equal(0, SaveDataManager.Instance.m_PlayerData.m_EventDungeonInfo.free_join);
 	}
 
+	// A guest with the bag's sword: the HUD takes touches again once an NPC's screen has been closed.
+	static void ArmedInTown()
+	{
+		World.Town();
+		World.EquipSword();
+		World.Tap("NPC/Daily Quest Board");
+		World.Tap("Back Button/Btn Back");
+	}
+
+	[Fact]
+	public void TheEventDungeonsStageClearedSendsItsEndShowsTheResultAndLeadsBackToTheTown()
+	{
+		ArmedInTown();
+		TapNotice("Notice Panel/5_EventDungeon");
+		Assert.True(World.RunUntil(() => global::Boot.Find("UI Start Popup/Label Exp") != null && Text("UI Start Popup/Label Exp") == "50", 10f));
+		World.Tap("UI Start Popup/Btn Complete");
+		World.RunUntil(() => SaveDataManager.Instance.m_PlayerData.m_EventDungeonInfo.reward_squest_no == 0, 10f);
+		World.Tap("Message Box UI(Clone)/Panel/Btn OK");
+		World.Tap("UI Start Popup/Btn Start");
+		World.Tap("UI Accompany Popup/Btn Enter");
+		Assert.True(World.RunUntil(() => LoadingManager.loadedLevelName == "Ch30_Q01_Z01" && StageManager.Instance != null && StageManager.Instance.IsPlaye, 30f));
+
+		// The stage's monster falls to the attack key; the box opens and the event's end is sent.
+		World.RunUntil(() => UIManagerBase<BattleUIManager>.Instance.BattleUICamera, 10f);
+		Assert.True(UICamera.Press(global::Boot.Find("btn X"), true));
+		UICamera.Press(global::Boot.Find("btn X"), false);
+		Assert.True(World.RunUntil(() => Sent(Protocol.EVENT_DUNGEON_END) != null, 30f));
+		Assert.Equal(1, Sent(Protocol.EVENT_DUNGEON_END).Params.GetInt("1"));
+		Assert.True(World.RunUntil(() => global::Boot.Find("UI Result Clear/BtnGet") != null, 30f));
+		Assert.Equal(600, SaveDataManager.Instance.m_PlayerData.m_UserCharacterData.Gold);
+
+		World.RunUntil(() => UICamera.IsReachable(global::Boot.Find("UI Result Clear/BtnGet")), 10f);
+		World.Tap("UI Result Clear/BtnGet");
+		Assert.True(World.RunUntil(() => LoadingManager.LevelIsTown && global::Boot.Find("NPC") != null && Sent(Protocol.REQUEST_TOWN_ROOM_ENTER) != null, 60f));
+	}
+
 	[Fact]
 	public void ThePartyNoticeListsThePartyDungeonAndItsStartAsksForAWeapon()
 	{
