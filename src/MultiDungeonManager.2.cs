@@ -175,11 +175,11 @@ public partial class MultiDungeonManager : NonCreateSingleton<MultiDungeonManage
 		// rely on the OnDungeonRoomOutEvent handlers.
 		if (this.DGType == DungeonType.Event || this.DGType == DungeonType.Mission)
 		{
-			this.DGState = DungeonState.None;
 			if (this.DGType == DungeonType.Event)
 			{
 				LoadingManager.Instance.LoadTown(E_FADE_EFFECT.FadeInOut, true, false);
 			}
+			this.DGState = DungeonState.None;
 		}
 
 		if (this.OnDungeonRoomOutEvent != null)

@@ -126,11 +126,25 @@ public class StageManager : MonoBehaviour
 		ZoneNum = -1;
 		DontDestroyOnLoad(gameObject);
 		LoadingManager.OnSceneLoadEnd += onSceneLoadEnd;
+		// The multiplayer event dungeon's stage is ended by the server (RESULT_DUNGEONROOM_ENDSTAGE).
+		if (NonCreateSingleton<MultiDungeonManager>.Instance != null)
+		{
+			NonCreateSingleton<MultiDungeonManager>.Instance.OnDungeonPlayerCompleteEvent += onDungeonPlayerComplete;
+		}
+	}
+
+	void onDungeonPlayerComplete(double rewardExp, int rewardMoney, int rewardItemIndex)
+	{
+		StageClear(false);
 	}
 
 	void OnDestroy()
 	{
 		LoadingManager.OnSceneLoadEnd -= onSceneLoadEnd;
+		if (NonCreateSingleton<MultiDungeonManager>.Instance != null)
+		{
+			NonCreateSingleton<MultiDungeonManager>.Instance.OnDungeonPlayerCompleteEvent -= onDungeonPlayerComplete;
+		}
 		if (instance == this)
 		{
 			instance = null;

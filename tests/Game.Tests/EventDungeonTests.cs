@@ -152,4 +152,27 @@ public class EventDungeonTests
 		Assert.Equal("Friend1", Text("Multi Grid/01/labelName"));
 		Assert.NotNull(NonCreateSingleton<MultiDungeonManager>.Instance.MultiCharDatas[2].FriendData);
 	}
+	[Fact]
+	public void ThePartyDungeonEndedByTheServerSendsItsEndShowsTheRewardAndLeadsBackToTheTown()
+	{
+		ArmedInTown();
+		TapNotice("Notice Panel/6_Party");
+		Assert.True(World.RunUntil(() => global::Boot.Find("UI Start Popup/Label Boss Name") != null && Text("UI Start Popup/Label Boss Name") == "Ch31", 10f));
+		World.Tap("UI Start Popup/Btn Town Start");
+		Assert.True(World.RunUntil(() => NonCreateSingleton<MultiDungeonManager>.Instance.DGState == MultiDungeonManager.DungeonState.DungeonPlaying, 30f));
+
+		// The player's attack goes to the room, whose server ends the stage: the dungeon's end is sent.
+		World.RunUntil(() => UIManagerBase<BattleUIManager>.Instance.BattleUICamera, 10f);
+		Assert.True(UICamera.Press(global::Boot.Find("btn X"), true));
+		UICamera.Press(global::Boot.Find("btn X"), false);
+		Assert.True(World.RunUntil(() => Sent(Protocol.REQUEST_DUNGEON_END) != null, 20f));
+		Assert.Equal((byte)1, Sent(Protocol.REQUEST_DUNGEON_END).Params.GetByte("1"));
+		Assert.True(World.RunUntil(() => global::Boot.Find("UI Result Clear/BtnGet") != null, 30f));
+		Assert.Equal(550, SaveDataManager.Instance.m_PlayerData.m_UserCharacterData.Gold);
+
+		World.RunUntil(() => UICamera.IsReachable(global::Boot.Find("UI Result Clear/BtnGet")), 10f);
+		World.Tap("UI Result Clear/BtnGet");
+		Assert.True(World.RunUntil(() => LoadingManager.LevelIsTown && global::Boot.Find("NPC") != null, 60f));
+		Assert.NotNull(Sent(Protocol.REQUEST_OUT_DUNGEON_DAILY));
+	}
 }
