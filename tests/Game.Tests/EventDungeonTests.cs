@@ -69,6 +69,42 @@ public class EventDungeonTests
 		Assert.Equal(0, SaveDataManager.Instance.m_PlayerData.m_EventDungeonInfo.free_join);
 	}
 
+	// A guest with the bag's sword: the HUD takes touches again once an NPC's screen has been closed.
+	static void ArmedInTown()
+	{
+		World.Town();
+		World.EquipSword();
+		World.Tap("NPC/Daily Quest Board");
+		World.Tap("Back Button/Btn Back");
+	}
+
+	[Fact]
+	public void TheEventDungeonsStageClearedSendsItsEndShowsTheResultAndLeadsBackToTheTown()
+	{
+		ArmedInTown();
+		TapNotice("Notice Panel/5_EventDungeon");
+		Assert.True(World.RunUntil(() => global::Boot.Find("UI Start Popup/Label Exp") != null && Text("UI Start Popup/Label Exp") == "50", 10f));
+		World.Tap("UI Start Popup/Btn Complete");
+		World.RunUntil(() => SaveDataManager.Instance.m_PlayerData.m_EventDungeonInfo.reward_squest_no == 0, 10f);
+		World.Tap("Message Box UI(Clone)/Panel/Btn OK");
+		World.Tap("UI Start Popup/Btn Start");
+		World.Tap("UI Accompany Popup/Btn Enter");
+		Assert.True(World.RunUntil(() => LoadingManager.loadedLevelName == "Ch30_Q01_Z01" && StageManager.Instance != null && StageManager.Instance.IsPlaye, 30f));
+
+		// The stage's monster falls to the attack key; the box opens and the event's end is sent.
+		World.RunUntil(() => UIManagerBase<BattleUIManager>.Instance.BattleUICamera, 10f);
+		Assert.True(UICamera.Press(global::Boot.Find("btn X"), true));
+		UICamera.Press(global::Boot.Find("btn X"), false);
+		Assert.True(World.RunUntil(() => Sent(Protocol.EVENT_DUNGEON_END) != null, 30f));
+		Assert.Equal(1, Sent(Protocol.EVENT_DUNGEON_END).Params.GetInt("1"));
+		Assert.True(World.RunUntil(() => global::Boot.Find("UI Result Clear/BtnGet") != null, 30f));
+		Assert.Equal(600, SaveDataManager.Instance.m_PlayerData.m_UserCharacterData.Gold);
+
+		World.RunUntil(() => UICamera.IsReachable(global::Boot.Find("UI Result Clear/BtnGet")), 10f);
+		World.Tap("UI Result Clear/BtnGet");
+		Assert.True(World.RunUntil(() => LoadingManager.LevelIsTown && global::Boot.Find("NPC") != null && Sent(Protocol.REQUEST_TOWN_ROOM_ENTER) != null, 60f));
+	}
+
 	[Fact]
 	public void ThePartyNoticeListsThePartyDungeonAndItsStartAsksForAWeapon()
 	{
@@ -115,5 +151,28 @@ public class EventDungeonTests
 		Assert.True(World.RunUntil(() => global::Boot.Find("Multi Grid/01/labelName") != null, 10f));
 		Assert.Equal("Friend1", Text("Multi Grid/01/labelName"));
 		Assert.NotNull(NonCreateSingleton<MultiDungeonManager>.Instance.MultiCharDatas[2].FriendData);
+	}
+	[Fact]
+	public void ThePartyDungeonEndedByTheServerSendsItsEndShowsTheRewardAndLeadsBackToTheTown()
+	{
+		ArmedInTown();
+		TapNotice("Notice Panel/6_Party");
+		Assert.True(World.RunUntil(() => global::Boot.Find("UI Start Popup/Label Boss Name") != null && Text("UI Start Popup/Label Boss Name") == "Ch31", 10f));
+		World.Tap("UI Start Popup/Btn Town Start");
+		Assert.True(World.RunUntil(() => NonCreateSingleton<MultiDungeonManager>.Instance.DGState == MultiDungeonManager.DungeonState.DungeonPlaying, 30f));
+
+		// The player's attack goes to the room, whose server ends the stage: the dungeon's end is sent.
+		World.RunUntil(() => UIManagerBase<BattleUIManager>.Instance.BattleUICamera, 10f);
+		Assert.True(UICamera.Press(global::Boot.Find("btn X"), true));
+		UICamera.Press(global::Boot.Find("btn X"), false);
+		Assert.True(World.RunUntil(() => Sent(Protocol.REQUEST_DUNGEON_END) != null, 20f));
+		Assert.Equal((byte)1, Sent(Protocol.REQUEST_DUNGEON_END).Params.GetByte("1"));
+		Assert.True(World.RunUntil(() => global::Boot.Find("UI Result Clear/BtnGet") != null, 30f));
+		Assert.Equal(550, SaveDataManager.Instance.m_PlayerData.m_UserCharacterData.Gold);
+
+		World.RunUntil(() => UICamera.IsReachable(global::Boot.Find("UI Result Clear/BtnGet")), 10f);
+		World.Tap("UI Result Clear/BtnGet");
+		Assert.True(World.RunUntil(() => LoadingManager.LevelIsTown && global::Boot.Find("NPC") != null, 60f));
+		Assert.NotNull(Sent(Protocol.REQUEST_OUT_DUNGEON_DAILY));
 	}
 }
