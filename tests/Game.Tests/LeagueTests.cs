@@ -14,13 +14,7 @@ public class LeagueTests
 	public void TheLeagueShowsTheSeasonJoinsAndFightsARival()
 	{
 		World.Town();
-		World.RunUntil(() => UICamera.IsReachable(Boot.Find("BtnBag")), 30f);
-		World.Tap("BtnBag");
-		World.Tap("Inventory UI(Clone)/UI Item/Item_01");
-		World.Tap("UI Item Info/Btn Equip");
-		World.RunUntil(() => SaveDataManager.Instance.m_PlayerData.m_UserInventoryData.EquipItemDic.ContainsKey(Constants.InvenEnum.EquipTarget.Weapon), 10f);
-		World.Tap("Inventory UI(Clone)/UI Tab Bar/Exit");
-		World.RunUntil(() => !UIManagerBase<InventoryUIManager>.IsVisible, 10f);
+		World.EquipSword();
 		World.Tap("NPC/PvP");
 		World.RunUntil(() => Boot.Find("League UI/base/Schedule/Label (Start)") != null
 			&& Text("League UI/base/Schedule/Label (Start)") != "", 10f);
