@@ -7,12 +7,6 @@ using Xunit;
 // the first one's delete refused while it is main, then deleted and the delete undone.
 public class CharacterTests
 {
-	static string label(string path)
-	{
-		GameObject go = Boot.Find(path);
-		return go == null ? null : go.GetComponent<UILabel>().text;
-	}
-
 	static GameServer.ServerRequest last(Protocol protocol)
 	{
 		return Boot.Server.Received.LastOrDefault(r => r.Name == protocol.Key);
@@ -32,14 +26,14 @@ public class CharacterTests
 		World.Tap("JobSelectPanel/1");
 		UICamera.Type(Boot.Find("Create Panel/Input"), "Guest1");
 		World.Tap("Create Panel/Btn Create");
-		Assert.True(World.RunUntil(() => label("JobSelectPanel/1/Select/Name Label") == "Guest1", 10f));
+		Assert.True(World.RunUntil(() => World.Label("JobSelectPanel/1/Select/Name Label") == "Guest1", 10f));
 
 		// the one slot is full: the second is offered for the cash the guest has
 		World.Tap("JobSelectPanel/2");
 		World.Tap("UI Create Popup/Btn Yes Use");
-		Assert.True(World.RunUntil(() => label("Message Box UI(Clone)/Panel/No Item/Message Label") == "A166", 10f));
+		Assert.True(World.RunUntil(() => World.Label("Message Box UI(Clone)/Panel/No Item/Message Label") == "A166", 10f));
 		Assert.NotNull(last(Protocol.BUY_CHARACTER_SLOT));
-		Assert.Equal("0", label("CharSelectBgTopPanel/Cash Label"));
+		Assert.Equal("0", World.Label("CharSelectBgTopPanel/Cash Label"));
 		Assert.Equal("Card Image Blank", Boot.Find("JobSelectPanel/2/Card Image").GetComponent<UISprite>().spriteName);
 		World.Tap("Message Box UI(Clone)/Panel/Btn OK");
 		World.RunUntil(() => Boot.Find("Message Box UI(Clone)") == null, 5f);
@@ -48,7 +42,7 @@ public class CharacterTests
 		World.Tap("JobSelectPanel/1");
 		World.Tap("Delete Panel/Btn Delete");
 		World.Tap("UI Create Popup/Btn Yes Use");
-		Assert.True(World.RunUntil(() => label("Message Box UI(Clone)/Panel/No Item/Message Label") == "[FF0000]ERROR: 115[-]", 10f));
+		Assert.True(World.RunUntil(() => World.Label("Message Box UI(Clone)/Panel/No Item/Message Label") == "[FF0000]ERROR: 115[-]", 10f));
 		Assert.Null(last(Protocol.DELETE_CHARACTER));
 		World.Tap("Message Box UI(Clone)/Panel/Btn OK");
 		World.RunUntil(() => Boot.Find("Message Box UI(Clone)") == null, 5f);
@@ -58,7 +52,7 @@ public class CharacterTests
 		World.Tap("JobSelectPanel/1");
 		UICamera.Type(Boot.Find("Create Panel/Input"), "Guest2");
 		World.Tap("Create Panel/Btn Create");
-		Assert.True(World.RunUntil(() => label("JobSelectPanel/2/Select/Name Label") == "Guest2", 10f));
+		Assert.True(World.RunUntil(() => World.Label("JobSelectPanel/2/Select/Name Label") == "Guest2", 10f));
 
 		World.Tap("JobSelectPanel/2");
 		World.Tap("Btn Main Character");
@@ -69,8 +63,8 @@ public class CharacterTests
 		World.Tap("JobSelectPanel/1");
 		World.Tap("Delete Panel/Btn Delete");
 		World.Tap("UI Create Popup/Btn Yes Use");
-		Assert.True(World.RunUntil(() => label("JobSelectPanel/1/Delete/labelTime") != null, 10f));
-		Assert.StartsWith("( 23 : ", label("JobSelectPanel/1/Delete/labelTime"));
+		Assert.True(World.RunUntil(() => World.Label("JobSelectPanel/1/Delete/labelTime") != null, 10f));
+		Assert.StartsWith("( 23 : ", World.Label("JobSelectPanel/1/Delete/labelTime"));
 		Assert.Equal(1, last(Protocol.DELETE_CHARACTER).Params.GetInt("2"));
 
 		World.Tap("JobSelectPanel/1");

@@ -14,12 +14,6 @@ public class DiamondShopTests
 		World.Tap(path);
 	}
 
-	static string text(string path)
-	{
-		GameObject go = Boot.Find(path);
-		return go == null ? null : go.GetComponent<UILabel>().text;
-	}
-
 	const string MESSAGE = "Message Box UI(Clone)/Panel/No Item/Message Label";
 	const string BAR = "Inventory UI(Clone)/UI Tab Bar/Tab Bar/Cash Bar";
 
@@ -37,14 +31,14 @@ public class DiamondShopTests
 
 		// 5000 diamonds are more than the guest holds: the code's message, and nothing is sent.
 		touch("Item List/1");
-		Assert.True(World.RunUntil(() => text(MESSAGE) == NGUILocalization.instance.Get(Constants.Localize.E_LocalizeKey.A226), 5f));
+		Assert.True(World.RunUntil(() => World.Label(MESSAGE) == NGUILocalization.instance.Get(Constants.Localize.E_LocalizeKey.A226), 5f));
 		touch("Message Box UI(Clone)/Panel/Btn OK");
-		Assert.True(World.RunUntil(() => text(MESSAGE) == null, 5f));
+		Assert.True(World.RunUntil(() => World.Label(MESSAGE) == null, 5f));
 
 		touch("Item List/0");
 		touch("Message Box UI(Clone)/Panel/Btn Yes");
-		Assert.True(World.RunUntil(() => text(BAR + "/Gold Label") == "1500", 10f));
-		Assert.Equal("90", text(BAR + "/Cash Label"));
+		Assert.True(World.RunUntil(() => World.Label(BAR + "/Gold Label") == "1500", 10f));
+		Assert.Equal("90", World.Label(BAR + "/Cash Label"));
 		ServerRequest buy = Assert.Single(Boot.Server.Received.Where(r => r.Kind == "extension" && r.Name == Protocol.BUY_DIA_SHOP_GOLD.Key));
 		Assert.Equal(1, buy.Params.GetInt("1"));
 		Assert.Equal(90, SaveDataManager.Instance.SaveData.Cash);
@@ -59,13 +53,13 @@ public class DiamondShopTests
 		touch("NPC/Dungeon");
 		touch("dungeonList/01");
 		touch("Message Box UI(Clone)/Panel/Btn Yes");
-		Assert.True(World.RunUntil(() => text("UI Event Package Popup/Label Price") == "90", 20f));
-		Assert.Equal("150", text("UI Event Package Popup/Label Before Price"));
+		Assert.True(World.RunUntil(() => World.Label("UI Event Package Popup/Label Price") == "90", 20f));
+		Assert.Equal("150", World.Label("UI Event Package Popup/Label Before Price"));
 
 		touch("UI Event Package Popup/Btn Buy");
-		Assert.True(World.RunUntil(() => text(MESSAGE) == NGUILocalization.instance.Get(Constants.Localize.E_LocalizeKey.A178), 5f));
+		Assert.True(World.RunUntil(() => World.Label(MESSAGE) == NGUILocalization.instance.Get(Constants.Localize.E_LocalizeKey.A178), 5f));
 		touch("Message Box UI(Clone)/Panel/Btn Yes");
-		Assert.True(World.RunUntil(() => text(MESSAGE) == NGUILocalization.instance.Get(Constants.Localize.E_LocalizeKey.A181), 10f));
+		Assert.True(World.RunUntil(() => World.Label(MESSAGE) == NGUILocalization.instance.Get(Constants.Localize.E_LocalizeKey.A181), 10f));
 		ServerRequest buy = Assert.Single(Boot.Server.Received.Where(r => r.Kind == "extension" && r.Name == Protocol.BUY_EVENT_POPUP_ITEM.Key));
 		Assert.Equal(311600002, buy.Params.GetInt("2"));
 		Assert.Equal(10, SaveDataManager.Instance.SaveData.Cash);

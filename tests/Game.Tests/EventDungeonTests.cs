@@ -11,11 +11,6 @@ public class EventDungeonTests
 		return global::Boot.Server.Received.LastOrDefault(r => r.Kind == "extension" && r.Name == protocol.Key);
 	}
 
-	static string Text(string path)
-	{
-		return global::Boot.Find(path).GetComponent<UILabel>().text;
-	}
-
 	// The new guest of the default replies holds no weapon: a start gives the code's message (A366)
 	// and sends nothing; a guest holding one sends the start.
 	static bool Armed
@@ -26,7 +21,7 @@ public class EventDungeonTests
 	static void AssertNoWeaponMessage()
 	{
 		Assert.True(World.RunUntil(() => global::Boot.Find("Message Box UI(Clone)/Panel/No Item/Message Label") != null, 5f));
-		Assert.Equal("A366", Text("Message Box UI(Clone)/Panel/No Item/Message Label"));
+		Assert.Equal("A366", World.Label("Message Box UI(Clone)/Panel/No Item/Message Label"));
 	}
 
 	static void TapNotice(string name)
@@ -42,12 +37,12 @@ public class EventDungeonTests
 		TapNotice("Notice Panel/5_EventDungeon");
 		Assert.True(World.RunUntil(() => Sent(Protocol.EVENT_DUNGEON_CHAR_INFO) != null, 10f));
 		Assert.Equal(1, Sent(Protocol.EVENT_DUNGEON_CHAR_INFO).Params.GetInt("1"));
-		Assert.True(World.RunUntil(() => Text("UI Start Popup/Label Exp") == "50", 10f));
+		Assert.True(World.RunUntil(() => World.Label("UI Start Popup/Label Exp") == "50", 10f));
 		Assert.Equal(1, SaveDataManager.Instance.m_PlayerData.m_EventDungeonInfo.free_join);
 		Assert.True(global::Boot.Find("UI Start Popup/freeEnter/labelRemainFreeEnter").activeInHierarchy);
 
 		// Mission 1 is cleared and its reward waits: taking it gives its 50 gold.
-		Assert.Equal("A384", Text("UI Start Popup/Label Mission Reward"));
+		Assert.Equal("A384", World.Label("UI Start Popup/Label Mission Reward"));
 		World.Tap("UI Start Popup/Btn Complete");
 		Assert.True(World.RunUntil(() => SaveDataManager.Instance.m_PlayerData.m_EventDungeonInfo.reward_squest_no == 0, 10f));
 		Assert.Equal((byte)1, Sent(Protocol.EVENT_DUNGEON_REWARD).Params.GetByte("2"));
@@ -83,7 +78,7 @@ public class EventDungeonTests
 	{
 		ArmedInTown();
 		TapNotice("Notice Panel/5_EventDungeon");
-		Assert.True(World.RunUntil(() => global::Boot.Find("UI Start Popup/Label Exp") != null && Text("UI Start Popup/Label Exp") == "50", 10f));
+		Assert.True(World.RunUntil(() => global::Boot.Find("UI Start Popup/Label Exp") != null && World.Label("UI Start Popup/Label Exp") == "50", 10f));
 		World.Tap("UI Start Popup/Btn Complete");
 		World.RunUntil(() => SaveDataManager.Instance.m_PlayerData.m_EventDungeonInfo.reward_squest_no == 0, 10f);
 		World.Tap("Message Box UI(Clone)/Panel/Btn OK");
@@ -111,14 +106,14 @@ public class EventDungeonTests
 		World.Town();
 		TapNotice("Notice Panel/6_Party");
 		Assert.True(World.RunUntil(() => UIManagerBase<MultiEventDungeonUIManager>.IsVisible && Sent(Protocol.REQUEST_DUNGEON_LIST) != null, 10f));
-		Assert.True(World.RunUntil(() => Text("UI Start Popup/Label Boss Name") == "Ch31", 10f));
-		Assert.Equal("50", Text("UI Start Popup/Basic Reward/Exp/Label Exp"));
+		Assert.True(World.RunUntil(() => World.Label("UI Start Popup/Label Boss Name") == "Ch31", 10f));
+		Assert.Equal("50", World.Label("UI Start Popup/Basic Reward/Exp/Label Exp"));
 
 		// The ranking of the dungeon's season (its RankSeq 1): Friend1 first, the guest second.
 		World.Tap("UI Start Popup/Mission/Btn RankScore");
-		Assert.True(World.RunUntil(() => global::Boot.Find("UI Rank List/List/01/Base/Child/Label Name") != null && Text("UI Rank List/List/01/Base/Child/Label Name") == "Friend1", 10f));
+		Assert.True(World.RunUntil(() => global::Boot.Find("UI Rank List/List/01/Base/Child/Label Name") != null && World.Label("UI Rank List/List/01/Base/Child/Label Name") == "Friend1", 10f));
 		Assert.Equal(1, Sent(Protocol.REQUEST_DUNGEON_RANKING).Params.GetInt("3"));
-		Assert.Equal("2", Text("UI Rank List/List/02/Base/Child/rankIcon/Label"));
+		Assert.Equal("2", World.Label("UI Rank List/List/02/Base/Child/rankIcon/Label"));
 		World.Tap("UI Rank Popup/Btn Exit");
 
 		World.Tap("UI Start Popup/Btn World Start");
@@ -137,7 +132,7 @@ public class EventDungeonTests
 		Assert.Equal(31011, Sent(Protocol.REQUEST_INVITEROOM_BYCHATTING).Params.GetInt("1"));
 		World.Tap("Notice Panel/2_Chat");
 		Assert.True(World.RunUntil(() => global::Boot.Find("chatList/list/0002/btnUserName") != null, 10f));
-		Assert.Equal("Guest1", Text("chatList/list/0002/btnUserName"));
+		Assert.Equal("Guest1", World.Label("chatList/list/0002/btnUserName"));
 		World.Tap("UI Wait Popup/Btn Cancel");
 		Assert.True(World.RunUntil(() => NonCreateSingleton<MultiDungeonManager>.Instance.DGState == MultiDungeonManager.DungeonState.None, 10f));
 		Assert.NotNull(Sent(Protocol.REQUEST_CANCEL_MATCHING));
@@ -149,7 +144,7 @@ public class EventDungeonTests
 		Assert.NotNull(Sent(Protocol.REQUEST_DUNGEON_LOAD_COMPLETE));
 		// Friend1 is in the party's bar.
 		Assert.True(World.RunUntil(() => global::Boot.Find("Multi Grid/01/labelName") != null, 10f));
-		Assert.Equal("Friend1", Text("Multi Grid/01/labelName"));
+		Assert.Equal("Friend1", World.Label("Multi Grid/01/labelName"));
 		Assert.NotNull(NonCreateSingleton<MultiDungeonManager>.Instance.MultiCharDatas[2].FriendData);
 	}
 	[Fact]
@@ -157,7 +152,7 @@ public class EventDungeonTests
 	{
 		ArmedInTown();
 		TapNotice("Notice Panel/6_Party");
-		Assert.True(World.RunUntil(() => global::Boot.Find("UI Start Popup/Label Boss Name") != null && Text("UI Start Popup/Label Boss Name") == "Ch31", 10f));
+		Assert.True(World.RunUntil(() => global::Boot.Find("UI Start Popup/Label Boss Name") != null && World.Label("UI Start Popup/Label Boss Name") == "Ch31", 10f));
 		World.Tap("UI Start Popup/Btn Town Start");
 		Assert.True(World.RunUntil(() => NonCreateSingleton<MultiDungeonManager>.Instance.DGState == MultiDungeonManager.DungeonState.DungeonPlaying, 30f));
 

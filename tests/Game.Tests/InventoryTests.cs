@@ -25,17 +25,12 @@ public class InventoryTests
 		World.RunUntil(() => false, 1f);
 	}
 
-	static string Text(string path)
-	{
-		return global::Boot.Find(path).GetComponent<UILabel>().text;
-	}
-
 	[Fact]
 	public void TheBagEquipsTheWeaponAndSellsIt()
 	{
 		World.Town();
 		OpenBag();
-		string atk = Text("Inventory UI(Clone)/UI Status/Atk Label");
+		string atk = World.Label("Inventory UI(Clone)/UI Status/Atk Label");
 
 		World.Tap("Inventory UI(Clone)/UI Item/Item_01");
 		World.Tap("UI Item Info/Btn Equip");
@@ -43,14 +38,14 @@ public class InventoryTests
 		Assert.Equal(1001L, Sent(Protocol.ITEM_MOVE).Params.GetLong("1"));
 		Assert.Equal((byte)Constants.InvenEnum.E_InvenItemMode.Equip, Sent(Protocol.ITEM_MOVE).Params.GetByte("3"));
 		World.RunUntil(() => false, 1f);
-		Assert.NotEqual(atk, Text("Inventory UI(Clone)/UI Status/Atk Label"));
+		Assert.NotEqual(atk, World.Label("Inventory UI(Clone)/UI Status/Atk Label"));
 		Assert.True(global::Boot.Find("UI Equip Left/Item Weapon/Icon").activeInHierarchy);
 
 		World.Tap("UI Equip Left/Item Weapon");
 		World.Tap("UI Item Info/Btn Delete");
 		World.Tap("UI Item Delete/Btn Delete");
 		Assert.True(World.RunUntil(() => Sent(Protocol.ITEM_SELL) != null, 10f));
-		Assert.True(World.RunUntil(() => Text("Inventory UI(Clone)/UI Tab Bar/Tab Bar/Cash Bar/Gold Label") == "50", 10f));
+		Assert.True(World.RunUntil(() => World.Label("Inventory UI(Clone)/UI Tab Bar/Tab Bar/Cash Bar/Gold Label") == "50", 10f));
 		Assert.False(Bag.EquipItemDic.ContainsKey(Constants.InvenEnum.EquipTarget.Weapon));
 		Assert.Equal(1001L, Sent(Protocol.ITEM_SELL).Params.GetLong("1"));
 	}
@@ -65,8 +60,8 @@ public class InventoryTests
 		World.Tap("Message Box UI(Clone)/Panel/Btn Yes");
 		Assert.True(World.RunUntil(() => Bag.InventoryCount == 12, 10f));
 		Assert.Equal(311600004, Sent(Protocol.INVEN_STORAGE_EXPAND).Params.GetInt("1"));
-		Assert.Equal("50", Text("Inventory UI(Clone)/UI Tab Bar/Tab Bar/Cash Bar/Cash Label"));
-		Assert.Equal("1 / 2", Text("Inventory UI(Clone)/UI Inven/Object/Page Label"));
+		Assert.Equal("50", World.Label("Inventory UI(Clone)/UI Tab Bar/Tab Bar/Cash Bar/Cash Label"));
+		Assert.Equal("1 / 2", World.Label("Inventory UI(Clone)/UI Inven/Object/Page Label"));
 
 		World.Tap("UI Inven/Object/Inven Arrow R");
 		World.Tap("UI Item Lock/Lock_01");
@@ -75,7 +70,7 @@ public class InventoryTests
 		World.Tap("UI Item Lock/Lock_01");
 		World.Tap("Message Box UI(Clone)/Panel/Btn Yes");
 		Assert.True(World.RunUntil(() => global::Boot.Find("Message Box UI(Clone)/Panel/No Item/Message Label") != null
-			&& Text("Message Box UI(Clone)/Panel/No Item/Message Label") == NGUILocalization.instance.Get(Constants.Localize.E_LocalizeKey.A175), 10f));
+			&& World.Label("Message Box UI(Clone)/Panel/No Item/Message Label") == NGUILocalization.instance.Get(Constants.Localize.E_LocalizeKey.A175), 10f));
 		Assert.Equal(2, global::Boot.Server.Received.Count(r => r.Name == Protocol.INVEN_STORAGE_EXPAND.Key));
 	}
 

@@ -6,11 +6,6 @@ using Xunit;
 // The town's options (BtnOption), the support page's web view and the exit popup (the back key).
 public class OptionTests
 {
-	static string label(string path)
-	{
-		return Boot.Find(path).GetComponent<UILabel>().text;
-	}
-
 	static string sprite(string path)
 	{
 		return Boot.Find(path).GetComponent<UISprite>().spriteName;
@@ -35,7 +30,7 @@ public class OptionTests
 		World.Town();
 		openOptions();
 		World.Tap("Option Town/Town/Btn Alarm");
-		Assert.Equal("ON", label("Option Town/Town/Btn Alarm/Label"));
+		Assert.Equal("ON", World.Label("Option Town/Town/Btn Alarm/Label"));
 		World.Tap("Option Town/Town/Btn Controller");
 		World.Tap("Option Controller Change/btnYes");
 		Assert.Equal("Base Controller B", sprite("Option Town/Town/Btn Controller/Background"));

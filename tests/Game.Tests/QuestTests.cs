@@ -10,25 +10,20 @@ public class QuestTests
 		return Boot.Server.Received.Any(r => r.Kind == "extension" && r.Name == command && r.Params.GetShort("1") == quest);
 	}
 
-	static string label(string path)
-	{
-		return Boot.Find(path).GetComponent<UILabel>().text;
-	}
-
 	[Fact]
 	public void TheDailyQuestBoardListsTheDaysQuestsAQuestIsTakenAndADoneOneGivesItsReward()
 	{
 		World.Town();
 		World.Tap("NPC/Daily Quest Board");
 		World.RunUntil(() => Boot.Find("Table/0001") != null, 10f);
-		Assert.Equal("+100", label("Table/0000/Item/Amount Label"));
-		Assert.Equal("+200", label("Table/0001/Item/Amount Label"));
+		Assert.Equal("+100", World.Label("Table/0000/Item/Amount Label"));
+		Assert.Equal("+200", World.Label("Table/0001/Item/Amount Label"));
 		World.Tap("Table/0000/Btn Confirm");
 		World.Tap("Message Box UI(Clone)/Panel/Btn Yes");
 		var quests = SaveDataManager.Instance.m_PlayerData.m_UserQuestData;
 		Assert.True(World.RunUntil(() => quests.QuestOfDailyCountDic.ContainsKey(1), 10f));
 		Assert.True(sent(Protocol.DAILY_QUEST_TO_RECEIVE.Key, 1));
-		Assert.Equal("+200", label("Table/0000/Item/Amount Label"));
+		Assert.Equal("+200", World.Label("Table/0000/Item/Amount Label"));
 		Assert.Null(Boot.Find("Table/0001"));
 
 		// The held quest 3 is done (JOIN_GAME_MAP): its icon on the HUD opens its board, whose button takes the reward.
@@ -50,14 +45,14 @@ public class QuestTests
 		World.RunUntil(() => false, 3f);
 		World.Tap("BtnMedal");
 		World.RunUntil(() => Boot.Find("Table/0001") != null, 10f);
-		Assert.Equal("1 / 1", label("Table/0000/Bar/Label Count"));
-		Assert.Equal("0 / 2", label("Achievement/Label Progress"));
+		Assert.Equal("1 / 1", World.Label("Table/0000/Bar/Label Count"));
+		Assert.Equal("0 / 2", World.Label("Achievement/Label Progress"));
 		World.Tap("Table/0000/Bar/Btn Get");
 		var achievements = SaveDataManager.Instance.m_PlayerData.m_UserAchievementData;
 		Assert.True(World.RunUntil(() => achievements.AchievementCompleteList.Contains(10001), 10f));
 		Assert.Contains(Boot.Server.Received, r => r.Name == Protocol.ACHIEVE_REWARD.Key && r.Params.GetInt("1") == 10001);
 		Assert.Equal(100, SaveDataManager.Instance.m_PlayerData.m_UserCharacterData.Gold);
-		Assert.Equal("1 / 2", label("Achievement/Label Progress"));
+		Assert.Equal("1 / 2", World.Label("Achievement/Label Progress"));
 		Assert.Null(Boot.Find("BtnMedal/New Mark"));
 	}
 

@@ -14,19 +14,19 @@ public class ShopTests
 	{
 		World.Town();
 		open("NPC/Armor Shop", () => UIManagerBase<ArmorShopUIManager>.IsVisible);
-		Assert.Equal("300", label("Armor Shop UI(Clone)/UI Item/Item_02/Price Label"));
+		Assert.Equal("300", World.Label("Armor Shop UI(Clone)/UI Item/Item_02/Price Label"));
 
 		buy("UI Item/Item_02", 101100002);
 		ServerRequest sent = buys().Single();
 		Assert.Equal((byte)Protocol.BuyType.GOLD, sent.Params.GetByte("1"));
 		Assert.Equal(101100002, sent.Params.GetInt("2"));
 		Assert.Equal((short)1, sent.Params.GetShort("3"));
-		Assert.Equal("200", label("Armor Shop UI(Clone)/UI Tab Bar/Tab Bar/Cash Bar/Gold Label"));
+		Assert.Equal("200", World.Label("Armor Shop UI(Clone)/UI Tab Bar/Tab Bar/Cash Bar/Gold Label"));
 
 		World.Tap("Message Box UI(Clone)/Panel/Btn OK");
 		World.Tap("UI Item/Item_02");
 		World.Tap("UI Item Info/Btn Buy");
-		Assert.Equal("A411", label("Armor Shop UI(Clone)/UI Item Purchase/Description Label"));
+		Assert.Equal("A411", World.Label("Armor Shop UI(Clone)/UI Item Purchase/Description Label"));
 		Assert.False(UICamera.Click(Boot.Find("UI Item Purchase/Btn Buy")));
 		World.RunUntil(() => false, 1f);
 		Assert.Single(buys());
@@ -40,7 +40,7 @@ public class ShopTests
 		open("NPC/Accessory Shop", () => UIManagerBase<AccessoryShopUIManager>.IsVisible);
 		buy("UI Item/Item_02", 101100002);
 		Assert.Equal(101100002, buys().Single().Params.GetInt("2"));
-		Assert.Equal("200", label("Accessory Shop UI(Clone)/UI Tab Bar/Tab Bar/Cash Bar/Gold Label"));
+		Assert.Equal("200", World.Label("Accessory Shop UI(Clone)/UI Tab Bar/Tab Bar/Cash Bar/Gold Label"));
 	}
 
 	[Fact]
@@ -54,8 +54,8 @@ public class ShopTests
 		ServerRequest sent = buys().Last();
 		Assert.Equal((byte)Protocol.BuyType.CASH, sent.Params.GetByte("1"));
 		Assert.Equal(316600002, sent.Params.GetInt("2"));
-		Assert.Equal("90", label("Weapon Shop UI(Clone)/UI Tab Bar/Tab Bar/Cash Bar/Cash Label"));
-		Assert.Equal("1", label("Weapon Shop UI(Clone)/UI Stone/Stone Weapon/Label"));
+		Assert.Equal("90", World.Label("Weapon Shop UI(Clone)/UI Tab Bar/Tab Bar/Cash Bar/Cash Label"));
+		Assert.Equal("1", World.Label("Weapon Shop UI(Clone)/UI Stone/Stone Weapon/Label"));
 		World.Tap("Message Box UI(Clone)/Panel/Btn OK");
 
 		upgradeAndEnchant();
@@ -66,7 +66,7 @@ public class ShopTests
 		Assert.Equal(3001L, enchant.Params.GetLong("1"));
 		Assert.Equal(101200002, enchant.Params.GetInt("2"));
 		Assert.Equal(101201002, InventoryManager.Instance.GetItemByItemDBID(3001, Constants.InvenEnum.E_InvenItemMode.Common).ItemCode);
-		Assert.Equal("130", label("Weapon Shop UI(Clone)/UI Tab Bar/Tab Bar/Cash Bar/Gold Label"));
+		Assert.Equal("130", World.Label("Weapon Shop UI(Clone)/UI Tab Bar/Tab Bar/Cash Bar/Gold Label"));
 	}
 
 	[Fact]
@@ -84,14 +84,14 @@ public class ShopTests
 		open("NPC/Usable Shop", () => UIManagerBase<UsableShopUIManager>.IsVisible);
 		buy("UI Item/Item_01", 309100001);
 		Assert.Equal(309100001, buys().Last().Params.GetInt("2"));
-		Assert.Equal("120", label("Usable Shop UI(Clone)/UI Tab Bar/Tab Bar/Cash Bar/Gold Label"));
+		Assert.Equal("120", World.Label("Usable Shop UI(Clone)/UI Tab Bar/Tab Bar/Cash Bar/Gold Label"));
 		step("Message Box UI(Clone)/Panel/Btn OK");
 
 		step("UI Tab/tab_03");
 		step("UI Item/Item_01");
 		step("UI Item Info/Btn Buy");
 		step("UI Making/Btn Making");
-		Assert.Equal("A856", label("Message Box UI(Clone)/Panel/No Item/Message Label"));
+		Assert.Equal("A856", World.Label("Message Box UI(Clone)/Panel/No Item/Message Label"));
 		Assert.Empty(requests(Protocol.RECIPE_MAKE));
 		step("Message Box UI(Clone)/Panel/Btn OK");
 
@@ -135,7 +135,7 @@ public class ShopTests
 		open("NPC/Cash Shop", () => UIManagerBase<CashShopUIManager>.IsVisible);
 		buy("UI Item/Item_01", 312600001);
 		Assert.Equal((byte)Protocol.BuyType.CASH, buys().Last().Params.GetByte("1"));
-		Assert.Equal("40", label("Cash Shop UI(Clone)/UI Tab Bar/Tab Bar/Cash Bar/Cash Label"));
+		Assert.Equal("40", World.Label("Cash Shop UI(Clone)/UI Tab Bar/Tab Bar/Cash Bar/Cash Label"));
 		step("Message Box UI(Clone)/Panel/Btn Yes");
 		step("UI Item Box/Btn Open");
 		Assert.True(World.RunUntil(() => InventoryManager.Instance.GetItemSize(315100001, Constants.InvenEnum.E_InvenItemMode.Common) == 1, 10f));
@@ -227,10 +227,5 @@ public class ShopTests
 	{
 		World.Tap(path);
 		World.RunUntil(() => false, 1f);
-	}
-
-	static string label(string path)
-	{
-		return Boot.Find(path).GetComponent<UILabel>().text;
 	}
 }

@@ -10,12 +10,6 @@ public class SocialTests
 		return Boot.Server.Received.Where(r => r.Kind == "extension" && r.Name == protocol.Key).ToArray();
 	}
 
-	static string label(string path)
-	{
-		GameObject go = Boot.Find(path);
-		return go == null ? null : go.GetComponent<UILabel>().text;
-	}
-
 	// The chat list's lines as "name: text".
 	static string[] chatLines()
 	{
@@ -29,11 +23,11 @@ public class SocialTests
 		World.Town();
 		World.Tap("NPC/Friend");
 		World.Tap("UI Tab/Tab/tab 03");
-		Assert.True(World.RunUntil(() => label("Char Popup 01/Label Char Name") == "Friend1", 10f));
+		Assert.True(World.RunUntil(() => World.Label("Char Popup 01/Label Char Name") == "Friend1", 10f));
 		Assert.Single(sent(Protocol.FRIEND_LIST_COSTUME));
 
 		World.Tap("Char Popup 01/Btn Info");
-		Assert.True(World.RunUntil(() => label("Friend Info UI(Clone)/Camera/Anchor/UI Challenge/Label/Label Name") == "Friend1", 10f));
+		Assert.True(World.RunUntil(() => World.Label("Friend Info UI(Clone)/Camera/Anchor/UI Challenge/Label/Label Name") == "Friend1", 10f));
 		Assert.Equal(2, sent(Protocol.FRIEND_INFO)[0].Params.GetInt("1"));
 	}
 
@@ -42,7 +36,7 @@ public class SocialTests
 	{
 		World.Town();
 		World.Tap("NPC/Letter");
-		Assert.True(World.RunUntil(() => label("UI List/Table/0000/Label Name") == "Friend1", 10f));
+		Assert.True(World.RunUntil(() => World.Label("UI List/Table/0000/Label Name") == "Friend1", 10f));
 		World.Tap("UI List/Table/0000/Btn Get");
 		Assert.True(World.RunUntil(() => SaveDataManager.Instance.m_PlayerData.m_UserCharacterData.BuddyPoint == 15, 10f));
 		Assert.Equal(1, sent(Protocol.MAIL_GET)[0].Params.GetInt("2"));
@@ -60,8 +54,8 @@ public class SocialTests
 		World.RunUntil(() => false, 1f);
 		World.Tap("Make Guild Popup/Btn Yes");
 		// No name: the code's own message, and nothing is sent.
-		World.RunUntil(() => label("Message Box UI(Clone)/Panel/No Item/Message Label") == "A1170", 5f);
-		Assert.Equal("A1170", label("Message Box UI(Clone)/Panel/No Item/Message Label"));
+		World.RunUntil(() => World.Label("Message Box UI(Clone)/Panel/No Item/Message Label") == "A1170", 5f);
+		Assert.Equal("A1170", World.Label("Message Box UI(Clone)/Panel/No Item/Message Label"));
 		World.Tap("Message Box UI(Clone)/Panel/Btn OK");
 		World.RunUntil(() => false, 1f);
 		UICamera.Type(Boot.Find("Make Guild Popup/input"), "Guild8");
@@ -69,7 +63,7 @@ public class SocialTests
 		Assert.True(World.RunUntil(() => SaveDataManager.Instance.m_PlayerData.m_UserCharacterData.GuildID == 8, 10f));
 		Assert.Equal("Guild8", sent(Protocol.GUILD_CREATE).Single().Params.GetUtfString("1"));
 		World.Tap("Message Box UI(Clone)/Panel/Btn OK");
-		Assert.True(World.RunUntil(() => label("MyGuild Info Panel/Info/base/Label GuildName") == "Guild8", 10f));
+		Assert.True(World.RunUntil(() => World.Label("MyGuild Info Panel/Info/base/Label GuildName") == "Guild8", 10f));
 	}
 
 	[Fact]

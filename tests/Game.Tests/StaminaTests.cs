@@ -17,12 +17,6 @@ public class StaminaTests
 		World.Tap(path);
 	}
 
-	static string text(string path)
-	{
-		GameObject go = Boot.Find(path);
-		return go == null ? null : go.GetComponent<UILabel>().text;
-	}
-
 	static string key(Constants.Localize.E_LocalizeKey k)
 	{
 		return NGUILocalization.instance.Get(k);
@@ -42,34 +36,34 @@ public class StaminaTests
 		QuestData quest = new QuestData();
 		quest.NeedActionPoint = quest.NeedVIPActionPoint = 50;
 		MissionHelper.StartMission(0, false, quest, null, () => started = true);
-		Assert.True(World.RunUntil(() => text(MESSAGE) == key(Constants.Localize.E_LocalizeKey.A309), 5f));
+		Assert.True(World.RunUntil(() => World.Label(MESSAGE) == key(Constants.Localize.E_LocalizeKey.A309), 5f));
 		touch("Message Box UI(Clone)/Panel/Btn Yes");
 		Assert.True(World.RunUntil(() => UIManagerBase<GlobalAPPopupUIManager>.IsVisible, 10f));
-		Assert.Equal("x0", text("UI ACP Use Popup/Label ACP Number 01"));
+		Assert.Equal("x0", World.Label("UI ACP Use Popup/Label ACP Number 01"));
 		Assert.False(started);
 
 		// The full potion: none held and 150 diamonds are more than the guest holds.
 		touch("UI ACP Use Popup/Btn Use 01");
-		Assert.True(World.RunUntil(() => text(MESSAGE) == key(Constants.Localize.E_LocalizeKey.A211), 5f));
+		Assert.True(World.RunUntil(() => World.Label(MESSAGE) == key(Constants.Localize.E_LocalizeKey.A211), 5f));
 		touch("Message Box UI(Clone)/Panel/Btn No");
-		Assert.True(World.RunUntil(() => text(MESSAGE) == null, 5f));
+		Assert.True(World.RunUntil(() => World.Label(MESSAGE) == null, 5f));
 
 		// The light potion: bought with 10 diamonds, then used; the HUD shows the points it gives.
 		touch("UI ACP Use Popup/Btn Use 02");
-		Assert.True(World.RunUntil(() => text(MESSAGE) == string.Format(key(Constants.Localize.E_LocalizeKey.A210), LanguageUtil.ToText(0), 10), 5f));
+		Assert.True(World.RunUntil(() => World.Label(MESSAGE) == string.Format(key(Constants.Localize.E_LocalizeKey.A210), LanguageUtil.ToText(0), 10), 5f));
 		touch("Message Box UI(Clone)/Panel/Btn Yes");
-		Assert.True(World.RunUntil(() => text("UI ACP Use Popup/Label ACP Number 02") == "x1", 10f));
+		Assert.True(World.RunUntil(() => World.Label("UI ACP Use Popup/Label ACP Number 02") == "x1", 10f));
 		ServerRequest buy = Boot.Server.Received.Last(r => r.Kind == "extension" && r.Name == Protocol.BUY_ITEM.Key);
 		Assert.Equal(311600001, buy.Params.GetInt("2"));
 		Assert.Equal((byte)Protocol.BuyType.CASH, buy.Params.GetByte("1"));
-		Assert.True(World.RunUntil(() => text(MESSAGE) == null, 5f));
+		Assert.True(World.RunUntil(() => World.Label(MESSAGE) == null, 5f));
 
 		touch("UI ACP Use Popup/Btn Use 02");
-		Assert.True(World.RunUntil(() => text(MESSAGE) == string.Format(key(Constants.Localize.E_LocalizeKey.A212), LanguageUtil.ToText(0)), 5f));
+		Assert.True(World.RunUntil(() => World.Label(MESSAGE) == string.Format(key(Constants.Localize.E_LocalizeKey.A212), LanguageUtil.ToText(0)), 5f));
 		touch("Message Box UI(Clone)/Panel/Btn Yes");
-		Assert.True(World.RunUntil(() => text(MESSAGE) == key(Constants.Localize.E_LocalizeKey.A214), 10f));
+		Assert.True(World.RunUntil(() => World.Label(MESSAGE) == key(Constants.Localize.E_LocalizeKey.A214), 10f));
 		Assert.Equal(311600001, Boot.Server.Received.Last(r => r.Kind == "extension" && r.Name == Protocol.ITEM_USE_INVEN.Key).Params.GetInt("2"));
 		Assert.Equal(20, ActionPointManager.Instance.ActionPoint);
-		Assert.StartsWith("20/", text("UI Status/Label Action Point"));
+		Assert.StartsWith("20/", World.Label("UI Status/Label Action Point"));
 	}
 }

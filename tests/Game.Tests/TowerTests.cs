@@ -5,11 +5,6 @@ using Xunit;
 // Hashina (job 27), the trial tower (job 31) and the infinity tower (job 32), from their town NPCs.
 public class TowerTests
 {
-	static string label(string path)
-	{
-		return Boot.Find(path).GetComponent<UILabel>().text;
-	}
-
 	static GameServer.ServerRequest sent(Protocol protocol)
 	{
 		return Boot.Server.Received.LastOrDefault(r => r.Kind == "extension" && r.Name == protocol.Key);
@@ -22,7 +17,7 @@ public class TowerTests
 		World.Tap("NPC/Hashina");
 		World.Tap("UI Map/CH/Gate 01/CH21ST01");
 		Assert.True(World.RunUntil(() => Boot.Find("Message Box UI(Clone)/Panel/No Item/Message Label") != null, 10f));
-		Assert.Equal("CH21ST01A231", label("Message Box UI(Clone)/Panel/No Item/Message Label"));
+		Assert.Equal("CH21ST01A231", World.Label("Message Box UI(Clone)/Panel/No Item/Message Label"));
 		World.Tap("Message Box UI(Clone)/Panel/Btn Yes");
 		Assert.True(World.RunUntil(() => LoadingManager.loadedLevelName == "Ch21_Q01_Z01" && StageManager.Instance != null && StageManager.Instance.IsPlaye, 60f));
 		Assert.Equal(21010, StageManager.Instance.m_QuestData.QuestCode);
@@ -39,13 +34,13 @@ public class TowerTests
 		World.Tap("UI Map/Ch32");
 		Assert.True(World.RunUntil(() => Boot.Find("Floor UI/Floor 01/btn/label/Label (OwnerName)") != null, 10f));
 		Assert.NotNull(sent(Protocol.TRIALTOWER_INFO));
-		Assert.Equal("Owner1", label("Floor UI/Floor 01/btn/label/Label (OwnerName)"));
-		Assert.Equal("Owner2", label("Floor UI/Floor 02/btn/label/Label (OwnerName)"));
+		Assert.Equal("Owner1", World.Label("Floor UI/Floor 01/btn/label/Label (OwnerName)"));
+		Assert.Equal("Owner2", World.Label("Floor UI/Floor 02/btn/label/Label (OwnerName)"));
 
 		World.Tap("Floor UI/Floor 01");
-		Assert.True(World.RunUntil(() => label("FloorInfo Popup/base/description Label/Right/Label (Rank2Name)") == "Guest9", 10f));
+		Assert.True(World.RunUntil(() => World.Label("FloorInfo Popup/base/description Label/Right/Label (Rank2Name)") == "Guest9", 10f));
 		Assert.Equal((short)32010, sent(Protocol.TRIALTOWER_STAGE).Params.GetShort("2"));
-		Assert.Equal("Owner1", label("FloorInfo Popup/base/description Label/Left/Label (OwnerName)"));
+		Assert.Equal("Owner1", World.Label("FloorInfo Popup/base/description Label/Left/Label (OwnerName)"));
 
 		World.Tap("FloorInfo Popup/base/Btn Challenge");
 		World.Tap("Message Box UI(Clone)/Panel/Btn Yes2");
@@ -74,7 +69,7 @@ public class TowerTests
 		World.Tap("UI Map/Ch32");
 		World.RunUntil(() => Boot.Find("Floor UI/Floor 01/btn/label/Label (OwnerName)") != null, 10f);
 		World.Tap("Floor UI/Floor 01");
-		World.RunUntil(() => Boot.Find("FloorInfo Popup/base/description Label/Right/Label (Rank2Name)") != null && label("FloorInfo Popup/base/description Label/Right/Label (Rank2Name)") == "Guest9", 10f);
+		World.RunUntil(() => Boot.Find("FloorInfo Popup/base/description Label/Right/Label (Rank2Name)") != null && World.Label("FloorInfo Popup/base/description Label/Right/Label (Rank2Name)") == "Guest9", 10f);
 		World.Tap("FloorInfo Popup/base/Btn Challenge");
 		World.Tap("Message Box UI(Clone)/Panel/Btn Yes2");
 		Assert.True(World.RunUntil(() => LoadingManager.loadedLevelName == "Ch32_Q01_Z01" && StageManager.Instance != null && StageManager.Instance.IsPlaye, 60f));
@@ -103,8 +98,8 @@ public class TowerTests
 		World.RunUntil(() => UICamera.IsReachable(Boot.Find("UI Result Clear/BtnGet")), 10f);
 		World.Tap("UI Result Clear/BtnGet");
 		Assert.True(World.RunUntil(() => UIManagerBase<TrialTowerResultUIManager>.IsVisible && Boot.Find("UI Result Popup/description Label/Label (TotalScore)") != null, 30f));
-		Assert.Equal("900", label("UI Result Popup/description Label/Label (TotalScore)"));
-		Assert.Equal("+900", label("UI Result Popup/description Label/Label (ClearBonus)"));
+		Assert.Equal("900", World.Label("UI Result Popup/description Label/Label (TotalScore)"));
+		Assert.Equal("+900", World.Label("UI Result Popup/description Label/Label (ClearBonus)"));
 	}
 
 	[Fact]
@@ -113,9 +108,9 @@ public class TowerTests
 		World.Town();
 		World.Tap("NPC/Infinity Tower");
 		Assert.True(World.RunUntil(() => Boot.Find("UI Acquired Stars/Current Star Label") != null, 10f));
-		Assert.Equal("0 / 30", label("UI Acquired Stars/Current Star Label"));
+		Assert.Equal("0 / 30", World.Label("UI Acquired Stars/Current Star Label"));
 		World.Tap("UI Map/Floor/10");
-		Assert.Equal("FLOOR 10", label("UI Start Popup/Floor Label"));
+		Assert.Equal("FLOOR 10", World.Label("UI Start Popup/Floor Label"));
 		World.Tap("UI Start Popup/Btn Start");
 		Assert.True(World.RunUntil(() => LoadingManager.loadedLevelName == "Ch60_Q01_Z01" && UIManagerBase<InfinityTowerBattleUIManager>.IsVisible, 60f));
 		Assert.Equal(1, InfinityTowerManager.Instance.CurrentFloor);
@@ -123,7 +118,7 @@ public class TowerTests
 		// The floor's monster fells the player: the run ends failed.
 		Assert.True(World.RunUntil(() => Boot.Find("UI Result/Sprite (ResultTxt)") != null, 120f));
 		Assert.Equal("Txt_Failed", Boot.Find("UI Result/Sprite (ResultTxt)").GetComponent<UISprite>().spriteName);
-		Assert.Equal("5", label("UI Result/Acquired Stars Label"));
+		Assert.Equal("5", World.Label("UI Result/Acquired Stars Label"));
 		World.Tap("UI Result/BtnCancel");
 		Assert.True(World.RunUntil(() => LoadingManager.LevelIsTown && Boot.Find("NPC") != null, 60f));
 	}

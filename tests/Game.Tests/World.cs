@@ -115,4 +115,11 @@ static class World
 		Tap("Dialog UI/Btn Next");
 		RunUntil(() => !TutorialManager.Instance.IsTutorial, 10f);
 	}
+
+	// The text of the label at PATH, or null where there is none.
+	public static string Label(string path)
+	{
+		GameObject go = Boot.Find(path);
+		return go == null ? null : go.GetComponent<UILabel>().text;
+	}
 }
