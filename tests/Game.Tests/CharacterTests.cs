@@ -19,6 +19,7 @@ public class CharacterTests
 		Boot.Start(Path.Combine(Path.GetTempPath(), "char-test-" + System.Guid.NewGuid().ToString("N")), Path.Combine(Engine.ResourcesRoot, "..", "stubs", "GameServer", "guest.json"), null);
 		World.Tap("Btn Guest");
 		World.Tap("Message Box UI(Clone)/Panel/Btn Yes");
+		World.RunUntil(() => NonCreateSingleton<NetworkManager>.Instance.mLoginState == NetworkManager.LoginState.FinishedFilesLoad, 30f);
 		World.Tap("Btn Touch Screen");
 		Assert.True(World.RunUntil(() => NonCreateSingleton<NetworkManager>.Instance.mLoginState == NetworkManager.LoginState.Enter, 30f));
 		World.Tap("JobSelectPanel/1");

@@ -35,10 +35,12 @@ static class World
 		}
 	}
 
-	// Frames with a little real time between them, so the server's replies arrive as they would.
+	// Frames with a little real time between them, so the server's replies arrive as they would. A
+	// long wait (one for a reply) also lasts a quarter of its seconds in real time, on a slow machine.
 	public static bool RunUntil(Func<bool> condition, float seconds = 60f)
 	{
-		for (float t = 0f; t < seconds; t += Engine.FrameStep)
+		System.Diagnostics.Stopwatch real = System.Diagnostics.Stopwatch.StartNew();
+		for (float t = 0f; t < seconds || (seconds >= 10f && real.Elapsed.TotalSeconds < seconds / 4f); t += Engine.FrameStep)
 		{
 			if (condition())
 			{
