@@ -379,7 +379,7 @@ public class AutoTargeting : MonoBehaviour
 
 	/// <summary>
 	/// The auto battle: while it is on and the player is free, it presses the attack (carrying a
-	/// combo on while the target stays in reach), and with nothing to fight walks to a portal.
+	/// combo on while the target stays in reach and in front), and with nothing to fight walks to a portal.
 	/// </summary>
 	void Update()
 	{
@@ -412,7 +412,8 @@ public class AutoTargeting : MonoBehaviour
 		if (comboAnimation != null && comboAnimation.IsFinish)
 		{
 			if (!comboAnimation.combo && target != null && !isTargetGone() && targetAttackAble
-				&& (target.position - myTransform.position).sqrMagnitude <= AttackDistance * AttackDistance)
+				&& (target.position - myTransform.position).sqrMagnitude <= AttackDistance * AttackDistance
+				&& Vector3.Dot(myTransform.forward, (target.position - myTransform.position).normalized) >= FACE_DOT)
 			{
 				comboAnimation.Attack(Constants.ChainComboEnum.E_AttackKey.A_ttack);
 			}

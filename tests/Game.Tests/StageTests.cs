@@ -35,8 +35,11 @@ public class StageTests
 		Assert.True(World.RunUntil(() => goblin == null || goblin.GetComponent<AI>().IsDie, 10f));
 
 		// The portal at the start opens once the zone's monster is dead and takes the player on; the
-		// box ahead there opens to the sword and the stage is cleared.
+		// box ahead there opens to the sword's next swing and the stage is cleared.
 		Assert.True(World.RunUntil(() => LoadingManager.loadedLevelName == "Ch01_Q01_Z02", 30f));
+		World.RunUntil(() => StageManager.Instance != null && StageManager.Instance.IsPlaye && UICamera.IsReachable(Boot.Find("btn X")), 20f);
+		UICamera.Press(Boot.Find("btn X"), true);
+		UICamera.Press(Boot.Find("btn X"), false);
 		Assert.True(World.RunUntil(() => Boot.Find("UI Result Clear/BtnGet") != null, 30f));
 		Assert.Contains(Boot.Server.Received, r => r.Name == Protocol.QUEST_END.Key && r.Params.GetShort("1") == 1011 && r.Params.GetByte("2") == 1);
 		Assert.Equal(300, SaveDataManager.Instance.m_PlayerData.m_UserCharacterData.Gold);

@@ -763,6 +763,10 @@ namespace UnityEngine
 					{
 						RefreshBehaviour(mb);
 					}
+					else if (c is Collider && !g.activeInHierarchy)
+					{
+						((Collider)c).m_Leaves++;
+					}
 				}
 			}
 		}

@@ -16,6 +16,8 @@ namespace UnityEngine
 		internal List<AnimationState> m_Clones = new List<AnimationState>();
 		internal List<AnimationState> m_Pending = new List<AnimationState>();
 		internal AnimationClip m_Clip;
+		// The clips the component holds (a prefab's serialized list), found by name as they are played.
+		internal AnimationClip[] m_Animations;
 		internal WrapMode m_WrapMode = WrapMode.Default;
 		internal AnimationCullingType m_CullingType = AnimationCullingType.BasedOnRenderers;
 
@@ -266,8 +268,8 @@ namespace UnityEngine
 			return null;
 		}
 
-		// The named state; the default clip (clip) is one of the clips, as in Unity; a name never given
-		// gets a clip of the default length.
+		// The named state; the default clip (clip) and the held clips are among them, as in Unity; a
+		// name never given gets a clip of the default length.
 		AnimationState GetState(string name)
 		{
 			Refresh();
@@ -276,6 +278,14 @@ namespace UnityEngine
 			{
 				AddClip(m_Clip, name);
 				state = FindState(name);
+			}
+			for (int i = 0; state == null && m_Animations != null && i < m_Animations.Length; i++)
+			{
+				if (m_Animations[i] != null && m_Animations[i].name == name)
+				{
+					AddClip(m_Animations[i], name);
+					state = FindState(name);
+				}
 			}
 			if (state == null)
 			{

@@ -9,11 +9,21 @@ namespace UnityEngine
 	{
 		internal bool m_Enabled = true;
 		internal bool m_IsTrigger;
+		// Counts the times it left the physics scene (switched off, or its object switched off), so that
+		// coming back within one frame meets what it overlaps anew (Physics.SendTriggers).
+		internal int m_Leaves;
 
 		public bool enabled
 		{
 			get { return m_Enabled; }
-			set { m_Enabled = value; }
+			set
+			{
+				if (m_Enabled && !value)
+				{
+					m_Leaves++;
+				}
+				m_Enabled = value;
+			}
 		}
 
 		public bool isTrigger

@@ -2,7 +2,8 @@
 // sphere) of the enabled colliders on active objects of the scene. Nothing is simulated but the
 // trigger messages: after the fixed steps of a frame, a trigger collider whose bounds come to meet
 // another collider's, one of the two moving (a Rigidbody on it or above it, or a
-// CharacterController), sends OnTriggerEnter to both objects, and OnTriggerExit when they part.
+// CharacterController), sends OnTriggerEnter to both objects, and OnTriggerExit when they part; a
+// collider switched off and on again (or its object) since the last frame parts and meets anew.
 // IgnoreCollision only records the pair.
 using System;
 using System.Collections.Generic;
@@ -15,6 +16,8 @@ namespace UnityEngine
 
 		static readonly HashSet<KeyValuePair<int, int>> s_Ignored = new HashSet<KeyValuePair<int, int>>();
 		static Dictionary<KeyValuePair<int, int>, Collider[]> s_Touching = new Dictionary<KeyValuePair<int, int>, Collider[]>();
+		// Each touching pair's colliders' leave counts (Collider.m_Leaves) when they were last seen.
+		static Dictionary<KeyValuePair<int, int>, int[]> s_Leaves = new Dictionary<KeyValuePair<int, int>, int[]>();
 
 		// Called by Engine.Frame after the fixed steps.
 		internal static void SendTriggers()
@@ -40,10 +43,20 @@ namespace UnityEngine
 				}
 			}
 			Dictionary<KeyValuePair<int, int>, Collider[]> before = s_Touching;
+			Dictionary<KeyValuePair<int, int>, int[]> leavesBefore = s_Leaves;
 			s_Touching = touching;
+			s_Leaves = new Dictionary<KeyValuePair<int, int>, int[]>();
 			foreach (KeyValuePair<KeyValuePair<int, int>, Collider[]> kv in touching)
 			{
-				if (!before.ContainsKey(kv.Key))
+				s_Leaves[kv.Key] = new int[] { kv.Value[0].m_Leaves, kv.Value[1].m_Leaves };
+			}
+			foreach (KeyValuePair<KeyValuePair<int, int>, Collider[]> kv in touching)
+			{
+				if (before.ContainsKey(kv.Key) && left(kv.Value, leavesBefore[kv.Key]))
+				{
+					send(kv.Value, "OnTriggerExit");
+				}
+				if (!before.ContainsKey(kv.Key) || left(kv.Value, leavesBefore[kv.Key]))
 				{
 					send(kv.Value, "OnTriggerEnter");
 				}
@@ -55,6 +68,11 @@ namespace UnityEngine
 					send(kv.Value, "OnTriggerExit");
 				}
 			}
+		}
+
+		static bool left(Collider[] pair, int[] leaves)
+		{
+			return pair[0].m_Leaves != leaves[0] || pair[1].m_Leaves != leaves[1];
 		}
 
 		static bool moves(Collider c)
