@@ -25,6 +25,32 @@ public class TowerTests
 	}
 
 	[Fact]
+	public void AHashinaGatesStageClearedSendsItsEndAndShowsTheResult()
+	{
+		World.Town();
+		World.EquipSword();
+		World.Tap("NPC/Daily Quest Board");
+		World.Tap("Back Button/Btn Back");
+		World.Tap("NPC/Hashina");
+		World.Tap("UI Map/CH/Gate 01/CH21ST01");
+		World.Tap("Message Box UI(Clone)/Panel/Btn Yes");
+		Assert.True(World.RunUntil(() => LoadingManager.loadedLevelName == "Ch21_Q01_Z01" && StageManager.Instance != null && StageManager.Instance.IsPlaye, 60f));
+
+		// The gate's monster falls to the attack key, the box to the next swing; the quest's end is sent.
+		World.RunUntil(() => UIManagerBase<BattleUIManager>.Instance.BattleUICamera && UICamera.IsReachable(Boot.Find("btn X")), 20f);
+		GameObject goblin = Boot.Find("Goblin/Goblin");
+		Assert.True(UICamera.Press(Boot.Find("btn X"), true));
+		UICamera.Press(Boot.Find("btn X"), false);
+		Assert.True(World.RunUntil(() => goblin == null || goblin.GetComponent<AI>().IsDie, 10f));
+		World.RunUntil(() => false, 1f);
+		UICamera.Press(Boot.Find("btn X"), true);
+		UICamera.Press(Boot.Find("btn X"), false);
+		Assert.True(World.RunUntil(() => sent(Protocol.QUEST_END) != null, 30f));
+		Assert.True(World.RunUntil(() => Boot.Find("UI Result Clear/BtnGet") != null, 30f));
+		Assert.Equal((short)21010, sent(Protocol.QUEST_END).Params.GetShort("1"));
+	}
+
+	[Fact]
 	public void TheTrialTowersFirstFloorShowsItsOwnerStartsTheFightAgainstHimAndAGiveUpLeadsBack()
 	{
 		World.Town();
@@ -77,22 +103,15 @@ public class TowerTests
 		PlayerHealth player = CharacterManager.Instance.Player.GetComponent<PlayerHealth>();
 		PlayerHealth owner = Object.FindObjectsOfType<PlayerAI>().Single(a => a.GetComponent<FriendData>().CharacterName == "Owner1").GetComponent<PlayerHealth>();
 
-		// The auto battle walks the player up to the floor's owner, whose swings (a player's, in
-		// the tower) and the owner's own land on each other.
-		// One sequence of the fighters' random choices (the engine's seed), so that the fight ends.
+		// The auto battle walks the player up to the floor's owner and turns to him; their swings
+		// (a player's, in the tower) land on each other until one falls, within seconds. Two fighters
+		// of one level: the fixed seed picks a run that the player wins (most runs are). The owner's
+		// fall clears the floor: TRIALTOWER_END goes and its reply shows the result's scores.
 		Random.seed = 1;
 		World.Tap("Anchor/btn Auto");
-		Assert.True(World.RunUntil(() => owner.CurHealth < owner.MaxHealth && player.CurHealth < player.MaxHealth, 30f));
-
-		// The attack key, pressed on top, beats the owner; its fall clears the floor: TRIALTOWER_END
-		// goes and its reply shows the result's scores.
-		for (int i = 0; i < 300 && !owner.IsDie; i++)
-		{
-			UICamera.Press(Boot.Find("btn X"), true);
-			UICamera.Press(Boot.Find("btn X"), false);
-			World.RunUntil(() => owner.IsDie, 1f);
-		}
-		Assert.True(World.RunUntil(() => owner.IsDie && sent(Protocol.TRIALTOWER_END) != null, 10f));
+		Assert.True(World.RunUntil(() => owner.IsDie || player.IsDie, 10f));
+		Assert.True(owner.IsDie && !player.IsDie);
+		Assert.True(World.RunUntil(() => sent(Protocol.TRIALTOWER_END) != null, 10f));
 		Assert.Equal((short)32010, sent(Protocol.TRIALTOWER_END).Params.GetShort("2"));
 		Assert.True(World.RunUntil(() => Boot.Find("UI Result Clear/BtnGet") != null, 30f));
 		World.RunUntil(() => UICamera.IsReachable(Boot.Find("UI Result Clear/BtnGet")), 10f);
