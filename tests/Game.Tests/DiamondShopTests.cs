@@ -65,4 +65,39 @@ public class DiamondShopTests
 		Assert.Equal(10, SaveDataManager.Instance.SaveData.Cash);
 		Assert.False(UIManagerBase<EventPackageUIManager>.IsVisible);
 	}
+
+	// A VIP ticket bought in the cash shop's VIP tab and used from the bag: the VIP time arrives, the
+	// HUD's VIP buff shows, and its tap opens the VIP popup.
+	[Fact]
+	public void AVIPTicketFromTheCashShopMakesTheGuestVIPAndTheHUDBuffOpensTheVIPPopup()
+	{
+		World.Town();
+		World.EquipSword();
+		touch("NPC/Cash Shop");
+		touch("UI Tab/tab_02");
+		touch("UI Item/Item_01");
+		touch("UI Item Info/Btn Buy");
+		touch("UI Item Purchase/Btn Buy");
+		Assert.True(World.RunUntil(() => InventoryManager.Instance.GetItemSize(317100001, Constants.InvenEnum.E_InvenItemMode.Common) == 1, 10f));
+		touch("Message Box UI(Clone)/Panel/Btn OK");
+		touch("UI Tab Bar/Exit");
+		Assert.True(World.RunUntil(() => !UIManagerBase<CashShopUIManager>.IsVisible, 10f));
+
+		touch("BtnBag");
+		Assert.True(World.RunUntil(() => UIManagerBase<InventoryUIManager>.IsVisible, 10f));
+		World.RunUntil(() => false, 1f);
+		string slot = Enumerable.Range(1, 9).Select(i => "Inventory UI(Clone)/UI Item/Item_0" + i)
+			.First(p => Boot.Find(p).GetComponent<InventoryItemInfo>().ItemCode == 317100001);
+		touch(slot);
+		touch("UI Item Info/Btn Equip");
+		touch("UI Item Box/Btn Open");
+		Assert.True(World.RunUntil(() => SaveDataManager.Instance.SaveData.IsVIP, 10f));
+		Assert.Equal(317100001, Boot.Server.Received.Last(r => r.Name == Protocol.ITEM_USE_INVEN.Key).Params.GetInt("2"));
+		touch("Message Box UI(Clone)/Panel/Btn OK");
+		touch("Inventory UI(Clone)/UI Tab Bar/Exit");
+		Assert.True(World.RunUntil(() => !UIManagerBase<InventoryUIManager>.IsVisible, 10f));
+
+		touch("UI Buff/5_VIPBuff");
+		Assert.True(World.RunUntil(() => UIManagerBase<GlobalVIPMessageBox>.IsVisible, 10f));
+	}
 }
