@@ -25,6 +25,11 @@ public class SkillTests
 		World.Town();
 		touch("BtnSkill");
 		Assert.True(World.RunUntil(() => UIManagerBase<SkillUIManager>.IsVisible, 10f));
+		// the combo page: the one-handed combo's stage from the combo table, the rows past it locked
+		touch("UI Tab/tab_02");
+		Assert.Equal("1", World.Label("UI Combo/Combo 01/Label/Level"));
+		Assert.True(Boot.Find("UI Combo/Combo 02/Lock").activeInHierarchy);
+		touch("UI Tab/tab_01");
 
 		touch("Skill Active/01");
 		touch("UI Skill Info/Btn Learn");
