@@ -25,7 +25,8 @@
 //                                                         // a command not named gets no reply.
 // An entry with "when": { "key": value, ... } answers only a request whose params hold those
 // values (compared as text), each time, ahead of the entries without one; the list's order is
-// that of the entries without "when".
+// that of the entries without "when". An entry with "after": "cmd" answers likewise, once the
+// server has received that command (the state the player has reached); it may hold both.
 //
 // Typed values (in "data", "params" and inside them):
 //   { "byte": 0 }  { "short": 3 }  { "int": 5 }  { "long": 1500000000000 }  { "float": 1.5 }
@@ -707,12 +708,15 @@ namespace GameServer
 			List<JsonElement?> plain = new List<JsonElement?>();
 			foreach (JsonElement? item in list)
 			{
-				JsonElement when;
-				if (item == null || !item.Value.TryGetProperty("when", out when))
+				JsonElement when = default(JsonElement), after = default(JsonElement);
+				bool hasWhen = item != null && item.Value.TryGetProperty("when", out when);
+				bool hasAfter = item != null && item.Value.TryGetProperty("after", out after);
+				if (!hasWhen && !hasAfter)
 				{
 					plain.Add(item);
 				}
-				else if (matches(when, request))
+				else if ((!hasWhen || matches(when, request))
+					&& (!hasAfter || Array.Exists(Received, r => r.Kind == "extension" && r.Name == after.GetString())))
 				{
 					entry = item;
 					return true;

@@ -64,6 +64,25 @@ public class SocialTests
 		Assert.Equal("Guild8", sent(Protocol.GUILD_CREATE).Single().Params.GetUtfString("1"));
 		World.Tap("Message Box UI(Clone)/Panel/Btn OK");
 		Assert.True(World.RunUntil(() => World.Label("MyGuild Info Panel/Info/base/Label GuildName") == "Guild8", 10f));
+
+		// A master can't leave while others remain: the master's part passed to Friend1 first, then the guild left.
+		Assert.False(Boot.Find("Guild Info/Btn Out").GetComponent<UIButtonAdvanced>().isEnabled);
+		World.Tap("Guild Info/Btn Manage");
+		World.RunUntil(() => false, 1f);
+		World.Tap("Manage Panel/Manage/Btn Pass");
+		World.Tap("Member Panel/base/list/Guild Member Bar 02/bar/Btn Out");
+		World.Tap("Message Box UI(Clone)/Panel/Btn Yes");
+		Assert.True(World.RunUntil(() => sent(Protocol.GUILD_MASTER_CHANGE).Length == 1, 10f));
+		Assert.True(World.RunUntil(() => SaveDataManager.Instance.m_PlayerData.m_UserCharacterData.GuildPosition == Constants.GuildEnum.E_GuildPosition.Member, 10f));
+		World.Tap("Message Box UI(Clone)/Panel/Btn OK");
+		World.RunUntil(() => false, 1f);
+		World.Tap("UI Tab/tab_02");
+		Assert.True(World.RunUntil(() => Boot.Find("Guild Info/Btn Out").GetComponent<UIButtonAdvanced>().isEnabled, 10f));
+		World.Tap("Guild Info/Btn Out");
+		World.Tap("Message Box UI(Clone)/Panel/Btn Yes");
+		Assert.True(World.RunUntil(() => World.Label("Message Box UI(Clone)/Panel/No Item/Message Label") == "A1204", 10f));
+		Assert.Single(sent(Protocol.GUILD_OUT));
+		Assert.True(World.RunUntil(() => SaveDataManager.Instance.m_PlayerData.m_UserCharacterData.GuildID == 0, 10f));
 	}
 
 	[Fact]
