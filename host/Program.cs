@@ -1,7 +1,7 @@
 // The start: `dotnet run --project host -- [--replies FILE] [--account NAME] [--data DIR]`. Builds the
 // boot scene and runs the frame loop; standard input stands in for the touch screen, one command a
-// line: click PATH, press PATH, type PATH TEXT, drag PATH TARGET (a PATH with spaces in quotes), key NAME, wait SECONDS,
-// tree [PATH], quit.
+// line: click PATH, press PATH, type PATH TEXT, drag PATH TARGET (a PATH with spaces in quotes; TARGET an object to
+// drop on, or DX DY [SECONDS]: screen pixels, the touch held down that long), key NAME, wait SECONDS, tree [PATH], quit.
 using System;
 using System.Collections.Concurrent;
 using System.IO;
@@ -72,13 +72,9 @@ public static class Program
 				return false;
 			case "wait":
 				float seconds;
-				if (float.TryParse(arg, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out seconds))
+				if (number(arg, out seconds))
 				{
-					for (float t = 0f; t < seconds; t += Engine.FrameStep)
-					{
-						Engine.Frame();
-						Thread.Sleep(1);
-					}
+					wait(seconds);
 				}
 				return true;
 			case "tree":
@@ -112,7 +108,7 @@ public static class Program
 				}
 				bool done = parts[0] == "click" ? UICamera.Click(go)
 					: parts[0] == "press" ? UICamera.Press(go, true) && UICamera.Press(go, false)
-					: parts[0] == "drag" ? UICamera.Drag(go, new Vector2(10f, 10f), Boot.Find(text))
+					: parts[0] == "drag" ? drag(go, text)
 					: UICamera.Type(go, text);
 				if (!done)
 				{
@@ -122,9 +118,40 @@ public static class Program
 			default:
 				if (parts[0].Length > 0)
 				{
-					Console.WriteLine("commands: click PATH, press PATH, type PATH TEXT, drag PATH TARGET, key NAME, wait SECONDS, tree [PATH], quit");
+					Console.WriteLine("commands: click PATH, press PATH, type PATH TEXT, drag PATH TARGET|DX DY [SECONDS], key NAME, wait SECONDS, tree [PATH], quit");
 				}
 				return true;
+		}
+	}
+
+	/// <summary>A drag dropped on the object at target, or by "DX DY" screen pixels held down "SECONDS" before the release.</summary>
+	static bool drag(GameObject go, string target)
+	{
+		string[] n = target.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+		float dx, dy, seconds = 0f;
+		if (n.Length < 2 || n.Length > 3 || !number(n[0], out dx) || !number(n[1], out dy) || (n.Length == 3 && !number(n[2], out seconds)))
+		{
+			return UICamera.Drag(go, new Vector2(10f, 10f), Boot.Find(target));
+		}
+		if (!UICamera.Drag(go, new Vector2(dx, dy), null, false))
+		{
+			return false;
+		}
+		wait(seconds);
+		return UICamera.Press(go, false);
+	}
+
+	static bool number(string text, out float value)
+	{
+		return float.TryParse(text, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out value);
+	}
+
+	static void wait(float seconds)
+	{
+		for (float t = 0f; t < seconds; t += Engine.FrameStep)
+		{
+			Engine.Frame();
+			Thread.Sleep(1);
 		}
 	}
 }

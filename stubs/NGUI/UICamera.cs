@@ -238,8 +238,9 @@ public class UICamera : MonoBehaviour
 		return true;
 	}
 
-	/// <summary>Host: a drag from the object by delta screen pixels, dropped on dropTarget (may be null).</summary>
-	public static bool Drag(GameObject go, Vector2 delta, GameObject dropTarget)
+	/// <summary>Host: a drag from the object by delta screen pixels, dropped on dropTarget (may be null); with
+	/// release false the touch stays down (Press(go, false) lets it go).</summary>
+	public static bool Drag(GameObject go, Vector2 delta, GameObject dropTarget, bool release = true)
 	{
 		if (!PressDown(go))
 		{
@@ -256,7 +257,11 @@ public class UICamera : MonoBehaviour
 			mTouch.current = dropTarget;
 			Notify(dropTarget, "OnDrop", go);
 		}
-		Release(null, false);
+		if (release)
+		{
+			Release(null, false);
+		}
+		End();
 		return true;
 	}
 

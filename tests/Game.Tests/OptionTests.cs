@@ -38,8 +38,9 @@ public class OptionTests
 		World.Tap("Message Box UI(Clone)/Panel/Btn Yes");
 		Assert.True(World.RunUntil(() => sprite("Option Town/Town/Btn Info/Background") == "btnInfoOn", 10f));
 		Assert.Equal(1, Boot.Server.Received.Last(r => r.Name == Protocol.USER_IMG_ONOFF.Key).Params.GetByte("1"));
-		// a drag on the music gauge
-		Boot.Find("Option Town/Town/Gage Bgm").GetComponent<UIScrollBar>().scrollValue = 0.25f;
+		// the music gauge, full at first, dragged three quarters of its width to the left
+		Program.Command("drag \"Option Town/Town/Gage Bgm\" -150 0");
+		Assert.Equal(0.25f, NonCreateSingleton<OptionManager>.Instance.BGMVolume);
 		World.Tap("Option Town/Town/Btn Okay");
 		Assert.True(World.RunUntil(() => !UIManagerBase<OptionUIManager>.IsVisible && sent(Protocol.PUSH_REGISTERED) == 1, 10f));
 
