@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 // The HUD's joystick held by the host's typed drag (`drag Joystick DX DY SECONDS`): in the town the
-// player walks and the town room gets the moves (job 20); in a stage the player walks and the camera
+// player walks, the camera follows and the town room gets the moves (job 20); in a stage the player walks and the camera
 // follows (job 37).
 public class JoystickTests
 {
@@ -13,9 +13,13 @@ public class JoystickTests
 		World.Town();
 		World.RunUntil(() => false, 3f);
 		Transform player = CharacterManager.Instance.Player.transform;
+		Transform camera = GameObject.FindWithTag("MainCamera").transform;
 		Vector3 start = player.localPosition;
+		Vector3 offset = camera.position - player.position;
 		Program.Command("drag Joystick 60 0 3");
 		Assert.True(Vector3.Distance(start, player.localPosition) > 5f);
+		World.RunUntil(() => false, 2f);
+		Assert.True(Vector3.Distance(camera.position - player.position, offset) < 0.5f);
 		// x and z times 1000, ten points a request: the last sent is less than a request's walk behind the player
 		GameServer.ServerRequest move = Boot.Server.Received.Last(r => r.Name == Protocol.REQUEST_TOWN_ROOM_MOVE_USER.Key);
 		Assert.Equal(SaveDataManager.Instance.m_PlayerData.m_UserCharacterData.CharacterID, move.Params.GetInt("1"));
