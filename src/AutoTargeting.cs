@@ -111,6 +111,11 @@ public class AutoTargeting : MonoBehaviour
 		StopTargeting();
 	}
 
+	void OnLevelWasLoaded(int level)
+	{
+		SetMoveDir();
+	}
+
 	/// <summary> The camera's ground axes, that the held stick is worked out on. </summary>
 	public void SetMoveDir()
 	{
