@@ -4,22 +4,17 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Job 6: the intro, for a guest whose Intro tutorial is unsaved (a replies file of this test's own:
-// the default one's character has it saved). CharacterManager.IntroView takes the player through
-// Direction_Intro01..05, each scene's DirectionSetting hands on to the next, and after the fifth
-// the intro is saved (TUTORIAL_FINISH) and the player goes to the town.
+// Job 6: the intro, for the new guest (the default replies leave its Intro tutorial unsaved).
+// CharacterManager.IntroView takes the player through Direction_Intro01..05, each scene's
+// DirectionSetting hands on to the next, and after the fifth the intro is saved (TUTORIAL_FINISH)
+// and the player goes to the town.
 public class IntroTests
 {
 	[Fact]
 	public void AGuestWithTheIntroUnsavedPlaysTheIntroScenesIntoTheTownAndTheIntroIsSaved()
 	{
 		World.Reset();
-		string dir = Path.Combine(Path.GetTempPath(), "intro-test-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(dir);
-		// The default replies but the character's tutorial_finish: ALL but Intro and FirstTown.
-		string replies = Path.Combine(dir, "intro.json");
-		File.WriteAllText(replies, File.ReadAllText(Path.Combine(Engine.ResourcesRoot, "..", "stubs", "GameServer", "guest.json")).Replace("\"2\": 16381,", "\"2\": 16380,"));
-		Boot.Start(Path.Combine(dir, "data"), replies, null);
+		Boot.Start(Path.Combine(Path.GetTempPath(), "intro-test-" + Guid.NewGuid().ToString("N")), Path.Combine(Engine.ResourcesRoot, "..", "stubs", "GameServer", "guest.json"), null);
 		World.Tap("Btn Guest");
 		World.Tap("Message Box UI(Clone)/Panel/Btn Yes");
 		World.RunUntil(() => NonCreateSingleton<NetworkManager>.Instance.mLoginState == NetworkManager.LoginState.FinishedFilesLoad, 30f);

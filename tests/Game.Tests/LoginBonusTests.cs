@@ -37,6 +37,7 @@ public class LoginBonusTests
 		World.RunUntil(() => Boot.Find("JobSelectPanel/1/Select/Name Label") != null, 10f);
 		World.Tap("JobSelectPanel/1");
 		World.Tap("Start Panel/Btn Start");
+		World.Intro();
 
 		// the town: the roulette stops on day 1 of the grade's table and its popup names the bonus
 		World.Tap("Login Bonus UI(Clone)/UI Login Bonus Popup/Btn Box");

@@ -51,6 +51,7 @@ public class StartTests
 
 		Tap("JobSelectPanel/1");
 		Tap("Start Panel/Btn Start");
+		World.Intro();
 		Assert.True(World.RunUntil(() => global::Boot.Server.Received.Any(r => r.Name == Protocol.REQUEST_JOIN_TOWN_ROOM.Key), 30f));
 		Assert.Equal(NetworkManager.LoginState.TownEnter, NonCreateSingleton<NetworkManager>.Instance.mLoginState);
 		Assert.Equal("KeyTalk", global::Boot.Find("Battle UI(Clone)/BattleCamera/UI Battle/btn X/btn X Sprite").GetComponent<UISprite>().spriteName);

@@ -23,7 +23,7 @@ public class TutorialTests
 		World.RunUntil(() => UICamera.IsReachable(Boot.Find("BtnBag")), 30f);
 		World.Tap("BtnBag");
 		Assert.True(World.RunUntil(() => Boot.Find("Tutorial Weapon Equip UI 02(Clone)/TutorialCamera/Page 01") != null, 10f));
-		Assert.DoesNotContain(Boot.Server.Received, r => r.Name == Protocol.TUTORIAL_FINISH.Key);
+		Assert.DoesNotContain(Boot.Server.Received, r => r.Name == Protocol.TUTORIAL_FINISH.Key && r.Params.GetInt("1") == (int)Constants.TutorialEnum.FirstTown);
 
 		World.Tap("Inventory UI(Clone)/UI Item/Item_01");
 		World.Tap("UI Item Info/Btn Equip");

@@ -63,7 +63,7 @@ static class World
 		Tap("Dialog UI/Btn Next");
 	}
 
-	// A new guest just arrived in the town, before the login bonus and the first town tutorial.
+	// A new guest just arrived in the town after the intro, before the login bonus and the first town tutorial.
 	public static void Arrive()
 	{
 		Reset();
@@ -82,6 +82,7 @@ static class World
 		RunUntil(() => Boot.Find("JobSelectPanel/1/Select/Name Label") != null, 10f);
 		Tap("JobSelectPanel/1");
 		Tap("Start Panel/Btn Start");
+		Intro();
 		if (!RunUntil(() => NonCreateSingleton<NetworkManager>.Instance.mLoginState == NetworkManager.LoginState.TownEnter && Boot.Find("NPC") != null, 60f))
 		{
 			throw new Exception("the guest did not reach the town");
@@ -123,5 +124,16 @@ static class World
 	{
 		GameObject go = Boot.Find(path);
 		return go == null ? null : go.GetComponent<UILabel>().text;
+	}
+
+	// The intro's five scenes that a new guest plays after the character screen's start: a tap on
+	// each one's step, which goes with its scene.
+	public static void Intro()
+	{
+		for (int i = 1; i <= 5; i++)
+		{
+			Tap("Direction/Step/Btn Next");
+			RunUntil(() => Boot.Find("Direction/Step/Btn Next") == null, 10f);
+		}
 	}
 }
