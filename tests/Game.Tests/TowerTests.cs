@@ -25,7 +25,7 @@ public class TowerTests
 	}
 
 	[Fact]
-	public void AHashinaGatesStageClearedSendsItsEndAndShowsTheResult()
+	public void AHashinaGatesStageClearedSendsItsEndShowsTheResultAndLeadsBackToTheMap()
 	{
 		World.Town();
 		World.EquipSword();
@@ -48,6 +48,13 @@ public class TowerTests
 		Assert.True(World.RunUntil(() => sent(Protocol.QUEST_END) != null, 30f));
 		Assert.True(World.RunUntil(() => Boot.Find("UI Result Clear/BtnGet") != null, 30f));
 		Assert.Equal((short)21010, sent(Protocol.QUEST_END).Params.GetShort("1"));
+		World.RunUntil(() => UICamera.IsReachable(Boot.Find("UI Result Clear/BtnGet")), 10f);
+		World.Tap("UI Result Clear/BtnGet");
+		Assert.True(World.RunUntil(() => MissionUIManager.IsVisible && Boot.Find("UI Exit/Mission Exit") != null, 30f));
+		Assert.Equal(DungeonDataNamespace.DungeonType.Hashina01, MissionUIManager.Instance.mDungeonType);
+		World.RunUntil(() => UICamera.IsReachable(Boot.Find("UI Exit/Mission Exit")), 20f);
+		World.Tap("UI Exit/Mission Exit");
+		Assert.True(World.RunUntil(() => LoadingManager.LevelIsTown && Boot.Find("NPC") != null, 60f));
 	}
 
 	[Fact]
