@@ -148,4 +148,28 @@ public class TowerTests
 		World.Tap("UI Result/BtnCancel");
 		Assert.True(World.RunUntil(() => LoadingManager.LevelIsTown && Boot.Find("NPC") != null, 60f));
 	}
+
+	[Fact]
+	public void AnInfinityTowerFloorsMonsterBeatenItsPortalLeadsToTheNextFloor()
+	{
+		World.Town();
+		World.EquipSword();
+		World.Tap("NPC/Daily Quest Board");
+		World.Tap("Back Button/Btn Back");
+		World.Tap("NPC/Infinity Tower");
+		World.Tap("UI Map/Floor/10");
+		World.Tap("UI Start Popup/Btn Start");
+		Assert.True(World.RunUntil(() => LoadingManager.loadedLevelName == "Ch60_Q01_Z01" && UIManagerBase<InfinityTowerBattleUIManager>.IsVisible, 60f));
+
+		// The floor's monster falls to the attack key; the portal at the start opens and takes the
+		// player to the next floor's scene, whose HUD counts the second floor.
+		World.RunUntil(() => UICamera.IsReachable(Boot.Find("btn X")), 20f);
+		GameObject goblin = Boot.Find("Goblin/Goblin");
+		Assert.True(UICamera.Press(Boot.Find("btn X"), true));
+		UICamera.Press(Boot.Find("btn X"), false);
+		Assert.True(World.RunUntil(() => goblin == null || goblin.GetComponent<AI>().IsDie, 10f));
+		Assert.True(World.RunUntil(() => LoadingManager.loadedLevelName == "Ch60_Q01_Z02" && UIManagerBase<InfinityTowerBattleUIManager>.IsVisible, 60f));
+		Assert.Equal(2, InfinityTowerManager.Instance.CurrentFloor);
+		Assert.Equal(1, SaveDataManager.Instance.m_PlayerData.m_UserStageData.FinalClearInfinityTowerFloor);
+	}
 }
