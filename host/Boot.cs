@@ -37,6 +37,8 @@ public static class Boot
 		{ "PvPTag01", new object[] { new Type[] { typeof(PvPScene) }, "LeagueStage/Main Camera", "LeagueStage/PlayerPosition" } },
 		{ "Ch01_Q01_Z01", new object[] { "Ch01/Main Camera", "Ch01/PlayerPosition", "Ch01/Goblin", "Ch01/Portal" } },
 		{ "Ch01_Q01_Z02", new object[] { "Ch01/Main Camera", "Ch01/PlayerPosition", "Ch01/Result Box" } },
+		{ "Ch01_Q03_Z01", new object[] { "Ch01/Main Camera", "Ch01/PlayerPosition", "Ch01/Portal Ahead" } },
+		{ "Ch01_Q03_Z02", new object[] { "Ch01/Main Camera", "Ch01/PlayerPosition" } },
 		{ "Ch21_Q01_Z01", new object[] { "Ch01/Main Camera", "Ch01/PlayerPosition", "Ch01/Goblin", "Ch01/Result Box" } },
 		{ "Ch32_Q01_Z01", new object[] { new Type[] { typeof(InfinityTowerType) }, "Ch01/Main Camera", "Ch01/PlayerPosition" } },
 		{ "Ch60_Q01_Z01", new object[] { new Type[] { typeof(InfinityTowerType) }, "Ch01/Main Camera", "Ch01/PlayerPosition", "Ch01/Goblin", "Ch60/Portal" } },

@@ -1,0 +1,65 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// The co-op mission (job 28) from Friend1's invitation in the chat, past a cleared stage of its
+// chapter: the match with Friend1 (REQUEST_MATCH_DUNGEON_MISSION, RESULT_DUNGEON_LOAD pushed), the
+// zone loaded (REQUEST_DUNGEON_LOAD_COMPLETE) with Friend1's character, the zone's portal to the next
+// zone (MISSION_NEWTWORK_NEXT_ZONE, its _READY), the server's end of the stage on the attack and the
+// mission's end (MISSION_NEWTWORK_END) with its result.
+public class CoopTests
+{
+	static GameServer.ServerRequest sent(Protocol protocol)
+	{
+		return Boot.Server.Received.LastOrDefault(r => r.Kind == "extension" && r.Name == protocol.Key);
+	}
+
+	static void swing()
+	{
+		UICamera.Press(Boot.Find("btn X"), true);
+		UICamera.Press(Boot.Find("btn X"), false);
+	}
+
+	[Fact]
+	public void FriendsCoopMissionMatchesLoadsMovesToTheNextZoneAndEndsInItsResult()
+	{
+		// Chapter 1's first stage cleared, back in the town.
+		QuestTests.EnterStage();
+		World.RunUntil(() => UICamera.IsReachable(Boot.Find("btn X")), 20f);
+		GameObject goblin = Boot.Find("Goblin/Goblin");
+		swing();
+		World.RunUntil(() => goblin == null || goblin.GetComponent<AI>().IsDie, 10f);
+		World.RunUntil(() => LoadingManager.loadedLevelName == "Ch01_Q01_Z02" && StageManager.Instance != null && StageManager.Instance.IsPlaye && UICamera.IsReachable(Boot.Find("btn X")), 30f);
+		swing();
+		World.RunUntil(() => Boot.Find("UI Result Clear/BtnGet") != null, 30f);
+		World.RunUntil(() => UICamera.IsReachable(Boot.Find("UI Result Clear/BtnGet")), 10f);
+		World.Tap("UI Result Clear/BtnGet");
+		World.RunUntil(() => MissionUIManager.IsVisible && UICamera.IsReachable(Boot.Find("UI Exit/Mission Exit")), 30f);
+		World.Tap("UI Exit/Mission Exit");
+		Assert.True(World.RunUntil(() => LoadingManager.LevelIsTown && Boot.Find("NPC") != null && UICamera.IsReachable(Boot.Find("Notice Panel/2_Chat")), 60f));
+
+		// Friend1's invitation in the chat: the wait popup asks the server for the match.
+		World.Tap("Notice Panel/2_Chat");
+		World.Tap("chatList/list/0001/labelContext/00");
+		World.Tap("Message Box UI(Clone)/Panel/Btn Yes");
+		Assert.True(World.RunUntil(() => sent(Protocol.REQUEST_MATCH_DUNGEON_MISSION) != null, 10f));
+		Assert.Equal((short)1033, sent(Protocol.REQUEST_MATCH_DUNGEON_MISSION).Params.GetShort("1"));
+
+		// Matched with Friend1: the mission's first zone loads with his character beside the player.
+		Assert.True(World.RunUntil(() => LoadingManager.loadedLevelName == "Ch01_Q03_Z01" && NonCreateSingleton<MultiDungeonManager>.Instance.IsMissionDungeonPlaying, 60f));
+		Assert.NotNull(sent(Protocol.REQUEST_DUNGEON_LOAD_COMPLETE));
+		Assert.NotNull(Object.FindObjectsOfType<FriendData>().FirstOrDefault(f => f.CharacterName == "Friend1"));
+
+		// The zone's portal, walked into, asks for the next zone, which loads.
+		World.RunUntil(() => UICamera.IsReachable(Boot.Find("Joystick")), 10f);
+		Program.Command("drag Joystick 60 0 1");
+		Assert.True(World.RunUntil(() => LoadingManager.loadedLevelName == "Ch01_Q03_Z02" && sent(Protocol.MISSION_NEWTWORK_NEXT_ZONE_READY) != null, 30f));
+		Assert.Equal(1, sent(Protocol.MISSION_NEWTWORK_NEXT_ZONE).Params.GetInt("3"));
+
+		// The attack there: the server ends the stage, the mission's end goes and its result shows.
+		World.RunUntil(() => StageManager.Instance != null && StageManager.Instance.IsPlaye && UICamera.IsReachable(Boot.Find("btn X")), 20f);
+		swing();
+		Assert.True(World.RunUntil(() => sent(Protocol.MISSION_NEWTWORK_END) != null && Boot.Find("UI Result Clear/BtnGet") != null, 30f));
+		Assert.Equal(400, SaveDataManager.Instance.m_PlayerData.m_UserCharacterData.Gold);
+	}
+}
