@@ -5,7 +5,7 @@ using Xunit;
 // The co-op mission (job 28) from Friend1's invitation in the chat, past a cleared stage of its
 // chapter: the match with Friend1 (REQUEST_MATCH_DUNGEON_MISSION, RESULT_DUNGEON_LOAD pushed), the
 // zone loaded (REQUEST_DUNGEON_LOAD_COMPLETE) with Friend1's character, the zone's portal to the next
-// zone (MISSION_NEWTWORK_NEXT_ZONE, its _READY), the server's end of the stage on the attack and the
+// zone (MISSION_NEWTWORK_NEXT_ZONE, its _READY) where Friend1 moves on a push, the server's end of the stage on the attack and the
 // mission's end (MISSION_NEWTWORK_END) with its result.
 public class CoopTests
 {
@@ -21,7 +21,7 @@ public class CoopTests
 	}
 
 	[Fact]
-	public void FriendsCoopMissionMatchesLoadsMovesToTheNextZoneAndEndsInItsResult()
+	public void FriendsCoopMissionMatchesLoadsGoesToTheNextZoneWhereFriend1MovesAndEndsInItsResult()
 	{
 		// Chapter 1's first stage cleared, back in the town.
 		QuestTests.EnterStage();
@@ -55,6 +55,9 @@ public class CoopTests
 		Program.Command("drag Joystick 60 0 1");
 		Assert.True(World.RunUntil(() => LoadingManager.loadedLevelName == "Ch01_Q03_Z02" && sent(Protocol.MISSION_NEWTWORK_NEXT_ZONE_READY) != null, 30f));
 		Assert.Equal(1, sent(Protocol.MISSION_NEWTWORK_NEXT_ZONE).Params.GetInt("3"));
+		// There Friend1 walks to where the server's push says (REQUEST_DUNGEONROOM_MOVE_USER: x 1, z 3).
+		FriendData friend = Object.FindObjectsOfType<FriendData>().Single(f => f.CharacterName == "Friend1");
+		Assert.True(World.RunUntil(() => Mathf.Abs(friend.transform.position.x - 1f) < 0.1f && Mathf.Abs(friend.transform.position.z - 3f) < 0.1f, 10f));
 
 		// The attack there: the server ends the stage, the mission's end goes and its result shows.
 		World.RunUntil(() => StageManager.Instance != null && StageManager.Instance.IsPlaye && UICamera.IsReachable(Boot.Find("btn X")), 20f);
