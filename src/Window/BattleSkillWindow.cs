@@ -78,6 +78,13 @@ namespace Window
             for (int i = 1; i <= 4; ++i)
             {
                 SkillBoxDic.Add(i, new SkillBoxWrapper(tf.FindChild(i.ToString("Skill 00"))));
+                // A press on a slot's icon casts its skill out of town (SkillAnimation's slot 1 to 4).
+                int index = i;
+                UIEventListener.Get(tf.FindChild(i.ToString("Skill 00")).FindChild("Skill").gameObject).onPress += (go, isPressed) =>
+                {
+                    if (isPressed && !LoadingManager.LevelIsTown && CharacterManager.Instance.m_SkillAnimation != null)
+                        CharacterManager.Instance.m_SkillAnimation.ActiveSkillPlayer(index);
+                };
             }
         }
 

@@ -1,0 +1,61 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// The battle HUD's skill and item slots in chapter 1's first stage (jobs 39, 40), from the town.
+public class BattleHudTests
+{
+	static void touch(string path)
+	{
+		Assert.True(World.RunUntil(() => UICamera.IsReachable(Boot.Find(path)), 20f), path);
+		World.Tap(path);
+	}
+
+	// From the dungeon hub with the sword equipped: chapter 1's first stage with Friend1 (who stays out).
+	static void enterStage()
+	{
+		touch("BtnBag");
+		touch("Inventory UI(Clone)/UI Item/Item_01");
+		touch("UI Item Info/Btn Equip");
+		World.RunUntil(() => SaveDataManager.Instance.m_PlayerData.m_UserInventoryData.EquipItemDic.ContainsKey(Constants.InvenEnum.EquipTarget.Weapon), 10f);
+		touch("Inventory UI(Clone)/UI Tab Bar/Exit");
+		World.RunUntil(() => false, 2f);
+		World.Tap("NPC/Dungeon");
+		World.Tap("dungeonList/01");
+		World.Tap("Message Box UI(Clone)/Panel/Btn Yes");
+		World.RunUntil(() => MissionUIManager.Instance != null && !MissionUIManager.Instance.GetComponent<Collider>().enabled, 20f);
+		World.Tap("Stage 01/Mission");
+		World.Tap("UI Start Popup/Mission/Btn Complete");
+		World.Tap("Message Box UI(Clone)/Panel/Btn OK");
+		World.Tap("UI Start Popup/Btn Start");
+		World.Tap("Offset(Friend)/0000/Btn Select");
+		World.Tap("UI Accompany Popup/Btn Enter");
+		Assert.True(World.RunUntil(() => LoadingManager.loadedLevelName == "Ch01_Q01_Z01" && StageManager.Instance != null && StageManager.Instance.IsPlaye, 60f));
+		World.RunUntil(() => UIManagerBase<BattleUIManager>.Instance.BattleUICamera, 10f);
+		World.RunUntil(() => false, 1f);
+	}
+
+	[Fact]
+	public void ASkillSlottedInTheTownCastsFromTheHudsSlotAndShowsItsCoolDown()
+	{
+		World.Town();
+		touch("BtnSkill");
+		touch("Skill Active/01");
+		touch("UI Skill Info/Btn Learn");
+		touch("UI Skill Confirm/Btn Okay");
+		World.RunUntil(() => SaveDataManager.Instance.m_PlayerData.m_UserSkillData.LearnSkillList.Contains(11010101), 10f);
+		Assert.True(UICamera.Drag(Boot.Find("Skill Active/01"), new Vector2(10f, 10f), Boot.Find("Skill Equip/01")));
+		touch("UI Tab Bar/Exit");
+		Assert.True(World.RunUntil(() => !UIManagerBase<SkillUIManager>.IsVisible, 10f));
+		enterStage();
+
+		Assert.True(UICamera.Press(Boot.Find("UI Skill/SkillBox/Skill 01/Skill"), true));
+		UICamera.Press(Boot.Find("UI Skill/SkillBox/Skill 01/Skill"), false);
+		World.RunUntil(() => false, 0.5f);
+		Assert.True(SkillManager.Instance.GetSkillCooldown(1) > 0f);
+		float fill = Boot.Find("UI Skill/SkillBox/Skill 01/Cooltime").GetComponentInChildren<UIFilledSprite>().fillAmount;
+		Assert.True(fill > 0f && fill < 1f);
+		Assert.True(World.RunUntil(() => SkillManager.Instance.GetSkillCooldown(1) == 0f, 10f));
+		Assert.Equal(0f, Boot.Find("UI Skill/SkillBox/Skill 01/Cooltime").GetComponentInChildren<UIFilledSprite>().fillAmount);
+	}
+}
