@@ -589,7 +589,7 @@ public class PlayerAnimation : MonoBehaviour {
 			setAnimationWarpMode(dashAttack, WrapMode.ClampForever);
 			setAnimationWarpMode(dash, WrapMode.ClampForever);
 			setAnimationWarpMode(die, WrapMode.ClampForever);
-			setAnimationWarpMode(resurrection, WrapMode.ClampForever);
+			setAnimationWarpMode(resurrection, WrapMode.Once);
 
 			setAnimationNomallizedSpeed(run, walkSpeedScale);
 

@@ -88,6 +88,17 @@ namespace Window
 
 			this.uiItemDic.Add(UsableItemManager.E_USABLE_TYPE.MPPotion, 
 			                   new ItemWrapperClass(tf.FindChild("Cooltime_03"), tf.FindChild("Item_03")));
+
+			// A tap on a slot's item uses it out of town (Item_01 to Item_03 in the usable types' order).
+			for (int i = 0; i < 3; i++)
+			{
+				UsableItemManager.E_USABLE_TYPE type = (UsableItemManager.E_USABLE_TYPE)i;
+				UIEventListener.Get(tf.FindChild((i + 1).ToString("Item_00")).gameObject).onClick += (go) =>
+				{
+					if (!LoadingManager.LevelIsTown)
+						UsableItemManager.Instance.UseItem(type, true);
+				};
+			}
 		}
 
 		public override void Destroy() { }

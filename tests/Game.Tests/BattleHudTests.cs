@@ -14,9 +14,12 @@ public class BattleHudTests
 	// From the dungeon hub with the sword equipped: chapter 1's first stage with Friend1 (who stays out).
 	static void enterStage()
 	{
-		touch("BtnBag");
-		touch("Inventory UI(Clone)/UI Item/Item_01");
-		touch("UI Item Info/Btn Equip");
+		if (!UIManagerBase<InventoryUIManager>.IsVisible)
+		{
+			touch("BtnBag");
+			touch("Inventory UI(Clone)/UI Item/Item_01");
+			touch("UI Item Info/Btn Equip");
+		}
 		World.RunUntil(() => SaveDataManager.Instance.m_PlayerData.m_UserInventoryData.EquipItemDic.ContainsKey(Constants.InvenEnum.EquipTarget.Weapon), 10f);
 		touch("Inventory UI(Clone)/UI Tab Bar/Exit");
 		World.RunUntil(() => false, 2f);
@@ -57,5 +60,31 @@ public class BattleHudTests
 		Assert.True(fill > 0f && fill < 1f);
 		Assert.True(World.RunUntil(() => SkillManager.Instance.GetSkillCooldown(1) == 0f, 10f));
 		Assert.Equal(0f, Boot.Find("UI Skill/SkillBox/Skill 01/Cooltime").GetComponentInChildren<UIFilledSprite>().fillAmount);
+	}
+
+	[Fact]
+	public void APotionLinkedInTheBagHealsFromTheHudsItemSlot()
+	{
+		World.Town();
+		// The bag's HP potions (its second cell) into the HP potion slot (ITEM_LINK), then the stage.
+		touch("BtnBag");
+		touch("Inventory UI(Clone)/UI Item/Item_01");
+		touch("UI Item Info/Btn Equip");
+		Assert.True(World.RunUntil(() => SaveDataManager.Instance.m_PlayerData.m_UserInventoryData.EquipItemDic.ContainsKey(Constants.InvenEnum.EquipTarget.Weapon), 10f));
+		touch("Inventory UI(Clone)/UI Item/Item_02");
+		touch("UI Item Info/Btn Equip");
+		Assert.True(World.RunUntil(() => SaveDataManager.Instance.m_PlayerData.m_UserInventoryData.EquipItemDic.ContainsKey(Constants.InvenEnum.EquipTarget.HPPotion), 10f));
+		Assert.Contains(Boot.Server.Received, r => r.Name == Protocol.ITEM_LINK.Key && r.Params.GetLong("1") == 1003);
+		enterStage();
+		Assert.Equal("10", World.Label("UI Item/ItemBox/Item_02"));
+
+		// The monster strikes; the potion gives back its 100 HP.
+		PlayerHealth health = CharacterManager.Instance.Player.GetComponent<PlayerHealth>();
+		Assert.True(World.RunUntil(() => health.CurHealth < health.MaxHealth, 60f));
+		int before = health.CurHealth;
+		World.Tap("UI Item/ItemBox/Item_02");
+		Assert.Equal(System.Math.Min(before + 100, health.MaxHealth), health.CurHealth);
+		Assert.Equal(1003L, Boot.Server.Received.Last(r => r.Name == Protocol.ITEM_USE_GAME.Key).Params.GetLong("1"));
+		Assert.Equal("9", World.Label("UI Item/ItemBox/Item_02"));
 	}
 }

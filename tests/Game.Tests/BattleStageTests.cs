@@ -89,6 +89,9 @@ public class BattleStageTests
 		// The player rises (its revival clip plays) and the battle screen is back.
 		Assert.True(CharacterManager.Instance.Player.transform.Find("armor").GetComponent<Animation>().IsPlaying("Resurrection"));
 		Assert.True(UIManagerBase<BattleUIManager>.Instance.BattleCamera);
+		// Once the clip has played, the player is alive again with its HP back.
+		Assert.True(World.RunUntil(() => !health.IsDie, 5f));
+		Assert.True(health.CurHealth > 0);
 	}
 
 	[Fact]
