@@ -3,10 +3,8 @@ using GameServer;
 using UnityEngine;
 using Xunit;
 
-// The stamina popup (issue 24) as a dungeon start opens it when the action points fall short. The
-// guest's 10 points cover chapter 1's stage, so the start is made through the call that the start
-// button makes (MissionHelper.StartMission) for a quest of 50 points, with the weapon equipped from
-// the bag as a start requires.
+// The stamina popup (issue 24) as a dungeon start opens it when the action points fall short: chapter
+// 1's first stage cleared (its start takes 5 of the guest's 10 points), its second stage asks 50.
 public class StaminaTests
 {
 	const string MESSAGE = "Message Box UI(Clone)/Panel/No Item/Message Label";
@@ -25,22 +23,23 @@ public class StaminaTests
 	[Fact]
 	public void AStartShortOfPointsOffersThePotionsOneIsBoughtWithDiamondsAndUsedForItsPoints()
 	{
-		World.Town();
-		touch("BtnBag");
-		Assert.True(World.RunUntil(() => UIManagerBase<InventoryUIManager>.IsVisible, 10f));
-		touch("Inventory UI(Clone)/UI Item/Item_01");
-		touch("UI Item Info/Btn Equip");
-		Assert.True(World.RunUntil(() => SaveDataManager.Instance.m_PlayerData.m_UserInventoryData.EquipItemDic.ContainsKey(Constants.InvenEnum.EquipTarget.Weapon), 10f));
+		QuestTests.EnterStage();
+		World.RunUntil(() => UIManagerBase<BattleUIManager>.Instance.BattleUICamera, 10f);
+		World.Tap("Anchor/btn Auto");
+		Assert.True(World.RunUntil(() => Boot.Find("UI Result Clear/BtnGet") != null, 120f));
+		touch("UI Result Clear/BtnGet");
+		Assert.True(World.RunUntil(() => MissionUIManager.IsVisible && Boot.Find("Stage 02/Mission") != null, 30f));
+		Assert.Equal(5, ActionPointManager.Instance.ActionPoint);
 
-		bool started = false;
-		QuestData quest = new QuestData();
-		quest.NeedActionPoint = quest.NeedVIPActionPoint = 50;
-		MissionHelper.StartMission(0, false, quest, null, () => started = true);
+		touch("Stage 02/Mission");
+		touch("UI Start Popup/Btn Start");
+		touch("Offset(Friend)/0000/Btn Select");
+		touch("UI Accompany Popup/Btn Enter");
 		Assert.True(World.RunUntil(() => World.Label(MESSAGE) == key(Constants.Localize.E_LocalizeKey.A309), 5f));
 		touch("Message Box UI(Clone)/Panel/Btn Yes");
 		Assert.True(World.RunUntil(() => UIManagerBase<GlobalAPPopupUIManager>.IsVisible, 10f));
 		Assert.Equal("x0", World.Label("UI ACP Use Popup/Label ACP Number 01"));
-		Assert.False(started);
+		Assert.DoesNotContain(Boot.Server.Received, r => r.Name == Protocol.QUEST_START.Key && r.Params.GetShort("1") == 1020);
 
 		// The full potion: none held and 150 diamonds are more than the guest holds.
 		touch("UI ACP Use Popup/Btn Use 01");
@@ -63,7 +62,7 @@ public class StaminaTests
 		touch("Message Box UI(Clone)/Panel/Btn Yes");
 		Assert.True(World.RunUntil(() => World.Label(MESSAGE) == key(Constants.Localize.E_LocalizeKey.A214), 10f));
 		Assert.Equal(311600001, Boot.Server.Received.Last(r => r.Kind == "extension" && r.Name == Protocol.ITEM_USE_INVEN.Key).Params.GetInt("2"));
-		Assert.Equal(20, ActionPointManager.Instance.ActionPoint);
-		Assert.StartsWith("20/", World.Label("UI Status/Label Action Point"));
+		Assert.Equal(15, ActionPointManager.Instance.ActionPoint);
+		Assert.StartsWith("15/", World.Label("UI Status/Label Action Point"));
 	}
 }
