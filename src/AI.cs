@@ -135,11 +135,16 @@ public abstract class AI : MonoBehaviour
 	/// <summary>
 	/// Back to a fresh start: conditions and timers cleared, and the tuning values handed to
 	/// EnemyAttack (whose own fields are what the attack reads). The attack range gets the same
-	/// 0.1 that EnemyAttack.StartInit adds. The targets stay as they are.
+	/// 0.1 that EnemyAttack.StartInit adds. The targets stay as they are; a monster with none yet
+	/// starts with its home (BossAI's FSM looks at its target from its first frame).
 	/// </summary>
 	public virtual void Init()
 	{
 		clearConditions();
+		if (target == null)
+		{
+			target = home;
+		}
 
 		StopMove = false;
 		attackAbleDeltaTime = 0f;

@@ -84,7 +84,40 @@ public class BattleHudTests
 		int before = health.CurHealth;
 		World.Tap("UI Item/ItemBox/Item_02");
 		Assert.Equal(System.Math.Min(before + 100, health.MaxHealth), health.CurHealth);
-		Assert.Equal(1003L, Boot.Server.Received.Last(r => r.Name == Protocol.ITEM_USE_GAME.Key).Params.GetLong("1"));
+		Assert.True(World.RunUntil(() => Boot.Server.Received.Any(r => r.Name == Protocol.ITEM_USE_GAME.Key && r.Params.GetLong("1") == 1003), 5f));
 		Assert.Equal("9", World.Label("UI Item/ItemBox/Item_02"));
+	}
+
+	[Fact]
+	public void TheLastZonesBossShowsItsHealthOnTheHudsBossBarFallsToTheAutoBattleAndItsWallOpens()
+	{
+		QuestTests.EnterStage();
+		World.RunUntil(() => UIManagerBase<BattleUIManager>.Instance.BattleUICamera, 10f);
+		World.Tap("Anchor/btn Auto");
+		Assert.True(World.RunUntil(() => LoadingManager.loadedLevelName == "Ch01_Q01_Z02" && Boot.Find("Boss/Boss") != null, 60f));
+		GameObject boss = Boot.Find("Boss/Boss");
+		EnemyHealth health = boss.GetComponent<EnemyHealth>();
+		Assert.True(boss.GetComponent<AI>() is BossAI);
+
+		// Its name and its one line of health on the boss bar, which shrinks with each hit.
+		Assert.True(World.RunUntil(() => World.Label("BossPanel/Boss Name Label") == "Boss", 5f));
+		Transform bar = Boot.Find("BossPanel/HPBar").transform;
+		Assert.True(World.RunUntil(() => health.CurrentHPPer < 1f && health.CurrentHPPer > 0f, 20f));
+		Assert.True(World.RunUntil(() => Mathf.Abs(bar.localScale.x - health.CurrentHPPer) < 0.01f, 5f));
+
+		// The wall across the way stands while it lives.
+		Collider wall = Boot.Find("Block/BlockRoot/Route 01/Wall_Root").GetComponent<Collider>();
+		Assert.False(wall.isTrigger);
+		Assert.NotNull(Boot.Find("Route 01/EF_Wall"));
+
+		// It falls and its bar goes; the wall opens and, the player having passed it and its check,
+		// closes again behind the player (its effect reappears), and the box clears the stage.
+		Assert.True(World.RunUntil(() => boss == null || boss.GetComponent<AI>().IsDie, 30f));
+		Assert.True(World.RunUntil(() => Boot.Find("BossPanel") == null, 5f));
+		Animation wallEffect = Boot.Find("Route 01/EF_Wall").GetComponent<Animation>();
+		Assert.True(World.RunUntil(() => wallEffect.IsPlaying("EF_BlockRoot Appear") || wallEffect.IsPlaying("EF_BlockRoot"), 10f));
+		Assert.False(wall.isTrigger);
+		Assert.True(wall.GetComponent<BlockEvent>().State && Boot.Find("Route 01/Wall_Check").GetComponent<BlockEvent>().State);
+		Assert.True(World.RunUntil(() => Boot.Server.Received.Any(r => r.Name == Protocol.QUEST_END.Key), 30f));
 	}
 }

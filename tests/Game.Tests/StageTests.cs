@@ -34,15 +34,20 @@ public class StageTests
 		UICamera.Press(Boot.Find("btn X"), false);
 		Assert.True(World.RunUntil(() => goblin == null || goblin.GetComponent<AI>().IsDie, 10f));
 
-		// The portal at the start opens once the zone's monster is dead and takes the player on; the
-		// box ahead there opens to the sword and the stage is cleared.
+		// The portal at the start opens once the zone's monster is dead and takes the player on; there
+		// the boss falls to the attack key, and the box ahead opens to the sword and clears the stage.
 		Assert.True(World.RunUntil(() => LoadingManager.loadedLevelName == "Ch01_Q01_Z02", 30f));
-		Assert.True(World.RunUntil(() => Boot.Find("UI Result Clear/BtnGet") != null, 30f));
+		Assert.True(World.RunUntil(() =>
+		{
+			UICamera.Press(Boot.Find("btn X"), true);
+			UICamera.Press(Boot.Find("btn X"), false);
+			return World.RunUntil(() => Boot.Find("UI Result Clear/BtnGet") != null, 0.5f);
+		}, 60f));
 		Assert.Contains(Boot.Server.Received, r => r.Name == Protocol.QUEST_END.Key && r.Params.GetShort("1") == 1011 && r.Params.GetByte("2") == 1);
 		Assert.Equal(300, SaveDataManager.Instance.m_PlayerData.m_UserCharacterData.Gold);
 		Assert.True(StageDataManager.Instance.StageClearCheck(1, 1));
-		// The kill counts for the daily quest taken on the board (quest 1, monsters).
-		Assert.Contains(Boot.Server.Received, r => r.Name == Protocol.DAILY_QUEST_UPDATE.Key && r.Params.GetShort("1") == 1 && r.Params.GetShort("2") == 1);
+		// The kills count for the daily quest taken on the board (quest 1, monsters: the goblin and the boss).
+		Assert.Contains(Boot.Server.Received, r => r.Name == Protocol.DAILY_QUEST_UPDATE.Key && r.Params.GetShort("1") == 1 && r.Params.GetShort("2") == 2);
 
 		// The get button takes touches once the rewards have been laid out.
 		World.RunUntil(() => UICamera.IsReachable(Boot.Find("UI Result Clear/BtnGet")), 10f);
