@@ -36,7 +36,7 @@ public static class Boot
 		{ "LeagueStage01", new object[] { new Type[] { typeof(PvPScene) }, "LeagueStage/Main Camera", "LeagueStage/PlayerPosition" } },
 		{ "PvPTag01", new object[] { new Type[] { typeof(PvPScene) }, "LeagueStage/Main Camera", "LeagueStage/PlayerPosition" } },
 		{ "Ch01_Q01_Z01", new object[] { "Ch01/Main Camera", "Ch01/PlayerPosition", "Ch01/Goblin", "Ch01/Portal" } },
-		{ "Ch01_Q01_Z02", new object[] { "Ch01/Main Camera", "Ch01/PlayerPosition", "Ch01/Block", "Ch01/Result Box" } },
+		{ "Ch01_Q01_Z02", new object[] { "Ch01/Main Camera", "Ch01/PlayerPosition", "Ch01/BlockManager", "Ch01/Result Box" } },
 		{ "Ch21_Q01_Z01", new object[] { "Ch01/Main Camera", "Ch01/PlayerPosition", "Ch01/Goblin" } },
 		{ "Ch32_Q01_Z01", new object[] { new Type[] { typeof(InfinityTowerType) }, "Ch01/Main Camera", "Ch01/PlayerPosition" } },
 		{ "Ch60_Q01_Z01", new object[] { new Type[] { typeof(InfinityTowerType) }, "Ch01/Main Camera", "Ch01/PlayerPosition", "Ch01/Goblin" } },

@@ -106,7 +106,7 @@ public class BattleHudTests
 		Assert.True(World.RunUntil(() => Mathf.Abs(bar.localScale.x - health.CurrentHPPer) < 0.01f, 5f));
 
 		// The wall across the way stands while it lives.
-		Collider wall = Boot.Find("Block/BlockRoot/Route 01/Wall_Root").GetComponent<Collider>();
+		Collider wall = Boot.Find("BlockManager/BlockRoot/Route 01/Wall_Root").GetComponent<Collider>();
 		Assert.False(wall.isTrigger);
 		Assert.NotNull(Boot.Find("Route 01/EF_Wall"));
 

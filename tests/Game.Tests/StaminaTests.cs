@@ -29,6 +29,8 @@ public class StaminaTests
 		Assert.True(World.RunUntil(() => Boot.Find("UI Result Clear/BtnGet") != null, 120f));
 		touch("UI Result Clear/BtnGet");
 		Assert.True(World.RunUntil(() => MissionUIManager.IsVisible && Boot.Find("Stage 02/Mission") != null, 30f));
+		// The map reopens the cleared stage's start popup (ResultClearWindow): closed first.
+		touch("UI Start Popup/Btn Cancel");
 		Assert.Equal(5, ActionPointManager.Instance.ActionPoint);
 
 		touch("Stage 02/Mission");
