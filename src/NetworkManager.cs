@@ -649,7 +649,15 @@ public sealed class NetworkManager : NonCreateSingleton<NetworkManager>
 		// thread.
 		while (LoadingThread.IsAlive)
 		{
-			SetLoadingMessage(sb.ToString());
+			// A read that meets the worker's write (sb emptied, then appended) throws here; the
+			// next frame reads it again.
+			try
+			{
+				SetLoadingMessage(sb.ToString());
+			}
+			catch (ArgumentOutOfRangeException)
+			{
+			}
 			yield return null;
 		}
 
