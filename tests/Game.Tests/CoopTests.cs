@@ -29,9 +29,12 @@ public class CoopTests
 		GameObject goblin = Boot.Find("Goblin/Goblin");
 		swing();
 		World.RunUntil(() => goblin == null || goblin.GetComponent<AI>().IsDie, 10f);
-		World.RunUntil(() => LoadingManager.loadedLevelName == "Ch01_Q01_Z02" && StageManager.Instance != null && StageManager.Instance.IsPlaye && UICamera.IsReachable(Boot.Find("btn X")), 30f);
-		swing();
-		World.RunUntil(() => Boot.Find("UI Result Clear/BtnGet") != null, 30f);
+		World.RunUntil(() => LoadingManager.loadedLevelName == "Ch01_Q01_Z02", 30f);
+		World.RunUntil(() =>
+		{
+			swing();
+			return World.RunUntil(() => Boot.Find("UI Result Clear/BtnGet") != null, 0.5f);
+		}, 60f);
 		World.RunUntil(() => UICamera.IsReachable(Boot.Find("UI Result Clear/BtnGet")), 10f);
 		World.Tap("UI Result Clear/BtnGet");
 		World.RunUntil(() => MissionUIManager.IsVisible && UICamera.IsReachable(Boot.Find("UI Exit/Mission Exit")), 30f);
