@@ -23,17 +23,7 @@ public class BattleHudTests
 		World.RunUntil(() => SaveDataManager.Instance.m_PlayerData.m_UserInventoryData.EquipItemDic.ContainsKey(Constants.InvenEnum.EquipTarget.Weapon), 10f);
 		touch("Inventory UI(Clone)/UI Tab Bar/Exit");
 		World.RunUntil(() => false, 2f);
-		World.Tap("NPC/Dungeon");
-		World.Tap("dungeonList/01");
-		World.Tap("Message Box UI(Clone)/Panel/Btn Yes");
-		World.RunUntil(() => MissionUIManager.Instance != null && !MissionUIManager.Instance.GetComponent<Collider>().enabled, 20f);
-		World.Tap("Stage 01/Mission");
-		World.Tap("UI Start Popup/Mission/Btn Complete");
-		World.Tap("Message Box UI(Clone)/Panel/Btn OK");
-		World.Tap("UI Start Popup/Btn Start");
-		World.Tap("Offset(Friend)/0000/Btn Select");
-		World.Tap("UI Accompany Popup/Btn Enter");
-		Assert.True(World.RunUntil(() => LoadingManager.loadedLevelName == "Ch01_Q01_Z01" && StageManager.Instance != null && StageManager.Instance.IsPlaye, 60f));
+		World.Stage("0000");
 		World.RunUntil(() => UIManagerBase<BattleUIManager>.Instance.BattleUICamera, 10f);
 		World.RunUntil(() => false, 1f);
 	}

@@ -27,20 +27,7 @@ public class BattleStageTests
 		}
 		World.Tap("UI Tab Bar/Exit");
 		World.RunUntil(() => false, 2f);
-		World.Tap("NPC/Dungeon");
-		World.Tap("dungeonList/01");
-		World.Tap("Message Box UI(Clone)/Panel/Btn Yes");
-		World.RunUntil(() => MissionUIManager.Instance != null && !MissionUIManager.Instance.GetComponent<Collider>().enabled, 20f);
-		World.Tap("Stage 01/Mission");
-		World.Tap("UI Start Popup/Mission/Btn Complete");
-		World.Tap("Message Box UI(Clone)/Panel/Btn OK");
-		World.Tap("UI Start Popup/Btn Start");
-		World.Tap("Offset(Friend)/" + companion + "/Btn Select");
-		World.Tap("UI Accompany Popup/Btn Enter");
-		if (!World.RunUntil(() => LoadingManager.loadedLevelName == "Ch01_Q01_Z01" && StageManager.Instance != null && StageManager.Instance.IsPlaye, 60f))
-		{
-			throw new System.Exception("the stage did not start");
-		}
+		World.Stage(companion);
 	}
 
 	[Fact]

@@ -71,22 +71,7 @@ public class QuestTests
 			World.Tap("Back Button/Btn Back");
 			World.RunUntil(() => !UIManagerBase<DailyQuestBoardUIManager>.IsVisible && UIManagerBase<BattleUIManager>.Instance.BattleUICamera, 10f);
 		}
-		World.Tap("NPC/Dungeon");
-		World.Tap("dungeonList/01");
-		World.Tap("Message Box UI(Clone)/Panel/Btn Yes");
-		// The map is up once its fade has cleared the last stage away (resetStage turns the screen's collider off).
-		World.RunUntil(() => MissionUIManager.Instance != null && !MissionUIManager.Instance.GetComponent<Collider>().enabled, 20f);
-		World.Tap("Stage 01/Mission");
-		// Stage 1's mission quest waits for its reward (QUEST_INFO): taken first.
-		World.Tap("UI Start Popup/Mission/Btn Complete");
-		World.Tap("Message Box UI(Clone)/Panel/Btn OK");
-		World.Tap("UI Start Popup/Btn Start");
-		World.Tap("Offset(Friend)/0000/Btn Select");
-		World.Tap("UI Accompany Popup/Btn Enter");
-		if (!World.RunUntil(() => LoadingManager.loadedLevelName == "Ch01_Q01_Z01" && StageManager.Instance != null && StageManager.Instance.IsPlaye, 60f))
-		{
-			throw new System.Exception("the stage did not start");
-		}
+		World.Stage("0000");
 	}
 
 	[Fact]

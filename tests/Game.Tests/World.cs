@@ -136,4 +136,26 @@ static class World
 			RunUntil(() => Boot.Find("Direction/Step/Btn Next") == null, 10f);
 		}
 	}
+
+	// From the town with a weapon equipped: the dungeon hub's chapter 1, its first stage's reward, the
+	// start with the companion at row COMPANION, and the stage's first scene.
+	public static void Stage(string companion)
+	{
+		Tap("NPC/Dungeon");
+		Tap("dungeonList/01");
+		Tap("Message Box UI(Clone)/Panel/Btn Yes");
+		// The map is up once its fade has cleared the last stage away (resetStage turns the screen's collider off).
+		RunUntil(() => MissionUIManager.Instance != null && !MissionUIManager.Instance.GetComponent<UnityEngine.Collider>().enabled, 20f);
+		Tap("Stage 01/Mission");
+		// Stage 1's mission quest waits for its reward (QUEST_INFO): taken first.
+		Tap("UI Start Popup/Mission/Btn Complete");
+		Tap("Message Box UI(Clone)/Panel/Btn OK");
+		Tap("UI Start Popup/Btn Start");
+		Tap("Offset(Friend)/" + companion + "/Btn Select");
+		Tap("UI Accompany Popup/Btn Enter");
+		if (!RunUntil(() => LoadingManager.loadedLevelName == "Ch01_Q01_Z01" && StageManager.Instance != null && StageManager.Instance.IsPlaye, 60f))
+		{
+			throw new Exception("the stage did not start");
+		}
+	}
 }
