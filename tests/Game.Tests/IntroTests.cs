@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -13,21 +11,7 @@ public class IntroTests
 	[Fact]
 	public void AGuestWithTheIntroUnsavedPlaysTheIntroScenesIntoTheTownAndTheIntroIsSaved()
 	{
-		World.Reset();
-		Boot.Start(Path.Combine(Path.GetTempPath(), "intro-test-" + Guid.NewGuid().ToString("N")), Path.Combine(Engine.ResourcesRoot, "..", "stubs", "GameServer", "guest.json"), null);
-		World.Tap("Btn Guest");
-		World.Tap("Message Box UI(Clone)/Panel/Btn Yes");
-		World.RunUntil(() => NonCreateSingleton<NetworkManager>.Instance.mLoginState == NetworkManager.LoginState.FinishedFilesLoad, 30f);
-		World.Tap("Btn Touch Screen");
-		World.RunUntil(() => NonCreateSingleton<NetworkManager>.Instance.mLoginState == NetworkManager.LoginState.Enter, 30f);
-		World.Tap("JobSelectPanel/1");
-		World.Tap("Start Panel/Btn Start");
-		World.Tap("JobSelectPanel/1");
-		UICamera.Type(Boot.Find("Create Panel/Input"), "Guest1");
-		World.Tap("Create Panel/Btn Create");
-		World.RunUntil(() => Boot.Find("JobSelectPanel/1/Select/Name Label") != null, 10f);
-		World.Tap("JobSelectPanel/1");
-		World.Tap("Start Panel/Btn Start");
+		World.StartCharacter();
 
 		for (int i = 1; i <= 5; i++)
 		{

@@ -66,6 +66,17 @@ static class World
 	// A new guest just arrived in the town after the intro, before the login bonus and the first town tutorial.
 	public static void Arrive()
 	{
+		StartCharacter();
+		Intro();
+		if (!RunUntil(() => NonCreateSingleton<NetworkManager>.Instance.mLoginState == NetworkManager.LoginState.TownEnter && Boot.Find("NPC") != null, 60f))
+		{
+			throw new Exception("the guest did not reach the town");
+		}
+	}
+
+	// A new guest's first character made and started (the default replies), as the intro begins.
+	public static void StartCharacter()
+	{
 		Reset();
 		string data = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "town-test-" + Guid.NewGuid().ToString("N"));
 		Boot.Start(data, System.IO.Path.Combine(Engine.ResourcesRoot, "..", "stubs", "GameServer", "guest.json"), null);
@@ -82,11 +93,6 @@ static class World
 		RunUntil(() => Boot.Find("JobSelectPanel/1/Select/Name Label") != null, 10f);
 		Tap("JobSelectPanel/1");
 		Tap("Start Panel/Btn Start");
-		Intro();
-		if (!RunUntil(() => NonCreateSingleton<NetworkManager>.Instance.mLoginState == NetworkManager.LoginState.TownEnter && Boot.Find("NPC") != null, 60f))
-		{
-			throw new Exception("the guest did not reach the town");
-		}
 	}
 
 	// A click on the object at PATH once it is there, as the host's click command gives it.
