@@ -58,7 +58,10 @@ public class PresentInfo : DraggableHelperNamespace.BaseDraggableBar
 
 	public void setData( DMailCheerInfo data )
 	{
-		
+		mySeq = data.seq;
+		labelName.text = data.name;
+		labelDescription.text = null;
+		mReward.SetItem( data.gift, data.count, (Constants.QuestEnum.E_GiftType)data.gtype );
 	}
 
 	public void setData( DMailBuddyInfo data )
