@@ -40,7 +40,7 @@ public class SocialTests
 		World.Tap("UI List/Table/0000/Btn Get");
 		Assert.True(World.RunUntil(() => SaveDataManager.Instance.m_PlayerData.m_UserCharacterData.BuddyPoint == 15, 10f));
 		Assert.Equal(1, sent(Protocol.MAIL_GET)[0].Params.GetInt("2"));
-		Assert.True(World.RunUntil(() => Boot.Find("UI List/Table/0000") == null, 5f));
+		Assert.True(World.RunUntil(() => World.Label("UI List/Table/0000/Label Name") == "Friend2", 5f));
 	}
 
 	[Fact]
@@ -96,6 +96,32 @@ public class SocialTests
 		Assert.True(World.RunUntil(() => chatLines().Contains("Friend5: hi"), 10f));
 		Assert.Contains("Guest1: hello", chatLines());
 		Assert.Equal("hello", sent(Protocol.REQUEST_CHANNEL_CHAT_MSG).Single().Params.GetUtfString("1"));
+	}
+
+	[Fact]
+	public void TheChatsFriendListListsFriend1()
+	{
+		World.Town();
+		World.Tap("btnChatOpen");
+		World.Tap("btnFriendList");
+		Assert.True(World.RunUntil(() => World.Label("UI Popup FriendList/base/friendList/0000/labelName") == "Friend1", 10f));
+		Assert.Equal(1, sent(Protocol.FRIEND_LIST).Single().Params.GetInt("1"));
+	}
+
+	[Fact]
+	public void ATownByNameIsJoinedWithItsPlayers()
+	{
+		World.Town();
+		MultiTownManager town = NonCreateSingleton<MultiTownManager>.Instance;
+		Assert.True(World.RunUntil(() => town.GetMultiCharacterData(2) != null, 10f));
+		World.Tap("btnChatOpen");
+		World.Tap("btnChangeTown");
+		UICamera.Type(Boot.Find("inputChangeTown"), "2\n");
+		Assert.True(World.RunUntil(() => town.ChannelName == "2", 20f));
+		Assert.Equal("2", sent(Protocol.REQUEST_JOIN_TOWN_ROOM_WITHNAME).Single().Params.GetUtfString("2"));
+		Assert.StartsWith("([F07700]2", World.Label("channelNameAnchor/ani/labelTownName"));
+		Assert.Equal("Friend4", town.GetMultiCharacterData(5).CharBattleInfo.name);
+		Assert.Null(town.GetMultiCharacterData(2));
 	}
 
 	[Fact]
