@@ -313,43 +313,7 @@ public sealed class WorldBossUIManager : UIManagerBase<WorldBossUIManager>
 			return;
 		}
 
-		if (sfsObject.ContainsKey("1"))
-		{
-			int ap = sfsObject.GetInt("1");
-			Constants.DSLog.AddDebug("actionPoint", ap);
-			ActionPointManager.Instance.ActionPoint = ap;
-		}
-		if (sfsObject.ContainsKey("2"))
-		{
-			long apt = sfsObject.GetLong("2");
-			Constants.DSLog.AddDebug("actionPointTime", apt);
-			ActionPointManager.Instance.ActionPointTime = apt;
-		}
-		if (sfsObject.ContainsKey("3"))
-		{
-			ISFSArray usedItems = sfsObject.GetSFSArray("3");
-			for (int i = 0; i < usedItems.Count; i++)
-			{
-				DItemUpdate itemUpdate = new DItemUpdate();
-				SFSObjectUtil.setSFSObjectToObjectData(usedItems.GetSFSObject(i), itemUpdate);
-				itemUpdate.UpdateHelper();
-			}
-		}
-		if (sfsObject.ContainsKey("4"))
-		{
-			// The companion fights beside the player as an AI.
-			DCharBattleInfo cInfo = new DCharBattleInfo();
-			SFSObjectUtil.setSFSObjectToObjectData(sfsObject.GetSFSObject("4"), cInfo);
-
-			FriendData ai;
-			GameObject aiGo;
-			CharacterManager.Instance.CreateAIPlayer(out ai, out aiGo, true);
-			ai.SettingBattleInfo(cInfo);
-			CharacterManager.Instance.CreateAIPlayerNext(ai, aiGo);
-			aiGo.GetComponent<PlayerAI>().Init(true);
-
-			UIManagerBase<BattleUIManager>.Instance.m_BattleAccompanyWindow.mAIPlyerURL = m_accompanyWindow.GetAccompanyFriendImageURL;
-		}
+		EventDungeonWindow.ApplyStartReply(sfsObject, m_accompanyWindow);
 
 		float hpRatio = sfsObject.ContainsKey("5") ? sfsObject.GetFloat("5") : 1f;
 		int limitTime = sfsObject.ContainsKey("6") ? sfsObject.GetInt("6") : 0;

@@ -358,6 +358,28 @@ namespace Window
 				return;
 			}
 
+			ApplyStartReply(sfsObject, UIManagerBase<EventDungeonUIManager>.Instance.m_AccompanyWindow);
+			if (sfsObject.ContainsKey("5"))
+			{
+				QuestData current = eventInfo.CurrentQuestData;
+				SFSObjectUtil.setSFSObjectToObjectData(sfsObject.GetSFSObject("5"), eventInfo);
+				eventInfo.CurrentQuestData = current;
+			}
+			if (sfsObject.ContainsKey("6"))
+			{
+				SaveDataManager.Instance.SaveData.Cash = sfsObject.GetInt("6");
+			}
+
+			Stage.StageData stageData = StageDataManager.Instance.GetStageData(questData.ChapterNumber, questData.StageNumber);
+			MissionHelper.ResultStartStage(stageData, questData, missionNum);
+		}
+
+		/// <summary>
+		/// A start reply's shared keys (the event dungeon's and the world boss's): "1" action points, "2"
+		/// their refill time, "3" used items, "4" the companion's battle info, made an AI beside the player.
+		/// </summary>
+		public static void ApplyStartReply(SFSObject sfsObject, AccompanyWindow accompanyWindow)
+		{
 			if (sfsObject.ContainsKey("1"))
 			{
 				int ap = sfsObject.GetInt("1");
@@ -394,21 +416,8 @@ namespace Window
 				aiGo.GetComponent<PlayerAI>().Init(true);
 
 				UIManagerBase<BattleUIManager>.Instance.m_BattleAccompanyWindow.mAIPlyerURL
-					= UIManagerBase<EventDungeonUIManager>.Instance.m_AccompanyWindow.GetAccompanyFriendImageURL;
+					= accompanyWindow.GetAccompanyFriendImageURL;
 			}
-			if (sfsObject.ContainsKey("5"))
-			{
-				QuestData current = eventInfo.CurrentQuestData;
-				SFSObjectUtil.setSFSObjectToObjectData(sfsObject.GetSFSObject("5"), eventInfo);
-				eventInfo.CurrentQuestData = current;
-			}
-			if (sfsObject.ContainsKey("6"))
-			{
-				SaveDataManager.Instance.SaveData.Cash = sfsObject.GetInt("6");
-			}
-
-			Stage.StageData stageData = StageDataManager.Instance.GetStageData(questData.ChapterNumber, questData.StageNumber);
-			MissionHelper.ResultStartStage(stageData, questData, missionNum);
 		}
 
 		private void onResponseEventDungeonReward(bool isSuccess, SFSObject sfsObject, ResultCode rCode)
