@@ -7,18 +7,10 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-public class UIGrid : MonoBehaviour
+/// <summary>What UIGrid and UITable share: the children they lay out, laid out on Start and again when
+/// repositionNow is set.</summary>
+public abstract class UILayout : MonoBehaviour
 {
-	public enum Arrangement
-	{
-		Horizontal,
-		Vertical,
-	}
-
-	public Arrangement arrangement = Arrangement.Horizontal;
-	public int maxPerLine = 0;
-	public float cellWidth = 200f;
-	public float cellHeight = 200f;
 	public bool repositionNow = false;
 	public bool sorted = false;
 	public bool hideInactive = true;
@@ -31,7 +23,8 @@ public class UIGrid : MonoBehaviour
 		Reposition();
 	}
 
-	protected virtual void Update()
+	/// <summary>Lays out again when repositionNow is set (UIGrid on Update, UITable on LateUpdate).</summary>
+	protected void RepositionIfAsked()
 	{
 		if (repositionNow)
 		{
@@ -66,7 +59,28 @@ public class UIGrid : MonoBehaviour
 		list.Sort(delegate(Transform a, Transform b) { return string.CompareOrdinal(a.name, b.name); });
 	}
 
-	public virtual void Reposition()
+	public abstract void Reposition();
+}
+
+public class UIGrid : UILayout
+{
+	public enum Arrangement
+	{
+		Horizontal,
+		Vertical,
+	}
+
+	public Arrangement arrangement = Arrangement.Horizontal;
+	public int maxPerLine = 0;
+	public float cellWidth = 200f;
+	public float cellHeight = 200f;
+
+	protected virtual void Update()
+	{
+		RepositionIfAsked();
+	}
+
+	public override void Reposition()
 	{
 		if (!mStarted)
 		{
@@ -96,7 +110,7 @@ public class UIGrid : MonoBehaviour
 	}
 }
 
-public class UITable : MonoBehaviour
+public class UITable : UILayout
 {
 	public enum Direction
 	{
@@ -109,13 +123,9 @@ public class UITable : MonoBehaviour
 	public int columns = 0;
 	public Direction direction = Direction.Down;
 	public Vector2 padding = Vector2.zero;
-	public bool sorted = false;
-	public bool hideInactive = true;
-	public bool repositionNow = false;
 	public bool keepWithinPanel = false;
 	public OnReposition onReposition;
 
-	protected bool mStarted = false;
 	protected List<Transform> mChildren = new List<Transform>();
 
 	/// <summary>The children laid out by the last Reposition, in order.</summary>
@@ -131,48 +141,12 @@ public class UITable : MonoBehaviour
 		}
 	}
 
-	protected virtual void Start()
-	{
-		mStarted = true;
-		Reposition();
-	}
-
 	protected virtual void LateUpdate()
 	{
-		if (repositionNow)
-		{
-			repositionNow = false;
-			Reposition();
-		}
+		RepositionIfAsked();
 	}
 
-	/// <summary>The children to lay out, in order.</summary>
-	protected virtual List<Transform> GetChildList()
-	{
-		Transform myTrans = transform;
-		List<Transform> list = new List<Transform>();
-		for (int i = 0; i < myTrans.childCount; i++)
-		{
-			Transform t = myTrans.GetChild(i);
-			if (t != null && (!hideInactive || t.gameObject.activeSelf))
-			{
-				list.Add(t);
-			}
-		}
-		if (sorted)
-		{
-			SortChildren(list);
-		}
-		return list;
-	}
-
-	/// <summary>Orders the children when sorted is set: by name.</summary>
-	protected virtual void SortChildren(List<Transform> list)
-	{
-		list.Sort(delegate(Transform a, Transform b) { return string.CompareOrdinal(a.name, b.name); });
-	}
-
-	public virtual void Reposition()
+	public override void Reposition()
 	{
 		if (!mStarted)
 		{
