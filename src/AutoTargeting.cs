@@ -119,6 +119,12 @@ public class AutoTargeting : MonoBehaviour
 	/// <summary> The camera's ground axes, that the held stick is worked out on. </summary>
 	public void SetMoveDir()
 	{
+		SetMoveDir(ref forward, ref right);
+	}
+
+	/// <summary> The camera's ground axes into forward and right (AutoTargeting's and ChainComboAnimation's); with no camera they stay. </summary>
+	public static void SetMoveDir(ref Vector3 forward, ref Vector3 right)
+	{
 		Transform cam = null;
 		if (Camera.main != null)
 		{

@@ -139,31 +139,7 @@ public class ChainComboAnimation : MonoBehaviour
 	/// <summary> The camera's ground axes, that the stick turns a step by. </summary>
 	public void SetMoveDir()
 	{
-		Transform cam = null;
-		if (Camera.main != null)
-		{
-			cam = Camera.main.transform;
-		}
-		else
-		{
-			GameObject go = GameObject.FindWithTag("MainCamera");
-			if (go != null)
-			{
-				cam = go.transform;
-			}
-		}
-		if (cam == null)
-		{
-			return;
-		}
-
-		forward = cam.TransformDirection(Vector3.forward);
-		forward.y = 0f;
-		forward = forward.normalized;
-
-		right = cam.TransformDirection(Vector3.right);
-		right.y = 0f;
-		right = right.normalized;
+		AutoTargeting.SetMoveDir(ref forward, ref right);
 	}
 
 	/// <summary>
