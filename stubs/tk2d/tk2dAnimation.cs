@@ -1,14 +1,15 @@
 // Stand-in for 2D Toolkit (tk2d): sprite animation. tk2dAnimatedSprite (the legacy
-// animated sprite) and tk2dSpriteAnimator keep the clip they play and report isPlaying for its length
-// (clipLength seconds; the clips' frames are not shipped). Nothing is drawn.
+// animated sprite) and tk2dSpriteAnimator keep the clip they play in a tk2dClip, which reports isPlaying
+// for its length (clipLength seconds; the clips' frames are not shipped). Nothing is drawn.
 using UnityEngine;
 
-public class tk2dAnimatedSprite : tk2dSprite
+/// <summary>The clip a tk2d animation plays, playing for clipLength seconds.</summary>
+public class tk2dClip
 {
 	public float clipLength = 1f;
 
 	protected string mClip;
-	protected float mTimeLeft = 0f;
+	protected float mEndTime = 0f;
 
 	public string currentClip
 	{
@@ -17,62 +18,47 @@ public class tk2dAnimatedSprite : tk2dSprite
 
 	public bool isPlaying
 	{
-		get { return mClip != null && mTimeLeft > 0f; }
+		get { return mClip != null && Time.time < mEndTime; }
 	}
 
 	public void Play(string name)
 	{
 		mClip = name;
-		mTimeLeft = clipLength;
+		mEndTime = Time.time + clipLength;
 	}
 
 	public void Stop()
 	{
-		mTimeLeft = 0f;
+		mEndTime = 0f;
+	}
+}
+
+public class tk2dAnimatedSprite : tk2dSprite
+{
+	public readonly tk2dClip clip = new tk2dClip();
+
+	public void Play(string name)
+	{
+		clip.Play(name);
 	}
 
-	protected virtual void Update()
+	public void Stop()
 	{
-		if (mTimeLeft > 0f)
-		{
-			mTimeLeft -= Time.deltaTime;
-		}
+		clip.Stop();
 	}
 }
 
 public class tk2dSpriteAnimator : MonoBehaviour
 {
-	public float clipLength = 1f;
-
-	protected string mClip;
-	protected float mTimeLeft = 0f;
-
-	public string currentClip
-	{
-		get { return mClip; }
-	}
-
-	public bool isPlaying
-	{
-		get { return mClip != null && mTimeLeft > 0f; }
-	}
+	public readonly tk2dClip clip = new tk2dClip();
 
 	public void Play(string name)
 	{
-		mClip = name;
-		mTimeLeft = clipLength;
+		clip.Play(name);
 	}
 
 	public void Stop()
 	{
-		mTimeLeft = 0f;
-	}
-
-	protected virtual void Update()
-	{
-		if (mTimeLeft > 0f)
-		{
-			mTimeLeft -= Time.deltaTime;
-		}
+		clip.Stop();
 	}
 }
