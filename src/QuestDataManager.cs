@@ -43,16 +43,8 @@ public class QuestDataManager : Singleton<QuestDataManager>
 			data.QuestInfoID = row.info_id;
 			data.QuestOptionTextID = row.q_option_id;
 			data.QuestSystem = row.system;
-			data.QuestCompletionCategory = (Constants.QuestEnum.E_CompletionCategory)row.comp_category;
-			setCompletionValue(data, row.comp_value);
-			data.RewardExp = row.exppoint;
-			data.RewardGold = row.money;
-			data.GiftType1 = (Constants.QuestEnum.E_GiftType)row.gift_type1;
-			data.RewardItem1 = row.gift1;
-			data.RewardItem1Size = row.item_count1;
-			data.GiftType2 = (Constants.QuestEnum.E_GiftType)row.gift_type2;
-			data.RewardItem2 = row.gift2;
-			data.RewardItem2Size = row.item_count2;
+			setConditionAndRewards(data, row.comp_category, row.comp_value, row.exppoint, row.money,
+				row.gift_type1, row.gift1, row.item_count1, row.gift_type2, row.gift2, row.item_count2);
 			data.QuestRecommendLevel = row.recommend_level;
 			data.QuestLimitLevel = row.limit_level;
 			data.QuestIcon = row.icon;
@@ -73,16 +65,8 @@ public class QuestDataManager : Singleton<QuestDataManager>
 			data.QuestDescriptionID = row.description_id;
 			// The condition text of a daily quest.
 			data.QuestOptionTextID = row.comp_text_id;
-			data.QuestCompletionCategory = (Constants.QuestEnum.E_CompletionCategory)row.comp_category;
-			setCompletionValue(data, row.comp_value);
-			data.RewardExp = row.exppoint;
-			data.RewardGold = row.money;
-			data.GiftType1 = (Constants.QuestEnum.E_GiftType)row.gift_type1;
-			data.RewardItem1 = row.gift1;
-			data.RewardItem1Size = row.item_count1;
-			data.GiftType2 = (Constants.QuestEnum.E_GiftType)row.gift_type2;
-			data.RewardItem2 = row.gift2;
-			data.RewardItem2Size = row.item_count2;
+			setConditionAndRewards(data, row.comp_category, row.comp_value, row.exppoint, row.money,
+				row.gift_type1, row.gift1, row.item_count1, row.gift_type2, row.gift2, row.item_count2);
 			data.QuestIcon = row.icon;
 
 			if (!dic.ContainsKey(data.QuestCode))
@@ -90,6 +74,25 @@ public class QuestDataManager : Singleton<QuestDataManager>
 		}
 
 		questDic = dic;
+	}
+
+	/// <summary>
+	/// What a stage quest's row and a daily quest's row both carry: the completion condition and the
+	/// two rewards.
+	/// </summary>
+	private static void setConditionAndRewards(QuestData data, byte compCategory, string compValue, int exp, int gold,
+		byte giftType1, string gift1, short count1, byte giftType2, string gift2, short count2)
+	{
+		data.QuestCompletionCategory = (Constants.QuestEnum.E_CompletionCategory)compCategory;
+		setCompletionValue(data, compValue);
+		data.RewardExp = exp;
+		data.RewardGold = gold;
+		data.GiftType1 = (Constants.QuestEnum.E_GiftType)giftType1;
+		data.RewardItem1 = gift1;
+		data.RewardItem1Size = count1;
+		data.GiftType2 = (Constants.QuestEnum.E_GiftType)giftType2;
+		data.RewardItem2 = gift2;
+		data.RewardItem2Size = count2;
 	}
 
 	/// <summary>
