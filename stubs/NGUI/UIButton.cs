@@ -106,15 +106,21 @@ public class UIButton : UIButtonColor
 		set
 		{
 			mIsEnabled = value;
-			Collider[] colliders = GetComponents<Collider>();
-			if (colliders != null)
-			{
-				foreach (Collider c in colliders)
-				{
-					c.enabled = value;
-				}
-			}
+			EnableColliders(gameObject, value);
 			UpdateColor(value, false);
+		}
+	}
+
+	/// <summary>Turns the colliders on the button's object on or off (UIButton's and UIImageButton's isEnabled).</summary>
+	public static void EnableColliders(GameObject go, bool value)
+	{
+		Collider[] colliders = go.GetComponents<Collider>();
+		if (colliders != null)
+		{
+			foreach (Collider c in colliders)
+			{
+				c.enabled = value;
+			}
 		}
 	}
 
@@ -231,14 +237,7 @@ public class UIImageButton : MonoBehaviour
 		set
 		{
 			mIsEnabled = value;
-			Collider[] colliders = GetComponents<Collider>();
-			if (colliders != null)
-			{
-				foreach (Collider c in colliders)
-				{
-					c.enabled = value;
-				}
-			}
+			UIButton.EnableColliders(gameObject, value);
 			UpdateImage();
 		}
 	}
