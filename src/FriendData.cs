@@ -145,20 +145,8 @@ public class FriendData : MonoBehaviour
 		clearAll();
 		CharacterID = info.fcid;
 		CharacterName = info.name ?? string.Empty;
-		CharacterClass = Constants.ToEnum<Constants.ChainComboEnum.E_Class>(info.job);
-		Face = info.face;
-		Hair = info.hair;
-		HairColor = info.hair_color;
 		IsTrialTowerChar = info.trial_tower_char == 1;
-
-		setEquip(Constants.InvenEnum.EquipTarget.Weapon, info.weapon);
-		setEquip(Constants.InvenEnum.EquipTarget.Shield, info.shield);
-		setEquip(Constants.InvenEnum.EquipTarget.CostumeWeapon, info.c_weapon);
-		setEquip(Constants.InvenEnum.EquipTarget.CostumeHelmet, info.c_helmet);
-		setEquip(Constants.InvenEnum.EquipTarget.CostumeBackpack, info.c_cape);
-		setEquip(Constants.InvenEnum.EquipTarget.CostumeArmor, info.c_armor);
-
-		Parse();
+		setLooks(info.job, info.face, info.hair, info.hair_color, info.weapon, info.shield, info.c_weapon, info.c_helmet, info.c_cape, info.c_armor);
 	}
 
 	/// <summary> A league opponent's row: who it is and its AI levels, no looks. </summary>
@@ -188,18 +176,24 @@ public class FriendData : MonoBehaviour
 		clearAll();
 		CharacterID = info.cid;
 		CharacterName = info.name ?? string.Empty;
-		CharacterClass = Constants.ToEnum<Constants.ChainComboEnum.E_Class>(info.job);
 		CharacterLevel = info.level;
-		Face = info.face;
-		Hair = info.hair;
-		HairColor = info.hair_color;
+		setLooks(info.job, info.face, info.hair, info.hair_color, info.weapon, info.shield, info.c_weapon, info.c_helmet, info.c_cape, info.c_armor);
+	}
 
-		setEquip(Constants.InvenEnum.EquipTarget.Weapon, info.weapon);
-		setEquip(Constants.InvenEnum.EquipTarget.Shield, info.shield);
-		setEquip(Constants.InvenEnum.EquipTarget.CostumeWeapon, info.c_weapon);
-		setEquip(Constants.InvenEnum.EquipTarget.CostumeHelmet, info.c_helmet);
-		setEquip(Constants.InvenEnum.EquipTarget.CostumeBackpack, info.c_cape);
-		setEquip(Constants.InvenEnum.EquipTarget.CostumeArmor, info.c_armor);
+	/// <summary> The class, face, hair and the weapon, shield and costume a friend is shown in; then Parse. </summary>
+	private void setLooks(byte job, int face, int hair, byte hairColor, int weapon, int shield, int cWeapon, int cHelmet, int cCape, int cArmor)
+	{
+		CharacterClass = Constants.ToEnum<Constants.ChainComboEnum.E_Class>(job);
+		Face = face;
+		Hair = hair;
+		HairColor = hairColor;
+
+		setEquip(Constants.InvenEnum.EquipTarget.Weapon, weapon);
+		setEquip(Constants.InvenEnum.EquipTarget.Shield, shield);
+		setEquip(Constants.InvenEnum.EquipTarget.CostumeWeapon, cWeapon);
+		setEquip(Constants.InvenEnum.EquipTarget.CostumeHelmet, cHelmet);
+		setEquip(Constants.InvenEnum.EquipTarget.CostumeBackpack, cCape);
+		setEquip(Constants.InvenEnum.EquipTarget.CostumeArmor, cArmor);
 
 		Parse();
 	}
