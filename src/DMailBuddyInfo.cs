@@ -2,22 +2,10 @@ using System;
 
 /// <summary>
 /// A buddy-point mail in the present box (MAIL_LIST tab 2): buddy is the points, etype the BuddyType key of the action that earned them.
-/// Public fields are the wire order; the three present-box records share it. gtype is a
-/// QuestEnum.E_GiftType.
+/// Its fields are DMailInfo's (the wire order the three present-box records share).
 /// </summary>
-public class DMailBuddyInfo
+public class DMailBuddyInfo : DMailInfo
 {
-	public int seq;
-	public string name;
-	public int buddy;
-	public int gift;
-	public byte gtype;
-	public byte etype;
-	public int count;
-	public long update_dt;
-
-	public DMailBuddyInfo() {}
-
 	/// <summary>
 	/// The text of the action that earned the points (name is the other player), or the name alone
 	/// when the action is unknown.

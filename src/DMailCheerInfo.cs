@@ -1,20 +1,7 @@
-using System;
-
 /// <summary>
 /// An action mail in the present box (MAIL_LIST tab 0).
-/// Public fields are the wire order; the three present-box records share it. gtype is a
-/// QuestEnum.E_GiftType.
+/// Its fields are DMailInfo's (the wire order the three present-box records share).
 /// </summary>
-public class DMailCheerInfo
+public class DMailCheerInfo : DMailInfo
 {
-	public int seq;
-	public string name;
-	public int buddy;
-	public int gift;
-	public byte gtype;
-	public byte etype;
-	public int count;
-	public long update_dt;
-
-	public DMailCheerInfo() {}
 }
