@@ -7,25 +7,8 @@ using UnityEngine;
 /// the portal opens when every registered monster is dead, and the spawners cap the living count
 /// (GetEnemyCount). Sits in the stage's scene; StageManager adds one when the scene has none.
 /// </summary>
-public class EnemyManager : MonoBehaviour
+public class EnemyManager : NonCreateSingleton<EnemyManager>
 {
-	private static EnemyManager instance;
-
-	/// <summary>
-	/// The scene's manager, or null when the scene has none.
-	/// </summary>
-	public static EnemyManager Instance
-	{
-		get
-		{
-			if (instance == null)
-			{
-				instance = FindObjectOfType(typeof(EnemyManager)) as EnemyManager;
-			}
-			return instance;
-		}
-	}
-
 	private List<EnemyObjectData> enableEnemyList = new List<EnemyObjectData>();
 
 	/// <summary>
@@ -73,22 +56,6 @@ public class EnemyManager : MonoBehaviour
 		get
 		{
 			return GetEnemyCount == 0;
-		}
-	}
-
-	void Awake()
-	{
-		if (instance == null)
-		{
-			instance = this;
-		}
-	}
-
-	void OnDestroy()
-	{
-		if (instance == this)
-		{
-			instance = null;
 		}
 	}
 

@@ -5,47 +5,14 @@ using UnityEngine;
 /// number (SpawnEnemyPrefabs: one child per monster, holding the monster's object) and the places
 /// it names by number (the children of EnemyPositions).
 /// </summary>
-public class StageEnemySpawnManager : MonoBehaviour
+public class StageEnemySpawnManager : NonCreateSingleton<StageEnemySpawnManager>
 {
-	private static StageEnemySpawnManager instance;
-
-	/// <summary>
-	/// The scene's spawns, or null when the scene has none.
-	/// </summary>
-	public static StageEnemySpawnManager Instance
-	{
-		get
-		{
-			if (instance == null)
-			{
-				instance = FindObjectOfType(typeof(StageEnemySpawnManager)) as StageEnemySpawnManager;
-			}
-			return instance;
-		}
-	}
-
 	public Transform SpawnEnemyPrefabs;
 
 	/// <summary>
 	/// The spawn places, in order.
 	/// </summary>
 	public Transform EnemyPositions;
-
-	void Awake()
-	{
-		if (instance == null)
-		{
-			instance = this;
-		}
-	}
-
-	void OnDestroy()
-	{
-		if (instance == this)
-		{
-			instance = null;
-		}
-	}
 
 	/// <summary>
 	/// The spawn place of that number, counted from 0 (a number past the last place wraps around).
