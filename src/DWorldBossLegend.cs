@@ -1,16 +1,7 @@
 /// <summary>
-/// One winner in the world boss hall of fame (WORLDBOSS_LEGEND). Public fields are the wire
-/// order.
+/// One winner in the world boss hall of fame (WORLDBOSS_LEGEND): a DWorldBossRank row, in its
+/// wire order.
 /// </summary>
-public class DWorldBossLegend
+public class DWorldBossLegend : DWorldBossRank
 {
-	public int rank;
-	public byte my_rank;
-	public string name;
-	public int score;
-	public string img;
-	public string img_url;
-	public long insert_dt;
-
-	public DWorldBossLegend() {}
 }
