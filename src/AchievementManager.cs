@@ -286,7 +286,8 @@ public class AchievementManager : Singleton<AchievementManager>
 	/// <summary>
 	/// Takes the reward of a completed achievement: "1" the achievement id. The reply's "1" is the
 	/// achievement's row (now received), "2" the character's update with the reward (gold, cash,
-	/// items ...). onEnd gets whether it worked and the character update.
+	/// items ...). onEnd gets whether it worked and the character update, before the listeners hear
+	/// of the change (the list's rows still hold what was taken).
 	/// </summary>
 	public void ReceiveReward(int challengeNum, Action<bool, CharUpdateData> onEnd)
 	{
@@ -312,8 +313,6 @@ public class AchievementManager : Singleton<AchievementManager>
 
 				if (reply.ContainsKey("2"))
 					charUpdate = new CharUpdateData(reply.GetSFSObject("2"));
-
-				notifyChanged();
 			}
 			else if (rCode != null)
 			{
@@ -322,6 +321,8 @@ public class AchievementManager : Singleton<AchievementManager>
 
 			if (onEnd != null)
 				onEnd(isSuccess, charUpdate);
+			if (isSuccess)
+				notifyChanged();
 		}, sfsObject);
 	}
 	#endregion

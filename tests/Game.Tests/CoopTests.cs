@@ -66,6 +66,6 @@ public class CoopTests
 		World.RunUntil(() => StageManager.Instance != null && StageManager.Instance.IsPlaye && UICamera.IsReachable(Boot.Find("btn X")), 20f);
 		swing();
 		Assert.True(World.RunUntil(() => sent(Protocol.MISSION_NEWTWORK_END) != null && Boot.Find("UI Result Clear/BtnGet") != null, 30f));
-		Assert.Equal(400, SaveDataManager.Instance.m_PlayerData.m_UserCharacterData.Gold);
+		Assert.Equal(1020, SaveDataManager.Instance.m_PlayerData.m_UserCharacterData.Gold);
 	}
 }

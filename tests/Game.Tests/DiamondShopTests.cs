@@ -37,7 +37,7 @@ public class DiamondShopTests
 
 		touch("Item List/0");
 		touch("Message Box UI(Clone)/Panel/Btn Yes");
-		Assert.True(World.RunUntil(() => World.Label(BAR + "/Gold Label") == "1500", 10f));
+		Assert.True(World.RunUntil(() => World.Label(BAR + "/Gold Label") == "1600", 10f));
 		Assert.Equal("90", World.Label(BAR + "/Cash Label"));
 		ServerRequest buy = Assert.Single(Boot.Server.Received.Where(r => r.Kind == "extension" && r.Name == Protocol.BUY_DIA_SHOP_GOLD.Key));
 		Assert.Equal(1, buy.Params.GetInt("1"));

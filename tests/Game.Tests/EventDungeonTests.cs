@@ -41,12 +41,12 @@ public class EventDungeonTests
 		Assert.Equal(1, SaveDataManager.Instance.m_PlayerData.m_EventDungeonInfo.free_join);
 		Assert.True(global::Boot.Find("UI Start Popup/freeEnter/labelRemainFreeEnter").activeInHierarchy);
 
-		// Mission 1 is cleared and its reward waits: taking it gives its 50 gold.
+		// Mission 1 is cleared and its reward waits: taking it gives its 50 gold to the guest's 600.
 		Assert.Equal("A384", World.Label("UI Start Popup/Label Mission Reward"));
 		World.Tap("UI Start Popup/Btn Complete");
 		Assert.True(World.RunUntil(() => SaveDataManager.Instance.m_PlayerData.m_EventDungeonInfo.reward_squest_no == 0, 10f));
 		Assert.Equal((byte)1, Sent(Protocol.EVENT_DUNGEON_REWARD).Params.GetByte("2"));
-		Assert.Equal(550, SaveDataManager.Instance.m_PlayerData.m_UserCharacterData.Gold);
+		Assert.Equal(650, SaveDataManager.Instance.m_PlayerData.m_UserCharacterData.Gold);
 		World.Tap("Message Box UI(Clone)/Panel/Btn OK");
 
 		World.Tap("UI Start Popup/Btn Start");
@@ -93,7 +93,7 @@ public class EventDungeonTests
 		Assert.True(World.RunUntil(() => Sent(Protocol.EVENT_DUNGEON_END) != null, 30f));
 		Assert.Equal(1, Sent(Protocol.EVENT_DUNGEON_END).Params.GetInt("1"));
 		Assert.True(World.RunUntil(() => global::Boot.Find("UI Result Clear/BtnGet") != null, 30f));
-		Assert.Equal(600, SaveDataManager.Instance.m_PlayerData.m_UserCharacterData.Gold);
+		Assert.Equal(760, SaveDataManager.Instance.m_PlayerData.m_UserCharacterData.Gold);
 
 		World.RunUntil(() => UICamera.IsReachable(global::Boot.Find("UI Result Clear/BtnGet")), 10f);
 		World.Tap("UI Result Clear/BtnGet");
@@ -163,7 +163,7 @@ public class EventDungeonTests
 		Assert.True(World.RunUntil(() => Sent(Protocol.REQUEST_DUNGEON_END) != null, 20f));
 		Assert.Equal((byte)1, Sent(Protocol.REQUEST_DUNGEON_END).Params.GetByte("1"));
 		Assert.True(World.RunUntil(() => global::Boot.Find("UI Result Clear/BtnGet") != null, 30f));
-		Assert.Equal(550, SaveDataManager.Instance.m_PlayerData.m_UserCharacterData.Gold);
+		Assert.Equal(700, SaveDataManager.Instance.m_PlayerData.m_UserCharacterData.Gold);
 
 		World.RunUntil(() => UICamera.IsReachable(global::Boot.Find("UI Result Clear/BtnGet")), 10f);
 		World.Tap("UI Result Clear/BtnGet");

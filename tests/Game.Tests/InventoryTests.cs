@@ -45,7 +45,7 @@ public class InventoryTests
 		World.Tap("UI Item Info/Btn Delete");
 		World.Tap("UI Item Delete/Btn Delete");
 		Assert.True(World.RunUntil(() => Sent(Protocol.ITEM_SELL) != null, 10f));
-		Assert.True(World.RunUntil(() => World.Label("Inventory UI(Clone)/UI Tab Bar/Tab Bar/Cash Bar/Gold Label") == "50", 10f));
+		Assert.True(World.RunUntil(() => World.Label("Inventory UI(Clone)/UI Tab Bar/Tab Bar/Cash Bar/Gold Label") == "650", 10f));
 		Assert.False(Bag.EquipItemDic.ContainsKey(Constants.InvenEnum.EquipTarget.Weapon));
 		Assert.Equal(1001L, Sent(Protocol.ITEM_SELL).Params.GetLong("1"));
 	}

@@ -87,6 +87,7 @@ public class OptionTests
 		}
 		Assert.True(UIManagerBase<WebViewUIManager>.IsVisible);
 		Assert.False(Boot.Find("Chat UI(Clone)/Camera").GetComponent<Camera>().enabled);
+		Assert.False(UICamera.IsReachable(Boot.Find("Option Town/Town/Btn Battery")));
 		World.Tap("UI Web Bar Cancel/Btn Cancel");
 		Assert.True(World.RunUntil(() => !UIManagerBase<WebViewUIManager>.IsVisible && Boot.Find("WebView UI(Clone)") == null, 10f));
 		Assert.True(Boot.Find("Chat UI(Clone)/Camera").GetComponent<Camera>().enabled);

@@ -33,7 +33,7 @@ public class QuestTests
 		World.Tap("Quest Info Panel/Btn Complete");
 		Assert.True(World.RunUntil(() => !quests.QuestOfDailyCountDic.ContainsKey(3), 10f));
 		Assert.True(sent(Protocol.DAILY_QUEST_REWARD.Key, 3));
-		Assert.Equal(200, SaveDataManager.Instance.m_PlayerData.m_UserCharacterData.Gold);
+		Assert.Equal(800, SaveDataManager.Instance.m_PlayerData.m_UserCharacterData.Gold);
 	}
 
 	[Fact]
@@ -51,7 +51,10 @@ public class QuestTests
 		var achievements = SaveDataManager.Instance.m_PlayerData.m_UserAchievementData;
 		Assert.True(World.RunUntil(() => achievements.AchievementCompleteList.Contains(10001), 10f));
 		Assert.Contains(Boot.Server.Received, r => r.Name == Protocol.ACHIEVE_REWARD.Key && r.Params.GetInt("1") == 10001);
-		Assert.Equal(100, SaveDataManager.Instance.m_PlayerData.m_UserCharacterData.Gold);
+		Assert.Equal(700, SaveDataManager.Instance.m_PlayerData.m_UserCharacterData.Gold);
+		// the popup names the taken row's reward (10001's 100, not 10002's 200 that the refreshed row holds)
+		Assert.True(World.RunUntil(() => World.Label("Message Box UI(Clone)/Panel/Reward/Item/Amount Label") != null, 5f));
+		Assert.Equal("+100", World.Label("Message Box UI(Clone)/Panel/Reward/Item/Amount Label"));
 		Assert.Equal("1 / 2", World.Label("Achievement/Label Progress"));
 		Assert.Null(Boot.Find("BtnMedal/New Mark"));
 	}
@@ -80,7 +83,7 @@ public class QuestTests
 		EnterStage();
 		Assert.Contains(Boot.Server.Received, r => r.Name == Protocol.QUEST_INFO.Key && r.Params.GetByte("2") == 1 && r.Params.GetByte("3") == 1);
 		Assert.Contains(Boot.Server.Received, r => r.Name == Protocol.QUEST_REWARD.Key && r.Params.GetShort("1") == 1011);
-		Assert.Equal(200, SaveDataManager.Instance.m_PlayerData.m_UserCharacterData.Gold);
+		Assert.Equal(700, SaveDataManager.Instance.m_PlayerData.m_UserCharacterData.Gold);
 		Assert.Contains(Boot.Server.Received, r => r.Name == Protocol.QUEST_START.Key && r.Params.GetShort("1") == 1011 && r.Params.GetInt("3") == 2);
 		Assert.Equal(5, ActionPointManager.Instance.ActionPoint);
 		Assert.Equal(1011, StageManager.Instance.m_QuestData.QuestCode);

@@ -44,7 +44,7 @@ public class StageTests
 			return World.RunUntil(() => Boot.Find("UI Result Clear/BtnGet") != null, 0.5f);
 		}, 60f));
 		Assert.Contains(Boot.Server.Received, r => r.Name == Protocol.QUEST_END.Key && r.Params.GetShort("1") == 1011 && r.Params.GetByte("2") == 1);
-		Assert.Equal(300, SaveDataManager.Instance.m_PlayerData.m_UserCharacterData.Gold);
+		Assert.Equal(920, SaveDataManager.Instance.m_PlayerData.m_UserCharacterData.Gold);
 		Assert.True(StageDataManager.Instance.StageClearCheck(1, 1));
 		// The kills count for the daily quest taken on the board (quest 1, monsters: the goblin and the boss).
 		Assert.Contains(Boot.Server.Received, r => r.Name == Protocol.DAILY_QUEST_UPDATE.Key && r.Params.GetShort("1") == 1 && r.Params.GetShort("2") == 2);

@@ -48,6 +48,7 @@ public class TowerTests
 		Assert.True(World.RunUntil(() => sent(Protocol.QUEST_END) != null, 30f));
 		Assert.True(World.RunUntil(() => Boot.Find("UI Result Clear/BtnGet") != null, 30f));
 		Assert.Equal((short)21010, sent(Protocol.QUEST_END).Params.GetShort("1"));
+		Assert.Equal(710, SaveDataManager.Instance.m_PlayerData.m_UserCharacterData.Gold);
 		World.RunUntil(() => UICamera.IsReachable(Boot.Find("UI Result Clear/BtnGet")), 10f);
 		World.Tap("UI Result Clear/BtnGet");
 		Assert.True(World.RunUntil(() => MissionUIManager.IsVisible && Boot.Find("UI Exit/Mission Exit") != null, 30f));
