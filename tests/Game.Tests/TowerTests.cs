@@ -10,17 +10,19 @@ public class TowerTests
 		return Boot.Server.Received.LastOrDefault(r => r.Kind == "extension" && r.Name == protocol.Key);
 	}
 
-	[Fact]
-	public void AHashinaGateStartsItsStage()
+	[Theory]
+	[InlineData("CH21ST01", "Ch21_Q01_Z01", 21010)]
+	[InlineData("CH21ST02", "Ch21_Q02_Z01", 21020)]
+	public void AHashinaGateStartsItsStage(string gate, string scene, int quest)
 	{
 		World.Town();
 		World.Tap("NPC/Hashina");
-		World.Tap("UI Map/CH/Gate 01/CH21ST01");
+		World.Tap("UI Map/CH/Gate 01/" + gate);
 		Assert.True(World.RunUntil(() => Boot.Find("Message Box UI(Clone)/Panel/No Item/Message Label") != null, 10f));
-		Assert.Equal("CH21ST01A231", World.Label("Message Box UI(Clone)/Panel/No Item/Message Label"));
+		Assert.Equal(gate + "A231", World.Label("Message Box UI(Clone)/Panel/No Item/Message Label"));
 		World.Tap("Message Box UI(Clone)/Panel/Btn Yes");
-		Assert.True(World.RunUntil(() => LoadingManager.loadedLevelName == "Ch21_Q01_Z01" && StageManager.Instance != null && StageManager.Instance.IsPlaye, 60f));
-		Assert.Equal(21010, StageManager.Instance.m_QuestData.QuestCode);
+		Assert.True(World.RunUntil(() => LoadingManager.loadedLevelName == scene && StageManager.Instance != null && StageManager.Instance.IsPlaye, 60f));
+		Assert.Equal(quest, StageManager.Instance.m_QuestData.QuestCode);
 		Assert.False(UIManagerBase<HashinaDungeonUIManager>.IsVisible);
 	}
 
