@@ -128,6 +128,27 @@ public class TowerTests
 		Assert.True(World.RunUntil(() => UIManagerBase<TrialTowerResultUIManager>.IsVisible && Boot.Find("UI Result Popup/description Label/Label (TotalScore)") != null, 30f));
 		Assert.Equal("900", World.Label("UI Result Popup/description Label/Label (TotalScore)"));
 		Assert.Equal("+900", World.Label("UI Result Popup/description Label/Label (ClearBonus)"));
+		Assert.Equal(700, SaveDataManager.Instance.m_PlayerData.m_UserCharacterData.Gold);
+		Assert.Equal(50, SaveDataManager.Instance.m_PlayerData.m_UserCharacterData.Exp);
+	}
+
+	[Fact]
+	public void TheTrialTowersCashChallengeSpendsThreeCashAndStartsTheFloorsDirectZone()
+	{
+		World.Town();
+		World.EquipSword();
+		World.Tap("NPC/Hashina");
+		World.Tap("UI Map/Ch32");
+		World.RunUntil(() => Boot.Find("Floor UI/Floor 01/btn/label/Label (OwnerName)") != null, 10f);
+		World.Tap("Floor UI/Floor 01");
+		World.RunUntil(() => World.Label("FloorInfo Popup/base/description Label/Right/Label (Rank2Name)") == "Guest9", 10f);
+		World.Tap("FloorInfo Popup/base/Btn Challenge");
+		World.Tap("Message Box UI(Clone)/Panel/Btn Retry");
+		Assert.True(World.RunUntil(() => World.Label("Message Box UI(Clone)/Panel/No Item/Message Label") == "A1285", 5f));
+		World.Tap("Message Box UI(Clone)/Panel/Btn Yes");
+		Assert.True(World.RunUntil(() => LoadingManager.loadedLevelName == "Ch32_Q01_Z10" && StageManager.Instance != null && StageManager.Instance.IsPlaye, 60f));
+		Assert.Equal((byte)1, sent(Protocol.TRIALTOWER_START).Params.GetByte("4"));
+		Assert.Equal(97, SaveDataManager.Instance.SaveData.Cash);
 	}
 
 	[Fact]
