@@ -54,4 +54,31 @@ public class LeagueTests
 		Assert.Equal(NGUILocalization.instance.Get(Constants.Localize.E_LocalizeKey.A309), World.Label("Message Box UI(Clone)/Panel/No Item/Message Label"));
 		Assert.Single(Boot.Server.Received, r => r.Name == Protocol.LEAGUE_BATTLE_START.Key);
 	}
+
+	[Fact]
+	public void TheDefenceUpgradeRaisesTheDefenceLevel()
+	{
+		World.Town();
+		World.EquipSword();
+		World.Tap("NPC/PvP");
+		World.RunUntil(() => Boot.Find("League UI/base/Schedule/Label (Start)") != null
+			&& World.Label("League UI/base/Schedule/Label (Start)") != "", 10f);
+		World.Tap("League UI/base/Btn Entrance");
+		World.RunUntil(() => Boot.Find("UI Popup Shadow/League End/Label Rank") != null, 10f);
+		World.Tap("UI Popup Shadow/Btn OK");
+		World.Tap("UI Popup Shadow/Btn OK");
+		World.Tap("UI Popup Shadow/Btn OK");
+		World.RunUntil(() => Boot.Find("UI Popup Shadow") == null, 5f);
+		World.Tap("UI League Title/Btn League Start");
+		World.RunUntil(() => Boot.Server.Received.Any(r => r.Name == Protocol.LEAGUE_TABLE.Key), 5f);
+		World.RunUntil(() => false, 1f);
+		World.Tap("UI League Title/Btn League Start");
+		Assert.True(World.RunUntil(() => World.Label("AtkDef/Label Def Level") == "Lv. 1", 10f));
+		World.Tap("AtkDef/btnDef");
+		World.Tap("Message Box UI(Clone)/Panel/Btn Yes");
+		Assert.True(World.RunUntil(() => World.Label("AtkDef/Label Def Level") == "Lv. 2", 5f));
+		Assert.Equal(0, Boot.Server.Received.Last(r => r.Name == Protocol.LEAGUE_CHAR_UPGRADE.Key).Params.GetByte("1"));
+		Assert.Equal("Lv. 1", World.Label("AtkDef/Label Atk Level"));
+		Assert.Equal(500, SaveDataManager.Instance.m_PlayerData.m_UserCharacterData.Gold);
+	}
 }
