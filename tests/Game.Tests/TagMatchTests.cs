@@ -28,6 +28,9 @@ public class TagMatchTests
 		World.Tap("TagMach UI/base/Btn Entrance");
 		Assert.True(World.RunUntil(() => UIManagerBase<TagMatchUIManager>.Instance != null && UIManagerBase<TagMatchUIManager>.Instance.mQuestData != null, 10f));
 		int ap = ActionPointManager.Instance.CurrentAP;
+		// the ranking (REQUEST_PVP_RANKING): each ranked player's name and job from its id
+		Assert.True(World.RunUntil(() => World.Label("Ranking List UI/0000/base/character/label/label (Name)") == "Rival1", 5f));
+		Assert.Equal("Fighter", World.Label("Ranking List UI/0000/base/character/label/label (Job)"));
 
 		// the companion chosen, the entry spends the match's action points; no rival found: the code's message
 		Enter();
