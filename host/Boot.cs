@@ -44,7 +44,7 @@ public static class Boot
 		{ "Ch32_Q01_Z01", new object[] { new Type[] { typeof(InfinityTowerType) }, "Ch01/Main Camera", "Ch01/PlayerPosition" } },
 		{ "Ch32_Q01_Z10", new object[] { new Type[] { typeof(InfinityTowerType) }, "Ch01/Main Camera", "Ch01/PlayerPosition" } },
 		{ "Ch60_Q01_Z01", new object[] { new Type[] { typeof(InfinityTowerType) }, "Ch01/Main Camera", "Ch01/PlayerPosition", "Ch01/Goblin", "Ch60/Portal" } },
-		{ "Ch60_Q01_Z02", new object[] { new Type[] { typeof(InfinityTowerType) }, "Ch01/Main Camera", "Ch01/PlayerPosition", "Ch01/Goblin" } },
+		{ "Ch60_Q01_Z02", new object[] { new Type[] { typeof(InfinityTowerType) }, "Ch01/Main Camera", "Ch01/PlayerPosition", "Ch01/Goblin", "Ch60/Last Portal" } },
 		{ "Ch30_Q01_Z01", new object[] { "Ch01/Main Camera", "Ch01/PlayerPosition", "Ch01/Goblin", "Ch01/Result Box" } },
 		{ "Ch31_Q01_Z01", new object[] { "Ch01/Main Camera", "Ch01/PlayerPosition", "Ch31/StageManager" } },
 	};

@@ -56,7 +56,7 @@ public class InfinityTowerManager : NonCreateSingleton<InfinityTowerManager>
 	public bool TimePause { get; set; }
 
 	/// <summary>
-	/// Monsters defeated on this run; the floors' gameplay adds its kills here. The monster score
+	/// Monsters defeated on this run: each floor's kills are added when it ends. The monster score
 	/// is counted from it.
 	/// </summary>
 	public int MonsterKillCount { get; set; }
@@ -111,6 +111,7 @@ public class InfinityTowerManager : NonCreateSingleton<InfinityTowerManager>
 
 		if (!string.IsNullOrEmpty(nextStage))
 		{
+			countFloorKills();
 			isRunning = false;
 			currentFloor++;
 			recordClear(currentFloor - 1);
@@ -140,6 +141,7 @@ public class InfinityTowerManager : NonCreateSingleton<InfinityTowerManager>
 		isResultShown = true;
 		isRunning = false;
 		TimePause = true;
+		countFloorKills();
 
 		bool isClear = !isFail;
 		if (isClear)
@@ -199,6 +201,16 @@ public class InfinityTowerManager : NonCreateSingleton<InfinityTowerManager>
 		{
 			battleUI.m_BattleLimitTimeWindow.ShowWindow(true, Window.InfinityBattleLimitTimeWindow.E_TimeMode.CountTime);
 			battleUI.m_BattleLimitTimeWindow.Second = clearTime;
+		}
+	}
+
+	/// <summary>The floor's kills (its InfinityTowerType's DeathCount) go into the run's count.</summary>
+	private void countFloorKills()
+	{
+		if (InfinityTowerType.Instance != null)
+		{
+			MonsterKillCount += InfinityTowerType.Instance.DeathCount;
+			InfinityTowerType.Instance.DeathCount = 0;
 		}
 	}
 

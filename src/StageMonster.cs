@@ -7,7 +7,8 @@ using UnityEngine;
 /// On Start it registers its monster with EnemyManager and sets it up for play, unless a spawner or
 /// the multiplayer dungeon registered it first (the black portal spawners also destroy this
 /// component on their copies).
-/// When the monster dies (Die) the kill counts for the quests and for the stage run.
+/// When the monster dies (Die) the kill counts for the quests and for the stage run (or the
+/// infinity tower's floor).
 /// </summary>
 public class StageMonster : MonoBehaviour
 {
@@ -110,6 +111,10 @@ public class StageMonster : MonoBehaviour
 		if (StageManager.Instance != null)
 		{
 			StageManager.Instance.MonsterDie(this);
+		}
+		else if (InfinityTowerType.Instance != null)
+		{
+			InfinityTowerType.Instance.DeathCount++;
 		}
 	}
 }

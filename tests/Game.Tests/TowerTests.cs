@@ -173,7 +173,7 @@ public class TowerTests
 	}
 
 	[Fact]
-	public void AnInfinityTowerFloorsMonsterBeatenItsPortalLeadsToTheNextFloor()
+	public void AnInfinityTowerFloorsMonsterBeatenItsPortalLeadsToTheNextFloorAndTheLastsEndsTheRunCleared()
 	{
 		World.Town();
 		World.EquipSword();
@@ -194,5 +194,16 @@ public class TowerTests
 		Assert.True(World.RunUntil(() => LoadingManager.loadedLevelName == "Ch60_Q01_Z02" && UIManagerBase<InfinityTowerBattleUIManager>.IsVisible, 60f));
 		Assert.Equal(2, InfinityTowerManager.Instance.CurrentFloor);
 		Assert.Equal(1, SaveDataManager.Instance.m_PlayerData.m_UserStageData.FinalClearInfinityTowerFloor);
+
+		// The last built floor's monster falls: its portal names no next floor and ends the run cleared,
+		// each floor's kill counted.
+		World.RunUntil(() => UICamera.IsReachable(Boot.Find("btn X")), 20f);
+		UICamera.Press(Boot.Find("btn X"), true);
+		UICamera.Press(Boot.Find("btn X"), false);
+		Assert.True(World.RunUntil(() => Boot.Find("UI Result/Sprite (ResultTxt)") != null, 30f));
+		Assert.Equal("Txt_Clear", Boot.Find("UI Result/Sprite (ResultTxt)").GetComponent<UISprite>().spriteName);
+		Assert.Equal(2, InfinityTowerManager.Instance.MonsterKillCount);
+		Assert.StartsWith("2 / ", World.Label("UI Result/Monster Time Label"));
+		Assert.Equal(2, SaveDataManager.Instance.m_PlayerData.m_UserStageData.FinalClearInfinityTowerFloor);
 	}
 }
