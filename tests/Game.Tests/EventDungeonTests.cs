@@ -170,4 +170,17 @@ public class EventDungeonTests
 		Assert.True(World.RunUntil(() => LoadingManager.LevelIsTown && global::Boot.Find("NPC") != null, 60f));
 		Assert.NotNull(Sent(Protocol.REQUEST_OUT_DUNGEON_DAILY));
 	}
+
+	[Fact]
+	public void ThePartyNPCOpensThePartyScreenWhoseChatSendsAndWhoseExitClosesIt()
+	{
+		World.Town();
+		World.Tap("NPC/Party");
+		Assert.True(World.RunUntil(() => UIManagerBase<PartyUIManager>.IsVisible && UICamera.IsReachable(global::Boot.Find("UI Party Base/base/inputChat/inputChatNormal")), 10f));
+		UICamera.Type(global::Boot.Find("UI Party Base/base/inputChat/inputChatNormal"), "hello\n");
+		Assert.True(World.RunUntil(() => World.Label("UI Party Base/base/chatList/list/0000/labelContext") == "hello", 10f));
+		Assert.Equal("hello", Sent(Protocol.REQUEST_CHANNEL_CHAT_MSG).Params.GetUtfString("1"));
+		World.Tap("UI Party Base/base/scrollBarAnchor/scrollBar/btnExit");
+		Assert.True(World.RunUntil(() => !UIManagerBase<PartyUIManager>.IsVisible, 10f));
+	}
 }
