@@ -67,5 +67,11 @@ public class CoopTests
 		swing();
 		Assert.True(World.RunUntil(() => sent(Protocol.MISSION_NEWTWORK_END) != null && Boot.Find("UI Result Clear/BtnGet") != null, 30f));
 		Assert.Equal(400, SaveDataManager.Instance.m_PlayerData.m_UserCharacterData.Gold);
+
+		// The result's button leads to chapter 1's map (the mission's stage 3 on its path).
+		World.RunUntil(() => UICamera.IsReachable(Boot.Find("UI Result Clear/BtnGet")), 10f);
+		World.Tap("UI Result Clear/BtnGet");
+		Assert.True(World.RunUntil(() => MissionUIManager.IsVisible && Boot.Find("UI Exit/Mission Exit") != null, 30f));
+		Assert.True(World.RunUntil(() => MissionUIPlayerManager.Instance.transform.Find("Player").position == new Vector3(5f, 0f, 0f), 5f));
 	}
 }
