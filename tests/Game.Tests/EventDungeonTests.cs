@@ -155,6 +155,9 @@ public class EventDungeonTests
 		Assert.True(World.RunUntil(() => global::Boot.Find("UI Start Popup/Label Boss Name") != null && World.Label("UI Start Popup/Label Boss Name") == "Ch31", 10f));
 		World.Tap("UI Start Popup/Btn Town Start");
 		Assert.True(World.RunUntil(() => NonCreateSingleton<MultiDungeonManager>.Instance.DGState == MultiDungeonManager.DungeonState.DungeonPlaying, 30f));
+		// Friend1 walks to where the server's push says (REQUEST_DUNGEONROOM_MOVE_USER: x 1, z 3).
+		FriendData friend = Object.FindObjectsOfType<FriendData>().Single(f => f.CharacterName == "Friend1");
+		Assert.True(World.RunUntil(() => Mathf.Abs(friend.transform.position.x - 1f) < 0.1f && Mathf.Abs(friend.transform.position.z - 3f) < 0.1f, 10f));
 
 		// The player's attack goes to the room, whose server ends the stage: the dungeon's end is sent.
 		World.RunUntil(() => UIManagerBase<BattleUIManager>.Instance.BattleUICamera, 10f);
