@@ -10,17 +10,19 @@ public class TowerTests
 		return Boot.Server.Received.LastOrDefault(r => r.Kind == "extension" && r.Name == protocol.Key);
 	}
 
-	[Fact]
-	public void AHashinaGateStartsItsStage()
+	[Theory]
+	[InlineData("CH21ST01", "Ch21_Q01_Z01", 21010)]
+	[InlineData("CH21ST02", "Ch21_Q02_Z01", 21020)]
+	public void AHashinaGateStartsItsStage(string gate, string scene, int quest)
 	{
 		World.Town();
 		World.Tap("NPC/Hashina");
-		World.Tap("UI Map/CH/Gate 01/CH21ST01");
+		World.Tap("UI Map/CH/Gate 01/" + gate);
 		Assert.True(World.RunUntil(() => Boot.Find("Message Box UI(Clone)/Panel/No Item/Message Label") != null, 10f));
-		Assert.Equal("CH21ST01A231", World.Label("Message Box UI(Clone)/Panel/No Item/Message Label"));
+		Assert.Equal(gate + "A231", World.Label("Message Box UI(Clone)/Panel/No Item/Message Label"));
 		World.Tap("Message Box UI(Clone)/Panel/Btn Yes");
-		Assert.True(World.RunUntil(() => LoadingManager.loadedLevelName == "Ch21_Q01_Z01" && StageManager.Instance != null && StageManager.Instance.IsPlaye, 60f));
-		Assert.Equal(21010, StageManager.Instance.m_QuestData.QuestCode);
+		Assert.True(World.RunUntil(() => LoadingManager.loadedLevelName == scene && StageManager.Instance != null && StageManager.Instance.IsPlaye, 60f));
+		Assert.Equal(quest, StageManager.Instance.m_QuestData.QuestCode);
 		Assert.False(UIManagerBase<HashinaDungeonUIManager>.IsVisible);
 	}
 
@@ -127,6 +129,27 @@ public class TowerTests
 		Assert.True(World.RunUntil(() => UIManagerBase<TrialTowerResultUIManager>.IsVisible && Boot.Find("UI Result Popup/description Label/Label (TotalScore)") != null, 30f));
 		Assert.Equal("900", World.Label("UI Result Popup/description Label/Label (TotalScore)"));
 		Assert.Equal("+900", World.Label("UI Result Popup/description Label/Label (ClearBonus)"));
+		Assert.Equal(700, SaveDataManager.Instance.m_PlayerData.m_UserCharacterData.Gold);
+		Assert.Equal(50, SaveDataManager.Instance.m_PlayerData.m_UserCharacterData.Exp);
+	}
+
+	[Fact]
+	public void TheTrialTowersCashChallengeSpendsThreeCashAndStartsTheFloorsDirectZone()
+	{
+		World.Town();
+		World.EquipSword();
+		World.Tap("NPC/Hashina");
+		World.Tap("UI Map/Ch32");
+		World.RunUntil(() => Boot.Find("Floor UI/Floor 01/btn/label/Label (OwnerName)") != null, 10f);
+		World.Tap("Floor UI/Floor 01");
+		World.RunUntil(() => World.Label("FloorInfo Popup/base/description Label/Right/Label (Rank2Name)") == "Guest9", 10f);
+		World.Tap("FloorInfo Popup/base/Btn Challenge");
+		World.Tap("Message Box UI(Clone)/Panel/Btn Retry");
+		Assert.True(World.RunUntil(() => World.Label("Message Box UI(Clone)/Panel/No Item/Message Label") == "A1285", 5f));
+		World.Tap("Message Box UI(Clone)/Panel/Btn Yes");
+		Assert.True(World.RunUntil(() => LoadingManager.loadedLevelName == "Ch32_Q01_Z10" && StageManager.Instance != null && StageManager.Instance.IsPlaye, 60f));
+		Assert.Equal((byte)1, sent(Protocol.TRIALTOWER_START).Params.GetByte("4"));
+		Assert.Equal(97, SaveDataManager.Instance.SaveData.Cash);
 	}
 
 	[Fact]
@@ -151,7 +174,7 @@ public class TowerTests
 	}
 
 	[Fact]
-	public void AnInfinityTowerFloorsMonsterBeatenItsPortalLeadsToTheNextFloor()
+	public void AnInfinityTowerFloorsMonsterBeatenItsPortalLeadsToTheNextFloorAndTheLastsEndsTheRunCleared()
 	{
 		World.Town();
 		World.EquipSword();
@@ -172,5 +195,16 @@ public class TowerTests
 		Assert.True(World.RunUntil(() => LoadingManager.loadedLevelName == "Ch60_Q01_Z02" && UIManagerBase<InfinityTowerBattleUIManager>.IsVisible, 60f));
 		Assert.Equal(2, InfinityTowerManager.Instance.CurrentFloor);
 		Assert.Equal(1, SaveDataManager.Instance.m_PlayerData.m_UserStageData.FinalClearInfinityTowerFloor);
+
+		// The last built floor's monster falls: its portal names no next floor and ends the run cleared,
+		// each floor's kill counted.
+		World.RunUntil(() => UICamera.IsReachable(Boot.Find("btn X")), 20f);
+		UICamera.Press(Boot.Find("btn X"), true);
+		UICamera.Press(Boot.Find("btn X"), false);
+		Assert.True(World.RunUntil(() => Boot.Find("UI Result/Sprite (ResultTxt)") != null, 30f));
+		Assert.Equal("Txt_Clear", Boot.Find("UI Result/Sprite (ResultTxt)").GetComponent<UISprite>().spriteName);
+		Assert.Equal(2, InfinityTowerManager.Instance.MonsterKillCount);
+		Assert.StartsWith("2 / ", World.Label("UI Result/Monster Time Label"));
+		Assert.Equal(2, SaveDataManager.Instance.m_PlayerData.m_UserStageData.FinalClearInfinityTowerFloor);
 	}
 }
