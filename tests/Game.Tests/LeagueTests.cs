@@ -43,7 +43,7 @@ public class LeagueTests
 		Assert.Equal(0, Boot.Server.Received.Last(r => r.Name == Protocol.LEAGUE_BATTLE_END.Key).Params.GetByte("2"));
 		Assert.Equal("33", World.Label("UI Result Popup/Label Total Score"));
 		Assert.Equal("Rival1", World.Label("League Battle UI(Clone)/Right Anchor/UI Player Right/P2 Main/Label Name"));
-		Assert.Equal(550, SaveDataManager.Instance.m_PlayerData.m_UserCharacterData.Gold);
+		Assert.Equal(650, SaveDataManager.Instance.m_PlayerData.m_UserCharacterData.Gold);
 
 		// back on the league screen: no invitation left and too few action points for another challenge
 		World.Tap("UI Result Popup/Btn Okay");
