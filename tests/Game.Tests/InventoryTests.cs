@@ -66,7 +66,7 @@ public class InventoryTests
 		World.Tap("UI Inven/Object/Inven Arrow R");
 		World.Tap("UI Item Lock/Lock_01");
 		World.Tap("Message Box UI(Clone)/Panel/Btn Yes");
-		Assert.True(World.RunUntil(() => SaveDataManager.Instance.SaveData.Cash == 0, 10f));
+		Assert.True(World.RunUntil(() => SaveDataManager.Instance.SaveData.Cash == 0 && Bag.InventoryCount == 15, 10f));
 		World.Tap("UI Item Lock/Lock_01");
 		World.Tap("Message Box UI(Clone)/Panel/Btn Yes");
 		Assert.True(World.RunUntil(() => global::Boot.Find("Message Box UI(Clone)/Panel/No Item/Message Label") != null
