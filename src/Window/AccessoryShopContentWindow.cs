@@ -54,12 +54,13 @@ namespace Window
 		{
 			this.uiItem = uiItem;
 			shopContentDic.Clear();
-			// Each tab's list, filled as the armor shop fills its own (the tab's number is the list's).
+			// Each tab's list is the armor shop's list of its kind: its rings (14) and earrings (15), then
+			// the ingredients (16).
 			foreach (TabMode tabMode in Enum.GetValues(typeof(TabMode)))
 			{
 				if (tabMode != TabMode.NONE)
 				{
-					shopContentDic.Add(tabMode, ItemDataManager.Instance.GetShopList((int)tabMode, ItemDataManager.ShopType.ArmorShop));
+					shopContentDic.Add(tabMode, ItemDataManager.Instance.GetShopList((int)ArmorShopContentWindow.TabMode.Ring - 1 + (int)tabMode, ItemDataManager.ShopType.ArmorShop));
 				}
 			}
 			// Slots are found as Item_01 to Item_12. Missing slots are skipped, so itemList may
