@@ -50,6 +50,22 @@ public class InventoryTests
 		Assert.Equal(1001L, Sent(Protocol.ITEM_SELL).Params.GetLong("1"));
 	}
 
+	// The pet book, the pets' second tab: a met pet's info shows its six skills.
+	[Fact]
+	public void ThePetBookShowsAMetPetsSixSkills()
+	{
+		World.Town();
+		OpenBag();
+		World.Tap("UI Tab/Tab/tabPet");
+		World.Tap("UI Tab Detail/Tab Pet/tab_02");
+		Assert.True(World.RunUntil(() => Sent(Protocol.PET_BOOK_LIST) != null, 10f));
+		World.RunUntil(() => false, 2f);
+		World.Tap("Draggable page 02/Pets/1");
+		World.RunUntil(() => false, 1f);
+		Assert.Equal("A776", World.Label("UI LibraryInfo/info/description label/Label (Grade)"));
+		Assert.NotNull(global::Boot.Find("UI LibraryInfo/info/skill/06/Icon").GetComponent<UITexture>().mainTexture);
+	}
+
 	// Two expansions spend the 100 diamonds; the third row's price is then refused by the client.
 	[Fact]
 	public void ALockedBagRowIsBoughtWithDiamondsUntilNoneAreLeft()
@@ -67,7 +83,7 @@ public class InventoryTests
 		World.Tap("UI Item Lock/Lock_01");
 		World.Tap("Message Box UI(Clone)/Panel/Btn Yes");
 		Assert.True(World.RunUntil(() => SaveDataManager.Instance.SaveData.Cash == 0 && Bag.InventoryCount == 15, 10f));
-		World.Tap("UI Item Lock/Lock_01");
+		World.Tap("UI Item Lock/Lock_02");
 		World.Tap("Message Box UI(Clone)/Panel/Btn Yes");
 		Assert.True(World.RunUntil(() => global::Boot.Find("Message Box UI(Clone)/Panel/No Item/Message Label") != null
 			&& World.Label("Message Box UI(Clone)/Panel/No Item/Message Label") == NGUILocalization.instance.Get(Constants.Localize.E_LocalizeKey.A175), 10f));

@@ -5,12 +5,11 @@ using UnityEngine;
 using Xunit;
 
 // The weapon, armor, accessory, usable and cash NPC shops, from their town NPCs. The stand-in
-// answers the buys (BUY_ITEM) in the order of the README's shop tour, so a shop later in the tour
-// is reached through the buys before it.
+// answers each buy (BUY_ITEM) with its own item, in any order.
 public class ShopTests
 {
 	[Fact]
-	public void TheArmorShopSellsTheDearestSwordOnceAndThenSaysTheGoldIsTooLittle()
+	public void TheArmorShopSellsTheDearestSwordAndSaysTheGoldIsTooLittleForItsDearRing()
 	{
 		World.Town();
 		open("NPC/Armor Shop", () => UIManagerBase<ArmorShopUIManager>.IsVisible);
@@ -21,26 +20,30 @@ public class ShopTests
 		Assert.Equal((byte)Protocol.BuyType.GOLD, sent.Params.GetByte("1"));
 		Assert.Equal(101100002, sent.Params.GetInt("2"));
 		Assert.Equal((short)1, sent.Params.GetShort("3"));
-		Assert.Equal("200", World.Label("Armor Shop UI(Clone)/UI Tab Bar/Tab Bar/Cash Bar/Gold Label"));
+		Assert.Equal("300", World.Label("Armor Shop UI(Clone)/UI Tab Bar/Tab Bar/Cash Bar/Gold Label"));
 
 		World.Tap("Message Box UI(Clone)/Panel/Btn OK");
+		step("UI Tab/tab_05");
 		World.Tap("UI Item/Item_02");
 		World.Tap("UI Item Info/Btn Buy");
 		Assert.Equal("A411", World.Label("Armor Shop UI(Clone)/UI Item Purchase/Description Label"));
 		Assert.False(UICamera.Click(Boot.Find("UI Item Purchase/Btn Buy")));
 		World.RunUntil(() => false, 1f);
 		Assert.Single(buys());
-		Assert.Equal(200, SaveDataManager.Instance.m_PlayerData.m_UserCharacterData.Gold);
+		Assert.Equal(300, SaveDataManager.Instance.m_PlayerData.m_UserCharacterData.Gold);
 	}
 
 	[Fact]
-	public void TheAccessoryShopSellsItsFirstListsItems()
+	public void TheAccessoryShopSellsARingAndThenAnEarringEachAnsweredWithItself()
 	{
 		World.Town();
 		open("NPC/Accessory Shop", () => UIManagerBase<AccessoryShopUIManager>.IsVisible);
-		buy("UI Item/Item_02", 101100002);
-		Assert.Equal(101100002, buys().Single().Params.GetInt("2"));
-		Assert.Equal("200", World.Label("Accessory Shop UI(Clone)/UI Tab Bar/Tab Bar/Cash Bar/Gold Label"));
+		buy("UI Item/Item_01", 310100001);
+		Assert.Equal(310100001, buys().Single().Params.GetInt("2"));
+		Assert.Equal("500", World.Label("Accessory Shop UI(Clone)/UI Tab Bar/Tab Bar/Cash Bar/Gold Label"));
+		step("UI Tab/tab_02");
+		buy("UI Item/Item_01", 308100001);
+		Assert.Equal(308100001, buys().Last().Params.GetInt("2"));
 	}
 
 	[Fact]
@@ -84,7 +87,7 @@ public class ShopTests
 		open("NPC/Usable Shop", () => UIManagerBase<UsableShopUIManager>.IsVisible);
 		buy("UI Item/Item_01", 309100001);
 		Assert.Equal(309100001, buys().Last().Params.GetInt("2"));
-		Assert.Equal("120", World.Label("Usable Shop UI(Clone)/UI Tab Bar/Tab Bar/Cash Bar/Gold Label"));
+		Assert.Equal("590", World.Label("Usable Shop UI(Clone)/UI Tab Bar/Tab Bar/Cash Bar/Gold Label"));
 		step("Message Box UI(Clone)/Panel/Btn OK");
 
 		step("UI Tab/tab_03");
@@ -114,7 +117,7 @@ public class ShopTests
 		ServerRequest make = requests(Protocol.RECIPE_MAKE).Single();
 		Assert.Equal((short)1, make.Params.GetShort("1"));
 		Assert.Equal((short)1, make.Params.GetShort("2"));
-		Assert.Equal(17, InventoryManager.Instance.GetItemSize(309100001, Constants.InvenEnum.E_InvenItemMode.Common));
+		Assert.Equal(12, InventoryManager.Instance.GetItemSize(309100001, Constants.InvenEnum.E_InvenItemMode.Common));
 		Assert.Equal(0, InventoryManager.Instance.GetItemSize(326200600, Constants.InvenEnum.E_InvenItemMode.Common));
 	}
 
@@ -122,20 +125,10 @@ public class ShopTests
 	public void TheCashShopSellsABoxForCashAndOpensIt()
 	{
 		World.Town();
-		bagBox();
-		armorSword();
-		open("NPC/Weapon Shop", () => UIManagerBase<WeaponShopUIManager>.IsVisible);
-		step("UI Tab/tab_02");
-		buy("UI Item/Item_02", 316600002);
-		close("Btn OK", () => UIManagerBase<WeaponShopUIManager>.IsVisible);
-		open("NPC/Usable Shop", () => UIManagerBase<UsableShopUIManager>.IsVisible);
-		buy("UI Item/Item_01", 309100001);
-		close("Btn OK", () => UIManagerBase<UsableShopUIManager>.IsVisible);
-
 		open("NPC/Cash Shop", () => UIManagerBase<CashShopUIManager>.IsVisible);
 		buy("UI Item/Item_01", 312600001);
 		Assert.Equal((byte)Protocol.BuyType.CASH, buys().Last().Params.GetByte("1"));
-		Assert.Equal("40", World.Label("Cash Shop UI(Clone)/UI Tab Bar/Tab Bar/Cash Bar/Cash Label"));
+		Assert.Equal("50", World.Label("Cash Shop UI(Clone)/UI Tab Bar/Tab Bar/Cash Bar/Cash Label"));
 		step("Message Box UI(Clone)/Panel/Btn Yes");
 		step("UI Item Box/Btn Open");
 		Assert.True(World.RunUntil(() => InventoryManager.Instance.GetItemSize(315100001, Constants.InvenEnum.E_InvenItemMode.Common) == 1, 10f));
@@ -160,20 +153,6 @@ public class ShopTests
 		step("UI Inchant/Btn Inchant");
 		step("Message Box UI(Clone)/Panel/Btn Yes");
 		step("Message Box UI(Clone)/Panel/Btn OK");
-	}
-
-	// The bag's own box, opened in the bag (the first ITEM_USE_INVEN reply is the bag's, as the README's order goes).
-	static void bagBox()
-	{
-		World.RunUntil(() => UICamera.IsReachable(Boot.Find("BtnBag")), 30f);
-		open("BtnBag", () => UIManagerBase<InventoryUIManager>.IsVisible);
-		step("Inventory UI(Clone)/UI Item/Item_04");
-		step("UI Item Info/Btn Equip");
-		step("UI Item Box/Btn Open");
-		Assert.True(World.RunUntil(() => InventoryManager.Instance.GetItemSize(312100001, Constants.InvenEnum.E_InvenItemMode.Common) == 0, 10f));
-		Assert.True(World.RunUntil(() => UICamera.IsReachable(Boot.Find("UI Item Box/Btn Exit")), 10f));
-		step("UI Item Box/Btn Exit");
-		close(null, () => UIManagerBase<InventoryUIManager>.IsVisible);
 	}
 
 	static void armorSword()
