@@ -36,7 +36,7 @@ public static class Boot
 		{ "LeagueStage01", new object[] { new Type[] { typeof(PvPScene) }, "LeagueStage/Main Camera", "LeagueStage/PlayerPosition" } },
 		{ "PvPTag01", new object[] { new Type[] { typeof(PvPScene) }, "LeagueStage/Main Camera", "LeagueStage/PlayerPosition" } },
 		{ "Ch01_Q01_Z01", new object[] { "Ch01/Main Camera", "Ch01/PlayerPosition", "Ch01/Goblin", "Ch01/Portal" } },
-		{ "Ch01_Q01_Z02", new object[] { "Ch01/Main Camera", "Ch01/PlayerPosition", "Ch01/BlockManager", "Ch01/Result Box" } },
+		{ "Ch01_Q01_Z02", new object[] { "Ch01/Main Camera", "Ch01/PlayerPosition", "Ch01/BlockManager", "Ch01/Result Box Far" } },
 		{ "Ch01_Q03_Z01", new object[] { "Ch01/Main Camera", "Ch01/PlayerPosition", "Ch01/Portal Ahead" } },
 		{ "Ch01_Q03_Z02", new object[] { "Ch01/Main Camera", "Ch01/PlayerPosition" } },
 		{ "Ch21_Q01_Z01", new object[] { "Ch01/Main Camera", "Ch01/PlayerPosition", "Ch01/Goblin", "Ch01/Result Box" } },
@@ -169,7 +169,7 @@ public static class Boot
 		return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
 	}
 
-	/// <summary>The active objects under PATH (all roots if null), with each label's text and each sprite's name.</summary>
+	/// <summary>The active objects under PATH (all roots if null), with each label's text, each sprite's name and each body's position.</summary>
 	public static string Tree(string path)
 	{
 		StringBuilder sb = new StringBuilder();
@@ -205,6 +205,10 @@ public static class Boot
 		foreach (UISprite sprite in t.GetComponents<UISprite>())
 		{
 			sb.Append("  <").Append(sprite.spriteName).Append('>');
+		}
+		foreach (CharacterController body in t.GetComponents<CharacterController>())
+		{
+			sb.Append("  ").Append(body.transform.position);
 		}
 		sb.Append('\n');
 		foreach (Transform child in t)

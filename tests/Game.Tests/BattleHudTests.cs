@@ -45,6 +45,8 @@ public class BattleHudTests
 		Assert.True(UICamera.Press(Boot.Find("UI Skill/SkillBox/Skill 01/Skill"), true));
 		UICamera.Press(Boot.Find("UI Skill/SkillBox/Skill 01/Skill"), false);
 		World.RunUntil(() => false, 0.5f);
+		// Its effect's hit volume (the view's) meets the goblin ahead as the player dashes: the skill fells it.
+		Assert.Equal(1, StageManager.Instance.MonsterKillCount);
 		Assert.True(SkillManager.Instance.GetSkillCooldown(1) > 0f);
 		float fill = Boot.Find("UI Skill/SkillBox/Skill 01/Cooltime").GetComponentInChildren<UIFilledSprite>().fillAmount;
 		Assert.True(fill > 0f && fill < 1f);

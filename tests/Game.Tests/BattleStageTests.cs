@@ -39,6 +39,8 @@ public class BattleStageTests
 		GameObject companion = GameObject.FindWithTag("AIPlayer");
 		Assert.NotNull(companion);
 		Assert.Equal("Friend2", companion.GetComponent<FriendData>().CharacterName);
+		// Its panel on the HUD (no town body's PlayerAI took it off as the town went).
+		Assert.True(World.RunUntil(() => World.Label("UI Accompany/labelName") == "Friend2", 5f));
 		// It walks up to the monster and strikes it dead, the player standing still.
 		Assert.True(World.RunUntil(() => EnemyManager.Instance.IsAllEnemyDie, 20f));
 		Assert.Equal(1, StageManager.Instance.MonsterKillCount);

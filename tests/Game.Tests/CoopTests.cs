@@ -29,7 +29,15 @@ public class CoopTests
 		GameObject goblin = Boot.Find("Goblin/Goblin");
 		swing();
 		World.RunUntil(() => goblin == null || goblin.GetComponent<AI>().IsDie, 10f);
-		World.RunUntil(() => LoadingManager.loadedLevelName == "Ch01_Q01_Z02", 30f);
+		World.RunUntil(() => LoadingManager.loadedLevelName == "Ch01_Q01_Z02" && Boot.Find("Boss/Boss") != null, 30f);
+		GameObject boss = Boot.Find("Boss/Boss");
+		World.RunUntil(() =>
+		{
+			swing();
+			return World.RunUntil(() => boss == null || boss.GetComponent<AI>().IsDie, 0.5f);
+		}, 60f);
+		// through the opened wall to the box
+		Program.Command("drag Joystick 35 -49 1");
 		World.RunUntil(() =>
 		{
 			swing();

@@ -35,14 +35,31 @@ public class StageTests
 		Assert.True(World.RunUntil(() => goblin == null || goblin.GetComponent<AI>().IsDie, 10f));
 
 		// The portal at the start opens once the zone's monster is dead and takes the player on; there
-		// the boss falls to the attack key, and the box ahead opens to the sword and clears the stage.
-		Assert.True(World.RunUntil(() => LoadingManager.loadedLevelName == "Ch01_Q01_Z02", 30f));
+		// the wall holds the player while the boss lives, and the boss falls to the attack key.
+		Assert.True(World.RunUntil(() => LoadingManager.loadedLevelName == "Ch01_Q01_Z02" && Boot.Find("Boss/Boss") != null, 30f));
+		Transform player = CharacterManager.Instance.Player.transform;
+		GameObject boss = Boot.Find("Boss/Boss");
+		Collider wall = Boot.Find("Route 01/Wall_Root").GetComponent<Collider>();
+		World.RunUntil(() => UICamera.IsReachable(Boot.Find("Joystick")), 10f);
+		Program.Command("drag Joystick 35 -49 1");
+		Assert.True(player.position.z < 0.6f);
+		Assert.True(World.RunUntil(() =>
+		{
+			UICamera.Press(Boot.Find("btn X"), true);
+			UICamera.Press(Boot.Find("btn X"), false);
+			return World.RunUntil(() => boss == null || boss.GetComponent<AI>().IsDie, 0.5f);
+		}, 60f));
+		// The wall opens: the player walks through it to the box, which opens to the sword and clears the stage.
+		Assert.True(World.RunUntil(() => wall.isTrigger, 5f));
+		World.RunUntil(() => false, 1f);
+		Program.Command("drag Joystick 35 -49 1");
+		Assert.True(player.position.z > 3f);
 		Assert.True(World.RunUntil(() =>
 		{
 			UICamera.Press(Boot.Find("btn X"), true);
 			UICamera.Press(Boot.Find("btn X"), false);
 			return World.RunUntil(() => Boot.Find("UI Result Clear/BtnGet") != null, 0.5f);
-		}, 60f));
+		}, 30f));
 		Assert.Contains(Boot.Server.Received, r => r.Name == Protocol.QUEST_END.Key && r.Params.GetShort("1") == 1011 && r.Params.GetByte("2") == 1);
 		Assert.Equal(300, SaveDataManager.Instance.m_PlayerData.m_UserCharacterData.Gold);
 		Assert.True(StageDataManager.Instance.StageClearCheck(1, 1));

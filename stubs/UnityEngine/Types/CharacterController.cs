@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine): CharacterController, an upright capsule moved by
 // Move. There is no scene geometry, so the ground is the plane y = 0: a move that would take the
-// capsule's foot below it stops on it, and then the controller is grounded. Nothing else blocks.
+// capsule's foot below it stops on it, and then the controller is grounded. A move across that would
+// take it into a solid collider (a wall, another body) stops there, as Unity's does, sliding along it.
 using System;
 
 namespace UnityEngine
@@ -50,8 +51,22 @@ namespace UnityEngine
 				target.y = -foot;
 				flags = CollisionFlags.Below;
 			}
+			Vector3 m = target - start;
+			if (Physics.Enters(this, m))
+			{
+				// It slides along what it meets: each part of the move across that enters nothing is kept.
+				if (Physics.Enters(this, new Vector3(m.x, m.y, 0f)))
+				{
+					target.x = start.x;
+				}
+				if (Physics.Enters(this, new Vector3(target.x - start.x, m.y, m.z)))
+				{
+					target.z = start.z;
+				}
+				flags |= CollisionFlags.Sides;
+			}
 			t.position = target;
-			m_IsGrounded = flags == CollisionFlags.Below;
+			m_IsGrounded = (flags & CollisionFlags.Below) != 0;
 			float dt = Time.deltaTime;
 			m_Velocity = dt > 0f ? (target - start) / dt : Vector3.zero;
 			return flags;
@@ -65,10 +80,12 @@ namespace UnityEngine
 			return (m_Center.y - half) * Math.Abs(scale.y);
 		}
 
+		// An upright capsule: turning it about its up axis leaves its box as it is.
 		internal override Bounds WorldBounds()
 		{
-			float d = m_Radius * 2f;
-			return BoxBounds(m_Center, new Vector3(d, Math.Max(m_Height, d), d));
+			Vector3 scale = transform.lossyScale;
+			float d = m_Radius * 2f * Math.Max(Math.Abs(scale.x), Math.Abs(scale.z));
+			return new Bounds(transform.TransformPoint(m_Center), new Vector3(d, Math.Max(m_Height * Math.Abs(scale.y), d), d));
 		}
 	}
 }

@@ -4,7 +4,8 @@
 // another collider's, one of the two moving (a Rigidbody on it or above it, or a
 // CharacterController), sends OnTriggerEnter to both objects, and OnTriggerExit when they part; a
 // collider switched off and on again (or its object) since the last frame parts and meets anew.
-// IgnoreCollision only records the pair.
+// A CharacterController's move stops at a solid collider that it would enter (Enters); IgnoreCollision
+// records a pair that neither sends triggers nor blocks.
 using System;
 using System.Collections.Generic;
 
@@ -101,6 +102,33 @@ namespace UnityEngine
 			{
 				pair[1].gameObject.SendMessage(message, pair[0], SendMessageOptions.DontRequireReceiver);
 			}
+		}
+
+		// Whether the mover, moved by motion, would enter a solid (non-trigger) collider that it is not in
+		// yet, other than its own or its children's (or one IgnoreCollision pairs with it).
+		internal static bool Enters(Collider mover, Vector3 motion)
+		{
+			Bounds from = mover.WorldBounds();
+			Bounds to = new Bounds(from.center + motion, from.max - from.min);
+			foreach (Collider c in ActiveColliders(AllLayers))
+			{
+				Transform t = c.transform;
+				while (t != null && t != mover.transform)
+				{
+					t = t.parent;
+				}
+				Bounds b = c.WorldBounds();
+				if (!c.m_IsTrigger && t == null && !s_Ignored.Contains(new KeyValuePair<int, int>(Math.Min(c.GetInstanceID(), mover.GetInstanceID()), Math.Max(c.GetInstanceID(), mover.GetInstanceID()))) && overlaps(b, to) && !overlaps(b, from))
+				{
+					return true;
+				}
+			}
+			return false;
+		}
+
+		static bool overlaps(Bounds a, Bounds b)
+		{
+			return a.min.x < b.max.x && b.min.x < a.max.x && a.min.y < b.max.y && b.min.y < a.max.y && a.min.z < b.max.z && b.min.z < a.max.z;
 		}
 
 		static List<Collider> ActiveColliders(int layerMask)
