@@ -122,6 +122,13 @@ public class SocialTests
 		Assert.StartsWith("([F07700]2", World.Label("channelNameAnchor/ani/labelTownName"));
 		Assert.Equal("Friend4", town.GetMultiCharacterData(5).CharBattleInfo.name);
 		Assert.Null(town.GetMultiCharacterData(2));
+
+		// From there Friend1's bar in the friend list follows him into his town.
+		World.Tap("btnChatOpen");
+		World.Tap("btnFriendList");
+		World.Tap("friendList/0000/btnVisitTown");
+		Assert.True(World.RunUntil(() => town.ChannelName == "1" && town.GetMultiCharacterData(2) != null, 20f));
+		Assert.Equal("Friend1", sent(Protocol.REQUEST_JOIN_TOWN_ROOM).Last().Params.GetUtfString("1"));
 	}
 
 	[Fact]
