@@ -23,6 +23,8 @@ public class TowerTests
 		World.Tap("Message Box UI(Clone)/Panel/Btn Yes");
 		Assert.True(World.RunUntil(() => LoadingManager.loadedLevelName == scene && StageManager.Instance != null && StageManager.Instance.IsPlaye, 60f));
 		Assert.Equal(quest, StageManager.Instance.m_QuestData.QuestCode);
+		// the scene's roots: the gate's goblin to fell (none where the host builds the scene empty)
+		Assert.NotNull(Boot.Find("Goblin/Goblin"));
 		Assert.False(UIManagerBase<HashinaDungeonUIManager>.IsVisible);
 	}
 
