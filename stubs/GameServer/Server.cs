@@ -27,6 +27,7 @@
 // values (compared as text), each time, ahead of the entries without one; the list's order is
 // that of the entries without "when". An entry with "after": "cmd" answers likewise, once the
 // server has received that command (the state the player has reached); it may hold both.
+// "after": { "cmd": "cmd", "when": {...} } waits for a request of that command holding those values.
 //
 // Typed values (in "data", "params" and inside them):
 //   { "byte": 0 }  { "short": 3 }  { "int": 5 }  { "long": 1500000000000 }  { "float": 1.5 }
@@ -716,7 +717,8 @@ namespace GameServer
 					plain.Add(item);
 				}
 				else if ((!hasWhen || matches(when, request))
-					&& (!hasAfter || Array.Exists(Received, r => r.Kind == "extension" && r.Name == after.GetString())))
+					&& (!hasAfter || Array.Exists(Received, r => r.Kind == "extension" && (after.ValueKind == JsonValueKind.String
+						? r.Name == after.GetString() : r.Name == after.GetProperty("cmd").GetString() && matches(after.GetProperty("when"), r.Params)))))
 				{
 					entry = item;
 					return true;

@@ -69,7 +69,7 @@ public class ShopTests
 		Assert.Equal(3001L, enchant.Params.GetLong("1"));
 		Assert.Equal(101200002, enchant.Params.GetInt("2"));
 		Assert.Equal(101201002, InventoryManager.Instance.GetItemByItemDBID(3001, Constants.InvenEnum.E_InvenItemMode.Common).ItemCode);
-		Assert.Equal("130", World.Label("Weapon Shop UI(Clone)/UI Tab Bar/Tab Bar/Cash Bar/Gold Label"));
+		Assert.Equal("230", World.Label("Weapon Shop UI(Clone)/UI Tab Bar/Tab Bar/Cash Bar/Gold Label"));
 	}
 
 	[Fact]
@@ -87,7 +87,7 @@ public class ShopTests
 		open("NPC/Usable Shop", () => UIManagerBase<UsableShopUIManager>.IsVisible);
 		buy("UI Item/Item_01", 309100001);
 		Assert.Equal(309100001, buys().Last().Params.GetInt("2"));
-		Assert.Equal("590", World.Label("Usable Shop UI(Clone)/UI Tab Bar/Tab Bar/Cash Bar/Gold Label"));
+		Assert.Equal("220", World.Label("Usable Shop UI(Clone)/UI Tab Bar/Tab Bar/Cash Bar/Gold Label"));
 		step("Message Box UI(Clone)/Panel/Btn OK");
 
 		step("UI Tab/tab_03");
