@@ -33,7 +33,10 @@ public class BattleStageTests
 	[Fact]
 	public void TheChosenCompanionFightsBesideThePlayerAndBeatsTheMonster()
 	{
-		Enter();
+		// With the first town tutorial's last line read (while it is open, a stage's portal holds).
+		World.Town();
+		World.EquipSword();
+		World.Stage("0001", "Ch01_Q01_Z02");
 		Assert.Contains(Boot.Server.Received, r => r.Name == Protocol.QUEST_START.Key && r.Params.GetInt("3") == 3);
 		// Made on the map before the stage loaded, the companion came along into it (its AI's table: job code 11).
 		GameObject companion = GameObject.FindWithTag("AIPlayer");
@@ -41,10 +44,18 @@ public class BattleStageTests
 		Assert.Equal("Friend2", companion.GetComponent<FriendData>().CharacterName);
 		// Its panel on the HUD (no town body's PlayerAI took it off as the town went).
 		Assert.True(World.RunUntil(() => World.Label("UI Accompany/labelName") == "Friend2", 5f));
-		// It walks up to the monster and strikes it dead, the player standing still.
-		Assert.True(World.RunUntil(() => EnemyManager.Instance.IsAllEnemyDie, 20f));
+		// It walked up to zone 1's monster and struck it dead, the player standing still, and the portal took them on.
 		Assert.Equal(1, StageManager.Instance.MonsterKillCount);
+
+		// In zone 2 it goes through the wall (which holds only the player) at the boss, where the wall's trap stuns
+		// and strikes it until it falls; its revive (100 gold) raises it.
+		PlayerHealth health = companion.GetComponent<PlayerHealth>();
+		Assert.True(World.RunUntil(() => health.IsDie, 20f));
 		Assert.True(companion.transform.position.z > 0.5f);
+		World.Tap("UI Accompany/btnRevive");
+		Assert.True(World.RunUntil(() => !health.IsDie, 10f));
+		Assert.Contains(Boot.Server.Received, r => r.Name == Protocol.ITEM_USE_FEATHERS.Key && r.Params.GetByte("1") == 3);
+		Assert.Equal(600, SaveDataManager.Instance.m_PlayerData.m_UserCharacterData.Gold);
 	}
 
 	[Fact]

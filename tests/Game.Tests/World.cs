@@ -144,8 +144,8 @@ static class World
 	}
 
 	// From the town with a weapon equipped: the dungeon hub's chapter 1, its first stage's reward, the
-	// start with the companion at row COMPANION, and the stage's first scene.
-	public static void Stage(string companion)
+	// start with the companion at row COMPANION, and the stage's first scene (or ZONE, where the run is on).
+	public static void Stage(string companion, string zone = "Ch01_Q01_Z01")
 	{
 		Tap("NPC/Dungeon");
 		Tap("dungeonList/01");
@@ -159,7 +159,7 @@ static class World
 		Tap("UI Start Popup/Btn Start");
 		Tap("Offset(Friend)/" + companion + "/Btn Select");
 		Tap("UI Accompany Popup/Btn Enter");
-		if (!RunUntil(() => LoadingManager.loadedLevelName == "Ch01_Q01_Z01" && StageManager.Instance != null && StageManager.Instance.IsPlaye, 60f))
+		if (!RunUntil(() => LoadingManager.loadedLevelName == zone && StageManager.Instance != null && StageManager.Instance.IsPlaye, 60f))
 		{
 			throw new Exception("the stage did not start");
 		}
