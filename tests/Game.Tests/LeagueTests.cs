@@ -5,8 +5,8 @@ using Xunit;
 // The league, from the PvP hub that the town's PvP NPC opens, with the bag's sword equipped.
 public class LeagueTests
 {
-	[Fact]
-	public void TheLeagueShowsTheSeasonJoinsAndFightsARival()
+	// A new guest in the town, armed, at the PvP hub's league entrance.
+	static void enter()
 	{
 		World.Town();
 		World.EquipSword();
@@ -14,6 +14,12 @@ public class LeagueTests
 		World.RunUntil(() => Boot.Find("League UI/base/Schedule/Label (Start)") != null
 			&& World.Label("League UI/base/Schedule/Label (Start)") != "", 10f);
 		World.Tap("League UI/base/Btn Entrance");
+	}
+
+	[Fact]
+	public void TheLeagueShowsTheSeasonJoinsAndFightsARival()
+	{
+		enter();
 
 		// the ended season's result (LEAGUE_RESULT): the rank, then the reward; its OK ends it (LEAGUE_FINISH)
 		Assert.True(World.RunUntil(() => Boot.Find("UI Popup Shadow/League End/Label Rank") != null, 10f));
@@ -58,12 +64,7 @@ public class LeagueTests
 	[Fact]
 	public void TheDefenceUpgradeRaisesTheDefenceLevel()
 	{
-		World.Town();
-		World.EquipSword();
-		World.Tap("NPC/PvP");
-		World.RunUntil(() => Boot.Find("League UI/base/Schedule/Label (Start)") != null
-			&& World.Label("League UI/base/Schedule/Label (Start)") != "", 10f);
-		World.Tap("League UI/base/Btn Entrance");
+		enter();
 		World.RunUntil(() => Boot.Find("UI Popup Shadow/League End/Label Rank") != null, 10f);
 		World.Tap("UI Popup Shadow/Btn OK");
 		World.Tap("UI Popup Shadow/Btn OK");

@@ -98,8 +98,8 @@ public class TowerTests
 		Assert.True(World.RunUntil(() => LoadingManager.LevelIsTown && Boot.Find("NPC") != null, 60f));
 	}
 
-	[Fact]
-	public void InTheTrialTowerTheAutoBattleBeatsTheOwnerAndTheEndShowsTheResult()
+	// A new guest, armed, at the trial tower's first floor (Hashina's map, Ch32).
+	static void trialTowerFloor1()
 	{
 		World.Town();
 		World.EquipSword();
@@ -107,6 +107,12 @@ public class TowerTests
 		World.Tap("UI Map/Ch32");
 		World.RunUntil(() => Boot.Find("Floor UI/Floor 01/btn/label/Label (OwnerName)") != null, 10f);
 		World.Tap("Floor UI/Floor 01");
+	}
+
+	[Fact]
+	public void InTheTrialTowerTheAutoBattleBeatsTheOwnerAndTheEndShowsTheResult()
+	{
+		trialTowerFloor1();
 		World.RunUntil(() => Boot.Find("FloorInfo Popup/base/description Label/Right/Label (Rank2Name)") != null && World.Label("FloorInfo Popup/base/description Label/Right/Label (Rank2Name)") == "Guest9", 10f);
 		World.Tap("FloorInfo Popup/base/Btn Challenge");
 		World.Tap("Message Box UI(Clone)/Panel/Btn Yes2");
@@ -138,12 +144,7 @@ public class TowerTests
 	[Fact]
 	public void TheTrialTowersCashChallengeSpendsThreeCashAndStartsTheFloorsDirectZone()
 	{
-		World.Town();
-		World.EquipSword();
-		World.Tap("NPC/Hashina");
-		World.Tap("UI Map/Ch32");
-		World.RunUntil(() => Boot.Find("Floor UI/Floor 01/btn/label/Label (OwnerName)") != null, 10f);
-		World.Tap("Floor UI/Floor 01");
+		trialTowerFloor1();
 		World.RunUntil(() => World.Label("FloorInfo Popup/base/description Label/Right/Label (Rank2Name)") == "Guest9", 10f);
 		World.Tap("FloorInfo Popup/base/Btn Challenge");
 		World.Tap("Message Box UI(Clone)/Panel/Btn Retry");
