@@ -41,8 +41,16 @@ public class StageTests
 		GameObject boss = Boot.Find("Boss/Boss");
 		Collider wall = Boot.Find("Route 01/Wall_Root").GetComponent<Collider>();
 		World.RunUntil(() => UICamera.IsReachable(Boot.Find("Joystick")), 10f);
+		// The boss's first strike: its zoom has the camera set the player's move directions, which the
+		// zone's load took from the camera before it stood in place.
+		World.RunUntil(() => !player.GetComponent<PlayerHealth>().IsFullHP, 10f);
 		Program.Command("drag Joystick 35 -49 1");
 		Assert.True(player.position.z < 0.6f);
+		// A step back from the wall, behind the start spot, and up to the wall again over it.
+		Program.Command("drag Joystick -35 49 0.5");
+		Assert.True(player.position.z < -1.2f);
+		Program.Command("drag Joystick 35 -49 1");
+		Assert.True(player.position.z > -0.5f && player.position.z < 0.6f);
 		Assert.True(World.RunUntil(() =>
 		{
 			UICamera.Press(Boot.Find("btn X"), true);

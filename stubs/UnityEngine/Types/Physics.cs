@@ -5,7 +5,8 @@
 // CharacterController), sends OnTriggerEnter to both objects, and OnTriggerExit when they part; a
 // collider switched off and on again (or its object) since the last frame parts and meets anew.
 // A CharacterController's move stops at a solid collider that it would enter (Enters); IgnoreCollision
-// records a pair that neither sends triggers nor blocks.
+// records a pair that neither sends triggers nor blocks. A collider under an NGUI camera is a UI's touch
+// collider: in Unity the UI stands in a place of its own, where no body or query of the world meets it.
 using System;
 using System.Collections.Generic;
 
@@ -137,7 +138,7 @@ namespace UnityEngine
 			foreach (Object o in Object.FindObjectsOfType(typeof(Collider)))
 			{
 				Collider c = (Collider)o;
-				if (c.m_Enabled && (layerMask & (1 << c.gameObject.layer)) != 0)
+				if (c.m_Enabled && (layerMask & (1 << c.gameObject.layer)) != 0 && NGUITools.FindInParents<UICamera>(c.gameObject) == null)
 				{
 					result.Add(c);
 				}
