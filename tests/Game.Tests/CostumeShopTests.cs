@@ -33,7 +33,7 @@ public class CostumeShopTests
 		World.Tap("NPC/Costume Shop");
 		World.Tap("Tab Costume/tab_03");
 		World.Tap("Costume Shop UI(Clone)/UI Item/Item_01");
-		Assert.Equal(121100, UIManagerBase<CostumeShopUIManager>.Instance.m_CostumeshopEquipWindow.GetPreviewEquipData[CostumeShopUIManager.CostumeShopEquipTarget.BeautyHair].ItemCode);
+		Assert.Equal(121100, UIManagerBase<CostumeShopUIManager>.Instance.m_CostumeshopEquipWindow.GetPreviewEquipData[CostumeShopUIManager.CostumeShopEquipTarget.CostumeArmor].ItemCode);
 		Assert.NotNull(Boot.Find("Player UI/UIPlayer/armor/Bip01/p_pt_face/face"));
 		Assert.NotNull(Boot.Find("Player UI/UIPlayer/armor/Bip01/p_pt_hair/hair"));
 	}
