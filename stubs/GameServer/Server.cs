@@ -28,6 +28,7 @@
 // that of the entries without "when". An entry with "after": "cmd" answers likewise, once the
 // server has received that command (the state the player has reached); it may hold both.
 // "after": { "cmd": "cmd", "when": {...} } waits for a request of that command holding those values.
+// A zone's entry with "when" likewise answers only a login whose params hold those values.
 //
 // Typed values (in "data", "params" and inside them):
 //   { "byte": 0 }  { "short": 3 }  { "int": 5 }  { "long": 1500000000000 }  { "float": 1.5 }
@@ -647,7 +648,7 @@ namespace GameServer
 					{
 						zone = message.GetUtfString(SFSWire.ZONE);
 						record("login", zone, message.GetSFSObject(SFSWire.PARAMS) as SFSObject);
-						login(stream, zone, message.GetUtfString(SFSWire.USER));
+						login(stream, zone, message.GetUtfString(SFSWire.USER), message.GetSFSObject(SFSWire.PARAMS) as SFSObject);
 					}
 					else if (kind == SFSWire.LOGOUT)
 					{
@@ -752,10 +753,10 @@ namespace GameServer
 			return true;
 		}
 
-		private void login(Stream stream, string zone, string userName)
+		private void login(Stream stream, string zone, string userName, SFSObject request)
 		{
 			JsonElement? entry;
-			bool named = next(m_Zones, "zone", zone, out entry);
+			bool named = next(m_Zones, "zone", zone, out entry, request);
 			if (named && entry == null)
 			{
 				return;

@@ -84,6 +84,32 @@ public class AccountTests : IDisposable
 		Assert.Empty(received("login", null));
 	}
 
+	// ---- issue 41 (job 1): log out from the town's options, then in again ----
+
+	[Fact]
+	public void LoggedOutFromTheOptionsTheGuestLogsInAgainThroughTheAuthZoneAndTheGameZone()
+	{
+		World.Town();
+		World.RunUntil(() => false, 3f);
+		World.Tap("BtnOption");
+		World.Tap("Option Town/Town/Btn InputLogin");
+		World.Tap("Message Box UI(Clone)/Panel/Btn Yes");
+		Assert.True(World.RunUntil(() => global::Boot.Find("Btn Guest") != null, 20f));
+		int before = received("login", null).Length;
+
+		// The second auth login is answered as the auth zone's (its LOGIN_SERVER_INFO), so the game
+		// zone's login, the data check and the touch to start follow.
+		World.Tap("Btn Guest");
+		World.Tap("Message Box UI(Clone)/Panel/Btn Yes");
+		Assert.True(World.RunUntil(() => NonCreateSingleton<NetworkManager>.Instance.mLoginState == NetworkManager.LoginState.FinishedFilesLoad
+			&& global::Boot.Find("Btn Touch Screen") != null, 30f));
+		ServerRequest[] again = received("login", null).Skip(before).ToArray();
+		Assert.Equal(2, again.Length);
+		Assert.Equal(AuthConnector.AUTH_ZONE, again[0].Name);
+		Assert.NotEqual(AuthConnector.AUTH_ZONE, again[1].Name);
+		Assert.Equal(LoginManager.E_LoginType.Guest, NonCreateSingleton<LoginManager>.Instance.LoginType);
+	}
+
 	// ---- issue 6: the store purchase from the cash shop ----
 
 	// The boot scene with the game connection open (as NetworkManager opens it once the auth server
