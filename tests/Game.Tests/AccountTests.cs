@@ -108,6 +108,9 @@ public class AccountTests : IDisposable
 		Assert.Equal(AuthConnector.AUTH_ZONE, again[0].Name);
 		Assert.NotEqual(AuthConnector.AUTH_ZONE, again[1].Name);
 		Assert.Equal(LoginManager.E_LoginType.Guest, NonCreateSingleton<LoginManager>.Instance.LoginType);
+		// The touch to start, with the last character's data dropped at the title, lists the characters anew.
+		World.Tap("Btn Touch Screen");
+		Assert.True(World.RunUntil(() => World.Label("JobSelectPanel/1/Select/Name Label") == "Guest1", 30f));
 	}
 
 	// ---- issue 6: the store purchase from the cash shop ----
