@@ -104,6 +104,7 @@ public class TitleUIManager : UIManagerBase<TitleUIManager>
         // Started by name so it could be stopped by name; auto login follows after a 3 second
         // delay.
         StartCoroutine("login");
+        // The account's data of a login before (a logout's) is dropped.
         UpdateData();
     }
 
