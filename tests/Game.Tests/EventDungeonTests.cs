@@ -182,6 +182,8 @@ public class EventDungeonTests
 		Assert.True(World.RunUntil(() => UIManagerBase<PartyUIManager>.IsVisible && UICamera.IsReachable(global::Boot.Find("UI Party Base/base/inputChat/inputChatNormal")), 10f));
 		UICamera.Type(global::Boot.Find("UI Party Base/base/inputChat/inputChatNormal"), "hello\n");
 		Assert.True(World.RunUntil(() => World.Label("UI Party Base/base/chatList/list/0000/labelContext") == "hello", 10f));
+		// The window shows the line before the server has it (another thread).
+		Assert.True(World.RunUntil(() => Sent(Protocol.REQUEST_CHANNEL_CHAT_MSG) != null, 10f));
 		Assert.Equal("hello", Sent(Protocol.REQUEST_CHANNEL_CHAT_MSG).Params.GetUtfString("1"));
 		World.Tap("UI Party Base/base/scrollBarAnchor/scrollBar/btnExit");
 		Assert.True(World.RunUntil(() => !UIManagerBase<PartyUIManager>.IsVisible, 10f));
