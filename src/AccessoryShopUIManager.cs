@@ -307,11 +307,11 @@ public sealed class AccessoryShopUIManager : UIManagerBase<AccessoryShopUIManage
 		int count = 0;
 		waitTime = 0.25f;
 		// Pressing minus at a quantity of 1 or less wraps round to the largest affordable amount.
-		// The loop below takes one off, so with 1000 money and a total of 100 the amount goes
+		// The loop below takes one off, so with 1000 money and a price of 100 the amount goes
 		// 10+1=11, then 10.
 		if (mItemAmount <= 1 && sign <= 0)
 		{
-			mItemAmount = mPlayerMoney / mItemPriceResult;
+			mItemAmount = Mathf.Max(mPlayerMoney / mItemPrice, 1);
 			mItemAmount++;
 			m_shopItemsPurchaseWindow.UpdateData();
 		}
