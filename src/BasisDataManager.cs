@@ -49,7 +49,8 @@ public class BasisDataManager : MonoBehaviour
 
     void OnDestroy()
     {
-        instance = null;
+        if (instance == this)
+            instance = null;
         NetworkManager.LoadingEvent -= new NetworkManager.LoadingDelegate(readBasisData);
     }
 
