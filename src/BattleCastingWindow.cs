@@ -24,6 +24,7 @@ namespace Window
 		Transform	castingTF = null;
 		NGUITweenScale	tweenScale = null;
 		Vector3	vec	= Vector3.zero;
+		bool	showRequested = false;
 
 		public BattleCastingWindow( GameObject uiCasting ) : base()
 		{
@@ -47,6 +48,7 @@ namespace Window
 
 		public override void ShowWindow( bool show )
 		{
+			showRequested = show;
 			if( show ) {
 				uiCasting.SetActive( show );
 			} else {
@@ -54,6 +56,8 @@ namespace Window
 				if( tweenScale != null && tweenScale.enabled ) {
 					tweenScale.enabled = false;
 				}
+				vec.x = 0.01f;
+				castingTF.localScale = vec;
 				// Deactivation waits until the end of the frame.
 				BattleUIManager.Instance.StartCoroutine(waitForSetActiveFalse());
 			}
@@ -64,7 +68,9 @@ namespace Window
 		IEnumerator waitForSetActiveFalse()
 		{
 			yield return new WaitForEndOfFrame();
-			uiCasting.SetActive( false );
+			if( !showRequested ) {
+				uiCasting.SetActive( false );
+			}
 		}
 
 		public override void UpdateData ()
