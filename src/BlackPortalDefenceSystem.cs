@@ -71,12 +71,13 @@ public class BlackPortalDefenceSystem : NonCreateSingleton<BlackPortalDefenceSys
 
     public void EndSpawnEnemy()
     {
-        stopSpawnEnemy();
+        StopCoroutine("playerLifeObjectCheck");
         if (portalGroupList.Count > 0)
         {
             // 마지막 턴은 Collider를 Off, 모두 생성 했을시
             portalGroupList[0].m_PlayerLifeObject.GetComponent<Collider>().enabled = false;
         }
+        stopSpawnEnemy();
     }
 
     public Transform GetFirstTargetTF()
@@ -111,7 +112,8 @@ public class BlackPortalDefenceSystem : NonCreateSingleton<BlackPortalDefenceSys
         if (portalGroupList.Count > 0)
         {
             // The current portal must be stopped before its group is dropped from the list.
-            portalGroupList[0].PortalList[0].StopPortal(); // 포탈도 반드시 Stop
+            if (portalGroupList[0].PortalList.Count > 0)
+                portalGroupList[0].PortalList[0].StopPortal(); // 포탈도 반드시 Stop
             portalGroupList.RemoveAt(0);
         }
     }
@@ -126,6 +128,7 @@ public class BlackPortalDefenceSystem : NonCreateSingleton<BlackPortalDefenceSys
             // Any missing prefab, group or portal ends spawning for good instead of throwing.
             if (SpawnEnemyPrefabs == null || portalGroupList == null || SpawnEnemyPrefabs.childCount == 0 || portalGroupList.Count == 0 || portalGroupList[0].PortalList.Count == 0)
             {
+                StopCoroutine("playerLifeObjectCheck");
                 stopSpawnEnemy();
                 yield break; 
             }
