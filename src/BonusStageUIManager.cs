@@ -42,7 +42,7 @@ public sealed class BonusStageUIManager : MonoBehaviour
 	/// <summary>
 	/// Panels are found by name; both banners start hidden until shown.
 	/// </summary>
-	void Start()
+	void Awake()
 	{
 		UIPanel[] panels = GetComponentsInChildren<UIPanel>();
 		foreach (UIPanel panel in panels)
