@@ -397,7 +397,7 @@ public class BossAI : AI
 	
     protected void LookTarget( )
     {
-        if( myTransform != null && !enemyAttack.IsAttack && !enemyAttack.IsSkillActive )
+        if( myTransform != null && target != null && !enemyAttack.IsAttack && !enemyAttack.IsSkillActive )
         {
             // When backing off, the boss faces away from the target so that a forward move
             // increases distance.
