@@ -182,6 +182,7 @@ public sealed class BundlePatchManager : Singleton<BundlePatchManager>
 						{
 							yield return null;
 						}
+						time = 0f;
 						break;
 					}
 					progress = www.progress;
@@ -240,6 +241,10 @@ public sealed class BundlePatchManager : Singleton<BundlePatchManager>
 					{
 						yield return null;
 					}
+					continue;
+				}
+				if (!www.isDone)
+				{
 					continue;
 				}
 				loop = false;
