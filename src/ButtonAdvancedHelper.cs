@@ -54,11 +54,12 @@ public class ButtonAdvancedHelper
     {
         get
         {
-            return UIEventListener.Get(myGameObject).onClick;
+            return myGameObject ? UIEventListener.Get(myGameObject).onClick : null;
         }
         set
         {
-            UIEventListener.Get(myGameObject).onClick = value;
+            if (myGameObject)
+                UIEventListener.Get(myGameObject).onClick = value;
         }
     }
 
@@ -67,11 +68,12 @@ public class ButtonAdvancedHelper
     {
         get
         {
-            return UIEventListener.Get(myGameObject).onPress;
+            return myGameObject ? UIEventListener.Get(myGameObject).onPress : null;
         }
         set
         {
-            UIEventListener.Get(myGameObject).onPress = value;
+            if (myGameObject)
+                UIEventListener.Get(myGameObject).onPress = value;
         }
     }
 
