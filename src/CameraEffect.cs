@@ -67,7 +67,7 @@ public class CameraEffect : MonoBehaviour {
 	}
 
 	void playCameraShakeAni(float time, float power, float delay) {
-		stopCameraShakeAni();
+		stopCameraShakeAni(true);
 		// The coroutine is started by name so it can be stopped by the same name.
 		StartCoroutine("delayCameraShakeAni", Tuple.Create(time, power, delay));
 	}
@@ -108,9 +108,10 @@ public class CameraEffect : MonoBehaviour {
 	
 	// 카메라 위치 원상복구 (isStop : 코루틴을 여기서 중지 시킬것인가)
 	void stopCameraShakeAni(bool isStop=false) {	
-		playerFollowCamera.SetDefaultView();
+		if(playerFollowCamera != null) playerFollowCamera.SetDefaultView();
 		if(isStop) {
 			StopCoroutine("delayCameraShakeAni");
+			isCameraShake = false;
 		}
 	}
 
@@ -162,10 +163,11 @@ public class CameraEffect : MonoBehaviour {
 	}
 	
 	void stopCameraZoomInFout(bool isStop=false) {
-		playerFollowCamera.SetDefaultView();
+		if(playerFollowCamera != null) playerFollowCamera.SetDefaultView();
 		if(isStop) {
-			// Stops the shake coroutine by name, not the zoom coroutine.
-			StopCoroutine("delayCameraShakeAni");
+			// Stops the zoom coroutine by name.
+			StopCoroutine("delayCameraZoomInOutAni");
+			isCameraZoomInOut = false;
 		}
 	}
 
