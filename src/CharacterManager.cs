@@ -446,7 +446,7 @@ public class CharacterManager : UnityEngine.MonoBehaviour {
 			Transform tfArmor = armor.transform;
 			AnimationAndEffectSetting(tfArmor, fd.CharacterClass, null, layer, isUI, isIdle, fd, goPlayer);
 		} else {
-			CreateCharacter(player.tag, layer, isUI, isIdle, fd);
+			CreateCharacter(goPlayer, layer, isUI, isIdle, fd);
 		}
 	}
 	
@@ -1039,6 +1039,8 @@ public class CharacterManager : UnityEngine.MonoBehaviour {
 		// forearms.
 		if (createWeapon(out weapon, fd) && weaponType == E_ITEM_TYPE.Katar) {
 			weaponType = E_ITEM_TYPE.Claw;
+		} else if (weapon != null && weaponType == E_ITEM_TYPE.NONE) {
+			weaponType = JobSystem.BaseJob.GetJob(e_class).DefaultWeaponType;
 		}
 		createHelmet(out helmet, fd);
 		createMantle(out mantle, fd);
@@ -1738,7 +1740,7 @@ public class CharacterManager : UnityEngine.MonoBehaviour {
 				Constants.LogError("Hair 텍스처를 찾을 수 없습니다: " + hairName + " " + textureName);
 			}
 		}
-		objLinkSetting(tfTempArmor, hair.transform, "p_pt_hair");
+		objLinkSetting(tfTempArmor, hair != null ? hair.transform : null, "p_pt_hair");
 		return true;
 	}
 
