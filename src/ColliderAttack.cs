@@ -78,8 +78,8 @@ public class ColliderAttack : MonoBehaviour
     /// </summary>
     public int damageMaxCount = 3;
     /// <summary>
-    /// Enemies already hit by the current skill. Nothing in this class clears the list, so it keeps
-    /// growing for the life of the component.
+    /// Enemies already hit by the current skill. The list is cleared each time the object is
+    /// enabled.
     /// </summary>
     private List<EnemyObjectData> attackEnemyList = new List<EnemyObjectData>(); // 중복 탐색 제거
     public int damageCount;
@@ -121,6 +121,7 @@ public class ColliderAttack : MonoBehaviour
         // Hit counting restarts each time the object is enabled. prevColState is not reset,
         // because only Start sets it up.
         poundCnt = 0;
+        attackEnemyList.Clear();
     }
 
     bool prevColState;
