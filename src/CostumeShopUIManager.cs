@@ -438,6 +438,9 @@ public sealed class CostumeShopUIManager : UIManagerBase<CostumeShopUIManager>
 
 			mItemAmount += sign;
 
+			if (mItemAmount < 1)
+				mItemAmount = 1;
+
 			// Stepping up past 99 wraps to 1. Any other value above 99 is held at 99.
 			if(mItemAmount > 99)
 			{
