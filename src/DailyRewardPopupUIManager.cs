@@ -162,7 +162,7 @@ public sealed class DailyRewardPopupUIManager : UIManagerBase<DailyRewardPopupUI
 
     /// <summary>
     /// The tutorial advances first, then the reward callback runs, then the pop-up closes. onReward
-    /// is never cleared here, so it fires again on the next Okay unless another call replaces it.
+    /// is cleared before it runs, so it fires only once per ShowPopupFinal call.
     /// </summary>
     private void onClickedButtonOkay(GameObject go)
     {
@@ -173,7 +173,9 @@ public sealed class DailyRewardPopupUIManager : UIManagerBase<DailyRewardPopupUI
 
         if(onReward != null)
         {
-            onReward();
+            System.Action reward = onReward;
+            onReward = null;
+            reward();
         }
         ShowUI(false);
     }
