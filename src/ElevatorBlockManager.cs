@@ -46,13 +46,14 @@ public class ElevatorBlockManager : TargetAbleBase {
 	}
 
 	/// <summary>
-	/// Polled every frame until all groups count as defeated; a null entry is skipped but still
-	/// counts toward MonsterGroup.Count, so one null slot keeps the lift locked.
+	/// Polled every frame until all groups count as defeated; a null entry is skipped and
+	/// counts as a defeated group.
 	/// </summary>
 	IEnumerator MonsterDIeCheck(){
 		int enemyGroupCount = 0;
 		foreach(Transform tf in MonsterGroup){
 			if(tf == null){
+				enemyGroupCount++;
 				continue;
 			}
 
