@@ -820,9 +820,10 @@ public class EnemyAttack : MonoBehaviour
             eTime += Time.deltaTime;
             // On death during the wind-up, only the idle effect is destroyed before leaving.
             // attackCoroutineCheck and isSkillActive stay set.
-            if (ai.IsDie && effect)
+            if (ai.IsDie)
             {
-                Destroy(effect);
+                if (effect)
+                    Destroy(effect);
                 yield break;
             }
             yield return null;
