@@ -206,9 +206,15 @@ public class EnemyObjectData
 
                     foreach (string name in aiData.SkillList)
                     {
+                        // As in the enemy skill loop below, "0" entries and unknown ids are
+                        // skipped.
+                        if (name == "0")
+                            continue;
+
                         skill = StageDataManager.Instance.GetManageSkillData(name);
-                        // Unlike the enemy skill loop below, "0" entries and unknown ids are not
-                        // skipped, and skill is used without a null check.
+                        if (null == skill)
+                            continue;
+
                         bossAI.SkillNameList.Add(skill.SkillName);
                     }
 
