@@ -62,6 +62,7 @@ public class EnemySpawner : MonoBehaviour {
 		// Example: with a list of 3, calls spawn entries 0, 1, 2, then 0 again. An empty list
 		// throws here.
 		Transform tr = ((GameObject)Instantiate(SpawnMonsterList[index])).transform;
+		tr.gameObject.SetActive(true);
 		index++;
 		if(index >= SpawnMonsterList.Count) {
 			index = 0;
