@@ -361,9 +361,9 @@ public class FinalCharacterStatusData : BaseCharacterStatusData
 		MinATK = getTotalStatus(charStatus.BasicPhysicalDamage + eitem.MinATK, uitem.IncATK + passive.IncAtk + petSkill.IncATK, uitem.IncATKPer + passive.IncAtkPer + petSkill.IncATKPer + guildSkill.IncATKPer);
 		MaxATK = getTotalStatus(charStatus.BasicPhysicalDamage + eitem.MaxATK, uitem.IncATK + passive.IncAtk + petSkill.IncATK, uitem.IncATKPer + passive.IncAtkPer + petSkill.IncATKPer + guildSkill.IncATKPer);
 
-		// Unlike physical damage, this adds to the value already stored in charStatus, so calling
-		// it twice on the same object makes the magic damage larger each time.
-		charStatus.BasicMagicDamage = charStatus.BasicMagicDamage +  Mathf.RoundToInt(Intelligence * 6 + Dexterity / 2f + ((Intelligence + Dexterity) /5f));
+		// Like physical damage, this overwrites the value stored in charStatus, so calling it
+		// again on the same object gives the same magic damage.
+		charStatus.BasicMagicDamage = Mathf.RoundToInt(Intelligence * 6 + Dexterity / 2f + ((Intelligence + Dexterity) /5f));
 		// Magic attack uses the same attack bonuses as physical attack; there are no separate
 		// magic bonuses.
 		MinMATK = getTotalStatus(charStatus.BasicMagicDamage + eitem.MinMATK, uitem.IncATK + passive.IncAtk + petSkill.IncATK, uitem.IncATKPer + passive.IncAtkPer + petSkill.IncATKPer + guildSkill.IncATKPer);
