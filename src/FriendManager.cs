@@ -12,11 +12,11 @@ using Sfs2X.Entities;
 public class FriendManager : NonCreateSingleton<FriendManager>
 {
     /// <summary>
-    /// Only one pending callback is kept; a second request before the response arrives overwrites
-    /// the first, which is then never called.
+    /// Callbacks from requests made before the response arrives are combined, and each is called once.
     /// </summary>
     System.Action<List<DFriendInfo>> action = null;
     List<DFriendInfo> myFriendInfoList = null;
+    bool isRequesting = false;
 
     public void Reset()
     {
@@ -29,14 +29,17 @@ public class FriendManager : NonCreateSingleton<FriendManager>
 
     public void GetMyFriendInfoList(System.Action<List<DFriendInfo>> action)
     {
-        this.action = action;
+        this.action += action;
+
+        if (isRequesting)
+            return;
 
         if (null == myFriendInfoList)
         {
-            // The empty list is created before sending, so a repeat call while the request is in
-            // flight takes the cached branch and gets an empty copy.
+            // The empty list is created before sending and is filled by the response.
             myFriendInfoList = new List<DFriendInfo>();
 
+            isRequesting = true;
             FRIEND_LIST.Send(onResponseFriendList);
         }
         else
@@ -82,6 +85,8 @@ public class FriendManager : NonCreateSingleton<FriendManager>
 
     void onResponseFriendList(bool isSuccess, SFSObject sfsObject, ResultCode rCode)
     {
+        isRequesting = false;
+
         if (isSuccess)
         {
             // A missing key "1" counts as an empty friend list, and the callback still fires.
@@ -101,9 +106,11 @@ public class FriendManager : NonCreateSingleton<FriendManager>
         }
         else
         {
-            // On failure the list stays empty but non-null, so later calls return an empty cache
-            // without retrying.
+            // On failure the pending callbacks get an empty list and the cache is cleared, so the
+            // next call asks the server again.
             GlobalMessageBox.Show(rCode.Message);
+            sendMyFriendListData();
+            myFriendInfoList = null;
         }
     }
 
