@@ -293,7 +293,7 @@ public sealed class FriendUIManager : UIManagerBase<FriendUIManager>
         // brings it back to 3.
         if (mItemAmount <= 1 && sign <= 0)
         {
-            mItemAmount = mPlayerMoney / mItemPriceResult;
+            mItemAmount = Mathf.Max(mPlayerMoney / mItemPriceResult, 1);
             mItemAmount++;
             m_shopItemsPurchaseWindow.UpdateData();
         }
