@@ -69,9 +69,10 @@ public class HashinaGateManager : MonoBehaviour {
 		int cnt = 0;
 
 		foreach(Transform tf in MonsterGroup) {
-			// Entries left null in the inspector are skipped but still count in
-			// MonsterGroup.Count, so the check at the end can never pass while one is null.
+			// Entries left null in the inspector are skipped and counted as cleared, so they do
+			// not hold back the check at the end.
 			if(tf==null) {
+				cnt++;
 				continue;
 			}
 
