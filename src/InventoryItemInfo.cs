@@ -523,7 +523,11 @@ public class InventoryItemInfo : MonoBehaviour
         }
         else if (UIManagerBase<WeaponShopUIManager>.Instance == null || !UIManagerBase<WeaponShopUIManager>.Instance.m_WeaponShopInchantWindow.IsShow)
         {
-            IsShowPrice = false;
+            itemUIObject.PriceGO.SetActive(false);
+            if (itemUIObject.PriceLabel != null)
+            {
+                itemUIObject.PriceLabel.gameObject.SetActive(false);
+            }
         }
     }
 
@@ -687,6 +691,7 @@ public class InventoryItemInfo : MonoBehaviour
                 {
                     if (isShowPrice)
                     {
+                        IsShowPrice = true;
                         // 뽑기 가격 오버라이딩
                         if (itemBuyType != ItemEnum.E_ITEM_PRICE_TYPE.NONE && (item.E_ItemPriceType & itemBuyType) != ItemEnum.E_ITEM_PRICE_TYPE.NONE)
                         {
@@ -696,7 +701,6 @@ public class InventoryItemInfo : MonoBehaviour
                         {
                             setPriceType(item, item.E_ItemPriceType);
                         }
-                        IsShowPrice = true;
                     }
                     else
                     {
