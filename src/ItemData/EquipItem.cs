@@ -48,8 +48,7 @@ namespace ItemData
 		/// </summary>
 		public EquipItem(EquipItem item)
 		{
-			// SetThis copies the base fields; the shop flags are not among them, so the copy keeps
-			// the default 0 for each.
+			// SetThis copies the base fields, the shop flags among them.
 			SetThis(item);
 			
 			m_CON = item.m_CON;

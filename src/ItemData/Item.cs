@@ -319,6 +319,15 @@ namespace ItemData
             Enhance = item.Enhance;
             CashDCBuyCost = item.CashDCBuyCost;
             HonorBuyCost = item.HonorBuyCost;
+            IsWeaponShop = item.IsWeaponShop;
+            IsArmorShop = item.IsArmorShop;
+            IsCostumeShop = item.IsCostumeShop;
+            IsAccessoryShop = item.IsAccessoryShop;
+            IsUsableShop = item.IsUsableShop;
+            IsBuddyShop = item.IsBuddyShop;
+            IsCashShop = item.IsCashShop;
+            IsPetShop = item.IsPetShop;
+            IsHonorShop = item.IsHonorShop;
         }
 	}
 }
