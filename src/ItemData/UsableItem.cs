@@ -510,7 +510,7 @@ public class UsableItem : Item
 						}
 
 						// League scaling follows the player's league state, not the companion's.
-						cPlayerAI.mPlayerHealth.AdjustCurrentHealth((cPlayerHealth.IsLeaguePVP)?(HealHP * pPvp_hp_rate):HealHP);
+						cPlayerAI.mPlayerHealth.AdjustCurrentHealth((cPlayerHealth != null && cPlayerHealth.IsLeaguePVP)?(HealHP * pPvp_hp_rate):HealHP);
 						TargetPlayer = true;
 					}
 					if (this.HealHPPer != 0)
