@@ -686,15 +686,15 @@ public class ItemDataManager : MonoBehaviour
 				}
 			}
 
-			// Unlike the face sort, two items that are both of the player's class return -1 both
-			// ways, so their relative order is not defined.
+			// Like the face sort, items of the player's own class sort ahead of Common ones; within
+			// the same class the order is NeedLevel, then number.
 			list.Sort((a, b) =>
 			{
-				if (a.E_Class == (Constants.ItemEnum.E_ITEM_CLASS)ChainComboManager.Instance.e_Class)
+				if (a.E_Class != b.E_Class && a.E_Class == (Constants.ItemEnum.E_ITEM_CLASS)ChainComboManager.Instance.e_Class)
 				{
 					return -1;
 				}
-				else if (b.E_Class == (Constants.ItemEnum.E_ITEM_CLASS)ChainComboManager.Instance.e_Class)
+				else if (a.E_Class != b.E_Class && b.E_Class == (Constants.ItemEnum.E_ITEM_CLASS)ChainComboManager.Instance.e_Class)
 				{
 					return 1;
 				}
