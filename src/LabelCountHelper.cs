@@ -210,7 +210,7 @@ public class LabelCountHelper : MonoBehaviour
                             label.text = updateTime + StrFormat;
                             break;
                         case E_TextFormat.Format:
-                            string countString = string.IsNullOrEmpty(StrStringFormat) ? updateCount.ToString() : updateCount.ToString(StrStringFormat);
+                            string countString = string.IsNullOrEmpty(StrStringFormat) ? updateTime.ToString() : updateTime.ToString(StrStringFormat);
                             label.text = string.IsNullOrEmpty(StrFormat) ? countString : string.Format(StrFormat, countString);
                             break;
                     }
@@ -233,7 +233,7 @@ public class LabelCountHelper : MonoBehaviour
             }
             else
             {
-                return IsRealTime ? Time.realtimeSinceStartup : Time.deltaTime;
+                return IsRealTime ? Time.realtimeSinceStartup : Time.time;
             }
         }
     }
