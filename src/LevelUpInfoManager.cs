@@ -157,6 +157,7 @@ public sealed class LevelUpInfoManager : UIManagerBase<LevelUpInfoManager>
             yield return null;
 
         goUnLock.SetActive(true);
+        skillSprite.gameObject.SetActive(true);
 
         var aniName = "Level Up Unlock Skill";
 
@@ -207,6 +208,8 @@ public sealed class LevelUpInfoManager : UIManagerBase<LevelUpInfoManager>
             yield return null;
 
         string aniName = "Level Up Unlock Skill";
+
+        goUnLock.SetActive(true);
 
         unlockLabel.text = NGUILocalization.instance.Get(E_LocalizeKey.A150);
 
