@@ -328,8 +328,8 @@ public class MissionWaitUIManager : UIManagerBase<MissionWaitUIManager>
 		// 연맹
 		else if ( LeagueUIManager.IsVisible )
 		{
-			// Closes MissionUIManager even though the League screen is the visible one.
-			MissionUIManager.Instance.HideUI( true, true );
+			// Closes the League screen, which is the visible one.
+			LeagueUIManager.ShowUI( false );
 			sendProtocol();
 		}
 
