@@ -163,15 +163,21 @@ public partial class MultiDungeonManager : NonCreateSingleton<MultiDungeonManage
 			if(isPlayer == true)
 			{
 				Transform playerTrans = GetPlayerAndMultiTransform(index);
-				PlayerAnimation playerAni = playerTrans.GetComponent<PlayerAnimation>();
-				playerAni.IsStun = true;
+				if(playerTrans != null)
+				{
+					PlayerAnimation playerAni = playerTrans.GetComponent<PlayerAnimation>();
+					playerAni.IsStun = true;
+				}
 			}
 			else 
 			{
 				// Monster indices are sent as ints but the monster list is keyed by short.
 				Transform monsterTrans = GetMonsterIndexMonsterList((short)index);
-				AI monsterAI = monsterTrans.GetComponent<AI> ();
-				monsterAI.IsStun = true;
+				if(monsterTrans != null)
+				{
+					AI monsterAI = monsterTrans.GetComponent<AI> ();
+					monsterAI.IsStun = true;
+				}
 			}
 		}
 		else if(skillType == Constants.PetTypeEnum.PetSkillType.CHAR_BEATK_MCOUNT)
