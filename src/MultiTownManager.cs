@@ -1033,11 +1033,12 @@ public class MultiTownManager : NonCreateSingleton<MultiTownManager>
 
         float dirY = sfsobject.GetFloat("3");
         int skillNumber = sfsobject.GetInt("4");
-        float speed = sfsobject.GetFloat("5");
-        float exposureTime = sfsobject.GetFloat("6");
+        float speed = sfsobject.ContainsKey("5") ? sfsobject.GetFloat("5") : 0f;
+        float exposureTime = sfsobject.ContainsKey("6") ? sfsobject.GetFloat("6") : 0f;
 
         float valueY = 0;
-        valueY = sfsobject.GetFloat("7");
+        if (sfsobject.ContainsKey("7"))
+            valueY = sfsobject.GetFloat("7");
 
         data.mMulti.OnSkillAttackEvent(dirY, speed, valueY, exposureTime, skillNumber);
     }
@@ -1054,11 +1055,12 @@ public class MultiTownManager : NonCreateSingleton<MultiTownManager>
         byte attackKey = sfsobject.GetByte("4");
         byte ComboIndex = sfsobject.GetByte("5");
         byte ComboNumber = sfsobject.GetByte("6");
-        float speed = sfsobject.GetFloat("7");
-        float exposureTime = sfsobject.GetFloat("8");
+        float speed = sfsobject.ContainsKey("7") ? sfsobject.GetFloat("7") : 0f;
+        float exposureTime = sfsobject.ContainsKey("8") ? sfsobject.GetFloat("8") : 0f;
         
         float valueY = 0;
-        valueY = sfsobject.GetFloat("9");
+        if (sfsobject.ContainsKey("9"))
+            valueY = sfsobject.GetFloat("9");
 
         data.mMulti.OnChainComboAttakEvent(dirY, speed, valueY, exposureTime, attackKey, ComboIndex, ComboNumber);
     }
