@@ -506,7 +506,7 @@ public class NormalAI : AI
                         {
 							PlayerHealth targetPlayerH = target.GetComponent<PlayerHealth>();
 
-                            if (targetPlayerH.IsDie)
+                            if (targetPlayerH != null && targetPlayerH.IsDie)
                             {
                                 state = State.Search;
                                 return;
