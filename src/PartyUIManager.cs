@@ -140,7 +140,7 @@ public sealed class PartyUIManager : UIManagerBase<PartyUIManager>
 	{
 		m_partyChatWindow.ShowWindow (false);
 
-		while(m_partyChatWindow.IsFinishedAniClosing) 
+		while(!m_partyChatWindow.IsFinishedAniClosing) 
 		yield return null;
 
 		// The whole UI is hidden only after the chat window has been told to close and the wait
