@@ -747,8 +747,8 @@ public class PetAI : MonoBehaviour
 					if (targetStatus != null)
 					{
 						targetStatus.m_PetData = petData;
-						if (NonCreateSingleton<MultiDungeonManager>.Instance.IsDungeonPlaying
-							&& NonCreateSingleton<MultiDungeonManager>.Instance.DGType == MultiDungeonManager.DungeonType.PvP)
+						if (!NonCreateSingleton<MultiDungeonManager>.Instance.IsDungeonPlaying
+							&& NonCreateSingleton<MultiDungeonManager>.Instance.DGType != MultiDungeonManager.DungeonType.PvP)
                         {
                             targetStatus.ReadStatus(false, false);
                         }
@@ -760,8 +760,8 @@ public class PetAI : MonoBehaviour
 					if (targetStatus != null && targetFriendData != null)
 					{
 						targetStatus.m_PetData = petData;
-						if (NonCreateSingleton<MultiDungeonManager>.Instance.IsDungeonPlaying
-							&& NonCreateSingleton<MultiDungeonManager>.Instance.DGType == MultiDungeonManager.DungeonType.PvP)
+						if (!NonCreateSingleton<MultiDungeonManager>.Instance.IsDungeonPlaying
+							&& NonCreateSingleton<MultiDungeonManager>.Instance.DGType != MultiDungeonManager.DungeonType.PvP)
 						{
                             targetStatus.ReadStatusFriend(targetFriendData, false);
 						}
