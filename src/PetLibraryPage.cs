@@ -425,9 +425,8 @@ public class PetLibraryPage : MonoBehaviour
 		if (isSuccess) 
 		{
 			int resultCash = sfsObject.GetInt("1");
-			// Gain is old cash minus new total; e.g. 100 before and 150 returned gives -50, so the
-			// sign runs opposite to the gain shown.
-			int cash = SaveDataManager.Instance.SaveData.Cash - resultCash;
+			// Gain is new total minus old cash; e.g. 100 before and 150 returned gives 50.
+			int cash = resultCash - SaveDataManager.Instance.SaveData.Cash;
 			SaveDataManager.Instance.SaveData.Cash = resultCash;
 
 			GlobalMessageBox.Show(cash + Constants.Localize.GetText(E_LocalizeKey.A352), NGUILocalization.instance.Get(E_LocalizeKey.A23));
