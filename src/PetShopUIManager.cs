@@ -355,9 +355,9 @@ public sealed class PetShopUIManager : UIManagerBase<PetShopUIManager>
         // total 300 gives 3, then 4, and the loop shows 3.
         if(mItemAmount <= 1 && sign <= 0)
         {
-            // This divides by the current total price, not the unit price. A total of zero throws
-            // DivideByZeroException.
-            mItemAmount = mPlayerMoney / mItemPriceResult;
+            // This divides by the unit price. The result is kept at 1 or more, so the amount never
+            // drops below 1.
+            mItemAmount = Math.Max(1, mPlayerMoney / mItemPrice);
             mItemAmount++;
             m_shopItemsPurchaseWindow.UpdateData();
         }
