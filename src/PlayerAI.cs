@@ -356,7 +356,8 @@ public class PlayerAI : TargetAbleBase
             target = home;
             controller.enabled = true;
             StartCoroutine("WaitForReset");
-            // This subscribes on every non-town load, and no unsubscription is present.
+            // This subscribes once per non-town load, replacing any earlier subscription.
+            LoadingManager.OnLoadingEnd -= checkPlayerHP;
             LoadingManager.OnLoadingEnd += checkPlayerHP;
 
             if (!isWorldBoss)
@@ -372,6 +373,8 @@ public class PlayerAI : TargetAbleBase
 
     void OnDestroy()
     {
+        LoadingManager.OnLoadingEnd -= checkPlayerHP;
+
         if (UIManagerBase<BattleUIManager>.Instance && UIManagerBase<BattleUIManager>.Instance.m_BattleAccompanyWindow.IsShow)
         {
             UIManagerBase<BattleUIManager>.Instance.m_BattleAccompanyWindow.mPlayerAI = null;
