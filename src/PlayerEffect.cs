@@ -369,6 +369,7 @@ public class PlayerEffect : MonoBehaviour
             // origin before replaying.
             if (acv_07 == null || effectName != acv_07.name)
             {
+                tf.parent = ArmorTF;
                 tf.localPosition = Vector3.zero;
                 tf.localRotation = Quaternion.identity;
             }
