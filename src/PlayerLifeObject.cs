@@ -297,7 +297,7 @@ public class PlayerLifeObject : DamageAbleObjectBase
 		{
 			playDamageDefence();
 		}
-		else
+		else if( null != ani)
 		{
 			ani.Stop();
 			if( ani["Dmg"] != null)
@@ -327,6 +327,8 @@ public class PlayerLifeObject : DamageAbleObjectBase
     {      
         // Example: 30 of 120 HP gives 0.25, so the bar becomes a quarter of its full width. The
         // height is kept as it is.
+        if (null == tk2dHpBarSprite)
+            return;
         float persentage = (float)CurHitPoint / (float)maxHitPoint;
         if (persentage < 0)
         {
