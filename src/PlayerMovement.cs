@@ -130,9 +130,9 @@ public class PlayerMovement : MonoBehaviour
         {
             moveAble = false;
 
-            // comboAnimation is dereferenced without a null check, while skillAnimation is checked
-            // on the line above. This branch assumes a ChainComboAnimation is present.
-            if((comboAnimation.CurrentKey != null && comboAnimation.CurrentKey.IsRotAble) || skillAnimation.IsRotAble)
+            // comboAnimation and skillAnimation are checked for null here as on the line above, so
+            // this branch also works without either component.
+            if((comboAnimation && comboAnimation.CurrentKey != null && comboAnimation.CurrentKey.IsRotAble) || (skillAnimation && skillAnimation.IsRotAble))
                 setTargetDir();
             else
                 targetDirection = Vector3.zero;
@@ -219,9 +219,9 @@ public class PlayerMovement : MonoBehaviour
             verticalSpeed = 0f;
         else
         {
-            // Gravity is integrated with Time.fixedDeltaTime although this runs from Update, so
-            // the fall speed gained per second depends on the frame rate.
-            verticalSpeed -= gravity * mass * Time.fixedDeltaTime;
+            // Gravity is integrated with Time.deltaTime since this runs from Update, so the fall
+            // speed gained per second does not depend on the frame rate.
+            verticalSpeed -= gravity * mass * Time.deltaTime;
             // Fall speed is clamped at -gravity * mass, which is -98.1 with the defaults. The
             // character falls about 98 units per second at most.
             if (verticalSpeed < -gravity * mass)
