@@ -95,13 +95,12 @@ public class PresentInfo : DraggableHelperNamespace.BaseDraggableBar
 		// The gift name is expected as "title:description". RemoveEmptyEntries drops empty parts,
 		// so "a::b" still gives two entries.
 		string[] names = data.name.Split( separator, System.StringSplitOptions.RemoveEmptyEntries );
-		// This runs when there are one or two parts. With a single part, names[1] throws, and with
-		// zero parts (empty name), names[0] throws. With three or more parts the labels keep their
-		// previous text.
+		// This runs when there are zero, one or two parts; a missing part leaves its label empty.
+		// With three or more parts the labels keep their previous text.
 		if( names.Length <= 2 )
 		{
-			labelName.text = names[0]; labelName.maxLineCount = 1;
-			labelDescription.text = names[1];
+			labelName.text = names.Length > 0 ? names[0] : string.Empty; labelName.maxLineCount = 1;
+			labelDescription.text = names.Length > 1 ? names[1] : string.Empty;
 		}
 
 		// When etype is 1, no due date is shown. Every other event type shows the remaining time
