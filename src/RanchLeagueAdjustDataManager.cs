@@ -181,7 +181,7 @@ public class LeagueDataManager : MonoBehaviour
 			}
 			catch (System.Exception e)
 			{
-				Constants.LogError("Data Error: ", node1["LevelRange"].InnerText);
+				Constants.LogError("Data Error: ", node1["LevelRange"] != null ? node1["LevelRange"].InnerText : node1.OuterXml);
 				Constants.LogError(e.Message);
 				Constants.LogError(e.StackTrace);
 			}
@@ -232,7 +232,7 @@ public class LeagueDataManager : MonoBehaviour
 			}
 			catch (System.Exception e)
 			{
-				Constants.LogError("Data Error: ", node1["LeagueNum"].InnerText);
+				Constants.LogError("Data Error: ", node1["LeagueNum"] != null ? node1["LeagueNum"].InnerText : node1.OuterXml);
 				Constants.LogError(e.Message);
 				Constants.LogError(e.StackTrace);
 			}
