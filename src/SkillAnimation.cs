@@ -611,6 +611,7 @@ public class SkillAnimation : MonoBehaviour
     public void ResetSkillActive()
     {
         StopCoroutine("SkillActiveCheck");
+        skillActiveTime = 0f;
 
         // Runs the same end-of-skill step as a normal finish, so a pause from Acv_07 is always
         // lifted.
@@ -1021,8 +1022,8 @@ public class SkillAnimation : MonoBehaviour
         {
             if (skillActiveTime >= activeTime)
             {
-                // The timer field is reset before the next use. ResetSkillActive does not reset
-                // it, so a cancelled skill leaves its elapsed time to count toward the next one.
+                // The timer field is reset before the next use. ResetSkillActive resets it as
+                // well, so a cancelled skill's elapsed time does not count toward the next one.
                 skillActiveTime = 0f;
 
                 break;
