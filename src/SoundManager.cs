@@ -184,6 +184,7 @@ public class SoundManager :MonoBehaviour
 	private Dictionary<string,AudioClip> voiceDic = new Dictionary<string, AudioClip>();
 	private Dictionary<GameObject, ManagedEffectSound> manageSoundDic = new Dictionary<GameObject, ManagedEffectSound>();
 	private string playedBGMName = string.Empty;
+	private bool playedBGMNative = false;
 	public void PlayVoice(string soundName)
 	{
 		if(isMuteEffect == true)
@@ -212,6 +213,7 @@ public class SoundManager :MonoBehaviour
 		// The name is recorded before the mute check, so unmuting later plays the most recent
 		// request even if it arrived while muted.
 		playedBGMName = soundName;
+		playedBGMNative = false;
 		
 		if(isMuteBGM == true)
 			return;
@@ -236,6 +238,7 @@ public class SoundManager :MonoBehaviour
 	public void PlayBgmNative(string soundName)
 	{
 		playedBGMName = soundName;
+		playedBGMNative = true;
 
 		if(isMuteBGM == true)
 			return;
@@ -351,7 +354,10 @@ public class SoundManager :MonoBehaviour
 		}
 		else
 		{
-			PlayBgm(playedBGMName);
+			if(playedBGMNative)
+				PlayBgmNative(playedBGMName);
+			else
+				PlayBgm(playedBGMName);
 		}
 	}
 	
