@@ -430,9 +430,11 @@ public class TagMatchUIManager : UIManagerBase<TagMatchUIManager>
 					ActionPointManager.Instance.ActionPointTime = sfsObject.GetLong("7");
 				}
 				message = Constants.Localize.GetText(Constants.Localize.E_LocalizeKey.A1264);
-				// The win achievement is counted on the first-side path even for a draw; the loss
-				// achievement is counted only on WINDEFEAT.
-				AchievementManager.Instance.UpdateAchievement(Constants.AchievementEnum.E_CompletionCategory.PVP_WIN);
+				// The win achievement, like the loss achievement, is counted only on WINDEFEAT.
+				if (mResultCode == ResultCode.RESULT_PVP_WINDEFEAT)
+				{
+					AchievementManager.Instance.UpdateAchievement(Constants.AchievementEnum.E_CompletionCategory.PVP_WIN);
+				}
 			}
 			else if (sfsObject.ContainsKey("8"))
 			{
