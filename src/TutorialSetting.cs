@@ -17,6 +17,7 @@ public class TutorialSetting : MonoBehaviour {
 	/// it is never incremented here.
 	/// </summary>
 	int count;
+	GameObject targetGO;
 
 	public enum E_UIList
 	{
@@ -86,11 +87,14 @@ public class TutorialSetting : MonoBehaviour {
 			}
 		}
 
-		// Every page starts hidden so only the page NextPage activates is visible; a null page
-		// here throws, while NextPage itself tolerates null pages.
+		// Every page starts hidden so only the page NextPage activates is visible; null pages
+		// are skipped here, as in NextPage.
 		foreach (TutorialObject t in PageList)
 		{
-			t.page.SetActive(false);
+			if (t.page)
+			{
+				t.page.SetActive(false);
+			}
 		}
 		NextPage();
 	}
@@ -103,13 +107,23 @@ public class TutorialSetting : MonoBehaviour {
 		if( PageList.Count > index)
 		{
 			TutorialObject t = PageList[index];
-			// Cancels a pending timer from the previous page so it cannot skip the page being
-			// shown now.
+			// Cancels a pending timer or dialog check from the previous page so it cannot skip
+			// the page being shown now.
 			StopCoroutine("AutoNextDelay");
+			StopCoroutine("DialogCheck");
 			if( index - 1 >= 0 && PageList[index-1].page)
 			{
 				PageList[index-1].page.SetActive(false);
 			}
+			if( index - 1 >= 0 && PageList[index-1].Collider)
+			{
+				UIEventListener.Get(PageList[index-1].Collider).onClick -= nextPage;
+			}
+			if (targetGO)
+			{
+				UIEventListener.Get(targetGO).onClick -= nextPage;
+			}
+			targetGO = null;
 			// Incremented before any handler is attached, so nextPage and EventMethod lookups use
 			// index - 1 for this page.
 			index++;
@@ -293,6 +307,7 @@ public class TutorialSetting : MonoBehaviour {
 			StartCoroutine(RetryFindPath(path, baseTF, baseTF));
 			return;
 		}
+		targetGO = tf.gameObject;
 		UIEventListener.Get(tf.gameObject).onClick += nextPage;
 	}
 
