@@ -50,6 +50,7 @@ public class WebViewTerms : MonoBehaviour
 			);
 		}
 
+		setCamera(true);
 		cameraList.Clear();
 
 		// Only cameras enabled at this moment are recorded, so setCamera restores just those and
