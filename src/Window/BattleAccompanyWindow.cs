@@ -107,11 +107,12 @@ namespace Window {
 				} else {
 					mFriendData = playerAI.GetComponent<FriendData>();
 				}
-				// A null companion hides the window. A non-null one either refreshes an open
-				// window or opens it, and opening also rebinds the bars and labels.
+				// A null companion hides the window. A non-null one rebinds the bars and labels,
+				// opening the window if needed and refreshing it if already open.
 				var isOk = playerAI != null;
 				if(isOk) {
 					if(IsShow) {
+						ShowWindow(true);
 						UpdateData();
 					} else {
 						ShowWindow(true);
