@@ -25,6 +25,7 @@ namespace Window
             this.uiBoss = uiBoss;
             this.tfHPBar = uiBoss.transform.FindChild("HPBar");
             this.tfHpBarBack = uiBoss.transform.FindChild("HPBar2");
+            this.goHPBar = tfHPBar.gameObject;
             this.spriteHP = tfHPBar.GetComponent<UISprite>();
             this.spriteHPBack = tfHpBarBack.GetComponent<UISprite>();
             this.texBossImage = uiBoss.transform.FindChild("BossImage").GetComponent<UITexture>();

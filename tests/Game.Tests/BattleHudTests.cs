@@ -91,10 +91,12 @@ public class BattleHudTests
 		EnemyHealth health = boss.GetComponent<EnemyHealth>();
 		Assert.True(boss.GetComponent<AI>() is BossAI);
 
-		// Its name and its one line of health on the boss bar, which shrinks with each hit.
+		// Its name and its one line of health on the boss bar, which shows from the first hit (an
+		// empty top line is hidden) and shrinks with each hit.
 		Assert.True(World.RunUntil(() => World.Label("BossPanel/Boss Name Label") == "Boss", 5f));
-		Transform bar = Boot.Find("BossPanel/HPBar").transform;
 		Assert.True(World.RunUntil(() => health.CurrentHPPer < 1f && health.CurrentHPPer > 0f, 20f));
+		Assert.True(World.RunUntil(() => Boot.Find("BossPanel/HPBar") != null, 5f));
+		Transform bar = Boot.Find("BossPanel/HPBar").transform;
 		Assert.True(World.RunUntil(() => Mathf.Abs(bar.localScale.x - health.CurrentHPPer) < 0.01f, 5f));
 
 		// The wall across the way stands while it lives.
