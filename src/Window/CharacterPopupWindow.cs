@@ -117,6 +117,11 @@ namespace Window
             if (show)
             {
                 UpdatePopup();
+
+                if (!uiPopup.activeSelf)
+                {
+                    return;
+                }
             }
             else
             {
