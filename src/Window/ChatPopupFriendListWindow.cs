@@ -25,6 +25,8 @@ namespace Window
 
         private int curPage = 1;
         private int maxPage = 1;
+        // Page the response being handled was requested for.
+        private int responsePage = 1;
 
         public enum E_FriendListMode
         {
@@ -152,12 +154,14 @@ namespace Window
                     // Friend list sends only the page number; the guild request puts a byte 0
                     // under "1" and the page under "2".
                     dataObject.PutInt("1", curPage);
-                    Protocol.FRIEND_LIST.Send(onResponseFriendList, dataObject);
+                    int friendPage = curPage;
+                    Protocol.FRIEND_LIST.Send((s, o, r) => { responsePage = friendPage; onResponseFriendList(s, o, r); }, dataObject);
                     break;
                 case E_FriendListMode.Guild:
                     dataObject.PutByte("1", (byte)0);
                     dataObject.PutInt("2", curPage);
-                    Protocol.GUILD_MY.Send(reqGuildMyInfo, dataObject);
+                    int guildPage = curPage;
+                    Protocol.GUILD_MY.Send((s, o, r) => { responsePage = guildPage; reqGuildMyInfo(s, o, r); }, dataObject);
                     break;
             }
         }
@@ -183,7 +187,7 @@ namespace Window
             // A page that is already cached means a duplicate or late response; the window shows a
             // message and closes rather than adding the key twice, which Dictionary.Add would
             // throw on.
-            if(friendInfoDic.ContainsKey(curPage))
+            if(friendInfoDic.ContainsKey(responsePage))
             {
                 GlobalMessageBox.Show(Localize.E_LocalizeKey.A60, Localize.E_LocalizeKey.A23);
                 ShowWindow(false);
@@ -212,8 +216,9 @@ namespace Window
 
                 // Stored only on success, so a failed guild request leaves the page uncached and
                 // closes the window instead.
-                friendInfoDic.Add(curPage, list);
-                UpdateData();
+                friendInfoDic.Add(responsePage, list);
+                if (responsePage == curPage)
+                    UpdateData();
             }
             else
             {
@@ -238,7 +243,7 @@ namespace Window
         /// </summary>
         void onResponseFriendList(bool isSuccess, SFSObject sfsObject, ResultCode rCode)
         {
-            if(friendInfoDic.ContainsKey(curPage))
+            if(friendInfoDic.ContainsKey(responsePage))
             {
                 GlobalMessageBox.Show(Localize.E_LocalizeKey.A60, Localize.E_LocalizeKey.A23);
                 ShowWindow(false);
@@ -270,8 +275,9 @@ namespace Window
 
             // Unlike the guild path, a failure still caches an empty list for this page, so the
             // window stays open and paging back does not retry it.
-            friendInfoDic.Add(curPage, list);
-            UpdateData();
+            friendInfoDic.Add(responsePage, list);
+            if (responsePage == curPage)
+                UpdateData();
         }
     }
 }
