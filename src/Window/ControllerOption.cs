@@ -101,6 +101,15 @@ namespace Window
 		public override void ShowWindow(bool show)
 		{
 			this.uiObject.SetActive(show);
+			if (show)
+			{
+				this.btnOK.SetActive(false);
+				this.btnYes.SetActive(true);
+				this.btnNo.SetActive(true);
+
+				this.labelTypeATitle.text = NGUILocalization.instance.Get (Constants.Localize.E_LocalizeKey.A517);
+				this.labelTypeBTitle.text = NGUILocalization.instance.Get (Constants.Localize.E_LocalizeKey.A520);
+			}
 			base.ShowWindow(show);
 		}
 
