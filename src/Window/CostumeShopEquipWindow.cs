@@ -419,7 +419,8 @@ namespace Window
 						}
 					}
 					string hairColorName = "";
-					if (UIManagerBase<CostumeShopUIManager>.Instance.m_CostumeshopEquipWindow.GetPreviewEquipData[CostumeShopUIManager.CostumeShopEquipTarget.BeautyDye].ItemCode != 0)
+					if (UIManagerBase<CostumeShopUIManager>.Instance.m_CostumeshopEquipWindow.GetPreviewEquipData[CostumeShopUIManager.CostumeShopEquipTarget.BeautyDye].ItemCode != 0
+						&& UIManagerBase<CostumeShopUIManager>.Instance.m_CostumeshopEquipWindow.GetPreviewEquipData[CostumeShopUIManager.CostumeShopEquipTarget.BeautyDye].GetItem is BeautyItem)
 					{
 						hairColorName = (UIManagerBase<CostumeShopUIManager>.Instance.m_CostumeshopEquipWindow.GetPreviewEquipData[CostumeShopUIManager.CostumeShopEquipTarget.BeautyDye].GetItem as BeautyItem).HairColor.ToString();
 					}
