@@ -31,6 +31,7 @@ namespace Window
 		private kAniState		aniState;
 		private bool			isFirstWait;
 		private bool			isServerCalled;
+		private byte			sentOptionNum;
 
 		private ButtonAdvancedHelper	buttonStatusChange;
 		private InventoryItemInfo		itemResult;
@@ -295,6 +296,7 @@ namespace Window
 		{
 			// The animation starts before the request is sent, so the loop clip covers the wait
 			// for the server.
+			sentOptionNum = optionNum;
 			UIManagerBase<CostumeShopUIManager>.Instance.StartCoroutine(AnimationProcess());
 			
 			SFSObject sfsObject = SFSObject.NewInstance();
@@ -316,8 +318,9 @@ namespace Window
 		private IEnumerator AnimationProcess()
 		{
 			isFirstWait = false;
+			isServerCalled = false;
 			
-			// Runs every frame until Done calls StopAllCoroutines on the shop UI manager, which
+			// Runs every frame until Done or a failed response calls StopAllCoroutines on the shop UI manager, which
 			// also stops any other coroutine started on that manager.
 			while (true)
 			{
@@ -364,10 +367,10 @@ namespace Window
 						case kAniState.Done:
 							aniState = kAniState.None;
 							
-							// A selected option number above zero marks a single-stat reroll. Zero
+							// A sent option number above zero marks a single-stat reroll. Zero
 							// is the all-stats reroll, which shows the before/after popup and
 							// clears the item slot.
-							if (0 < mHighStatusSelect.SelectedOptionNum)
+							if (0 < sentOptionNum)
 							{
 								if (false == isReChangeSelectedCostume)
 								{
@@ -440,8 +443,8 @@ namespace Window
 			
 			if (true == isSuccess)
 			{
-				// Lets AnimationProcess stop the loop clip. This flag is never cleared here, so
-				// every later reroll also stops its loop as soon as the first check runs.
+				// Lets AnimationProcess stop the loop clip. This flag is cleared when the next
+				// animation starts.
 				isServerCalled = true;
 				InventoryManager.Instance.Reload();
 				UIManagerBase<CostumeShopUIManager>.Instance.m_MoneyInfoWindow.UpdateData();
@@ -449,8 +452,8 @@ namespace Window
 			else
 			{
 				// On failure the state goes back to None so the next reroll begins at Start.
-				// isServerCalled stays false, so the loop clip would need to end on its own for
-				// the coroutine to move on.
+				// The animation coroutine is stopped here as well.
+				UIManagerBase<CostumeShopUIManager>.Instance.StopAllCoroutines();
 				aniState = kAniState.None;
 				ResetItem();
 			}
