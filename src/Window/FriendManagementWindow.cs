@@ -458,7 +458,10 @@ namespace Window
                         GlobalMessageBox.Show(friendInfo.name + NGUILocalization.instance.Get(Localize.E_LocalizeKey.A767), string.Empty);
 					}
 
-					NonCreateSingleton<FriendManager>.Instance.Reset();
+					if (NonCreateSingleton<FriendManager>.Instance)
+					{
+						NonCreateSingleton<FriendManager>.Instance.Reset();
+					}
 				}
 
 				// The handled request is removed from the current mode's list, whether it was
