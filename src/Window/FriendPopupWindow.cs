@@ -139,8 +139,8 @@ namespace Window
 		{
 			if(!IsClicked)
 			{
-				// This index is (page-1)*10 into the 10 slot rows, so it is 0 only on page 1.
-				int index = (currentPage - 1) * 10;
+				// The slot rows show only the current page, so its first entry is always row 0.
+				int index = 0;
 				friendDataList[index].OnClickedFriend(null);
 			}
 			UIManagerBase<LetterUIManager>.Instance.m_LetterWindow.LetterMode = LetterWindow.E_LetterMode.Write;
