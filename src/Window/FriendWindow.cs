@@ -66,11 +66,12 @@ namespace Window
 		}
 
 		/// <summary>
-		/// Neither flag hides the window; if already shown, only the data is refreshed and the page
-		/// is not reset.
+		/// Neither flag hides the window; if already shown in the same mode, only the data is
+		/// refreshed and the page is not reset.
 		/// </summary>
 		public void ShowWindow(bool isMyFriends, bool isRandomFriends)
 		{
+			E_Mode prevMode = mode;
 			if (isMyFriends)		mode = E_Mode.MyFriends;
 			else if (isRandomFriends)	mode = E_Mode.RandomFriends;
 			else
@@ -79,7 +80,7 @@ namespace Window
 				return;
 			}
 			
-			if(IsShow)	UpdateData();
+			if(IsShow)	{ if(mode != prevMode) init(); UpdateData(); }
 			else		ShowWindow(true);
 		}
 		
