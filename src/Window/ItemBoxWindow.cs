@@ -653,6 +653,7 @@ namespace Window {
             else {
                 this.aniState = -1;
                 this.mItemAniEvent.StopAllCoroutines();
+                this.exitButton.isEnabled = true;
                 this.ShowWindow(false);
             }
         }
