@@ -430,6 +430,8 @@ namespace Window
 			{
 				aniState = kAniState.None;
 				stopCoroutineAndUpdate (false);
+				buttonOpen.SetButtonEnable (true, "BtnGreen");
+				buttonExit.SetButtonEnable (true, "BtnYellow");
 				ShowWindow (false);
 			}
 		}				
