@@ -306,7 +306,9 @@ namespace Window
                     }
                     else
                     {
+                        int petIndex = petObjectList[i].PetIndex;
                         petObjectList[i].Init();
+                        petObjectList[i].PetIndex = petIndex;
                     }
                 }
 
