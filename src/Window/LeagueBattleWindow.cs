@@ -24,6 +24,8 @@ namespace Window
 		private Transform tfLeftSub;
 		private Transform tfRightSub;
 		
+		private bool isScaled;
+		
 		public LeagueBattleWindow( GameObject uiBattle, GameObject uiLPlayer, GameObject uiRPlayer )
 		{
 			this.uiBattle = uiBattle;
@@ -93,8 +95,11 @@ namespace Window
 				// every bar; a parent at x = 520 widens each bar by 40, and one at 480 leaves them
 				// as laid out.
 				int rate = Mathf.RoundToInt( uiRPlayer.transform.parent.localPosition.x ) - 480;
-				// SetScale adds to the current scale rather than setting it, so each call with
-				// show true widens the bars again by the same amount.
+				// SetScale adds to the current scale rather than setting it, so it and Init run
+				// only on the first call with show true.
+				if( isScaled == false )
+				{
+				isScaled = true;
 				SetScale( uiLPlayer.transform.FindChild( "P1 Main" ), rate );
 				SetScale( uiRPlayer.transform.FindChild( "P2 Main" ), rate );
 
@@ -103,6 +108,7 @@ namespace Window
 				// their base.
 				winLeftMain.Init();
 				winRightMain.Init();
+				}
 			}
 			else
 			{
