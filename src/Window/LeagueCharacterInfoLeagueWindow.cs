@@ -16,6 +16,7 @@ namespace Window
         private UIButtonAdvanced uiChallengeButton;
 
         private UISprite spriteAPIcon;
+        private string apIconSpriteName;
         private GameObject objAPIcon;
         private GameObject objLabelAP;
 
@@ -73,6 +74,7 @@ namespace Window
 
             spriteAPIcon = contentsTF.FindChild("Images").FindChild("Sprite (Icon Action Point)").GetComponent<UISprite>();
             objAPIcon = spriteAPIcon.gameObject;
+            apIconSpriteName = spriteAPIcon.spriteName;
             objLabelAP = labelAP.gameObject;
 
             // initPos is the label position used next to the icon. centerPos keeps the same y and
@@ -141,9 +143,9 @@ namespace Window
             }
             else
             {
-                // The AP branch does not call setAPIcon, so the icon and count keep whatever state
-                // the last call left them in.
+                // The AP branch restores the action point icon that the window was built with.
                 labelAPText.text        = NGUILocalization.instance.Get(Localize.E_LocalizeKey.A311); // required ap
+                setAPIcon(apIconSpriteName);
                 labelAP.text            = "-" + NEED_AP_OF_LEAGUE_BATTLE;
             }
         }
