@@ -378,13 +378,14 @@ namespace Window{
 				for(int i = 0; i < dataList.Count; i++){
 					GameObject obj = GameObject.Instantiate(MatchPrefab) as GameObject;
 					obj.name = "Macth_"+i.ToString("00");
-					matchList.Add(obj.GetComponent<MatchListData>() as MatchListData);
+					MatchListData match = obj.GetComponent<MatchListData>() as MatchListData;
+					matchList.Add(match);
 
-					// matchList[i] lines up with dataList[i] only while the list was empty before
-					// this call. An opponent with no standings row gets no match data.
+					// Each new row takes its data from dataList[i]. An opponent with no standings
+					// row gets no match data.
 					foreach(LeagueListData data in leagueList){
 						if(data.LeagueData.cid == dataList[i].fcid){
-							matchList[i].SetMatchData(dataList[i], data);
+							match.SetMatchData(dataList[i], data);
 						}
 					}
 				}
