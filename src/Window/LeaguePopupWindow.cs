@@ -211,7 +211,7 @@ namespace Window{
 		public void onClickedOK(GameObject go){
 			// 보상 정보 출력중 순위 배율, 보상 획득, 확인을 눌렀을때 확인버튼 동작 (UI 닫기)
 			if(mState == PopupState.None){
-				ShowWindow(false);
+				sendLeagueFinish();
 			}else{	// 보상 정보 출력중이면서 보상 획득 확인 리스트중일때
 				// Moves to the next PopupState by its integer value, so the enum values must stay
 				// in display order.
