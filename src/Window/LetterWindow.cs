@@ -235,7 +235,7 @@ namespace Window
         if (!letterWindow.uiSendBtn.activeSelf)
           letterWindow.uiSendBtn.SetActive(true);
         // On the first open, content is filled before "Letter Open" plays. On a mode switch
-        // UpdateData is not called here, so the caller is expected to refresh the content.
+        // content is refreshed after "Letter Close" finishes.
         letterWindow.UpdateData();
       }
       else
@@ -245,6 +245,7 @@ namespace Window
         // The 0.8 s wait is longer than the 0.5 s tween, giving "Letter Close" time to finish
         // before reopening.
         yield return (object) new WaitForSeconds(0.8f);
+        letterWindow.UpdateData();
       }
       letterWindow.mAnimation.Play("Letter Open");
       // Slides the send button up to local y 115 in 0.5 s, matching the open animation.
