@@ -382,7 +382,7 @@ namespace Window
                     {
                         SetArrowRSprite(false);
                     }
-                    else if (StageDataManager.Instance.StageCount(lastChapter) != lastStage && chapter != 10)
+                    else
                     {
                         SetArrowRSprite(true);
                     }
