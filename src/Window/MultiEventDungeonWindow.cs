@@ -304,6 +304,7 @@ namespace Window
                 {
                     UIManagerBase<BattleUIManager>.Instance.ShowMultiDungeonEventIcon(false);
                 }
+                return;
             }
             else
             {
@@ -862,7 +863,7 @@ namespace Window
             }
             else if (LeagueUIManager.IsVisible)
             {
-                MissionUIManager.Instance.HideUI(true, true);
+                LeagueUIManager.ShowUI(false, null);
                 this.sendAutoProtocol();
             }
             else if (UIManagerBase<TrialTowerUIManager>.IsVisible)
