@@ -65,7 +65,7 @@ namespace Window
 		// 閉じるアニメーションが終了したか
 		public bool IsFinishedAniClosing
 		{
-			get{ return ani.IsPlaying("Party Base Close");}
+			get{ return !ani.IsPlaying("Party Base Close");}
 		}
 
 		// ==========================================================
