@@ -517,6 +517,11 @@ namespace Window
             }
             else
             {
+                // Ends the running chain without a result and returns the screen to its linked state.
+                aniState = AniState.Loop;
+                ani.Play("EF_Pet_Upgrade_" + AniState.Idle.ToString());
+                uiCollider.enabled = false;
+                btnInchant.SetButtonEnable(true);
                 GlobalMessageBox.Show(rCode.Message, string.Empty);
             }
         }
