@@ -92,7 +92,8 @@ namespace Window
             {
                 // The appear animation restarts only when the state actually changes, so repeated
                 // refreshes with the same state do not replay it.
-                if (completeType != value)
+                bool changed = completeType != value;
+                if (changed)
                 {
                     completeType = value;
                     mAnimation.Stop();
@@ -100,8 +101,8 @@ namespace Window
                 }
 
                 // The check sprite is set from the stored state every time, even when nothing
-                // changed, so the daily update request and AI emoticons below run on every set
-                // while the state is Complete or Failed.
+                // changed; the mission Complete emoticon plays only when the state changes to
+                // Complete, while the daily update request and the Failed emoticon run on every set.
                 switch (completeType)
                 {
                     case Quest_CompleteType.None:
@@ -130,7 +131,7 @@ namespace Window
                                 }
                             }
                         }
-                        else if (questType == QUEST_TYPE.Mission)
+                        else if (questType == QUEST_TYPE.Mission && changed)
                         {
                             UIManagerBase<BattleUIManager>.Instance.m_BattleAccompanyWindow.PlayAIEmoticon(AIActionData.SectorBase.E_SectorChar23.Awesome);
                         }
