@@ -97,7 +97,7 @@ namespace Window
             if (_questData == null)
                 return;
 
-            UpdateData(questType, _questData, count, isComplete, false);
+            UpdateData(questType, _questData, count, isComplete, false, onReward);
         }
         //! 데이터 업데이트
         public void UpdateData(QUEST_TYPE questType_, QuestData questData_, int count_, bool isComplete_, bool isAnimation = true, System.Action onReward = null)
@@ -136,6 +136,7 @@ namespace Window
             count = questType == QUEST_TYPE.Main ? Mathf.Clamp(count_, 0, maxCount) : isComplete ? maxCount : QuestManager.Instance.IsPassOrFail(questCode) ? 0 : Mathf.Clamp(count_, 0, maxCount);
             
             // 두번째 보상을 받을 수 있는지 Local 채킹
+            isSecondReward = false;
             if (questType == QUEST_TYPE.Daily)
             {
                 if (SaveDataManager.Instance.m_PlayerData.m_UserQuestData.QuestOfDailyRewardDic.ContainsKey(questCode))
