@@ -142,6 +142,7 @@ namespace Window
 				item4.SetActive(false);
 				goPartyDropBonus.SetActive(isPartyDropBonus);
 
+				clearGetBtn.SetActive(true);
 				clearGetBtn.GetComponent<UIButtonAdvanced>().isEnabled = false;
 
 				QuestData questData = null;
