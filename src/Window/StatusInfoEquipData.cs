@@ -64,7 +64,7 @@ namespace Window
 		/// </summary>
 		private void setLabel(Transform tf_base)
 		{
-			UILabel[] labels = tf_base.GetComponentsInChildren<UILabel>();
+			UILabel[] labels = tf_base.GetComponentsInChildren<UILabel>(true);
 			for (int i = 0; i < labels.Length; ++i)
 			{
 				switch (labels[i].name)
