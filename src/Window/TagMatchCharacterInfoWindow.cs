@@ -233,11 +233,12 @@ namespace Window
             {
                 case E_BtnMode.Enter:
                     btnChallenge.ButtonText = Localize.GetText(E_LocalizeKey.A1106);
+                    btnChallenge.SetButtonEnable(true);
                     break;
                 case E_BtnMode.GetReward:
                     btnChallenge.ButtonText = Localize.GetText(E_LocalizeKey.A610);
-                    // The challenge button is only enabled or disabled in GetReward mode.
-                    // Switching back to Enter does not re-enable it.
+                    // In GetReward mode the challenge button is enabled only while a reward can be claimed.
+                    // Switching back to Enter re-enables it.
                     btnChallenge.SetButtonEnable(isReward);
                     break;
             }
