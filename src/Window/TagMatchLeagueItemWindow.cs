@@ -247,8 +247,9 @@ namespace Window
             if (data.IsMyData)
             {
                 this.itemRandom.SetRandomItem(data.ItemRandKey, data.ItemRand);
-                // Appended, not replaced. A second own-data event would add three more entries,
+                // Replaced, not appended. A second own-data event overwrites the earlier prices,
                 // and only indices 0 to 2 are ever used.
+                this.costList.Clear();
                 this.costList.Add(data.CunsumeCash1);
                 this.costList.Add(data.CunsumeCash2);
                 this.costList.Add(data.CunsumeCash3);
