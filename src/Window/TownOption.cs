@@ -262,6 +262,7 @@ namespace Window
 			}
 			else if(prevPushAlarm != NonCreateSingleton<OptionManager>.Instance.PushAlarm)
 			{
+				prevPushAlarm = NonCreateSingleton<OptionManager>.Instance.PushAlarm;
 				if(NonCreateSingleton<OptionManager>.Instance.PushAlarm)
 					PushNotification.Instance.RegisterGameServer();
 				else
