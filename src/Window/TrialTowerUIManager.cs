@@ -85,9 +85,10 @@ public class TrialTowerUIManager : UIManagerBase<TrialTowerUIManager>
                 // Destroy is called even when no object has the AIPlayer tag; Unity logs an error
                 // for a null argument rather than throwing.
                 Destroy(GameObject.FindWithTag("AIPlayer"));
-                // Clears the PVP flag left over from the previous stage. This line does not check
-                // Player for null, unlike the Rigidbody removal above.
-                CharacterManager.Instance.Player.GetComponent<PlayerAttack>().IsPVP = false;
+                // Clears the PVP flag left over from the previous stage. Like the Rigidbody
+                // removal above, it is skipped when Player is null.
+                if (CharacterManager.Instance.Player)
+                    CharacterManager.Instance.Player.GetComponent<PlayerAttack>().IsPVP = false;
             }
 
             if (UIManagerBase<InfinityTowerBattleUIManager>.Instance)
@@ -370,12 +371,18 @@ namespace Window
 
         private void UpdateTime()
         {
+            if (ActionPointManager.Instance == null)
+                return;
+
             if (label_ACPTime != null)
                 label_ACPTime.text = ActionPointManager.Instance.IncTime;
         }
 
         private void UpdateBar()
         {
+            if (ActionPointManager.Instance == null)
+                return;
+
             sb.Length = 0;
             sb.Append(ActionPointManager.Instance.CurrentAP).Append("/").Append(ActionPointManager.Instance.MaxAP);
             if (label_ACP != null)
@@ -406,13 +413,15 @@ namespace Window
             SoundManager.Instance.PlayEffect("Effect/UI/button(server)", 0);
             SoundManager.Instance.PlayBgm("BGM/BGM_Town_01");
             // Turns the battle auto button off before leaving by either route.
-            UIManagerBase<BattleUIManager>.Instance.m_BattleAttackWindow.SetBtnAutoActive(false);
+            if (UIManagerBase<BattleUIManager>.Instance != null)
+                UIManagerBase<BattleUIManager>.Instance.m_BattleAttackWindow.SetBtnAutoActive(false);
             // In town, the tower UI is closed and the dungeon menu opens once the close finishes.
             // Anywhere else, the game loads the town scene instead.
             if (LoadingManager.LevelIsTown)
             {
                 Constants.LogError("NowScene is Town and TrialTowerUI move to DungeonUI");
-                UIManagerBase<BattleUIManager>.Instance.m_BattleQuestIconWindow.UpdateData();
+                if (UIManagerBase<BattleUIManager>.Instance != null)
+                    UIManagerBase<BattleUIManager>.Instance.m_BattleQuestIconWindow.UpdateData();
                 UIManagerBase<TrialTowerUIManager>.DestoryUI(() => { UIManagerBase<DungeonUIManager>.ShowUI(true); });
             }
             else
