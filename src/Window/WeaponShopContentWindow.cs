@@ -116,6 +116,7 @@ namespace Window
 
         private void init()
         {
+            mode = TabMode.None;
             SetTab(TabMode.ItemEnchant, false);
         }
 
