@@ -265,8 +265,7 @@ namespace Window
 		}
 
 		/// <summary>
-		/// The item id is stored before validation, so a rejected item still leaves CurrentItemDBID
-		/// set.
+		/// The item id is stored before validation; a rejected item clears the registration.
 		/// </summary>
 		public void EnchantResiterItem(ItemData.Item item, long itemDBID)
 		{
@@ -277,6 +276,7 @@ namespace Window
 			if (currentItem == null)
 			{
 				GlobalMessageBox.Show(NGUILocalization.instance.Get(Constants.Localize.E_LocalizeKey.A59), string.Empty);
+				Init(true);
 				return;
 			}
 
@@ -284,6 +284,7 @@ namespace Window
 			if (currentItem.Enhance == 10)
 			{
 				GlobalMessageBox.Show(NGUILocalization.instance.Get(Constants.Localize.E_LocalizeKey.A424), string.Empty);
+				Init(true);
 				return;
 			}
 
@@ -304,6 +305,7 @@ namespace Window
 			else
 			{
 				GlobalMessageBox.Show(NGUILocalization.instance.Get(Constants.Localize.E_LocalizeKey.A425), string.Empty);
+				Init(true);
 				return;
 			}
 			goGold.SetActive(true);
