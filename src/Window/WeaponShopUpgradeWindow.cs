@@ -42,8 +42,8 @@ namespace Window
         private byte resultCostumeGrade = 0;                    // 강화 결과 코스튬 등급
 
         /// <summary>
-        /// Set true by Init, then cleared by UpdateData whenever any required material is missing
-        /// or short. It is never set back to true outside Init.
+        /// Set true by Init and at the start of UpdateData, then cleared by UpdateData whenever any
+        /// required material is missing or short.
         /// </summary>
         private bool isEnableUpgrade = false;                   // 강화 가능 여부(재료 보유여부)
 
@@ -159,8 +159,7 @@ namespace Window
             colLeftIngredient.enabled = false;
             colRightIngredient.enabled = false;
 
-            // Starts as true. UpdateData can only clear it, so this must come before any
-            // UpdateData call.
+            // Starts as true. UpdateData sets it again from the current stock on each call.
             this.isEnableUpgrade = true;
 
             this.uiFilledSprite.fillAmount = 0f; //fill 게이지 리셋
@@ -274,6 +273,7 @@ namespace Window
 
             // clickedInfo must not be null here. Both register methods set it before calling this.
             clickedInfo.e_RemarkType = InventoryItemInfo.E_RemarkType.Upgrade;
+            isEnableUpgrade = true;
 
             colItemUpgrade.enabled = true;
             colLeftIngredient.enabled = true;
