@@ -77,7 +77,7 @@ namespace Window {
 						// A "closed" message from the page hides the window, which restores the
 						// other cameras through the visibility callback.
 						if (msg.Equals("closed"))
-							ShowWindow(false);//웹페이지에서 닫기 버튼 터치.
+							onClickedDone(null);//웹페이지에서 닫기 버튼 터치.
 						Constants.Log(string.Format("CallFromJS[{0}]", msg));
 					},
 					(visible) =>
@@ -94,7 +94,7 @@ namespace Window {
 			{
 				// Both the Camera and its UICamera are disabled so the scene neither renders nor
 				// takes input behind the page.
-				cameraList.Clear();
+				cameraList.RemoveAll(c => c == null || c.enabled);
 				foreach (Camera cam in GameObject.FindObjectsOfType(typeof(Camera)))
 				{
 					if (cam.enabled && !myCameraList.Contains(cam))
