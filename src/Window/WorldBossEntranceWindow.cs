@@ -211,6 +211,9 @@ namespace Window
                 // no invitation item is found.
                 if(InventoryManager.Instance.FindItem(INVITE_LETTER_ITEM_ID, out itemData, Constants.InvenEnum.E_InvenItemMode.Common))
                 {
+                    freeEnterObj.SetActive(true);
+                    actionPointObj.SetActive(false);
+                    labelFreePass.text = string.Empty;
                     foreach (GameObject go in enterList)
                     {
                         go.SetActive(true);
@@ -264,9 +267,12 @@ namespace Window
 
         public void StartWorldBoss()
         {
-            // The AP check runs on every start, even when a free entry or invitation applies.
-            // Below 20 AP the refill popup is offered.
-            if (ActionPointManager.Instance.CurrentAP >= ACTIONPOINT_OF_ENTRANCE)
+            // The AP check is skipped when a free entry or invitation applies. Otherwise, below
+            // 20 AP the refill popup is offered.
+            UserItemData inviteItemData;
+            bool hasFreeOrInviteEntry = (worldBossData != null && worldBossData.free_join > 0)
+                || InventoryManager.Instance.FindItem(INVITE_LETTER_ITEM_ID, out inviteItemData, Constants.InvenEnum.E_InvenItemMode.Common);
+            if (hasFreeOrInviteEntry || ActionPointManager.Instance.CurrentAP >= ACTIONPOINT_OF_ENTRANCE)
             {
                 // Start is disabled before the request, so repeated taps cannot send a second
                 // start.
