@@ -190,6 +190,7 @@ namespace Window
             // Each time the window opens it returns to the all-player list. Cached lists and the
             // page number are kept.
             mode = Mode.AllRank;
+            count_infoDic_NormalRank = -1;
         }
 
         public override void UpdateData()
@@ -277,7 +278,8 @@ namespace Window
                 sendData.PutByte("2", inProgressNum);
                 sendData.PutByte("3", isMyRankingNum);
                 sendData.PutByte("4", pageNum);
-                Protocol.WORLDBOSS_RANK.Send(onResponseWorldbossRank, sendData);
+                Mode requestMode = mode;
+                Protocol.WORLDBOSS_RANK.Send((s, o, r) => onResponseWorldbossRank(s, o, r, requestMode), sendData);
             }
         }
 
@@ -299,7 +301,8 @@ namespace Window
                 sendData.PutByte("2", inProgressNum);
                 sendData.PutByte("3", isMyRankingNum);
                 sendData.PutByte("4", pageNum);
-                Protocol.WORLDBOSS_RANK.Send(onResponseWorldbossRank, sendData);
+                Mode requestMode = mode;
+                Protocol.WORLDBOSS_RANK.Send((s, o, r) => onResponseWorldbossRank(s, o, r, requestMode), sendData);
             }
             else if (action != null)
                 action();
@@ -343,7 +346,7 @@ namespace Window
             }
         }
 
-        private void onResponseWorldbossRank(bool isSuccess, SFSObject sfsObject, ResultCode rCode)
+        private void onResponseWorldbossRank(bool isSuccess, SFSObject sfsObject, ResultCode rCode, Mode requestMode)
         {
             if (isSuccess)
             {
@@ -358,11 +361,11 @@ namespace Window
                         DWorldBossRank info = new DWorldBossRank();
                         SFSObjectUtil.setSFSObjectToObjectData(list.GetSFSObject(i), info);
                         DSLog.AddDebug(info);
-                        infoDic_NormalRank[mode].Add(info);
+                        infoDic_NormalRank[requestMode].Add(info);
                     }
                 }
 
-                if (mode == Mode.AllRank)
+                if (requestMode == Mode.AllRank)
                 {
                    // A short page means the server has no more rows, so bound events stop
                    // requesting. For example, 7 rows on page 3 sets isMax.
