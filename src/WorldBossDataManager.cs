@@ -73,7 +73,7 @@ public class WorldBossDataManager : UnityEngine.MonoBehaviour
 
   void OnDestroy()
   {
-    instance = null;
+    if (instance == this) instance = null;
     // Unsubscribing keeps the static event from calling into a destroyed object.
     NetworkManager.LoadingEvent -= this.readEnterRewardData;
     NetworkManager.LoadingEvent -= this.readPercentRewardData;
