@@ -156,7 +156,7 @@ public class iTweenManager : MonoBehaviour
 	*/
 	IEnumerator PlayWithDelay (int index = 0)
 	{
-		// Reset once per call; inside the loop the sum only grows and is never cleared.
+		// Reset once per call and again after each wait, so each wait covers only its own step.
 		delay = 0;
 
 		for (int i = index; i < Movement.Count; i++) {
@@ -170,6 +170,8 @@ public class iTweenManager : MonoBehaviour
 			delay += Movement [i].Delay;
 
 			yield return new WaitForSeconds (delay);
+
+			delay = 0;
 
 			if (i + 1 < Movement.Count) {				
 
