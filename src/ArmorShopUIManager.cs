@@ -285,11 +285,11 @@ public sealed class ArmorShopUIManager : UIManagerBase<ArmorShopUIManager>
 		waitTime = 0.25f;
 
 		// Pressing down at quantity 1 wraps toward the affordable maximum: with 1000 money and a
-		// total of 300 the amount becomes 4, and the first loop step takes it to 3.
+		// price of 300 the amount becomes 4, and the first loop step takes it to 3.
 		if (mItemAmount <= 1 && sign <= 0)
 		{
-			// Divides by the current total price, which is zero if the item price is zero.
-			mItemAmount = mPlayerMoney / mItemPriceResult;
+			// Divides by the item price; at least 1, so the amount never drops to 0.
+			mItemAmount = Mathf.Max(mPlayerMoney / mItemPrice, 1);
 			mItemAmount++;
 			m_shopItemsPurchaseWindow.UpdateData();
 		}

@@ -267,11 +267,11 @@ public sealed class CashShopUIManager : UIManagerBase<CashShopUIManager> {
         int count = 0;
         waitTime = 0.25f;
         // Stepping down from 1 wraps to the most the player can afford. The first loop pass
-        // subtracts one, so this adds one first. Example: money 1000, price result 100 gives 10,
+        // subtracts one, so this adds one first. Example: money 1000, price 100 gives 10,
         // then 11, then 10 after the step.
         if (mItemAmount <= 1 && sign <= 0)
         {
-            mItemAmount = mPlayerMoney / mItemPriceResult;
+            mItemAmount = Mathf.Max(mPlayerMoney / mItemPrice, 1);
             ++mItemAmount;
             m_ShopItemsPurchaseWindow.UpdateData();
         }

@@ -413,12 +413,12 @@ public sealed class UsableShopUIManager : UIManagerBase<UsableShopUIManager>
         waitTime = 0.25f;
 
         // Pressing down at amount 1 or less wraps to the most the player can afford. The loop's
-        // first step then subtracts one again. For example, 1000 money and a total price of 300
-        // gives 1000/300 = 3, then 4, then the loop shows 3. A zero mItemPriceResult here would
-        // divide by zero.
+        // first step then subtracts one again. For example, 1000 money and a price of 300
+        // gives 1000/300 = 3, then 4, then the loop shows 3. At least 1, so the amount never
+        // drops to 0.
         if (mItemAmount <= 1 && sign <= 0)
         {
-            mItemAmount = mPlayerMoney / mItemPriceResult;
+            mItemAmount = Mathf.Max(mPlayerMoney / mItemPrice, 1);
             mItemAmount++;
             this.m_ShopItemsPurchaseWindow.UpdateData();
         }

@@ -383,10 +383,10 @@ public sealed class WeaponShopUIManager : UIManagerBase<WeaponShopUIManager>
         int count = 0;
         waitTime = 0.25f;
         // Stepping down from 1 jumps to the largest affordable amount. For example, money 1000 and
-        // total 100 gives 1000/100 + 1 = 11, and the first loop step brings it to 10.
+        // price 100 gives 1000/100 + 1 = 11, and the first loop step brings it to 10.
         if (mItemAmount <= 1 && sign <= 0 && mItemPriceResult > 0)
         {
-            mItemAmount = mPlayerMoney / mItemPriceResult;
+            mItemAmount = Mathf.Max(mPlayerMoney / mItemPrice, 1);
             ++mItemAmount;
             m_shopItemsPurchaseWindow.UpdateData();
         }
