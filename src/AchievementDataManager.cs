@@ -62,9 +62,8 @@ public class AchievementDataManager : MonoBehaviour{
 
     void OnDestroy()
     {
-        // Also runs for the destroyed duplicate, which clears the reference to the live instance.
-        // The getter then finds it again by searching.
-        instance = null;
+        // Also runs for the destroyed duplicate, which leaves the reference to the live instance.
+        if (instance == this) instance = null;
         NetworkManager.LoadingEvent -= new NetworkManager.LoadingDelegate(readAchieveData);
     }
 

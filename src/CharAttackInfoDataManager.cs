@@ -47,7 +47,7 @@ public class CharAttackInfoDataManager : MonoBehaviour {
 
     void OnDestroy()
     {
-        instance = null;
+        if (instance == this) instance = null;
         NetworkManager.LoadingEvent -= new NetworkManager.LoadingDelegate(readcharAttackInfoData);
     }
 

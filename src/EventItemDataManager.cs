@@ -68,7 +68,7 @@ public class EventItemDataManager : MonoBehaviour
 
     void OnDestroy()
     {
-        instance = null;
+        if (instance == this) instance = null;
         NetworkManager.LoadingEvent -= readData;
     }
 

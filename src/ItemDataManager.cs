@@ -61,7 +61,7 @@ public class ItemDataManager : MonoBehaviour
 	private void OnDestroy()
 	{
 		// Unsubscribing here keeps the static event from calling loaders on a destroyed instance.
-		instance = null;
+		if (instance == this) instance = null;
 		NetworkManager.LoadingEvent -= readItemData;
 		NetworkManager.LoadingEvent -= readItemShopData;
 	}

@@ -48,7 +48,7 @@ public class LanguageDataManager : MonoBehaviour
 
 	void OnDestroy ()
 	{
-		LanguageDataManager.instance = null;
+		if (LanguageDataManager.instance == this) LanguageDataManager.instance = null;
 
 		NetworkManager.LoadingEvent -= this.readLanguageData;
 	}

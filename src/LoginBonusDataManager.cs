@@ -66,7 +66,7 @@ public class LoginBonusDataManager : MonoBehaviour
 
     private void OnDestroy()
     {
-        instance = null;
+        if (instance == this) instance = null;
         NetworkManager.LoadingEvent -= readLoginData;
     }
     #endregion

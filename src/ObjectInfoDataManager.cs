@@ -55,7 +55,7 @@ public class ObjectInfoDataManager : MonoBehaviour
 	/// </summary>
 	private void OnDestroy ()
 	{
-		instance = null;
+		if (instance == this) instance = null;
 		
 		NetworkManager.LoadingEvent -= readObjectInfoData;
 	}

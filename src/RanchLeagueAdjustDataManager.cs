@@ -135,7 +135,7 @@ public class LeagueDataManager : MonoBehaviour
 
 	void OnDestroy()
 	{
-		instance = null;
+		if (instance == this) instance = null;
 
 		NetworkManager.LoadingEvent -= this.readLeagueAdjustTable;
 		NetworkManager.LoadingEvent -= this.readLeagueGroupRateTable;

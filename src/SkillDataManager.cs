@@ -83,7 +83,7 @@ public class SkillDataManager : MonoBehaviour {
 	}
 	
 	void OnDestroy() {
-		instance = null;
+		if (instance == this) instance = null;
 		
 		NetworkManager.LoadingEvent -= readSkillData;
 	}

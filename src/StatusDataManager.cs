@@ -63,7 +63,7 @@ public class StatusDataManager : MonoBehaviour
 
 	void OnDestroy()
 	{
-		instance = null;
+		if (instance == this) instance = null;
 		NetworkManager.LoadingEvent -= readStatusData;
 	}
 

@@ -84,7 +84,7 @@ public class TagMatchRewardDataManager : MonoBehaviour
 
   void OnDestroy()
   {
-    instance = null;
+    if (instance == this) instance = null;
     // Unsubscribing keeps the static event from calling into a destroyed object.
     NetworkManager.LoadingEvent -= readTagMatchRewardRanking;
     NetworkManager.LoadingEvent -= readTagMatchRewardGrade;

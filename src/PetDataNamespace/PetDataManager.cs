@@ -60,7 +60,7 @@ public class PetDataManager : MonoBehaviour
 	{
 		// Cleared here so the next access searches the scene again rather than returning a
 		// destroyed object.
-		instance = null;
+		if (instance == this) instance = null;
 		
 		NetworkManager.LoadingEvent -= readPetSkillGrantData;
 		NetworkManager.LoadingEvent -= readPetStatusData;
