@@ -83,7 +83,7 @@ public class BlockManager : MonoBehaviour
 
 	/// <summary>
 	/// Polls every frame. A group is clear when every slot is empty, or holds a dead enemy directly
-	/// or one level down, or holds a child with no enemy and no children.
+	/// or one level down, or holds a child with no enemy and no children; a null group counts as clear.
 	/// </summary>
 	IEnumerator EnemyDieCheck()
 	{
@@ -91,7 +91,10 @@ public class BlockManager : MonoBehaviour
 
 		foreach(Transform tf in MonsterGroup){
 			if ( tf == null )
+			{
+				cnt++;
 				continue;
+			}
 			
 			int enemyCount = 0;
 			for( int i = 0; i < tf.childCount; i++)
