@@ -42,7 +42,7 @@ public class AccountTests : IDisposable
 		return label == null ? null : label.GetComponent<UILabel>().text;
 	}
 
-	// ---- issue 10 with issue 6: the Google Play sign-in ----
+	// ---- the Google Play sign-in ----
 
 	[Fact]
 	public void WithAnAccountNamedTheFirstRunSignsInWithGooglePlayAndLogsInToTheAuthZoneAsIt()
@@ -84,7 +84,7 @@ public class AccountTests : IDisposable
 		Assert.Empty(received("login", null));
 	}
 
-	// ---- issue 41 (job 1): log out from the town's options, then in again ----
+	// ---- log out from the town's options, then in again ----
 
 	[Fact]
 	public void LoggedOutFromTheOptionsTheGuestLogsInAgainThroughTheAuthZoneAndTheGameZone()
@@ -113,7 +113,7 @@ public class AccountTests : IDisposable
 		Assert.True(World.RunUntil(() => World.Label("JobSelectPanel/1/Select/Name Label") == "Guest1", 30f));
 	}
 
-	// ---- issue 6: the store purchase from the cash shop ----
+	// ---- the store purchase from the cash shop ----
 
 	// The boot scene with the game connection open (as NetworkManager opens it once the auth server
 	// has named the game server) and a reply to BUY_DIA_SHOP_DIA of 1300 diamonds held; then the

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// The battle HUD's skill and item slots in chapter 1's first stage (jobs 39, 40), from the town.
+// The battle HUD's skill and item slots in chapter 1's first stage, from the town.
 public class BattleHudTests
 {
 	static void touch(string path)

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// The battle in chapter 1's first stage (jobs 37 to 45), entered from the town's dungeon NPC with the
+// The battle in chapter 1's first stage, entered from the town's dungeon NPC with the
 // companion chosen there.
 public class BattleStageTests
 {

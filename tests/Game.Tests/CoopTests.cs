@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// The co-op mission (job 28) from Friend1's invitation in the chat, past a cleared stage of its
+// The co-op mission from Friend1's invitation in the chat, past a cleared stage of its
 // chapter: the match with Friend1 (REQUEST_MATCH_DUNGEON_MISSION, RESULT_DUNGEON_LOAD pushed), the
 // zone loaded (REQUEST_DUNGEON_LOAD_COMPLETE) with Friend1's character, the zone's portal to the next
 // zone (MISSION_NEWTWORK_NEXT_ZONE, its _READY) where Friend1 moves on a push, the server's end of the stage on the attack and the

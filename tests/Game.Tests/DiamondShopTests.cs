@@ -3,7 +3,7 @@ using GameServer;
 using UnityEngine;
 using Xunit;
 
-// The diamond shop from the money bar's gold button in the bag (issue 24), as the typed commands
+// The diamond shop from the money bar's gold button in the bag, as the typed commands
 // reach it. (The store purchase is tested in AccountTests.)
 public class DiamondShopTests
 {

@@ -3,7 +3,7 @@ using GameServer;
 using UnityEngine;
 using Xunit;
 
-// The event dungeon (job 29) and the party dungeon (job 30), from their HUD notices in the town.
+// The event dungeon and the party dungeon, from their HUD notices in the town.
 public class EventDungeonTests
 {
 	static ServerRequest Sent(Protocol protocol)

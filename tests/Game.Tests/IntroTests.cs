@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Job 6: the intro, for the new guest (the default replies leave its Intro tutorial unsaved).
+// The intro, for the new guest (the default replies leave its Intro tutorial unsaved).
 // CharacterManager.IntroView takes the player through Direction_Intro01..05, each scene's
 // DirectionSetting hands on to the next, and after the fifth the intro is saved (TUTORIAL_FINISH)
 // and the player goes to the town.

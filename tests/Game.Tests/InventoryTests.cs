@@ -3,7 +3,7 @@ using GameServer;
 using UnityEngine;
 using Xunit;
 
-// The bag (job 8) and the storage (job 9), from their openers in the town.
+// The bag and the storage, from their openers in the town.
 public class InventoryTests
 {
 	static SaveDataNamespace.PlayerData.UserInventoryData Bag

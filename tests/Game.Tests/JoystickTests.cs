@@ -3,8 +3,8 @@ using UnityEngine;
 using Xunit;
 
 // The HUD's joystick held by the host's typed drag (`drag Joystick DX DY SECONDS`): in the town the
-// player walks, the camera follows and the town room gets the moves (job 20); in a stage the player walks and the camera
-// follows (job 37).
+// player walks, the camera follows and the town room gets the moves; in a stage the player walks and the camera
+// follows.
 public class JoystickTests
 {
 	[Fact]

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Job 5: the 7-day attendance board on the character screen (USER_INFO "13") and the login bonus
+// The 7-day attendance board on the character screen (USER_INFO "13") and the login bonus
 // roulette in the town (JOIN_GAME_MAP "1"), with the default replies' first day.
 public class LoginBonusTests
 {

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// The co-op mission (job 28): Friend1's invitation comes into the town's chat (a push on joining the
+// The co-op mission: Friend1's invitation comes into the town's chat (a push on joining the
 // chat channel); its link opens the mission's wait popup (MissionWaitUIManager), which the code
 // refuses during a tutorial: the new guest of the default replies is in its first town tutorial.
 public class MissionTests

@@ -59,7 +59,7 @@ public class NetworkTests : IDisposable
 		return server;
 	}
 
-	// ---- issue 5: the SmartFox replacement and the game-server stand-in; issue 7: enums ----
+	// ---- the SmartFox replacement and the game-server stand-in; enums ----
 
 	[Fact]
 	public void ANewCharacterComesThroughTheWireIntoItsRecordWithTheClassThatWasSent()
@@ -119,7 +119,7 @@ public class NetworkTests : IDisposable
 		Assert.Same(ResultCode.NOT_ENOUGHT_GOLD, secondCode);
 	}
 
-	// ---- issue 8: the enum-like registries ----
+	// ---- the enum-like registries ----
 
 	[Fact]
 	public void ProtocolAndResultCodeAreFoundByTheirKeys()
@@ -142,7 +142,7 @@ public class NetworkTests : IDisposable
 		}
 	}
 
-	// ---- issues 7 and 8: the language data that the login fetches, and Localize ----
+	// ---- the language data that the login fetches, and Localize ----
 
 	[Fact]
 	public void TheLoginFetchesTheLanguageDataThatResourceVersionNamesAndLocalizeGivesItsText()

@@ -2,8 +2,8 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Job 7: the popups that other jobs open: a daily quest's reward (job 24) shows the reward popup;
-// a stage clear (job 26) whose experience crosses a level shows the level-up banner (status rows
+// The popups that other jobs open: a daily quest's reward shows the reward popup;
+// a stage clear whose experience crosses a level shows the level-up banner (status rows
 // for levels 1 and 2), then, the stage being a mission quest, the mission result banner.
 public class PopupTests
 {

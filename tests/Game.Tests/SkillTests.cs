@@ -3,7 +3,7 @@ using GameServer;
 using UnityEngine;
 using Xunit;
 
-// The skill screen from the HUD's skill button (issue 24): learn a skill, drag it into a slot and
+// The skill screen from the HUD's skill button: learn a skill, drag it into a slot and
 // leave the screen, as the typed commands do it.
 public class SkillTests
 {

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Jobs 19 to 23 from the town: chat, friends, letters and mail, the guild (default replies).
+// From the town: chat, friends, letters and mail, the guild (default replies).
 public class SocialTests
 {
 	static GameServer.ServerRequest[] sent(Protocol protocol)

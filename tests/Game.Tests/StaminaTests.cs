@@ -3,7 +3,7 @@ using GameServer;
 using UnityEngine;
 using Xunit;
 
-// The stamina popup (issue 24) as a dungeon start opens it when the action points fall short: chapter
+// The stamina popup as a dungeon start opens it when the action points fall short: chapter
 // 1's first stage cleared (its start takes 5 of the guest's 10 points), its second stage asks 50.
 public class StaminaTests
 {

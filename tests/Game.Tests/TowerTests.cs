@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Hashina (job 27), the trial tower (job 31) and the infinity tower (job 32), from their town NPCs.
+// Hashina, the trial tower and the infinity tower, from their town NPCs.
 public class TowerTests
 {
 	static GameServer.ServerRequest sent(Protocol protocol)

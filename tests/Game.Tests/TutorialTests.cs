@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Job 6: the first town tutorial that TutorialManager.ShowTutorial plays when the login bonus
+// The first town tutorial that TutorialManager.ShowTutorial plays when the login bonus
 // closes (the default replies leave FirstTown unsaved): its dialog, the guide to the bag, the
 // sword's equip button, whose tap saves it (TUTORIAL_FINISH), and its last dialog on leaving the bag.
 public class TutorialTests

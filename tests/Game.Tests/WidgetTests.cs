@@ -5,7 +5,7 @@ using Sfs2X;
 using UnityEngine;
 using Xunit;
 
-// The game's own list and tab widgets (issue 9) as a window of src joins them: the friend screen's
+// The game's own list and tab widgets as a window of src joins them: the friend screen's
 // management window fills its bars (DraggableBarHelper) from the server's friend list and changes
 // list when one of its tabs (UICheckboxAdvanced in one radio group) is clicked; the guild screen's
 // tabs (TabHelper) switch its panels.
