@@ -378,7 +378,7 @@ namespace Window{
 				for(int i = 0; i < dataList.Count; i++){
 					GameObject obj = GameObject.Instantiate(MatchPrefab) as GameObject;
 					obj.name = "Macth_"+i.ToString("00");
-					MatchListData match = obj.GetComponent<MatchListData>() as MatchListData;
+					MatchListData match = obj.GetComponent<MatchListData>();
 					matchList.Add(match);
 
 					// Each new row takes its data from dataList[i]. An opponent with no standings
