@@ -102,15 +102,13 @@ public class EnemyHealth : MonoBehaviour
     public void Init()
     {
         EnemyStatus status = GetComponent<EnemyStatus>();
-        // status is read before the null check. A missing EnemyStatus therefore fails here, not in
-        // the log branch.
-        BossName = status.EnemyName;
         if (status == null)
         {
             Constants.LogError("EnemyStatus does not Exist");
         }
         else
         {
+            BossName = status.EnemyName;
             currentHP = maxHP = status.HealthPoint;
         }
 
