@@ -38,8 +38,8 @@ public class LabelCountHelper : MonoBehaviour
     E_CountNumType countNumType = E_CountNumType.Normal;
     E_CountType countType = E_CountType.Increase;
     public E_TextFormat TextFormat = E_TextFormat.None;
-    float startCount = 0;
-    float endCount = 0;
+    double startCount = 0;
+    double endCount = 0;
     float updateTime = 0;
 
     [HideInInspector] public string StrFormat = null;
@@ -58,7 +58,7 @@ public class LabelCountHelper : MonoBehaviour
         label = GetComponent<UILabel>();
     }
 
-    public void StartCount(E_CountNumType countNumType, E_CountType countType, float startCount, float endCount, float updateTime = 1)
+    public void StartCount(E_CountNumType countNumType, E_CountType countType, double startCount, double endCount, float updateTime = 1)
     {
         this.countNumType = countNumType;
         this.countType = countType;
@@ -100,10 +100,10 @@ public class LabelCountHelper : MonoBehaviour
         {
             // The first label update comes only after more than updateTime has passed, so the
             // label keeps its old text until then.
-            float startTime = getCurrentTime;
-            float updateCount = startCount;
-            float timeGap = 0;
-            float countGap = 0;
+            double startTime = getCurrentTime;
+            double updateCount = startCount;
+            double timeGap = 0;
+            double countGap = 0;
 
             while (true)
             {
@@ -144,7 +144,7 @@ public class LabelCountHelper : MonoBehaviour
         }
         else
         {
-            float endTime = getCurrentTime;
+            double endTime = getCurrentTime;
             if (countType == E_CountType.Increase)
             {
                 endTime += endCount - startCount;
@@ -166,7 +166,7 @@ public class LabelCountHelper : MonoBehaviour
             OnEndTime();
     }
 
-    void updateLabel(float updateCount)
+    void updateLabel(double updateCount)
     {
         // GetCount is truncated toward zero.
         count = (int)updateCount;
@@ -222,7 +222,7 @@ public class LabelCountHelper : MonoBehaviour
             OnChangeTime();
     }
 
-    float getCurrentTime
+    double getCurrentTime
     {
         get 
         {
