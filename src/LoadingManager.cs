@@ -445,11 +445,10 @@ public class LoadingManager : MonoBehaviour
 
     public static void LoadLevel(string name)
     {
-        LoadLevelSetting(name);
-
         // 메인, 캐릭터 생성씬은 구동되던 장면 그대로 로드 한다.
         if (Application.CanStreamedLevelBeLoaded(name))
         {
+            LoadLevelSetting(name);
             Application.LoadLevel(name);
 
             if (OnSceneChangeEnd != null)
