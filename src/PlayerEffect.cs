@@ -576,8 +576,8 @@ public class PlayerEffect : MonoBehaviour
             colatk.IsNotUseCollider = false;
             colatk.attackTarget = target;
             Constants.Log("원본 스킬 공격력: ",  active.SkillAtk, ", 스킬 추가 공격력 적용: ", active.SkillAtk + characterStatus.FinalStatus.SkillAtk);
-            // This adds into the shared Active object, so every cast raises SkillAtk again. For
-            // example 100 plus a bonus of 20 gives 120 on the first cast and 140 on the second.
+            // Active.Use hands in its own copy of the skill (new Active(this)), so the bonus is
+            // added once a cast: 100 plus a bonus of 20 gives 120 on every cast.
             active.SkillAtk += characterStatus.FinalStatus.SkillAtk;
             colatk.PVPATK = characterStatus.FinalStatus.PVPATK;
             colatk.m_ActiveSkill = active;
