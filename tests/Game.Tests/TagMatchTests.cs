@@ -69,4 +69,23 @@ public class TagMatchTests
 		Assert.True(World.RunUntil(() => Sent(Protocol.REQUEST_PVP_REWARD) != null && Boot.Find("Message Box UI(Clone)/Panel/No Item/Message Label") != null, 5f));
 		Assert.Equal(Constants.Localize.GetText(Constants.Localize.E_LocalizeKey.A1273), World.Label("Message Box UI(Clone)/Panel/No Item/Message Label"));
 	}
+
+	[Fact]
+	public void ARankingTabLeftBeforeItsReplyLeavesItsRowsOutOfTheNewTab()
+	{
+		World.Town();
+		World.EquipSword();
+		World.Tap("NPC/PvP");
+		World.RunUntil(() => World.Label("TagMach UI/base/Schedule/Label (Start)") != null && World.Label("TagMach UI/base/Schedule/Label (Start)") != "", 10f);
+		World.Tap("TagMach UI/base/Btn Entrance");
+		Assert.True(World.RunUntil(() => World.Label("Ranking List UI/0001/base/character/label/label (Name)") == "Rival2", 10f));
+
+		// my rank, then the whole ranking again before my rank's reply: only the last tab's rows
+		Assert.True(UICamera.Click(Boot.Find("Rank Info UI/base/Btn MyRank")));
+		Assert.True(UICamera.Click(Boot.Find("Rank Info UI/base/Btn AllRank")));
+		Assert.True(World.RunUntil(() => Boot.Server.Received.Count(r => r.Name == Protocol.REQUEST_PVP_RANKING.Key) == 3, 5f));
+		World.RunUntil(() => Boot.Find("Ranking List UI/0002") != null, 3f);
+		Assert.Equal("Rival2", World.Label("Ranking List UI/0001/base/character/label/label (Name)"));
+		Assert.Null(Boot.Find("Ranking List UI/0002"));
+	}
 }
