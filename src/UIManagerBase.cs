@@ -170,23 +170,23 @@ public abstract class UIManagerBase<T> : MonoBehaviour where T : UIManagerBase<T
 					return;
 				}
 
-				// These four screens exclude each other: if any one is visible, showing another is
-				// dropped without a message.
-				if(thisType.CType == typeof(OptionUIManager) ||
-					thisType.CType == typeof(EventDungeonUIManager) ||
-					thisType.CType == typeof(LetterUIManager) ||
-					thisType.CType == typeof(WorldBossUIManager))
-				{
-					if(UIManagerBase<OptionUIManager>.IsVisible ||
-						UIManagerBase<EventDungeonUIManager>.IsVisible ||
-						UIManagerBase<LetterUIManager>.IsVisible ||
-						UIManagerBase<WorldBossUIManager>.IsVisible)
-					{
-						return;
-					}
-				}
-
 				prefabPath = thisType.Value;
+			}
+
+			// These four screens exclude each other: if any one is visible, showing another is
+			// dropped without a message.
+			if(thisType.CType == typeof(OptionUIManager) ||
+				thisType.CType == typeof(EventDungeonUIManager) ||
+				thisType.CType == typeof(LetterUIManager) ||
+				thisType.CType == typeof(WorldBossUIManager))
+			{
+				if(UIManagerBase<OptionUIManager>.IsVisible ||
+					UIManagerBase<EventDungeonUIManager>.IsVisible ||
+					UIManagerBase<LetterUIManager>.IsVisible ||
+					UIManagerBase<WorldBossUIManager>.IsVisible)
+				{
+					return;
+				}
 			}
 
 			IsVisible = true;
