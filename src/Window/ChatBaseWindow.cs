@@ -911,7 +911,7 @@ namespace Window
 
 		/// <summary>
 		/// Leaving a dungeon disables the party tab and moves off it if it was selected. Entering
-		/// an event or mission dungeon enables it, selects it and empties its history.
+		/// an event or mission dungeon enables it, empties its history and selects it.
 		/// </summary>
 		void onDGStateChange (MultiDungeonManager.DungeonState dgState, MultiDungeonManager.DungeonType dgType)
 		{
@@ -929,9 +929,9 @@ namespace Window
 			{
 				btnChatParty.isEnabled = true;
 
-				SetChatMode(E_ChatMode.PartyChat);
-
 				chatDataListDic[E_ChatMode.PartyChat].Clear();
+
+				SetChatMode(E_ChatMode.PartyChat);
 			}
 		}
 

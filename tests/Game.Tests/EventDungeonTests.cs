@@ -159,6 +159,12 @@ public class EventDungeonTests
 		FriendData friend = Object.FindObjectsOfType<FriendData>().Single(f => f.CharacterName == "Friend1");
 		Assert.True(World.RunUntil(() => Mathf.Abs(friend.transform.position.x - 1f) < 0.1f && Mathf.Abs(friend.transform.position.z - 3f) < 0.1f, 10f));
 
+		// A line in the party's chat.
+		World.Tap("btnChatOpen");
+		Program.Command("type inputChatNormal hello");
+		Program.Command("key Return");
+		Assert.True(World.RunUntil(() => World.Label("UI Chat Bar/chatBar/labelContext") == "hello", 5f));
+
 		// The player's attack goes to the room, whose server ends the stage: the dungeon's end is sent.
 		World.RunUntil(() => UIManagerBase<BattleUIManager>.Instance.BattleUICamera, 10f);
 		Assert.True(UICamera.Press(global::Boot.Find("btn X"), true));
@@ -172,6 +178,14 @@ public class EventDungeonTests
 		World.Tap("UI Result Clear/BtnGet");
 		Assert.True(World.RunUntil(() => LoadingManager.LevelIsTown && global::Boot.Find("NPC") != null, 60f));
 		Assert.NotNull(Sent(Protocol.REQUEST_OUT_DUNGEON_DAILY));
+
+		// The next party's chat starts empty.
+		TapNotice("Notice Panel/6_Party");
+		Assert.True(World.RunUntil(() => global::Boot.Find("UI Start Popup/Label Boss Name") != null && World.Label("UI Start Popup/Label Boss Name") == "Ch31", 10f));
+		World.Tap("UI Start Popup/Btn Town Start");
+		Assert.True(World.RunUntil(() => NonCreateSingleton<MultiDungeonManager>.Instance.DGState == MultiDungeonManager.DungeonState.DungeonPlaying, 30f));
+		Assert.Equal("", World.Label("UI Chat Bar/chatBar/labelContext"));
+		Assert.Null(global::Boot.Find("chatList/list/0000"));
 	}
 
 	[Fact]
