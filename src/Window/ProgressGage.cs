@@ -25,6 +25,11 @@ namespace Window {
 		}
 		
 		public void UpdateData(){
+			//176이 progress길이.
+			if(maxCount >= 176){
+				maxCount = 176;
+			}
+			
 			sb.Length = 0;
 			sb.Append(count);
 			sb.Append(" / ");
@@ -39,11 +44,6 @@ namespace Window {
 				// Width scales with the ratio, e.g. 44/176 gives a quarter of progressLength. A
 				// count above maxCount stretches the bar past full width.
 				progressTF.localScale = new Vector3( progressLength*((float)count/(float)maxCount), progressTF.localScale.y, progressTF.localScale.z );
-			}
-			
-			//176이 progress길이.
-			if(maxCount >= 176){
-				maxCount = 176;
 			}
 		}
 		
