@@ -88,8 +88,9 @@ public class NPCDialogManager
     public string GetDIalog(NPCDialogData.ShopName name, NPCDialogData.PrintCondition con)
     {
         // 상점이름과 대사 출력 타이밍이 둘다 일치하는 부분을 찾습니다.
+        // A line marked Everything prints at any timing.
         List<NPCDialogData> list = dialogDataList.FindAll ((NPCDialogData data) => {
-            return ((data.shopName == name) && (data.printTiming == con.printTiming));   
+            return ((data.shopName == name) && (data.printTiming == con.printTiming || data.printTiming == NPCDialogData.PrintTiming.Everything));   
 		});
 
         // 없으면 에러
