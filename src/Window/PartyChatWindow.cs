@@ -93,8 +93,7 @@ namespace Window
 			inputString = this.convertInputString(inputString);
 			if (!string.IsNullOrEmpty(inputString))
 			{
-				// Party and whisper modes only set the variety here; no message is sent from this
-				// method in those modes, yet the text is still echoed locally below.
+				// Whisper mode only sets the variety here: its own input sends the whisper.
 				var sendVariety = ChattingManager.eChatVariety.World;
 				switch (this.mBarCreator.mChatMode)
 				{
@@ -108,6 +107,7 @@ namespace Window
 						break;
 					case BarCreator.E_ChatMode.PartyChat:
 						sendVariety = ChattingManager.eChatVariety.Party;
+						NonCreateSingleton<MultiDungeonManager>.Instance.SendChatMessage(inputString);
 						break;
 					case BarCreator.E_ChatMode.WhisperChat:
 						sendVariety = ChattingManager.eChatVariety.Whisper;
