@@ -180,13 +180,6 @@ namespace Window
 
 		private void onClickedGiveup(GameObject go)
 		{
-			// Closes the result UI before the give-up request, so a server error message appears
-			// with it already hidden.
-			UIManagerBase<ResultUIManager>.ShowUI(false);
-			
-			// 일일 업적(완료)
-			QuestManager.Instance.ReqDailyQuestUpdateAll();
-			
 			var request = Sfs2X.Entities.Data.SFSObject.NewInstance();			
 			request.PutByte("1", 2);		// 처리상태(포기하기)			
 			request.PutLong("2", 0);		// ItemDBID
@@ -246,6 +239,13 @@ namespace Window
 		{
 			if(isSuccess)
 			{
+				// The result UI closes only once the give-up is taken; on an error it stays, with
+				// its buttons, under the message.
+				UIManagerBase<ResultUIManager>.ShowUI(false);
+				
+				// 일일 업적(완료)
+				QuestManager.Instance.ReqDailyQuestUpdateAll();
+				
 				if (NonCreateSingleton<MultiDungeonManager>.Instance.IsMissionDungeonPlaying)
 				{
 					NonCreateSingleton<MultiDungeonManager>.Instance.SendOutDungeonDaily();

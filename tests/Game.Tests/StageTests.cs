@@ -25,6 +25,31 @@ public class StageTests
 	}
 
 	[Fact]
+	public void AGiveUpThatTheServerRefusesLeavesTheFailedResultAndItsButtons()
+	{
+		// the give-up's reply ("1" 2) refused, ahead of the default file's others
+		string guest = System.IO.Path.Combine(Engine.ResourcesRoot, "..", "stubs", "GameServer", "guest.json");
+		World.Replies = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "give-up-" + System.Guid.NewGuid().ToString("N") + ".json");
+		System.IO.File.WriteAllText(World.Replies, System.IO.File.ReadAllText(guest).Replace("\"25\": [", "\"25\": [ { \"when\": { \"1\": 2 }, \"params\": { \"0\": { \"byte\": 2 } } },"));
+		try
+		{
+			QuestTests.EnterStage();
+		}
+		finally
+		{
+			World.Replies = null;
+		}
+		Assert.True(World.RunUntil(() => CharacterManager.Instance.Player.GetComponent<PlayerHealth>().IsDie && Boot.Find("UI Result Failed/Btn Retire") != null, 130f));
+
+		World.Tap("UI Result Failed/Btn Retire");
+		World.Tap("Message Box UI(Clone)/Panel/Btn Yes");
+		Assert.True(World.RunUntil(() => World.Label("Message Box UI(Clone)/Panel/No Item/Message Label") == ResultCode.ALREADY_EXISTS.Message, 10f));
+		World.RunUntil(() => Boot.Find("UI Result Failed/Btn Retire") == null, 3f);
+		Assert.NotNull(Boot.Find("UI Result Failed/Btn Retire"));
+		Assert.NotNull(StageManager.Instance);
+	}
+
+	[Fact]
 	public void TheAttackKeyBeatsTheMonsterThePortalLeadsOnTheBoxClearsTheStageAndTheResultLeadsBackToTheTown()
 	{
 		QuestTests.EnterStage(true);

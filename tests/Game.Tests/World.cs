@@ -74,12 +74,15 @@ static class World
 		}
 	}
 
-	// A new guest's first character made and started (the default replies), as the intro begins.
+	// The replies file of the next start, where a test gives its own; else the default replies.
+	public static string Replies;
+
+	// A new guest's first character made and started, as the intro begins.
 	public static void StartCharacter()
 	{
 		Reset();
 		string data = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "town-test-" + Guid.NewGuid().ToString("N"));
-		Boot.Start(data, System.IO.Path.Combine(Engine.ResourcesRoot, "..", "stubs", "GameServer", "guest.json"), null);
+		Boot.Start(data, Replies ?? System.IO.Path.Combine(Engine.ResourcesRoot, "..", "stubs", "GameServer", "guest.json"), null);
 		Tap("Btn Guest");
 		Tap("Message Box UI(Clone)/Panel/Btn Yes");
 		RunUntil(() => NonCreateSingleton<NetworkManager>.Instance.mLoginState == NetworkManager.LoginState.FinishedFilesLoad, 30f);
